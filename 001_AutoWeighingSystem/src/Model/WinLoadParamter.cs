@@ -1,0 +1,18 @@
+using AutoWeighingSystem.UserControls;
+
+namespace AutoWeighingSystem.Model
+{
+	public class WinLoadParamter
+	{
+        /// <summary>
+        /// Backing field for WorkOrderNo; no other member reads or writes it.
+        /// </summary>
+        private string gdj;
+
+        public string WorkOrderNo
+        {
+            get { return gdj; }
+            set { gdj = value; }
+        }
+	}
+}

@@ -1,0 +1,56 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Media.Animation;
+using AutoWeighingSystem.DataModel;
+using AutoWeighingSystem.Business;
+using AutoWeighingSystem.Business.Common;
+using AutoWeighingSystem.ModuleInterface;
+
+namespace AutoWeighingSystem
+{
+    /// <summary>
+    /// RubberScale.xaml 的交互逻辑
+    /// </summary>
+    public partial class RubberScale : Window
+    {
+        public RubberScale()
+        {
+            InitializeComponent();
+           
+            RubberScaleValue.DataContext = SystemClass.RealTimeValue.currentRubberNotify;
+            CurrentMeteringGrid.DataContext = SystemClass.RealTimeValue.currentRubberNotify;
+            Barcode.DataContext = SystemClass.RealTimeValue.currentRubberNotify;
+            dgRubberlist.DataContext = SystemClass.RealTimeValue.listRubberMaterialNotifys;
+            // Stays true while this window is open and is cleared in Window_Unloaded, so a window
+            // closed by Escape or by a double-click resets it the same way.
+            SystemClass.RealTimeValue.currentRubberNotify.RubberWindowOpen = true;
+            //2018-08-10 增加信号灯绑定远红秤等
+            PSLightScale.DataContext = SystemClass.RealTimeValue.currentRubberNotify;
+            PSLightConveyor.DataContext = SystemClass.RealTimeValue.currentRubberNotify;
+
+        }
+
+        /// <summary>
+        /// Only Escape is expected here; its key name "Escape" is the one whose first three letters
+        /// upper-case to "ESC".
+        /// </summary>
+        private void Window_KeyDown(object sender, KeyEventArgs e)
+        {
+            if (e.Key.ToString().Substring(0, 3).ToUpper() == "ESC")
+                this.Close();
+        }
+
+        private void Window_MouseDoubleClick(object sender, MouseButtonEventArgs e)
+        {
+            this.Close();
+        }
+
+        private void Window_Unloaded(object sender, RoutedEventArgs e)
+        {
+            // Pairs with the constructor, which sets this flag when the window is created.
+            SystemClass.RealTimeValue.currentRubberNotify.RubberWindowOpen = false;
+        }
+    }
+}

@@ -1,0 +1,23 @@
+using System.Windows;
+using System.Windows.Controls;
+using AutoWeighingSystem.Business.StationUI;
+using Common;
+using AutoWeighingSystem.XML;
+using AutoWeighingSystem.UserControls;
+using AutoScale.BLL.AWS;
+
+
+namespace AutoWeighingSystem
+{
+    /// <summary>
+    /// WindowS.xaml 的交互逻辑
+    /// </summary>
+    public partial class WindowS : Window
+    {
+        public WindowS()
+        {
+            // Loads the XAML; named elements exist only after this call.
+            InitializeComponent();
+        }
+    }
+}
