@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.ComponentModel;
 using AutoWeighingSystem.Business.Common.SystemClass;
-using AutoWeighingSystem.Model;
 using System.Windows;
 
 namespace AutoWeighingSystem.Business.PropertyUI

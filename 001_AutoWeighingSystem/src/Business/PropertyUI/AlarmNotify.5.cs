@@ -1,6 +1,4 @@
 using AutoWeighingSystem.Business.Common.SystemClass;
-using AutoWeighingSystem.Business.Entity.MachineView;
-using AutoWeighingSystem.Business.WeighingSystem.UserControls;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Controls;

@@ -1,7 +1,5 @@
 using AutoScale.BLL;
-using AutoScale.Common;
 using AutoScale.Model;
-using AutoScale.Common.Model.Entity;
 using System.Windows;
 using System.Windows.Controls;
 

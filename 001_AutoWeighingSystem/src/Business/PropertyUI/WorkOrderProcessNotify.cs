@@ -1,9 +1,4 @@
 using System;
-using AutoWeighingSystem.Business.DataModel;
-using AutoWeighingSystem.Business.Component;
-using AutoWeighingSystem.Business.FormulaDesign;
-using DispatchService.Business.Remoting;
-using DispatchService.Business.Remoting.DeviceCommand;
 using System.ComponentModel;
 
 namespace AutoWeighingSystem.Business.PropertyUI
