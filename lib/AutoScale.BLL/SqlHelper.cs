@@ -1,6 +1,9 @@
+using System.Collections;
 using System.Collections.Generic;
 using System.Configuration;
 using System.Data;
+using System.Linq;
+using System.Reflection;
 using MySqlConnector;
 
 namespace AutoScale.BLL
@@ -62,6 +65,43 @@ namespace AutoScale.BLL
                 da.Fill(ds);
                 return ds;
             }
+        }
+
+        /// <summary>
+        /// 将每个模型的属性（值类型与字符串，空值跳过以取列默认值）按同名列插入表
+        /// </summary>
+        public static void Insert(string table, IEnumerable models)
+        {
+            using (MySqlConnection conn = Open())
+            using (MySqlTransaction tran = conn.BeginTransaction())
+            {
+                foreach (object model in models)
+                {
+                    List<PropertyInfo> props = model.GetType().GetProperties()
+                        .Where(p => (p.PropertyType.IsValueType || p.PropertyType == typeof(string)) && p.GetValue(model) != null).ToList();
+                    string sql = string.Format("INSERT INTO `{0}` ({1}) VALUES ({2})", table,
+                        string.Join(",", props.Select(p => "`" + p.Name + "`")), string.Join(",", props.Select(p => "@" + p.Name)));
+                    using (MySqlCommand cmd = new MySqlCommand(sql, conn, tran))
+                    {
+                        foreach (PropertyInfo p in props) cmd.Parameters.AddWithValue("@" + p.Name, p.GetValue(model));
+                        cmd.ExecuteNonQuery();
+                    }
+                }
+                tran.Commit();
+            }
+        }
+
+        /// <summary>
+        /// IN 列表的参数名（@name0,@name1,…），参数加入 args
+        /// </summary>
+        public static string InList(string name, string[] values, List<object> args)
+        {
+            for (int i = 0; i < values.Length; i++)
+            {
+                args.Add("@" + name + i);
+                args.Add(values[i]);
+            }
+            return string.Join(",", values.Select((v, i) => "@" + name + i));
         }
     }
 }
