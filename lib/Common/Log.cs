@@ -323,17 +323,20 @@ namespace Common
             Write(type.ToString(), null, new[] { ex.GetType().FullName + ": " + ex.Message, ex.StackTrace });
         }
 
-        public void WriteReadmeLog(ArrayList lines, LogType type)
+        public void WriteErrorLog(string message, LogType type)
         {
-            WriteReadmeLog(lines, type, null);
+            Write(type.ToString(), null, new[] { message });
         }
 
-        public void WriteReadmeLog(ArrayList lines, LogType type, string subName)
+        /// <summary>
+        /// 写说明日志，strAutoScale 为子名（秤类型等），同类型下分文件
+        /// </summary>
+        public void WriteReadmeLog(ArrayList lines, LogType type = LogType.ReadmeLog, string strAutoScale = null)
         {
             if (lines == null) return;
             List<string> list = new List<string>();
             foreach (object o in lines) list.Add(Convert.ToString(o));
-            Write(type.ToString(), subName, list);
+            Write(type.ToString(), strAutoScale, list);
         }
 
         public void WriteReadmeLog(ArrayList lines, int type)

@@ -109,12 +109,12 @@ namespace Common
         }
 
         /// <summary>
-        /// 是否为正数（含0）
+        /// 是否为正整数（如翻转次数）
         /// </summary>
         public bool isPosNum(string value)
         {
             decimal d;
-            return decimal.TryParse(value, out d) && d >= 0;
+            return decimal.TryParse(value, out d) && d > 0 && d == decimal.Truncate(d);
         }
     }
 }
