@@ -14,6 +14,7 @@ namespace AutoWeighingSystem.UserControls2
     using System.Windows.Controls;
     using System.Windows.Media;
     using System.Windows.Threading;
+    using SystemClass = AutoWeighingSystem.Business.Common.SystemClass;
 
     /// <summary>
     /// ucMixerChart1.xaml 的交互逻辑
