@@ -2,12 +2,14 @@ using System;
 using System.Collections;
 using System.ComponentModel;
 using System.Linq;
-using AutoWeighingSystem.Business.Common.SystemClass;
+using DeviceService.Device;
 using Common;
 using DeviceService;
 
 namespace AutoWeighingSystem.Business.Common.GroupDevice
 {
+    using Device = global::DeviceService.Device.Device;
+
     public class PCRequestHandshake
     {
         /// <summary>
@@ -38,14 +40,15 @@ namespace AutoWeighingSystem.Business.Common.GroupDevice
         /// 构造方法
         /// </summary>
         /// <param name="NotifyGroup"></param>
+        /// <param name="ScaleType"></param>
         /// <param name="IP"></param>
         /// <param name="Port"></param>
         /// <param name="StationNo"></param>
-        public PCRequestHandshake(Group NotifyGroup, string IP, string Port, string StationNo)
+        public PCRequestHandshake(Group NotifyGroup, string ScaleType, string IP, int Port, string StationNo)
         {
             this.NotifyGroup = NotifyGroup;
             this.IP = IP;
-            this.Port = Port;
+            this.Port = Port.ToString();
             this.StationNo = StationNo;
 
             FpStartON = new FatekProtocol();

@@ -1,0 +1,39 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace AutoWeighingSystem.Business.Common.GroupDevice
+{
+    public partial class MoreDeviceRead
+    {
+        /// <summary>
+        /// 读取完成：按发出请求的协议对象找到对应项，存入读到的地址值，全部项完成后通知
+        /// </summary>
+        private void MoreDeviceRead_ReadSeriesDataComplete(object sender, Dictionary<string, string> pointValue)
+        {
+            try
+            {
+                lock (moreDeviceValue)
+                {
+                    int index = Array.IndexOf(FpService, sender);
+                    if (index < 0 || index >= moreDeviceValue.Count)
+                        return;
+                    moreDeviceValue[index].AddressValue = pointValue;
+                    moreDeviceValue[index].IsComplete = true;
+                    if (moreDeviceValue.Where(ic => ic.IsComplete == false).Count() == 0) //判斷当前任务是否完成
+                    {
+                        if (DeviceActionComplete != null)
+                        {
+                            isComplete = true;
+                            DeviceActionComplete(moreDeviceValue);
+                        }
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                global::Common.Log.GetIns().WriteErrorLog(ex, global::Common.Log.LogType.PLC);
+            }
+        }
+    }
+}
