@@ -46,7 +46,11 @@ namespace DeviceService
         }
     }
 
-    public class FatekProtocol
+    /// <summary>
+    /// The protocol object. Callers create FatekProtocol and cast it to FatekProtocolYH for some
+    /// requests, so FatekProtocolYH is the base that holds the requests and their events.
+    /// </summary>
+    public class FatekProtocolYH
     {
         public event PLCRespondHandler WriteSeriesDataComplete;
         public event PLCRespondHandler ReadSeriesDataComplete;
@@ -101,8 +105,7 @@ namespace DeviceService
         }
     }
 
-    /// <summary>The same protocol with another controller's framing; the registers behave the same.</summary>
-    public class FatekProtocolYH : FatekProtocol
+    public class FatekProtocol : FatekProtocolYH
     {
     }
 }

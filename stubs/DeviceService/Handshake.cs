@@ -69,6 +69,7 @@ namespace DeviceService.Handshake
 
         private readonly object sync = new object();
         private bool value;
+        private Task reported = Task.FromResult(0);
 
         public MonitorDevice(string name)
         {
@@ -81,13 +82,14 @@ namespace DeviceService.Handshake
         {
             set
             {
+                string state = value ? "1" : "0";
                 lock (sync)
                 {
                     if (this.value == value) return;
                     this.value = value;
+                    // changes are reported in the order they were seen
+                    reported = reported.ContinueWith(t => DeviceActionComplete?.Invoke(state));
                 }
-                string state = value ? "1" : "0";
-                Task.Run(() => DeviceActionComplete?.Invoke(state));
             }
         }
 
