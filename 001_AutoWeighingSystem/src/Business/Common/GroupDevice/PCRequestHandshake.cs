@@ -552,7 +552,7 @@ namespace AutoWeighingSystem.Business.Common.GroupDevice
         /// <summary>
         /// 初始化
         /// </summary>
-        public void InitLoad()
+        public void Dispose()
         {
             // Puts every step back to idle so late events from an unfinished cycle are ignored.
             // Wait loops that are already running see the flag as true and end without taking
