@@ -14,6 +14,8 @@ namespace AutoWeighingSystem.UserControls
         public ucMainScaleValue()
         {
             InitializeComponent();
+            // 秤排料时显示投料箭头
+            SetBinding(xArrowToMixer, new System.Windows.Data.Binding("isDischarge"));
         }
         #region define Grade property
         //定义等级特效属性

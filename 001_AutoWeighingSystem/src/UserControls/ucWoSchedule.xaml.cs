@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using uc;
+using AutoWeighingSystem.UserControls.uc;
 
 namespace AutoWeighingSystem.UserControls
 {
@@ -25,6 +25,10 @@ namespace AutoWeighingSystem.UserControls
         public string C0Text { get; set; }
         public string C1Text { get; set; }
         public string C2Text { get; set; }
+        /// <summary>
+        /// 配方编码，显示在工单号下一行
+        /// </summary>
+        public string C3Text { get; set; }
 
         /// <summary>
         /// DownSide gives the row rounded bottom corners and a closing bottom edge. Any other style
@@ -108,7 +112,7 @@ namespace AutoWeighingSystem.UserControls
 
             // Null column text simply shows as empty.
             tb01.Text = C0Text;
-            tb02.Text = C1Text;
+            tb02.Text = string.IsNullOrEmpty(C3Text) ? C1Text : C1Text + "\n" + C3Text;
             tb03.Text = C2Text;
         }
     }

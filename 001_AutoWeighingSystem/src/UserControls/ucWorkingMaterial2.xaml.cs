@@ -98,6 +98,10 @@ namespace AutoWeighingSystem.UserControls
         public ucWorkingMaterial2()
         {
             InitializeComponent();
+            // 第二行显示 DataContext（秤实时值）的当前料仓号、料号与库存
+            SetBinding(xTankNo, new System.Windows.Data.Binding("BucketNo"));
+            SetBinding(xMaterialNo, new System.Windows.Data.Binding("MaterialNo"));
+            SetBinding(xStock, new System.Windows.Data.Binding("MaterialWeight"));
         }
 
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
@@ -148,5 +152,12 @@ namespace AutoWeighingSystem.UserControls
         {
             SetFormat();
         }
+    }
+
+    /// <summary>
+    /// 当前称量物料（与 ucWorkingMaterial2 相同）
+    /// </summary>
+    public class ucWorkingMaterial : ucWorkingMaterial2
+    {
     }
 }
