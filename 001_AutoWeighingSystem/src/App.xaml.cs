@@ -8,6 +8,7 @@ using System.Threading;
 using System.Windows;
 using Screen = System.Windows.Forms.Screen;
 using AutoScale.BLL;
+using AutoScale.BLL.AWS;
 using Common;
 
 namespace AutoWeighingSystem

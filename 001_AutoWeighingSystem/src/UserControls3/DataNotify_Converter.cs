@@ -270,6 +270,13 @@ namespace AutoWeighingSystem.UserControls3
         }
 
         /// <summary>
+        /// OPC手动界面的叫法：高速（运行）、吸料阀、振动
+        /// </summary>
+        public bool HighSpeed { get { return RunSignal; } set { RunSignal = value; OnPropertyChanged("HighSpeed"); } }
+        public bool AbsorbingMaterialValve { get { return SuctionValveSignal; } set { SuctionValveSignal = value; OnPropertyChanged("AbsorbingMaterialValve"); } }
+        public bool Vibration { get { return VibrationSignal; } set { VibrationSignal = value; OnPropertyChanged("Vibration"); } }
+
+        /// <summary>
         /// When this is true the hopper draws through fan 1; settings 02 and 03 do the same for
         /// fans 2 and 3.
         /// </summary>

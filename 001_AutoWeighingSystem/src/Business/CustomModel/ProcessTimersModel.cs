@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Threading;
 using AutoWeighingSystem.Business.Common;
+using SystemClass = AutoWeighingSystem.Business.Common.SystemClass;
 using Common;
 
 namespace AutoWeighingSystem.Business.CustomModel

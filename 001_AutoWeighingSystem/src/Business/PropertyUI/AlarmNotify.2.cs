@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.ComponentModel;
 using AutoWeighingSystem.Business.Common;
+using SystemClass = AutoWeighingSystem.Business.Common.SystemClass;
 using System.Windows;
 
 namespace AutoWeighingSystem.Business.PropertyUI

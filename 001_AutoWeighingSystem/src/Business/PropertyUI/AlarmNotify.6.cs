@@ -3,6 +3,7 @@ using System.Windows;
 
 using System.ComponentModel;
 using AutoWeighingSystem.Business.Common;
+using SystemClass = AutoWeighingSystem.Business.Common.SystemClass;
 
 namespace AutoWeighingSystem.Business.PropertyUI
 {

@@ -1,4 +1,5 @@
 using AutoWeighingSystem.Business.Common;
+using SystemClass = AutoWeighingSystem.Business.Common.SystemClass;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -19,6 +20,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
         /// 报警号
         /// </summary>
         public event AddMachineAlarmEventArgs AddMachineAlarm;
+        private AddMachineAlarmEventArgs hlz { get { return AddMachineAlarm; } }
 
         /// <summary>
         /// 屬性綁定通知事件

@@ -50,6 +50,19 @@ namespace AutoWeighingSystem.Business.PropertyUI
         /// </summary>
         MANUAL,
         /// <summary>异常</summary>
-        Error =10
+        Error =10,
+        /// <summary>
+        /// 可生产
+        /// </summary>
+        OK,
+        /// <summary>
+        /// 批次结束
+        /// </summary>
+        BATCH_END,
+        /// <summary>
+        /// 已完成、等待生产：按工单状态码（1未生产、2正在生产、3已完成）取值，写入OrderState
+        /// </summary>
+        FINISHED = 3,
+        WAITE = 1
     }
 }

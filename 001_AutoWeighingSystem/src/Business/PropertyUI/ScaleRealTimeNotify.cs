@@ -332,6 +332,26 @@ namespace AutoWeighingSystem.Business.PropertyUI
         }
 
         /// <summary>
+        /// 校秤实时值、零点AQ值、校秤AQ值（标定界面）
+        /// </summary>
+        private decimal _Check_Value = 0, _Zero_AQ = 0, _Check_AQ = 0;
+        public decimal Check_Value
+        {
+            get { return _Check_Value; }
+            set { if (_Check_Value != value) { _Check_Value = value; OnPropertyChanged("Check_Value"); } }
+        }
+        public decimal Zero_AQ
+        {
+            get { return _Zero_AQ; }
+            set { if (_Zero_AQ != value) { _Zero_AQ = value; OnPropertyChanged("Zero_AQ"); } }
+        }
+        public decimal Check_AQ
+        {
+            get { return _Check_AQ; }
+            set { if (_Check_AQ != value) { _Check_AQ = value; OnPropertyChanged("Check_AQ"); } }
+        }
+
+        /// <summary>
         /// Clears the scale view for the next order. Properties that already hold the reset value
         /// raise no event.
         /// </summary>

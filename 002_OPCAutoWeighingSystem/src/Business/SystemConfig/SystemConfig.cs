@@ -78,3 +78,13 @@ namespace OPC.AutoWeighingSystem.Business.SystemConfig
         }
     }
 }
+
+namespace OPC.AutoWeighingSystem.Business.Common.SystemManage.SystemClass
+{
+    /// <summary>
+    /// The same row, under the name the P1 manual screen uses.
+    /// </summary>
+    public class SystemConfig : Business.SystemConfig.SystemConfig
+    {
+    }
+}
