@@ -30,7 +30,7 @@ namespace OPC.AutoWeighingSystem.Business.PropertyUI
         /// <summary>
         /// 密炼机实时参数（温度、压力、转速、电流、功率、时间）
         /// </summary>
-        public MixerRealTimeParameterNotify mixerRealTimeParameterNotify = new MixerRealTimeParameterNotify();
+        public MixerRealTimeParameterNotify mixerRealTimeParameterNotify { get; } = new MixerRealTimeParameterNotify();
 
         /// <summary>
         /// 中转罐物料数量
