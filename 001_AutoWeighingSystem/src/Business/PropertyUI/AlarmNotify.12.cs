@@ -19,6 +19,12 @@ namespace AutoWeighingSystem.Business.PropertyUI
         //重大机械报警信息
         public Dictionary<string, string> ImportantAlarm = new Dictionary<string, string>();
 
+        /// <summary>
+        /// 主机、副机吸料漏斗报警：为真时称量不停止
+        /// </summary>
+        public bool HostSuctionFunnel { get; set; }
+        public bool DeputySuctionFunnel { get; set; }
+
         #endregion
 
         #region 变量

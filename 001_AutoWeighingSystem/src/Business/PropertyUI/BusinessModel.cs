@@ -337,6 +337,27 @@ namespace AutoWeighingSystem.Business.PropertyUI
         }
 
         /// <summary>
+        /// 手动料包：配方重量、料仓、偏差
+        /// </summary>
+        private decimal _FormulaWeight, _DeviationValue;
+        private string _BucketNo;
+        public decimal FormulaWeight
+        {
+            get { return _FormulaWeight; }
+            set { if (_FormulaWeight != value) { _FormulaWeight = value; this.OnPropertyChanged("FormulaWeight"); } }
+        }
+        public string BucketNo
+        {
+            get { return _BucketNo; }
+            set { if (_BucketNo != value) { _BucketNo = value; this.OnPropertyChanged("BucketNo"); } }
+        }
+        public decimal DeviationValue
+        {
+            get { return _DeviationValue; }
+            set { if (_DeviationValue != value) { _DeviationValue = value; this.OnPropertyChanged("DeviationValue"); } }
+        }
+
+        /// <summary>
         /// Resets the displayed order to zeros and empty strings. Each setter raises only when its
         /// value actually changes, so a second call raises nothing. The object stays usable
         /// afterwards.
@@ -1155,8 +1176,39 @@ namespace AutoWeighingSystem.Business.PropertyUI
                 this.OnPropertyChanged("FeedingStep");
             }
         }
+
+        /// <summary>
+        /// 序号、投料口、料仓、偏差、称量顺序（物料称量清单）
+        /// </summary>
+        private string _No = "", _ChannelNo = "", _BucketNo = "", _DeviationValue = "";
+        private long _Sequence;
+        public string No { get { return _No; } set { _No = value; this.OnPropertyChanged("No"); } }
+        public string ChannelNo { get { return _ChannelNo; } set { _ChannelNo = value; this.OnPropertyChanged("ChannelNo"); } }
+        public string BucketNo { get { return _BucketNo; } set { _BucketNo = value; this.OnPropertyChanged("BucketNo"); } }
+        public string DeviationValue { get { return _DeviationValue; } set { _DeviationValue = value; this.OnPropertyChanged("DeviationValue"); } }
+        public long Sequence { get { return _Sequence; } set { _Sequence = value; this.OnPropertyChanged("Sequence"); } }
     }
     
+    /// <summary>
+    /// 手动料包物料种数 UI通知
+    /// </summary>
+    public class MaterialsNotify : INotifyPropertyChanged
+    {
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        private int _MaterialCount;
+        public int MaterialCount
+        {
+            get { return _MaterialCount; }
+            set
+            {
+                _MaterialCount = value;
+                if (this.PropertyChanged != null)
+                    this.PropertyChanged(this, new PropertyChangedEventArgs("MaterialCount"));
+            }
+        }
+    }
+
     /// <summary>
     /// 料仓库存数据 UI通知
     /// </summary>

@@ -1,5 +1,6 @@
 using AutoWeighingSystem.Business.PropertyUI;
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
 namespace AutoWeighingSystem.Business.Common.SystemClass
@@ -100,6 +101,24 @@ namespace AutoWeighingSystem.Business.Common.SystemClass
         //指示灯部分
         public static LightsNotify lightsNotify = new LightsNotify();
 
+        /// <summary>
+        /// 物料称量清单（自动放料）、手动料包清单、手动料包批次与物料种数
+        /// </summary>
+        public static ObservableCollection<MaterialNotify> listMaterialWeightNotifys = new ObservableCollection<MaterialNotify>();
+
+        public static ObservableCollection<MaterialNotify> listMSCurMaterialNotifys = new ObservableCollection<MaterialNotify>();
+
+        public static CurrentProductionNotify MSCurBatchNotify = new CurrentProductionNotify();
+
+        public static MaterialsNotify msMaterialsNotify = new MaterialsNotify();
+
+        /// <summary>
+        /// 最近一次实时称量记录、料仓余量变化
+        /// </summary>
+        public static WeighingRecordListChange weighingRecordListChange = new WeighingRecordListChange();
+
+        public static BucketListChange bucketListChange = new BucketListChange();
+
         #endregion
 
         #region 密炼机状态
@@ -178,6 +197,72 @@ namespace AutoWeighingSystem.Business.Common.SystemClass
         /// 通用锁，在多线程中需要使用共用一个资料 
         /// </summary>
         public static object lockres = new object();
+    }
+
+    /// <summary>
+    /// 实时称量记录
+    /// </summary>
+    public class WeighingRecordListChange
+    {
+        public string WorkOrderNo { get; set; }
+        public int Batch { get; set; }
+        public string FormulaNo { get; set; }
+        public string MaterialNo { get; set; }
+        public string MaterialName { get; set; }
+        public string Stock { get; set; }
+        public decimal UnitWeight { get; set; }
+        public decimal PackWeight { get; set; }
+        public decimal MaterialNumber { get; set; }
+        public string WeighingPointType { get; set; }
+        public string ProcessPointType { get; set; }
+        public decimal Inch { get; set; }
+        public string WeighTime { get; set; }
+        public int BucketNo { get; set; }
+        public int BarrelNo { get; set; }
+        public string BucketGroupNo { get; set; }
+        public string ConduitNo { get; set; }
+        public string Section { get; set; }
+        public int AreaNo { get; set; }
+        public bool IsWarning { get; set; }
+        public string Comments { get; set; }
+
+        /// <summary>
+        /// 清空上一条记录
+        /// </summary>
+        public void Clear()
+        {
+            WorkOrderNo = FormulaNo = MaterialNo = MaterialName = Stock = WeighingPointType = ProcessPointType = WeighTime = BucketGroupNo = ConduitNo = Section = Comments = "";
+            Batch = BucketNo = BarrelNo = AreaNo = 0;
+            UnitWeight = PackWeight = MaterialNumber = Inch = 0;
+            IsWarning = false;
+        }
+    }
+
+    /// <summary>
+    /// 料仓余量变化
+    /// </summary>
+    public class BucketListChange : IDisposable
+    {
+        public List<BucketModelC> BucketModelCList = new List<BucketModelC>();
+
+        /// <summary>
+        /// 清除各料仓的提醒
+        /// </summary>
+        public void Dispose()
+        {
+            foreach (BucketModelC bucket in BucketModelCList)
+                bucket.IsWarning = false;
+        }
+    }
+
+    /// <summary>
+    /// 料仓余量
+    /// </summary>
+    public class BucketModelC
+    {
+        public decimal BucketPercentage { get; set; }
+        public decimal BucketQty { get; set; }
+        public bool IsWarning { get; set; }
     }
 
     /// <summary>
