@@ -1,6 +1,6 @@
 using System.ComponentModel;
 
-namespace OPC.AutoWeighingSystem.Business.PropertyUI
+namespace OPC.AutoWeighingSystem.Business.Common.SystemManage.SystemClass
 {
     /// <summary>
     /// 螺旋上料设定：三个加料口（手自动、暂停、吸料状态）与12个料斗（界面按属性逐个读取，属性都不为空）

@@ -1,6 +1,6 @@
 using System.ComponentModel;
 
-namespace OPC.AutoWeighingSystem.Business.PropertyUI
+namespace OPC.AutoWeighingSystem.Business.Common.SystemManage.SystemClass
 {
     /// <summary>
     /// 料斗吸风阀状态：12个料斗（只含料斗属性，界面按属性逐个读取）

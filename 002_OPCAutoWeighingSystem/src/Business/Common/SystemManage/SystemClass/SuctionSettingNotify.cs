@@ -1,6 +1,6 @@
 using System.ComponentModel;
 
-namespace OPC.AutoWeighingSystem.Business.PropertyUI
+namespace OPC.AutoWeighingSystem.Business.Common.SystemManage.SystemClass
 {
     /// <summary>
     /// 吸料风机设定：一台风机的12个料斗（只含料斗属性，界面按属性逐个读取）

@@ -1,7 +1,7 @@
 using System.ComponentModel;
 using System.Windows;
 
-namespace OPC.AutoWeighingSystem.Business.PropertyUI
+namespace OPC.AutoWeighingSystem.Business.Common.SystemManage.SystemClass
 {
     /// <summary>
     /// 料仓显示：12个料仓（只含料仓属性，界面按属性逐个读取）
