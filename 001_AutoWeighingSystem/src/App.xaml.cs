@@ -67,7 +67,7 @@ namespace AutoWeighingSystem
                                 if (Mtd.CommType == "0")
                                 {
                                     //单轴单称主秤，判断是否使用自动化上称流程
-                                    thisApp.StartupUri = UseAutomaticControl ? new Uri("SP1S1LAC.xaml", UriKind.RelativeOrAbsolute) : new Uri("SP1S1L.xaml", UriKind.RelativeOrAbsolute);
+                                    thisApp.StartupUri = UseAutomaticControl ? new Uri("SP1S1LAC.xaml", UriKind.RelativeOrAbsolute) : new Uri("SP1S1L_OB.xaml", UriKind.RelativeOrAbsolute);
                                 }
                                 else if(Mtd.CommType == "1")
                                 {
