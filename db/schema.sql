@@ -300,3 +300,15 @@ CREATE TABLE t_SYS_WordBank (
   WordCodeType INT DEFAULT 0,
   SpareField VARCHAR(50)
 );
+
+-- ===== reports (recipe editor and report forms) =====
+
+-- 班别：开始、结束时间为当天 0 点起的分钟数（结束可超过 1440，即次日）
+CREATE TABLE t_BAS_Shifts (
+  id INT AUTO_INCREMENT PRIMARY KEY,
+  ShiftName VARCHAR(50),
+  StartTimeMinutes INT,
+  EndTimeMinutes INT
+);
+
+INSERT INTO t_BAS_Shifts (ShiftName, StartTimeMinutes, EndTimeMinutes) VALUES ('白班', 480, 1200), ('夜班', 1200, 1920);

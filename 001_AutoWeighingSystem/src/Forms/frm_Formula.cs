@@ -1,4 +1,3 @@
-using AutoWeighingSystem.Forms.frmDataInitializing;
 using System;
 using System.Text;
 using System.Windows.Forms;
@@ -6,7 +5,6 @@ using AutoScale.BLL.AWS;
 using System.Data;
 using AutoScale.Model.AWS;
 using AutoScale.Model;
-using Untility;
 using Common;
 using AutoWeighingSystem.Forms.Frm;
 using System.Drawing;

@@ -1,7 +1,7 @@
 using AutoScale.BLL;
 using AutoScale.Model;
+using Common;
 using CustomControl;
-using DataBackupRestore;
 using OPC.AutoWeighingSystem;
 using System;
 using System.Collections.Generic;
