@@ -9,7 +9,6 @@ using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Windows.Forms;
 using AutoWeighingSystem.Forms;
-using AutoWeighingSystem.Forms.Frm;
 using Common;
 using Xunit;
 
