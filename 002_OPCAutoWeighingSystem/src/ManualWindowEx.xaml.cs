@@ -7,8 +7,8 @@ using OPC.AutoWeighingSystem.Business.SystemConfig;
 using OPC.AutoWeighingSystem.Business.PropertyUI;
 using DeviceService;
 using Common;
-using OPC.AutoWeighingSystem.Business.BLL;
 using DeviceService.Device;
+using ScaleRealTimeNotify = AutoWeighingSystem.Business.PropertyUI.ScaleRealTimeNotify;
 
 namespace OPC.AutoWeighingSystem
 {

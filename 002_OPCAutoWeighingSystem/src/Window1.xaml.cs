@@ -2,9 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 
 using Common;
-using EquipOpcDevice;
-using OPC.AutoWeighingSystem.Business.BLL;
-using OPC.AutoWeighingSystem.Model;
 using OPC.AutoWeighingSystem.Business.Common.SystemManage.SystemClass;
 using OPC.AutoWeighingSystem.Business.SystemConfig;
 

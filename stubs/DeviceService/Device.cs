@@ -96,9 +96,9 @@ namespace DeviceService.Device
             get { return Value != null && (Value.ToString() == "1" || Value.ToString().ToLower() == "true"); }
         }
 
-        public double DecimalValue
+        public int DecimalValue
         {
-            get { double d; return Value != null && double.TryParse(Value.ToString(), out d) ? d : 0; }
+            get { double d; return Value != null && double.TryParse(Value.ToString(), out d) ? (int)d : 0; }
         }
     }
 }

@@ -150,14 +150,14 @@ namespace OPC.AutoWeighingSystem.Business.SystemConfig
                         IOPCGroupSuctionSetting = this.IOPCServer.CreateGroup(IDeviceChannel, "HelixSuctionSetting", null);
                         // The read is synchronous because the bucket slots and row layout must
                         // exist before ShowBucektMS matches database rows against BucketNo.
-                        DeviceService.Device.Item[] itemValues = IOPCGroupSuctionSetting.SyncRead(null);
+                        Item[] itemValues = IOPCGroupSuctionSetting.SyncRead(null);
                         ILsSuckBucketNo = IOPCGroupSuctionSettingSyncReadComplete(itemValues);
                     }
                 }
                 else
                 {
                     IOPCGroupSuctionSetting = this.IOPCServer.CreateGroup(IDeviceChannel, "HelixSuctionSetting", null);
-                    DeviceService.Device.Item[] itemValues = IOPCGroupSuctionSetting.SyncRead(null);
+                    Item[] itemValues = IOPCGroupSuctionSetting.SyncRead(null);
                     ILsSuckBucketNo = IOPCGroupSuctionSettingSyncReadComplete(itemValues);
                 }
 
@@ -184,14 +184,14 @@ namespace OPC.AutoWeighingSystem.Business.SystemConfig
                         // This group carries the mode tags that the click handlers write to and
                         // the suction tags the screen shows. Its data change events arrive through
                         // DataChangeEventHandler.
-                        IOPCGroupManualP = IOPCServer.CreateGroup(IDeviceChannel, "HelixFillRun", new DeviceService.NetWork.ReceiveEvent.DataChangeEventHandler(DataChangeEventHandler));
-                        IOPCGroupManualP.AsyncWriteComplete += new DeviceService.NetWork.ReceiveEvent.AsyncWriteCompleteEventHandler(IOPCGroupManualP_AsyncWriteComplete);//异步写入数据之后反馈给界面相应信息
+                        IOPCGroupManualP = IOPCServer.CreateGroup(IDeviceChannel, "HelixFillRun", new global::DeviceService.NetWork.ReceiveEvent.DataChangeEventHandler(DataChangeEventHandler));
+                        IOPCGroupManualP.AsyncWriteComplete += new global::DeviceService.NetWork.ReceiveEvent.AsyncWriteCompleteEventHandler(IOPCGroupManualP_AsyncWriteComplete);//异步写入数据之后反馈给界面相应信息
                     }
                 }
                 else
                 {
-                    IOPCGroupManualP = IOPCServer.CreateGroup(IDeviceChannel, "HelixFillRun", new DeviceService.NetWork.ReceiveEvent.DataChangeEventHandler(DataChangeEventHandler));
-                    IOPCGroupManualP.AsyncWriteComplete += new DeviceService.NetWork.ReceiveEvent.AsyncWriteCompleteEventHandler(IOPCGroupManualP_AsyncWriteComplete);//异步写入数据之后反馈给界面相应信息
+                    IOPCGroupManualP = IOPCServer.CreateGroup(IDeviceChannel, "HelixFillRun", new global::DeviceService.NetWork.ReceiveEvent.DataChangeEventHandler(DataChangeEventHandler));
+                    IOPCGroupManualP.AsyncWriteComplete += new global::DeviceService.NetWork.ReceiveEvent.AsyncWriteCompleteEventHandler(IOPCGroupManualP_AsyncWriteComplete);//异步写入数据之后反馈给界面相应信息
                 }
 
                 if (IOPCServer.ExistGroup(IDeviceChannel.Name + "_HelixFillRunState"))
@@ -201,12 +201,12 @@ namespace OPC.AutoWeighingSystem.Business.SystemConfig
                         // Level and pause tags come in through a separate group with its own
                         // handler. Their handles, 221 to 273, do not overlap the ones in
                         // DataChangeEventHandler.
-                        IOPCGroupHelixFillRunState = IOPCServer.CreateGroup(IDeviceChannel, "HelixFillRunState", new DeviceService.NetWork.ReceiveEvent.DataChangeEventHandler(HelixFillRunStateDataChangeEventHandler));
+                        IOPCGroupHelixFillRunState = IOPCServer.CreateGroup(IDeviceChannel, "HelixFillRunState", new global::DeviceService.NetWork.ReceiveEvent.DataChangeEventHandler(HelixFillRunStateDataChangeEventHandler));
                     }
                 }
                 else
                 {
-                    IOPCGroupHelixFillRunState = IOPCServer.CreateGroup(IDeviceChannel, "HelixFillRunState", new DeviceService.NetWork.ReceiveEvent.DataChangeEventHandler(HelixFillRunStateDataChangeEventHandler));
+                    IOPCGroupHelixFillRunState = IOPCServer.CreateGroup(IDeviceChannel, "HelixFillRunState", new global::DeviceService.NetWork.ReceiveEvent.DataChangeEventHandler(HelixFillRunStateDataChangeEventHandler));
                 }
             }
             catch (Exception ex)
@@ -225,11 +225,11 @@ namespace OPC.AutoWeighingSystem.Business.SystemConfig
         /// <param name="subscriptionHandle"></param>
         /// <param name="requestHandle"></param>
         /// <param name="values"></param>
-        private void DataChangeEventHandler(object subscriptionHandle, object requestHandle, DeviceService.Device.Item[] values)
+        private void DataChangeEventHandler(object subscriptionHandle, object requestHandle, Item[] values)
         {
             try
             {
-                foreach (DeviceService.Device.Item Value in values)
+                foreach (Item Value in values)
                 {
                     switch (Value.ClientHandle)
                     {
@@ -414,11 +414,11 @@ namespace OPC.AutoWeighingSystem.Business.SystemConfig
         /// <param name="subscriptionHandle"></param>
         /// <param name="requestHandle"></param>
         /// <param name="values"></param>
-        private void HelixFillRunStateDataChangeEventHandler(object subscriptionHandle, object requestHandle, DeviceService.Device.Item[] values)
+        private void HelixFillRunStateDataChangeEventHandler(object subscriptionHandle, object requestHandle, Item[] values)
         {
             try
             {
-                foreach (DeviceService.Device.Item Value in values)
+                foreach (Item Value in values)
                 {
                     switch (Value.ClientHandle)
                     {
@@ -1000,7 +1000,7 @@ namespace OPC.AutoWeighingSystem.Business.SystemConfig
 
         #region 按键点击事件方法
 
-        void IOPCGroupManualP_AsyncWriteComplete(DeviceService.Device.Item[] ItemValues, object requestHandle)
+        void IOPCGroupManualP_AsyncWriteComplete(Item[] ItemValues, object requestHandle)
         {
         }
 
@@ -1008,7 +1008,7 @@ namespace OPC.AutoWeighingSystem.Business.SystemConfig
         /// 上料料斗信息配置开始
         /// </summary>
         /// <param name="ItemValues">同步读取的料斗配置标签</param>
-        private int[] IOPCGroupSuctionSettingSyncReadComplete(DeviceService.Device.Item[] ItemValues)
+        private int[] IOPCGroupSuctionSettingSyncReadComplete(Item[] ItemValues)
         {
             // Every path through this method replaces the null with a non-empty array, so the
             // caller never receives null from here.
@@ -1020,7 +1020,7 @@ namespace OPC.AutoWeighingSystem.Business.SystemConfig
                 // only the first four enabled tags get a slot. BucketNo and ClientHandle are the
                 // handle itself here, so handle 3 becomes bucket 3, which DataChangeEventHandler
                 // later updates through case 3.
-                foreach (DeviceService.Device.Item item in ItemValues.Where(c => c.ClientHandle >= 1 && c.ClientHandle <= 12).OrderBy(s => s.ClientHandle))
+                foreach (Item item in ItemValues.Where(c => c.ClientHandle >= 1 && c.ClientHandle <= 12).OrderBy(s => s.ClientHandle))
                 {
                     if (item.BooleanValue)
                     {
@@ -1058,7 +1058,7 @@ namespace OPC.AutoWeighingSystem.Business.SystemConfig
                     MMSuctionBucketCount--;
                 }
                 i = 1;
-                foreach (DeviceService.Device.Item item in ItemValues.Where(c => c.ClientHandle >= 13 && c.ClientHandle <= 24).OrderBy(s => s.ClientHandle))
+                foreach (Item item in ItemValues.Where(c => c.ClientHandle >= 13 && c.ClientHandle <= 24).OrderBy(s => s.ClientHandle))
                 {
                     if (item.BooleanValue)
                     {
@@ -1097,7 +1097,7 @@ namespace OPC.AutoWeighingSystem.Business.SystemConfig
                     MMSuctionBucketCount--;
                 }
                 i = 1;
-                foreach (DeviceService.Device.Item item in ItemValues.Where(c => c.ClientHandle >= 25 && c.ClientHandle <= 36).OrderBy(s => s.ClientHandle))
+                foreach (Item item in ItemValues.Where(c => c.ClientHandle >= 25 && c.ClientHandle <= 36).OrderBy(s => s.ClientHandle))
                 {
                     if (item.BooleanValue)
                     {
@@ -1135,7 +1135,7 @@ namespace OPC.AutoWeighingSystem.Business.SystemConfig
                     MMSuctionBucketCount--;
                 }
                 i = 1;
-                foreach (DeviceService.Device.Item item in ItemValues.Where(c => c.ClientHandle >= 37 && c.ClientHandle <= 48).OrderBy(s => s.ClientHandle))
+                foreach (Item item in ItemValues.Where(c => c.ClientHandle >= 37 && c.ClientHandle <= 48).OrderBy(s => s.ClientHandle))
                 {
                     if (item.BooleanValue)
                     {
@@ -1178,7 +1178,7 @@ namespace OPC.AutoWeighingSystem.Business.SystemConfig
 
 
                 i = 1;
-                foreach (DeviceService.Device.Item item in ItemValues.Where(c => c.ClientHandle >= 49 && c.ClientHandle <= 60).OrderBy(s => s.ClientHandle))
+                foreach (Item item in ItemValues.Where(c => c.ClientHandle >= 49 && c.ClientHandle <= 60).OrderBy(s => s.ClientHandle))
                 {
                     if (item.BooleanValue)
                     {
@@ -1218,7 +1218,7 @@ namespace OPC.AutoWeighingSystem.Business.SystemConfig
                 }
 
                 i = 1;
-                foreach (DeviceService.Device.Item item in ItemValues.Where(c => c.ClientHandle >= 61 && c.ClientHandle <= 72).OrderBy(s => s.ClientHandle))
+                foreach (Item item in ItemValues.Where(c => c.ClientHandle >= 61 && c.ClientHandle <= 72).OrderBy(s => s.ClientHandle))
                 {
                     if (item.BooleanValue)
                     {
@@ -1333,7 +1333,7 @@ namespace OPC.AutoWeighingSystem.Business.SystemConfig
                 // Only handles that exist in the HelixFillRun group are written, and unknown keys
                 // are dropped without a message. Byte and DecimalDigit are copied from the group's
                 // tag so the value is encoded with that tag's size.
-                foreach (DeviceService.Device.Item ItemValue in IOPCGroupManualP.DeviceGroup.ListItems)
+                foreach (Item ItemValue in IOPCGroupManualP.DeviceGroup.ListItems)
                 {
                     foreach (int ClientHanle in dicValue.Keys)
                     {
@@ -1374,7 +1374,7 @@ namespace OPC.AutoWeighingSystem.Business.SystemConfig
                 Item item;
                 // The single-value write finds the first tag with this handle and sends only that
                 // tag.
-                foreach (DeviceService.Device.Item ItemValue in IOPCGroupManualP.DeviceGroup.ListItems)
+                foreach (Item ItemValue in IOPCGroupManualP.DeviceGroup.ListItems)
                 {
                     if (ClientHanle == ItemValue.ClientHandle)
                     {

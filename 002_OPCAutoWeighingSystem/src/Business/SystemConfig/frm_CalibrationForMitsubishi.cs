@@ -12,6 +12,7 @@ using DeviceService;
 using Common;
 using OPC.AutoWeighingSystem.Business.PropertyUI;
 using OPC.AutoWeighingSystem.Business.Common.SystemManage.SystemClass;
+using ScaleRealTimeNotify = AutoWeighingSystem.Business.PropertyUI.ScaleRealTimeNotify;
 
 namespace OPC.AutoWeighingSystem.Business.SystemConfig
 {

@@ -9,6 +9,7 @@ using Common;
 using OPC.AutoWeighingSystem.Business.Common.SystemManage.SystemClass;
 using DeviceService.NetWork;
 using AutoScale.BLL;
+using AWS = AutoScale.BLL.AWS;
 
 namespace OPC.AutoWeighingSystem.Business.SystemConfig
 {

@@ -8,11 +8,10 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
-using OPC.AutoWeighingSystem.Business.Common.Monitor;
 using System.Data;
-using OPC.AutoWeighingSystem.Business.PRIRIROStandard;
 using OPC.AutoWeighingSystem.Business.Common.SystemManage;
 using Common;
+using ScaleRealTimeNotify = AutoWeighingSystem.Business.PropertyUI.ScaleRealTimeNotify;
 
 namespace OPC.AutoWeighingSystem.Business.SystemConfig
 {
@@ -43,7 +42,7 @@ namespace OPC.AutoWeighingSystem.Business.SystemConfig
 
         AutoScale.BLL.AWS.B_MainForm bm = new AutoScale.BLL.AWS.B_MainForm();
 
-        PropertyUI.ScaleRealTimeNotify RealTimeValue;
+        ScaleRealTimeNotify RealTimeValue;
         #endregion
 
         #region 构造函数
@@ -53,7 +52,7 @@ namespace OPC.AutoWeighingSystem.Business.SystemConfig
             InitializeComponent();
         }
 
-        public ucManualInterfaceL1(OPCDeviceService.Server OPCServer, OPCDeviceService.Device.Server DeviceSeviceServer, OPC.AutoWeighingSystem.Business.Common.SystemManage.SystemClass.SystemSetting systemSetting, PropertyUI.ScaleRealTimeNotify RealTimeValue, string scaleNo)
+        public ucManualInterfaceL1(OPCDeviceService.Server OPCServer, OPCDeviceService.Device.Server DeviceSeviceServer, OPC.AutoWeighingSystem.Business.Common.SystemManage.SystemClass.SystemSetting systemSetting, ScaleRealTimeNotify RealTimeValue, string scaleNo)
         {
             InitializeComponent();
             this.OPCServer = OPCServer;

@@ -9,6 +9,8 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using ScaleRealTimeNotify = AutoWeighingSystem.Business.PropertyUI.ScaleRealTimeNotify;
+using FlagStateNotify = AutoWeighingSystem.UserControls3.FlagStateNotify;
 
 namespace OPC.AutoWeighingSystem.Business.SystemConfig
 {

@@ -1,9 +1,6 @@
 using Common;
-using OPC.AutoWeighingSystem.Business.Common.ControlAndVerify;
-using OPC.AutoWeighingSystem.Business.Common.DatabaseConnector;
 using OPC.AutoWeighingSystem.Business.Common.SystemManage.SystemClass;
 using OPC.AutoWeighingSystem.Business.PropertyUI;
-using OPC.AutoWeighingSystem.Business.View.SystemConfig;
 using OPCDeviceService;
 using System;
 using System.Collections.Generic;
@@ -14,6 +11,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
+using ScaleRealTimeNotify = AutoWeighingSystem.Business.PropertyUI.ScaleRealTimeNotify;
 
 namespace OPC.AutoWeighingSystem.Business.SystemConfig
 {
@@ -85,7 +83,7 @@ namespace OPC.AutoWeighingSystem.Business.SystemConfig
         /// </summary>
         private Boolean[] IntakeValveStatus = new Boolean[8];
 
-        private PropertyUI.ScaleRealTimeNotify RealTimeValue;
+        private ScaleRealTimeNotify RealTimeValue;
         private AutoScale.BLL.AWS.B_MainForm bm = new AutoScale.BLL.AWS.B_MainForm();
         /// <summary>
         /// 默认构造函数

@@ -14,6 +14,7 @@ using DeviceService.Device;
 using DeviceService.NetWork.ReceiveEvent;
 using OPC.AutoWeighingSystem.Business.PropertyUI;
 using System.Windows.Threading;
+using ScaleRealTimeNotify = AutoWeighingSystem.Business.PropertyUI.ScaleRealTimeNotify;
 
 namespace OPC.AutoWeighingSystem.Business.SystemConfig
 {

@@ -12,6 +12,7 @@ using System.ComponentModel;
 using AutoScale.BLL.AWS;
 using OPC.AutoWeighingSystem.Business.PropertyUI;
 using OPC.AutoWeighingSystem.Business.Common.SystemManage.SystemClass;
+using ScaleRealTimeNotify = AutoWeighingSystem.Business.PropertyUI.ScaleRealTimeNotify;
 
 namespace OPC.AutoWeighingSystem.Business.SystemConfig
 {

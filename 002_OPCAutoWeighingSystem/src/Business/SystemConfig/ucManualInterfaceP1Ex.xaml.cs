@@ -14,6 +14,7 @@ using DeviceService.Device;
 using System.Data;
 using DeviceService.NetWork.ReceiveEvent;
 using OPC.AutoWeighingSystem.Business.PropertyUI;
+using ScaleRealTimeNotify = AutoWeighingSystem.Business.PropertyUI.ScaleRealTimeNotify;
 
 
 namespace OPC.AutoWeighingSystem.Business.SystemConfig

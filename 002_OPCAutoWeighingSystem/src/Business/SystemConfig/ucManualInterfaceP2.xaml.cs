@@ -10,6 +10,7 @@ using OPC.AutoWeighingSystem.Business.Common.SystemManage.SystemClass;
 using OPC.AutoWeighingSystem.Business.PropertyUI;
 using OPCDeviceService;
 using OPCDeviceService.Device;
+using ScaleRealTimeNotify = AutoWeighingSystem.Business.PropertyUI.ScaleRealTimeNotify;
 
 namespace OPC.AutoWeighingSystem.Business.SystemConfig
 {

@@ -11,6 +11,7 @@ using DeviceService;
 using DeviceService.Device;
 using DeviceService.NetWork.ReceiveEvent;
 using Common;
+using ScaleRealTimeNotify = AutoWeighingSystem.Business.PropertyUI.ScaleRealTimeNotify;
 namespace OPC.AutoWeighingSystem.Business.SystemConfig
 {
     /// <summary>
@@ -34,7 +35,7 @@ namespace OPC.AutoWeighingSystem.Business.SystemConfig
 
         AutoScale.BLL.AWS.B_MainForm bm = new AutoScale.BLL.AWS.B_MainForm();
         //手动模式页面用的解耦事件
-        PropertyUI.ScaleRealTimeNotify RealTimeValue;
+        ScaleRealTimeNotify RealTimeValue;
 
         #region Construct
         public ucManualInterfaceP2Ex()
@@ -42,7 +43,7 @@ namespace OPC.AutoWeighingSystem.Business.SystemConfig
             this.InitializeComponent();
         }
 
-        public ucManualInterfaceP2Ex(IOPCServer IOPCServer, Channel<Group<Item>> IDeviceChannel, Common.SystemManage.SystemClass.SystemSetting systemSetting, PropertyUI.ScaleRealTimeNotify RealTimeValue,string scaleNo)
+        public ucManualInterfaceP2Ex(IOPCServer IOPCServer, Channel<Group<Item>> IDeviceChannel, Common.SystemManage.SystemClass.SystemSetting systemSetting, ScaleRealTimeNotify RealTimeValue,string scaleNo)
         {
             this.InitializeComponent();
             this.IOPCServer = IOPCServer;

@@ -7,22 +7,19 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using System.ComponentModel;
-using OPC.Common;
 using System.Text.RegularExpressions;
-using OPCAutomation;
 using OPCDeviceService;
 using OPCDeviceService.Device;
 using AutoScale.Model.AWS;
 using AutoScale.Model;
 using AutoScale.BLL;
-using NS_SAFELAB_WT_NET;
 using Common;
 using OPC.AutoWeighingSystem.Business.Common.SystemManage;
 using OPC.AutoWeighingSystem.Business.Common.SystemManage.SystemClass;
 using OPC.AutoWeighingSystem.Business.PropertyUI;
-using OPC.AutoWeighingSystem.Business.Common.OPCHelper;
 using DeviceOpcNetEx;
 using System.Data;
+using ScaleRealTimeNotify = AutoWeighingSystem.Business.PropertyUI.ScaleRealTimeNotify;
 
 namespace OPC.AutoWeighingSystem.Business.SystemConfig
 {

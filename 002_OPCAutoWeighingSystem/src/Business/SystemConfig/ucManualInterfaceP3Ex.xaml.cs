@@ -11,16 +11,14 @@ using OPC.AutoWeighingSystem.Business.Common;
 using AutoScale.Model;
 using System.Data;
 using AutoScale.BLL;
-using AutoScale.BLL.Common;
 using AutoScale.Model.AWS;
 using AutoScale.BLL.AWS;
-using AutoScale.Model.Common;
-using OPC.AutoWeighingSystem.Business.Bucket;
 using DeviceService;
 using DeviceService.Device;
 using DeviceService.NetWork.ReceiveEvent;
 using OPC.AutoWeighingSystem.Business.PropertyUI;
 using Common;
+using ScaleRealTimeNotify = AutoWeighingSystem.Business.PropertyUI.ScaleRealTimeNotify;
 
 namespace OPC.AutoWeighingSystem.Business.SystemConfig
 {

@@ -3,12 +3,10 @@ using AutoScale.Model.AWS;
 using System.Windows;
 using System.Windows.Controls;
 using OPCDeviceService;
-using OPCAutomation;
 using OPC.AutoWeighingSystem.Business.PropertyUI;
-using OPC.AutoWeighingSystem.Business.Common.OPCHelper;
 using Common;
-using NS_SAFELAB_WT_NET;
 using DeviceOpcNetEx;
+using ScaleRealTimeNotify = AutoWeighingSystem.Business.PropertyUI.ScaleRealTimeNotify;
 
 
 namespace OPC.AutoWeighingSystem.Business.SystemConfig

@@ -12,10 +12,13 @@ using OPC.AutoWeighingSystem.Business.PropertyUI;
 using DeviceService.Device;
 using AutoScale.BLL.AWS;
 using OPC.AutoWeighingSystem.Business.Common;
-using C_DBAccess;
 using DeviceService.NetWork.ReceiveEvent;
 using Common;
 using System.Windows.Threading;
+using ScaleRealTimeNotify = AutoWeighingSystem.Business.PropertyUI.ScaleRealTimeNotify;
+using FlagStateNotify = AutoWeighingSystem.UserControls3.FlagStateNotify;
+using BucketRealValueNotify = AutoWeighingSystem.UserControls3.BucketRealValueNotify;
+using BucketRealTimeValueNotify = AutoWeighingSystem.UserControls3.BucketRealTimeValueNotify;
 
 namespace OPC.AutoWeighingSystem.Business.SystemConfig
 {
@@ -31,7 +34,7 @@ namespace OPC.AutoWeighingSystem.Business.SystemConfig
         private IOPCGroup IOPCGroupManualP;
         private IOPCGroup IOPCGroupSettings;
 
-        private OPC.AutoWeighingSystem.Business.PropertyUI.ScaleRealTimeNotify RealTimeValue;
+        private ScaleRealTimeNotify RealTimeValue;
         private BucketRealValueNotify BucketRealValue;
         private FlagStateNotify DischargeFlagState;//放料状态
         private FlagStateNotify MiddleScaleDischargeFlagState;//中间仓放料状态
@@ -77,7 +80,7 @@ namespace OPC.AutoWeighingSystem.Business.SystemConfig
         /// callbacks may fire as soon as the groups are created.
         /// </summary>
         public ucManualInterfaceP4Ex(IOPCServer IOPCServer, Channel<Group<Item>> IDeviceChannel,
-            SystemSetting systemSetting, OPC.AutoWeighingSystem.Business.PropertyUI.ScaleRealTimeNotify RealTimeValue, string scaleNo)
+            SystemSetting systemSetting, ScaleRealTimeNotify RealTimeValue, string scaleNo)
         {
             InitializeComponent();
             #region 实时数据

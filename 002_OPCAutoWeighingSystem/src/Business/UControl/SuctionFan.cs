@@ -6,9 +6,6 @@ using System.Windows.Media.Imaging;
 using System.Timers;
 using Common;
 using OPC.AutoWeighingSystem.Business.Common.SystemManage.SystemClass;
-using EquipOpcDevice;
-using OPC.AutoWeighingSystem.Business.BLL;
-using OPC.AutoWeighingSystem.Model;
 
 namespace OPC.AutoWeighingSystem.Business.UControl
 {
