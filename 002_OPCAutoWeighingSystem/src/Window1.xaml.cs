@@ -20,20 +20,20 @@ namespace OPC.AutoWeighingSystem
 
 
         /// <summary>
-        /// Opens the suction-fan settings window with its parameterless constructor.
+        /// Opens the suction-fan settings window for this machine (MachineID as App read it).
         /// </summary>
         private void S_click(object sender, RoutedEventArgs e)
         {
-            WindowS sdg = new WindowS();
+            WindowS sdg = new WindowS(new SystemSetting { MachineID = int.Parse(Mtd.MachineID) });
             sdg.Show();
         }
 
         /// <summary>
-        /// Opens the screw-feeder window with its parameterless constructor.
+        /// Opens the screw-feeder window for this machine (MachineID as App read it).
         /// </summary>
         private void R_Click(object sender, RoutedEventArgs e)
         {
-            WindowR sdg = new WindowR();
+            WindowR sdg = new WindowR(new SystemSetting { MachineID = int.Parse(Mtd.MachineID) });
             sdg.Show();
            
         }

@@ -157,9 +157,10 @@ namespace DeviceOpcNetEx
             lock (table.Subscribers) table.Subscribers.Remove(onChange);
         }
 
+        /// <summary>An item written without its ItemID is the group's item of the same client handle.</summary>
         public void AsyncWrite(Item[] items, int transactionID)
         {
-            table.Write(items.Select(i => new KeyValuePair<string, object>(i.ItemID, i.Value)));
+            table.Write(items.Select(i => new KeyValuePair<string, object>(i.ItemID ?? DeviceGroup.ListItems.Where(g => g.ClientHandle == i.ClientHandle).Select(g => g.ItemID).FirstOrDefault(), i.Value)));
             Task.Run(() => AsyncWriteComplete?.Invoke(items, transactionID));
         }
 
