@@ -158,6 +158,11 @@ namespace AutoWeighingSystem.Business.PropertyUI
         /// </summary>
         public List<WorkOrderProcessNotify> listWorkOrderProcessDetails = new List<WorkOrderProcessNotify>();
 
+        /// <summary>
+        /// 工艺参数采集集合
+        /// </summary>
+        public List<AutoScale.Model.AWS.ProcessDataCollectionModel> listProcessDataCollectionModel = new List<AutoScale.Model.AWS.ProcessDataCollectionModel>();
+
         ////工序1
         public WorkOrderProcessNotify workOrderProcessNotify1 = new WorkOrderProcessNotify();
         ////工序2
