@@ -55,12 +55,12 @@ namespace OPC.AutoWeighingSystem.Business.Common.SystemManage.SystemClass
         public bool Pause_2 { get { return _Pause_2; } set { _Pause_2 = value; OnPropertyChanged("Pause_2"); } }
         private bool _Pause_3;
         public bool Pause_3 { get { return _Pause_3; } set { _Pause_3 = value; OnPropertyChanged("Pause_3"); } }
-        private decimal _SuctionState_1;
-        public decimal SuctionState_1 { get { return _SuctionState_1; } set { _SuctionState_1 = value; OnPropertyChanged("SuctionState_1"); } }
-        private decimal _SuctionState_2;
-        public decimal SuctionState_2 { get { return _SuctionState_2; } set { _SuctionState_2 = value; OnPropertyChanged("SuctionState_2"); } }
-        private decimal _SuctionState_3;
-        public decimal SuctionState_3 { get { return _SuctionState_3; } set { _SuctionState_3 = value; OnPropertyChanged("SuctionState_3"); } }
+        private int _SuctionState_1;
+        public int SuctionState_1 { get { return _SuctionState_1; } set { _SuctionState_1 = value; OnPropertyChanged("SuctionState_1"); } }
+        private int _SuctionState_2;
+        public int SuctionState_2 { get { return _SuctionState_2; } set { _SuctionState_2 = value; OnPropertyChanged("SuctionState_2"); } }
+        private int _SuctionState_3;
+        public int SuctionState_3 { get { return _SuctionState_3; } set { _SuctionState_3 = value; OnPropertyChanged("SuctionState_3"); } }
         public BucketSettingNotify BucketSettingNotify_01 { get; private set; }
         public BucketSettingNotify BucketSettingNotify_02 { get; private set; }
         public BucketSettingNotify BucketSettingNotify_03 { get; private set; }
