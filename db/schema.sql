@@ -300,3 +300,68 @@ CREATE TABLE t_SYS_WordBank (
   WordCodeType INT DEFAULT 0,
   SpareField VARCHAR(50)
 );
+
+-- ===== seed rows the screens need to start (the same rows as XML\MachineParameter.xml, ProcessConfig.xml, WordBank.xml) =====
+
+INSERT INTO t_BAS_MachineParameter (id, ScaleNo, Speed1, Speed2, DropDiff, Tolerance, Inch) VALUES
+  (1, 1, 2.000, 1.000, 0.300, 0.500, 0.100),
+  (2, 2, 1.000, 0.500, 0.100, 0.200, 0.050),
+  (3, 3, 1.000, 0.500, 0.100, 0.200, 0.050);
+
+INSERT INTO t_MFG_ProcessConfig (id, ConfigName, ConfigGroup, ConfigCode, SN) VALUES
+  (1, '投胶料', 'A', 'IN0', 1),
+  (2, '投小料', 'A', 'IN1', 2),
+  (3, '投液料', 'A', 'IN1', 3),
+  (4, '压上顶栓', 'A', '', 4),
+  (5, '上顶栓加压', 'A', '', 5),
+  (6, '上顶栓浮动', 'A', '', 6),
+  (7, '提上顶栓', 'A', '', 7),
+  (8, '开加料门', 'A', '', 8),
+  (9, '关加料门', 'A', '', 9),
+  (10, '排胶', 'A', '', 10),
+  (11, '翻转', 'A', '', 11),
+  (12, '清扫', 'A', '', 12),
+  (13, '时间', 'B', '', 1),
+  (14, '温度', 'B', '', 2),
+  (15, '时间或温度', 'B', '', 3),
+  (16, '时间和温度', 'B', '', 4),
+  (17, '主秤', 'C', '', 1),
+  (18, '副秤', 'C', '', 2),
+  (19, '液体秤', 'C', '', 3),
+  (20, '胶料秤', 'C', '', 4),
+  (21, '无', 'R', '', 0),
+  (24, '配方背景启动', 'A', '', 12);
+
+INSERT INTO t_SYS_WordBank (GroupName, Code, ControlName, LanguageCode, LanguageText, WordCodeType) VALUES
+  ('ProcessConfigTable', 'PC01', 1, 'zh-CN', '投胶料', 0),
+  ('ProcessConfigTable', 'PC02', 2, 'zh-CN', '投小料', 0),
+  ('ProcessConfigTable', 'PC03', 3, 'zh-CN', '投液料', 0),
+  ('ProcessConfigTable', 'PC04', 4, 'zh-CN', '压上顶栓', 0),
+  ('ProcessConfigTable', 'PC05', 5, 'zh-CN', '上顶栓加压', 0),
+  ('ProcessConfigTable', 'PC06', 6, 'zh-CN', '上顶栓浮动', 0),
+  ('ProcessConfigTable', 'PC07', 7, 'zh-CN', '提上顶栓', 0),
+  ('ProcessConfigTable', 'PC08', 8, 'zh-CN', '开加料门', 0),
+  ('ProcessConfigTable', 'PC09', 9, 'zh-CN', '关加料门', 0),
+  ('ProcessConfigTable', 'PC10', 10, 'zh-CN', '排胶', 0),
+  ('ProcessConfigTable', 'PC11', 11, 'zh-CN', '翻转', 0),
+  ('ProcessConfigTable', 'PC12', 12, 'zh-CN', '清扫', 0),
+  ('ProcessConfigTable', 'PC13', 13, 'zh-CN', '时间', 0),
+  ('ProcessConfigTable', 'PC14', 14, 'zh-CN', '温度', 0),
+  ('ProcessConfigTable', 'PC15', 15, 'zh-CN', '时间或温度', 0),
+  ('ProcessConfigTable', 'PC16', 16, 'zh-CN', '时间和温度', 0),
+  ('ProcessConfigTable', 'PC17', 17, 'zh-CN', '主秤', 0),
+  ('ProcessConfigTable', 'PC18', 18, 'zh-CN', '副秤', 0),
+  ('ProcessConfigTable', 'PC19', 19, 'zh-CN', '液体秤', 0),
+  ('ProcessConfigTable', 'PC20', 20, 'zh-CN', '胶料秤', 0),
+  ('ProcessConfigTable', 'PC21', 21, 'zh-CN', '无', 0),
+  ('ProcessConfigTable', 'PC24', 24, 'zh-CN', '配方背景启动', 0),
+  ('DateRange', 'DR01', 1, 'zh-CN', '今天', 3),
+  ('DateRange', 'DR03', 3, 'zh-CN', '最近三天', 3),
+  ('DateRange', 'DR07', 7, 'zh-CN', '最近一周', 3),
+  ('DateRange', 'DR30', 30, 'zh-CN', '最近一个月', 3),
+  ('BlowdownStep', 'BS01', 1, 'zh-CN', '第1段', 1),
+  ('BlowdownStep', 'BS02', 2, 'zh-CN', '第2段', 1),
+  ('BlowdownStep', 'BS03', 3, 'zh-CN', '第3段', 1),
+  ('BlowdownStep', 'BS04', 4, 'zh-CN', '第4段', 1),
+  ('BlowdownStep', 'BS05', 5, 'zh-CN', '第5段', 1),
+  ('BlowdownStep', 'BS06', 6, 'zh-CN', '第6段', 1);

@@ -12,7 +12,7 @@ namespace AutoWeighingSystem.Tests
     public class WorkOrderTests
     {
         internal static readonly string[] OrderTables = { "t_MFG_WorkOrder", "t_MFG_Formula", "t_MFG_FormulaEntry", "t_MFG_FormulaProcess",
-            "t_MFG_ProcessConfig", "t_BAS_Material", "t_BAS_Tanks", "t_MFG_PackingList" };
+            "t_BAS_Material", "t_BAS_Tanks", "t_MFG_PackingList" };
 
         internal static void AddOrder(string wo, int state, int sortId, int batchNum = 5, int finish = 0, string line = "1")
         {
@@ -196,8 +196,7 @@ namespace AutoWeighingSystem.Tests
             {
                 AddRecipe();
                 AddOrder("WO1", 2, 1);
-                TestDb.Insert("t_MFG_ProcessConfig", new { id = 2, ConfigName = "投小料", ConfigGroup = "A", ConfigCode = "IN1", SN = 2 });
-                TestDb.Insert("t_MFG_ProcessConfig", new { id = 15, ConfigName = "时间或温度", ConfigGroup = "B", SN = 3 });
+                // seeded process config: action 2 投小料 (code 2), closing condition 15 时间或温度 (code 3)
                 TestDb.Insert("t_MFG_FormulaProcess", new { MFormulaGUID = "G1", SN = 2, StepNo = 1, ConfigCode = "IN1", ActionID = 2, ClosingConditionID = 15, MixingTime = 30m, MixingTemp = 90m });
 
                 DataRow step = new B_Process().GetWorkOrderMixerProcess(new[] { "WO1" }).Tables[0].Rows.Cast<DataRow>().Single();

@@ -25,7 +25,9 @@ namespace AutoWeighingSystem.Tests
         [Fact]
         public void ShippedXmlFilesLoadIntoTheirTablesAndTheWordBankServesThem()
         {
-            using (TestDb.Tables(Tables))
+            // emptied first; afterwards the other three keep what was loaded, the same rows as the schema's seed
+            TestDb.Clear(Tables);
+            using (TestDb.Tables("t_SYS_IOConfig"))
             {
                 // XmlLoading reads XML\*.xml relative to the current directory, as next to the exe
                 Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
