@@ -12,11 +12,6 @@ namespace AutoWeighingSystem.Tests
 {
     public class StateTests
     {
-        static StateTests()
-        {
-            WpfOnMono.Install();
-        }
-
         /// <summary>
         /// Each row loads SystemSetting from its own App.config (the test one with the four keys
         /// replaced; null leaves the key out) in a fresh AppDomain, so its static constructor runs
