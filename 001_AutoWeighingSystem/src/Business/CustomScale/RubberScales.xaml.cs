@@ -21,6 +21,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using SystemClass = AutoWeighingSystem.Business.Common.SystemClass;
+using Group = DeviceService.Device.Group;
+using Device = DeviceService.Device.Device;
 
 namespace AutoWeighingSystem.Business.CustomScale
 {

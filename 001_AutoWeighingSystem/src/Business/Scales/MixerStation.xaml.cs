@@ -18,6 +18,7 @@ using DeviceService.Device;
 using DeviceService.Handshake;
 using AutoWeighingSystem.Business.PropertyUI;
 using AutoWeighingSystem.Business.CustomData;
+using SystemClass = AutoWeighingSystem.Business.Common.SystemClass;
 
 namespace AutoWeighingSystem.Business.Scales
 {
