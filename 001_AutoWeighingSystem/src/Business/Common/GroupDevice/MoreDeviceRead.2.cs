@@ -20,14 +20,10 @@ namespace AutoWeighingSystem.Business.Common.GroupDevice
                         return;
                     moreDeviceValue[index].AddressValue = pointValue;
                     moreDeviceValue[index].IsComplete = true;
-                    if (moreDeviceValue.Where(ic => ic.IsComplete == false).Count() == 0) //判斷当前任务是否完成
-                    {
-                        if (DeviceActionComplete != null)
-                        {
-                            isComplete = true;
-                            DeviceActionComplete(moreDeviceValue);
-                        }
-                    }
+                    //全部项读取完成且有订阅时通知
+                    isComplete = moreDeviceValue.All(ic => ic.IsComplete) && DeviceActionComplete != null;
+                    if (isComplete)
+                        DeviceActionComplete(moreDeviceValue);
                 }
             }
             catch (Exception ex)
