@@ -6,6 +6,7 @@ using AutoWeighingSystem.Business.Common.GroupDevice;
 using DeviceService;
 using Xunit;
 using PlcStation = DeviceService.Device.DeviceService;
+using Settings002 = OPC.AutoWeighingSystem.Business.Common.SystemManage.SystemClass.LoadDeviceXml;
 
 namespace AutoWeighingSystem.Tests
 {
@@ -86,6 +87,23 @@ namespace AutoWeighingSystem.Tests
             Assert.Equal(new[] { "0" }, completions);
             Assert.Equal("0", Read(station, "M0011"));
             Assert.Equal("0", Read(station, "M0010"));
+        }
+    }
+
+    [Collection("Database")]
+    public class DeviceSettingsTests
+    {
+        [Fact]
+        public void OpcSettingsLoadIntoServerChannelGroupsAndItems()
+        {
+            var server = Settings002.listDeviceServicesEx.Single(s => s.Name == "Scale01");
+            var channel = server.ListItems.Single(c => c.LineNo == "1");
+            var check = channel.ListItems.Single(g => g.Name == "CheckScale");
+
+            Assert.Equal("127.0.0.1", server.RemoteIP);
+            Assert.Equal(28, check.ListItems.Count);
+            Assert.Equal(0, check.ListItems.Single(i => i.ClientHandle == 13).Byte);
+            Assert.True(check.Read && check.Write && check.IsSubscribed);
         }
     }
 }
