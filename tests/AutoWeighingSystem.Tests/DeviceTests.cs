@@ -6,6 +6,7 @@ using AutoWeighingSystem.Business.Common.GroupDevice;
 using DeviceService;
 using Xunit;
 using PlcStation = DeviceService.Device.DeviceService;
+using Settings001 = AutoWeighingSystem.Business.Common.SystemClass.LoadDeviceXml;
 using Settings002 = OPC.AutoWeighingSystem.Business.Common.SystemManage.SystemClass.LoadDeviceXml;
 
 namespace AutoWeighingSystem.Tests
@@ -93,6 +94,20 @@ namespace AutoWeighingSystem.Tests
     [Collection("Database")]
     public class DeviceSettingsTests
     {
+        [Fact]
+        public void PlcSettingsLoadIntoStationsGroupsAndPoints()
+        {
+            var scale = Settings001.listDeviceServices_1.Single(s => s.Name == "Scale01");
+            var packing = Settings001.listDeviceServices.Single(s => s.Name == "DSPackingScale");
+
+            Assert.Equal(new[] { "Scale01", "MixerScale01", "DSPackingScale" }, Settings001.listDeviceServices_1.Select(s => s.Name));
+            Assert.Equal(500, scale.Port);
+            Assert.Equal(new[] { "Start", "Request", "Receive", "Complete" },
+                scale.listGroups.Single(g => g.Name == "HostMeteringStart").listDevices.Select(d => d.Title));
+            Assert.Equal("500", packing.Port);
+            Assert.Equal(10, packing.listGroups.Single(g => g.Name == "PackingScale").listDevices.Single(d => d.Title == "PackingWorkOrder").Length);
+        }
+
         [Fact]
         public void OpcSettingsLoadIntoServerChannelGroupsAndItems()
         {
