@@ -10,11 +10,9 @@ namespace DeviceService
     public class NetRs232
     {
         public event NetWork.ReceiveEvent.StringDataReceivedHandler DataReceived;
-        public string PortName { get; private set; }
 
         public NetRs232(string portName, int baudRate, Parity parity, int dataBits, StopBits stopBits)
         {
-            PortName = portName;
         }
 
         public void Open()
