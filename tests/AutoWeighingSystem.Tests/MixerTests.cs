@@ -14,6 +14,7 @@ namespace AutoWeighingSystem.Tests
     /// use it: one point of a shipped device group is read through MoreDeviceRead, and each address of
     /// the reply is mapped back through another group of the same station.
     /// </summary>
+    [Collection("Database")]
     public class MixerTests
     {
         private static Group GroupOf(string station, string group)
