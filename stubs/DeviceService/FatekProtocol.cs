@@ -39,6 +39,12 @@ namespace DeviceService
             return m.Groups[1].Value + (long.Parse(m.Groups[2].Value) + offset).ToString().PadLeft(m.Groups[2].Value.Length, '0');
         }
 
+        /// <summary>Answers after a network round trip, on a worker thread, as the PLC's reply would come.</summary>
+        internal static void Reply(System.Action answer)
+        {
+            Task.Delay(20).ContinueWith(t => answer());
+        }
+
         internal static string Read(ConcurrentDictionary<string, string> registers, string address)
         {
             string value;
@@ -65,7 +71,7 @@ namespace DeviceService
             var reply = new Dictionary<string, string>();
             for (int i = 0; i < values.Length; i++)
                 reply[PlcStation.Address(startAddress, i)] = registers[PlcStation.Address(startAddress, i)] = values[i];
-            Task.Run(() => WriteSeriesDataComplete?.Invoke(this, reply));
+            PlcStation.Reply(() => WriteSeriesDataComplete?.Invoke(this, reply));
         }
 
         public void ReadSeriesData(string ip, int port, string stationNo, CommandCode cmd, string startAddress, int length)
@@ -74,7 +80,7 @@ namespace DeviceService
             var reply = new Dictionary<string, string>();
             for (int i = 0; i < length; i++)
                 reply[PlcStation.Address(startAddress, i)] = PlcStation.Read(registers, PlcStation.Address(startAddress, i));
-            Task.Run(() => ReadSeriesDataComplete?.Invoke(this, reply));
+            PlcStation.Reply(() => ReadSeriesDataComplete?.Invoke(this, reply));
         }
 
         /// <summary>Writes address/value pairs: pairs[i, 0] is the address, pairs[i, 1] the value.</summary>
@@ -84,7 +90,7 @@ namespace DeviceService
             var reply = new Dictionary<string, string>();
             for (int i = 0; i < pairs.GetLength(0); i++)
                 reply[pairs[i, 0]] = registers[pairs[i, 0]] = pairs[i, 1];
-            Task.Run(() => WriteMixedDataComplete?.Invoke(this, reply));
+            PlcStation.Reply(() => WriteMixedDataComplete?.Invoke(this, reply));
         }
 
         public void ReadMixedData(string ip, int port, string stationNo, CommandCode cmd, string[] addresses)
@@ -93,7 +99,7 @@ namespace DeviceService
             var reply = new Dictionary<string, string>();
             foreach (string address in addresses)
                 reply[address] = PlcStation.Read(registers, address);
-            Task.Run(() => ReadMixedDataComplete?.Invoke(this, reply));
+            PlcStation.Reply(() => ReadMixedDataComplete?.Invoke(this, reply));
         }
 
         /// <summary>Echoes the text back while the station is configured (IP and station number given); otherwise no reply comes.</summary>
@@ -101,7 +107,7 @@ namespace DeviceService
         {
             if (string.IsNullOrEmpty(ip) || string.IsNullOrEmpty(stationNo)) return;
             var reply = new Dictionary<string, string> { { "LoopBack", text } };
-            Task.Run(() => LoopBackComplete?.Invoke(this, reply));
+            PlcStation.Reply(() => LoopBackComplete?.Invoke(this, reply));
         }
     }
 
