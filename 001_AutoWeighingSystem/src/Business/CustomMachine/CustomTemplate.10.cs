@@ -2,10 +2,7 @@ using AutoScale.Model;
 using AutoScale.Model.AWS;
 using AutoWeighingSystem.Business.CustomModel;
 using AutoWeighingSystem.Business.Common.SystemClass;
-using AutoWeighingSystem.Device;
 using Common;
-using DogException;
-using DynamicExecute;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -177,9 +174,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
             {
                 // RefreshSchedule may have no subscribers, so it is checked for null before it is
                 // raised.
-                if (RefreshSchedule != null)
+                if (ahv != null)
                 {
-                    RefreshSchedule();
+                    ahv();
                 }
                 work.Dispose();
             };

@@ -5,6 +5,8 @@ using System.Windows.Controls;
 using OPC.AutoWeighingSystem;
 using AutoWeighingSystem.Business.PropertyUI;
 using Common;
+using GroupDevice = AutoWeighingSystem.Business.Common.GroupDevice;
+using SystemClass = AutoWeighingSystem.Business.Common.SystemClass;
 
 namespace AutoWeighingSystem.Business.CustomMachine {
     /// <summary>

@@ -1,4 +1,3 @@
-using AutoWeighingSystem.Business.RecordOperation;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -6,25 +5,14 @@ using System.Data;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using AutoWeighingSystem.Business.NotifyModel;
 using AutoWeighingSystem.Business.Common;
 using Common;
 using System.Threading.Tasks;
 using System.Collections;
-using AutoWeighingSystem.Business.DataInstance;
-using AutoWeighingSystem.Business.LEDService;
-using AutoWeighingSystem.Business.WinformControl;
-using AutoWeighingSystem.Business.CustomControl;
-using AutoWeighingSystem.Business.OPCService;
-using AutoWeighingSystem.Business.SerialPortService;
-using AutoWeighingSystem.Business.TruckDriver;
-using AutoWeighingSystem.Business.SqlBll;
-using AutoWeighingSystem.Business.DocumentPrinter;
 using DeviceService;
 using DeviceService.Device;
 using System.Windows.Media;
 using DeviceService.Handshake;
-using DeviceService.Command;
 
 namespace AutoWeighingSystem.Business.CustomMachine
 {

@@ -1,6 +1,5 @@
 using AutoWeighingSystem.Business.Common;
 using AutoWeighingSystem.Business.Common.SystemClass;
-using AutoWeighingSystem.DataAccess;
 using AutoWeighingSystem.Model;
 using DeviceService;
 using DeviceService.Device;
@@ -15,7 +14,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using AutoWeighingSystem.Business.Common.GroupDevice;
-using AutoWeighingSystem.Business.Common.Logic;
 using Common;
 
 
@@ -85,8 +83,8 @@ namespace AutoWeighingSystem.Business.CustomMachine
                         {
                             // This text is written to the log under the error code, and a message
                             // box follows.
-                            this.Log(CommonConfig.ErrorCode, "第一次A备妥讯号ON超时请职员重新启动");
-                            MessageBoxX.Error("第一次A备妾讯号超时");
+                            Log.GetIns().WriteErrorLog("第一次A备妥讯号ON超时请职员重新启动", Log.LogType.异常错误);
+                            MessageBox.Show("第一次A备妾讯号超时", "", MessageBoxButton.OK, MessageBoxImage.Error);
                         });
                         bw.RunWorkerAsync();
                     }
@@ -167,8 +165,8 @@ namespace AutoWeighingSystem.Business.CustomMachine
                         bw.RunWorkerCompleted += new RunWorkerCompletedEventHandler(delegate(object send,
                             RunWorkerCompletedEventArgs args)
                         {
-                            this.Log(CommonConfig.ErrorCode, "A备妥讯号OFF超时请职员重新启动");
-                            MessageBoxX.Error("A备妾讯号OFF超时");
+                            Log.GetIns().WriteErrorLog("A备妥讯号OFF超时请职员重新启动", Log.LogType.异常错误);
+                            MessageBox.Show("A备妾讯号OFF超时", "", MessageBoxButton.OK, MessageBoxImage.Error);
                         });
                         bw.RunWorkerAsync();
                     }
@@ -243,8 +241,8 @@ namespace AutoWeighingSystem.Business.CustomMachine
                         bw.RunWorkerCompleted += new RunWorkerCompletedEventHandler(delegate(object send,
                             RunWorkerCompletedEventArgs args)
                         {
-                            this.Log(CommonConfig.ErrorCode, "B备妥讯号ON超时请职员重新启动");
-                            MessageBoxX.Error("B备妾讯号ON超时");
+                            Log.GetIns().WriteErrorLog("B备妥讯号ON超时请职员重新启动", Log.LogType.异常错误);
+                            MessageBox.Show("B备妾讯号ON超时", "", MessageBoxButton.OK, MessageBoxImage.Error);
                         });
                         bw.RunWorkerAsync();
                     }
@@ -315,8 +313,8 @@ namespace AutoWeighingSystem.Business.CustomMachine
                         bw.RunWorkerCompleted += new RunWorkerCompletedEventHandler(delegate(object send,
                             RunWorkerCompletedEventArgs args)
                         {
-                            this.Log(CommonConfig.ErrorCode, "B备妥讯号ON超时请职员重新启动");
-                            MessageBoxX.Error("B备妾讯号OFF超时");
+                            Log.GetIns().WriteErrorLog("B备妥讯号ON超时请职员重新启动", Log.LogType.异常错误);
+                            MessageBox.Show("B备妾讯号OFF超时", "", MessageBoxButton.OK, MessageBoxImage.Error);
                         });
                         bw.RunWorkerAsync();
                     }
@@ -388,8 +386,8 @@ namespace AutoWeighingSystem.Business.CustomMachine
                         bw.RunWorkerCompleted += new RunWorkerCompletedEventHandler(delegate(object send,
                             RunWorkerCompletedEventArgs args)
                         {
-                            this.Log(CommonConfig.ErrorCode, "备妥讯号ON超时请职员重新启动");
-                            MessageBoxX.Error("备妾讯号ON超时");
+                            Log.GetIns().WriteErrorLog("备妥讯号ON超时请职员重新启动", Log.LogType.异常错误);
+                            MessageBox.Show("备妾讯号ON超时", "", MessageBoxButton.OK, MessageBoxImage.Error);
                         });
                         bw.RunWorkerAsync();
                     }
@@ -417,6 +415,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
                 ahu = new ArrayList();
                 ahu.Add("PC Ready 讯号 ON 成功");
                 Log.GetIns().WriteReadmeLog(ahu, Log.LogType.开机备妥ON);
+                OnSystemReadyONPre();
             }
             catch (Exception exp)
             {
@@ -470,8 +469,8 @@ namespace AutoWeighingSystem.Business.CustomMachine
                         bw.RunWorkerCompleted += new RunWorkerCompletedEventHandler(delegate(object send,
                             RunWorkerCompletedEventArgs args)
                         {
-                            this.Log(CommonConfig.ErrorCode, "备妥讯号OFF超时请职员重新启动");
-                            MessageBoxX.Error("备妾讯号OFF超时");
+                            Log.GetIns().WriteErrorLog("备妥讯号OFF超时请职员重新启动", Log.LogType.异常错误);
+                            MessageBox.Show("备妾讯号OFF超时", "", MessageBoxButton.OK, MessageBoxImage.Error);
                         });
                         bw.RunWorkerAsync();
                     }

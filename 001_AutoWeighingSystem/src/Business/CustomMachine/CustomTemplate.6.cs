@@ -5,14 +5,11 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Collections;
 using System.Windows.Media.Animation;
-using AutoWeighingSystem.DAL.Proc;
 using System.ComponentModel;
 using AutoWeighingSystem.Business.PropertyUI;
 using AutoWeighingSystem.Business.Common.SystemClass;
-using AutoWeighingSystem.Business.Proc;
 using AutoWeighingSystem.Business.CustomModel;
 using AutoWeighingSystem.Business.CustomScale;
-using DeviceService.Format;
 using DeviceService.Handshake;
 using AutoScale.Model.AWS;
 using Common;
@@ -539,7 +536,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
                 // With no formula for this scale type in the current work order the event is
                 // silently ignored; a null CurrentWorkOrder or formula list ends in the catch and
                 // is only logged.
-                ScaleFormulaModel scaleFormulaModel = CurrentWorkOrder.listScaleFormulas.Where(ms => ms.ScaleType == ScaleType).FirstOrDefault();
+                ScaleFormulaModel scaleFormulaModel = CurrentWorkOrder.listScaleFormulas.Where(ms => ms.FormulaType == ScaleType).FirstOrDefault();
                 if (scaleFormulaModel != null)
                 {
                     // Only the first section of this scale that is waiting on the intermediate

@@ -1,5 +1,4 @@
 using AutoWeighingSystem.Business.Common.SystemClass;
-using AutoWeighingSystem.TypedDataSet.DataSetAWSTableAdapters;
 using Common;
 using System;
 using System.Collections.Concurrent;
@@ -16,11 +15,7 @@ using System.Windows.Input;
 using AutoScale.BLL.AWS;
 using AutoScale.Model;
 using AutoWeighingSystem.Business.CustomModel;
-using AutoWeighingSystem.Business.CustomModel.RubberDevice;
 using AutoScale.Model.AWS;
-using RubberDevices.RubberCheck;
-using AutoWeighingSystem.Business.CustomMachine.SystemClass;
-using AutoWeighingSystem.Business.CustomModel.RealTimeValue;
 
 namespace AutoWeighingSystem.Business.CustomMachine
 {
@@ -85,7 +80,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
                             scalFormulaModel.FormulaType = formula.Key.FormulaType;
                             // Only the text "0" marks the rubber scale. Every other value,
                             // including null or "00", is treated as the process scale.
-                            scalFormulaModel.ScaleFormulaType = formula.Key.FormulaType == "0" ? ScaleFormulaTypeEnum.RubberScale : ScaleFormulaTypeEnum.ProcessScale;
+                            scalFormulaModel.ScaleFormulaType = formula.Key.FormulaType == "0" ? ScaleFormulaTypeEnum.ManualDischarge : ScaleFormulaTypeEnum.AutoDischarge;
                             scalFormulaModel.listSectionFormulas = new List<SectionFormulaModel>();
 
                             // Sections are split by both Section and Interval. The same section
@@ -199,7 +194,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
                                 scalFormulaModel.FormulaType = formula.Key.FormulaType;
                                 // Uses the same "0" means rubber, anything else means process rule
                                 // as the initial load.
-                                scalFormulaModel.ScaleFormulaType = formula.Key.FormulaType == "0" ? ScaleFormulaTypeEnum.RubberScale : ScaleFormulaTypeEnum.ProcessScale;
+                                scalFormulaModel.ScaleFormulaType = formula.Key.FormulaType == "0" ? ScaleFormulaTypeEnum.ManualDischarge : ScaleFormulaTypeEnum.AutoDischarge;
                                 scalFormulaModel.listSectionFormulas = new List<SectionFormulaModel>();
 
                                 var sectionFormula = from se in formula.ToList()

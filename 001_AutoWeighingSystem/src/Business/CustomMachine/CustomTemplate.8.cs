@@ -11,6 +11,7 @@ using AutoWeighingSystem.Business.CustomModel;
 using AutoWeighingSystem.Business.Common;
 using AutoScale.BLL;
 using Common;
+using SystemClass = AutoWeighingSystem.Business.Common.SystemClass;
 
 namespace AutoWeighingSystem.Business.CustomMachine
 {

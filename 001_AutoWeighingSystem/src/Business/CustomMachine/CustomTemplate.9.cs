@@ -2,15 +2,9 @@ using AutoScale.BLL.AWS;
 using AutoScale.Model.AWS;
 using AutoWeighingSystem.Business.Common;
 using AutoWeighingSystem.Business.CustomModel;
-using AutoWeighingSystem.Business.Equipment;
-using AutoWeighingSystem.Business.ModbusData;
 using AutoWeighingSystem.Business.PropertyUI;
-using AutoWeighingSystem.Business.View;
 using Common;
 using DeviceService;
-using PropertyUI.Entity.PropertyUI;
-using Softkey;
-using Sygole.LEDDisplayDll;
 using System;
 using System.Collections;
 using System.ComponentModel;
@@ -19,6 +13,7 @@ using System.Timers;
 using System.Windows.Media;
 using System.Windows.Threading;
 using System.Windows.Controls;
+using SystemClass = AutoWeighingSystem.Business.Common.SystemClass;
 
 namespace AutoWeighingSystem.Business.CustomMachine
 {
@@ -171,7 +166,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
             BackgroundWorker b = new BackgroundWorker();
             b.DoWork += (send, args) =>
             {
-                CarAOFFWarning(Setting.DEVICE_CA_NO);
+                Call_AOFF();
             };
             b.RunWorkerCompleted += (send, args) => { b.Dispose(); };
             b.RunWorkerAsync();
@@ -182,7 +177,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
             BackgroundWorker b = new BackgroundWorker();
             b.DoWork += (send, args) =>
             {
-                AMeteringWarning(Setting.PROCESS_ADDITIVE_MACHINE);
+                AMeteringON();
             };
             b.RunWorkerCompleted += (send, args) => { b.Dispose(); };
             b.RunWorkerAsync();
@@ -193,7 +188,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
             BackgroundWorker b = new BackgroundWorker();
             b.DoWork += (send, args) =>
             {
-                ADischargeWarning(Setting.PROCESS_ADDITIVE_MACHINE);
+                ADischargeON();
             };
             b.RunWorkerCompleted += (send, args) => { b.Dispose(); };
             b.RunWorkerAsync();
@@ -204,7 +199,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
             BackgroundWorker b = new BackgroundWorker();
             b.DoWork += (send, args) =>
             {
-                CarAONWarning(Setting.DEVICE_CA_NO);
+                Call_AON();
             };
             b.RunWorkerCompleted += (send, args) => { b.Dispose(); };
             b.RunWorkerAsync();
@@ -215,7 +210,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
             BackgroundWorker b = new BackgroundWorker();
             b.DoWork += (send, args) =>
             {
-                CarBONWarning(Setting.DEVICE_CA_NO);
+                Call_BON();
             };
             b.RunWorkerCompleted += (send, args) => { b.Dispose(); };
             b.RunWorkerAsync();
@@ -226,7 +221,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
             BackgroundWorker b = new BackgroundWorker();
             b.DoWork += (send, args) =>
             {
-                CarBOFFWarning(Setting.DEVICE_CA_NO);
+                Call_BOFF();
             };
             b.RunWorkerCompleted += (send, args) => { b.Dispose(); };
             b.RunWorkerAsync();
@@ -237,7 +232,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
             BackgroundWorker b = new BackgroundWorker();
             b.DoWork += (send, args) =>
             {
-                BMeteringWarning(Setting.PROCESS_ADDITIVE_MACHINE);
+                BMeteringON();
             };
             b.RunWorkerCompleted += (send, args) => { b.Dispose(); };
             b.RunWorkerAsync();
@@ -248,7 +243,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
             BackgroundWorker b = new BackgroundWorker();
             b.DoWork += (send, args) =>
             {
-                BMeteringOFFWarning(Setting.PROCESS_ADDITIVE_MACHINE);
+                BMeteringOFF();
             };
             b.RunWorkerCompleted += (send, args) => { b.Dispose(); };
             b.RunWorkerAsync();
@@ -259,7 +254,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
             BackgroundWorker b = new BackgroundWorker();
             b.DoWork += (send, args) =>
             {
-                BDischargeWarning(Setting.PROCESS_ADDITIVE_MACHINE);
+                BDischargeON();
             };
             b.RunWorkerCompleted += (send, args) => { b.Dispose(); };
             b.RunWorkerAsync();
@@ -270,7 +265,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
             BackgroundWorker b = new BackgroundWorker();
             b.DoWork += (send, args) =>
             {
-                ADischargeOFFWarning(Setting.PROCESS_ADDITIVE_MACHINE);
+                ADischargeOFF();
             };
             b.RunWorkerCompleted += (send, args) => { b.Dispose(); };
             b.RunWorkerAsync();
@@ -281,7 +276,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
             BackgroundWorker b = new BackgroundWorker();
             b.DoWork += (send, args) =>
             {
-                BDischargeOFFWarning(Setting.PROCESS_ADDITIVE_MACHINE);
+                BDischargeOFF();
             };
             b.RunWorkerCompleted += (send, args) => { b.Dispose(); };
             b.RunWorkerAsync();
@@ -292,7 +287,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
             BackgroundWorker b = new BackgroundWorker();
             b.DoWork += (send, args) =>
             {
-                ACallONWarning(Setting.PROCESS_ADDITIVE_MACHINE);
+                ACallON();
             };
             b.RunWorkerCompleted += (send, args) => { b.Dispose(); };
             b.RunWorkerAsync();
@@ -303,7 +298,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
             BackgroundWorker b = new BackgroundWorker();
             b.DoWork += (send, args) =>
             {
-                BCallONWarning(Setting.PROCESS_ADDITIVE_MACHINE);
+                BCallON();
             };
             b.RunWorkerCompleted += (send, args) => { b.Dispose(); };
             b.RunWorkerAsync();
@@ -314,7 +309,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
             BackgroundWorker b = new BackgroundWorker();
             b.DoWork += (send, args) =>
             {
-                BCallOFFWarning(Setting.PROCESS_ADDITIVE_MACHINE);
+                BCallOFF();
             };
             b.RunWorkerCompleted += (send, args) => { b.Dispose(); };
             b.RunWorkerAsync();
@@ -325,7 +320,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
             BackgroundWorker b = new BackgroundWorker();
             b.DoWork += (send, args) =>
             {
-                MachingGiveUpWarning(Setting.PROCESS_ADDITIVE_MACHINE);
+                ADischargeReadyOFF();
             };
             b.RunWorkerCompleted += (send, args) => { b.Dispose(); };
             b.RunWorkerAsync();
@@ -336,7 +331,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
             BackgroundWorker b = new BackgroundWorker();
             b.DoWork += (send, args) =>
             {
-                Discharge_ReadyON(Setting.PROCESS_ADDITIVE_MACHINE);
+                ADischargeReadyON();
             };
             b.RunWorkerCompleted += (send, args) => { b.Dispose(); };
             b.RunWorkerAsync();
@@ -591,7 +586,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
             BackgroundWorker b = new BackgroundWorker();
             b.DoWork += (send, args) =>
             {
-                AMeteringWarning(Setting.PROCESS_ADDITIVE_MACHINE);
+                AMeteringON();
             };
             b.RunWorkerCompleted += (send, args) => { b.Dispose(); };
             b.RunWorkerAsync();
@@ -605,7 +600,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
             BackgroundWorker b = new BackgroundWorker();
             b.DoWork += (send, args) =>
             {
-                ADischargeWarning(Setting.PROCESS_ADDITIVE_MACHINE);
+                ADischargeON();
             };
             b.RunWorkerCompleted += (send, args) => { b.Dispose(); };
             b.RunWorkerAsync();

@@ -1,5 +1,4 @@
 using AutoScale.BLL.AWS;
-using AutoWeighingSystem.BLL;
 using AutoWeighingSystem.Business.Common;
 using AutoWeighingSystem.Business.Common.GroupDevice;
 using AutoWeighingSystem.Business.Common.SystemClass;
@@ -9,13 +8,8 @@ using AutoWeighingSystem.Business.PropertyUI;
 using Common;
 using DeviceService;
 using DeviceService.Device;
-using DeviceService.Excel;
 using DeviceService.Handshake;
-using DeviceService.MC;
 using DeviceService.NetWork;
-using DeviceService.OPC;
-using DeviceService.RFID;
-using DeviceService.Scale;
 using Model;
 using System;
 using System.Collections.Generic;
@@ -27,6 +21,7 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Media;
 using System.Windows.Threading;
+using Device = DeviceService.Device.Device;
 
 namespace AutoWeighingSystem.Business.CustomMachine
 {

@@ -1,14 +1,8 @@
 using AutoScale.Model.AWS;
-using AutoWeighingSystem.Business.BLL.AWS;
 using AutoWeighingSystem.Business.Common;
-using AutoWeighingSystem.Business.Common.ConduitGroupDevice;
 using AutoWeighingSystem.Business.Common.GroupDevice;
 using AutoWeighingSystem.Business.CustomModel;
-using AutoWeighingSystem.Business.PLCProtocol;
-using AutoWeighingSystem.Business.PrintDel;
 using AutoWeighingSystem.Business.PropertyUI;
-using AutoWeighingSystem.Business.RecordDataDispose;
-using AutoWeighingSystem.Business.SingleState;
 using AutoWeighingSystem.Business.WindowsForm;
 using Common;
 using DeviceService;
@@ -24,6 +18,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
+using SystemClass = AutoWeighingSystem.Business.Common.SystemClass;
 
 namespace AutoWeighingSystem.Business.CustomScale
 {
@@ -33,10 +28,10 @@ namespace AutoWeighingSystem.Business.CustomScale
         // 作業指示
         WorkOrderModel CurrentWorkOrder = new WorkOrderModel();
         // バーコードトリガー計量記録データ
-        public delegate void WeighingRecordEventArgs(EmptyWeighingModel WeighingModel);
-        public event WeighingRecordEventArgs BarcodeWeighingRecord;
-        public delegate void MiddleCheckWeighingRecordEventArgs(EmptyWeighingModel WeighingModel);
-        public event MiddleCheckWeighingRecordEventArgs MiddleCheckWeighingRecord;
+        private WeighingRecordEventArgs chh;
+        public event WeighingRecordEventArgs BarcodeWeighingRecord { add { chh += value; } remove { chh -= value; } }
+        private MiddleCheckWeighingRecordEventArgs chi;
+        public event MiddleCheckWeighingRecordEventArgs MiddleCheckWeighingRecord { add { chi += value; } remove { chi -= value; } }
         // 計量記録キュー
         public Queue<WeighingRecordModel> listWeighingRecordModels = new Queue<WeighingRecordModel>();
         // 空の配方詳細

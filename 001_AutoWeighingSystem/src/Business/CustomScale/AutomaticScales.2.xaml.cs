@@ -9,12 +9,11 @@ using System.Threading.Tasks;
 using AutoWeighingSystem.Business.Common;
 using AutoWeighingSystem.Business.CustomModel;
 using DeviceService.Handshake;
-using AutoWeighingSystem.Business.CustomModel.ModelPrint;
 using System.Data;
 using AutoWeighingSystem.Business.PropertyUI;
 using System.Windows.Threading;
-using AutoWeighingSystem.Business.CustomConfig;
 using System.ComponentModel;
+using SystemClass = AutoWeighingSystem.Business.Common.SystemClass;
 
 namespace AutoWeighingSystem.Business.CustomScale
 {

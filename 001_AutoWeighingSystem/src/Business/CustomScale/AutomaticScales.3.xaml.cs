@@ -1,7 +1,6 @@
 using AutoWeighingSystem.Business.CustomModel;
 using Common;
 using DeviceService.Device;
-using OPCAutomation;
 using System;
 using System.Collections;
 using System.Collections.Generic;

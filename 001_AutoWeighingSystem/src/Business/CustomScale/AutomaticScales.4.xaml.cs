@@ -1,5 +1,4 @@
 using AutoWeighingSystem.Business.CustomModel;
-using AutoWeighingSystem.Business.ToolHelper;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -12,6 +11,7 @@ using System.Windows.Threading;
 
 namespace AutoWeighingSystem.Business.CustomScale
 {
+    using Common = global::Common;
     /// <summary>
     /// AutomaticScales.xaml 的交互逻辑
     /// </summary>
@@ -114,7 +114,7 @@ namespace AutoWeighingSystem.Business.CustomScale
                     // touch it.
                     while (true)
                     {
-                        string ioValue = DeviceService.Device.DeviceService.GetIns().GetIOValue(scaleGroupParamModel.deviceConn, RealTimeMeasurement.IO_Address);
+                        string ioValue = DeviceService.Device.DeviceService.GetIns().GetIOValue(deviceService, RealTimeMeasurement.IO_Address);
                         // The PLC returns the value as a hexadecimal string, which is converted to
                         // an unsigned integer.
                         RealTimeValue.ScaleValue = Common.Function.GetIns().Convert16to10UInt32(ioValue);
@@ -332,7 +332,7 @@ namespace AutoWeighingSystem.Business.CustomScale
         /// 结束计量动作
         /// </summary>
         /// <param name="MeasurementIndex"></param>
-        private void MeasurementOFF(int MeasurementIndex)
+        public void MeasurementOFF(int MeasurementIndex)
         {
             // The end reading follows the same rule as the start reading: nothing is logged
             // without a subscriber.
@@ -352,13 +352,13 @@ namespace AutoWeighingSystem.Business.CustomScale
         /// <param name="isStart">开始/结束</param>
         /// <param name="readParameter">异常情况记录参数</param>
         /// <param name="MeasurementIndex">计量物料顺序</param>
-        private void TheScaleReading(EScaleReading eScaleReading, EMaterialReading eMaterialReading, bool isStart, ReadingParameter readParameter, int MeasurementIndex = 0)
+        private void TheScaleReading(EScaleReading eScaleReading, EMaterialReading eMaterialReading, bool isStart, ReadingParameter readParameter = null, int MeasurementIndex = 0)
         {
             try
             {
                 // Only the SYS_CURRENT formula for this scale type is used. If there is none, the
                 // section and work-order line is left out of the logs.
-                var currentScaleFormula = CurrentWorkOrder.listScaleFormulas.Where(fts => fts.ScaleFormulaType == AutoWeighingSystem.Business.CustomModel.ScaleFormulaTypeEnum.SYS_CURRENT && fts.FormulaType == this.scaleGroupParamModel.ScaleType).FirstOrDefault();
+                var currentScaleFormula = CurrentWorkOrder.listScaleFormulas.Where(fts => fts.ScaleFormulaType == AutoWeighingSystem.Business.CustomModel.ScaleFormulaTypeEnum.AutoDischarge && fts.FormulaType == this.scaleGroupParamModel.ScaleType).FirstOrDefault();
                 switch (eScaleReading)
                 {
                     case EScaleReading.MeasuringPounds:
@@ -522,26 +522,6 @@ namespace AutoWeighingSystem.Business.CustomScale
             {
                 this.dischargeAffirm.Close();
             }));
-        }
-        /// <summary>
-        /// 排料记录枚举
-        /// </summary>
-        private enum EScaleReading
-        {
-            //磅桶
-            MeasuringPounds = 0,
-            //中间
-            MiddleBarrel = 1
-        }
-        /// <summary>
-        /// 计量排料标识
-        /// </summary>
-        private enum EMaterialReading
-        {
-            //排料
-            Discharging = 0,
-            //计量
-            Measuring = 1
         }
     }
 }

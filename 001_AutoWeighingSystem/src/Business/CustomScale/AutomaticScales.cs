@@ -6,9 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using DeviceService.Device;
 using DeviceService.Handshake;
-using Common.LogHelper;
 using DeviceService;
-using AutoScale.Common;
 using AutoWeighingSystem.Business.Common;
 using AutoWeighingSystem.Business.Common.GroupDevice;
 using System.Windows.Media.Animation;
@@ -49,77 +47,73 @@ namespace AutoWeighingSystem.Business.CustomScale
         private ArrayList arrLog;
 
         /// <summary>
-        /// 用于界面显示委托
-        /// </summary>
-        /// <param name="e"></param>
-        public delegate void ScaleActionEventArgs(AutomaticScales e);
-
-        /// <summary>
         /// 启动配料
         /// </summary>
-        public event ScaleActionEventArgs MeteringStart;
+        private ScaleActionEventArgs cgv;
+        public event ScaleActionEventArgs MeteringStart { add { cgv += value; } remove { cgv -= value; } }
 
         /// <summary>
         /// 完成配料
         /// </summary>
-        public event ScaleActionEventArgs MeteringComplete;
+        private ScaleActionEventArgs cgw;
+        public event ScaleActionEventArgs MeteringComplete { add { cgw += value; } remove { cgw -= value; } }
 
         /// <summary>
         /// 启动放灰
         /// </summary>
-        public event ScaleActionEventArgs DischargeStart;
+        private ScaleActionEventArgs cgx;
+        public event ScaleActionEventArgs DischargeStart { add { cgx += value; } remove { cgx -= value; } }
 
         /// <summary>
         /// 完成放灰
         /// </summary>
-        public event ScaleActionEventArgs DischargeComplete;
+        private ScaleActionEventArgs cgy;
+        public event ScaleActionEventArgs DischargeComplete { add { cgy += value; } remove { cgy -= value; } }
 
         /// <summary>
         /// 复位放灰信号
         /// </summary>
-        public event ScaleActionEventArgs DischargeFlagWriteComplete;
+        private ScaleActionEventArgs cgz;
+        public event ScaleActionEventArgs DischargeFlagWriteComplete { add { cgz += value; } remove { cgz -= value; } }
 
         /// <summary>
         /// 启动中间抽查
         /// </summary>
-        public event ScaleActionEventArgs MiddleCheckStart;
+        private ScaleActionEventArgs cha;
+        public event ScaleActionEventArgs MiddleCheckStart { add { cha += value; } remove { cha -= value; } }
 
         /// <summary>
         /// 完成中间抽查
         /// </summary>
-        public event ScaleActionEventArgs MiddleCheckComplete;
+        private ScaleActionEventArgs chb;
+        public event ScaleActionEventArgs MiddleCheckComplete { add { chb += value; } remove { chb -= value; } }
 
         /// <summary>
         /// 启动中间放灰
         /// </summary>
-        public event ScaleActionEventArgs MiddleDischargeStart;
+        private ScaleActionEventArgs chc;
+        public event ScaleActionEventArgs MiddleDischargeStart { add { chc += value; } remove { chc -= value; } }
 
         /// <summary>
         /// 完成中间放灰
         /// </summary>
-        public event ScaleActionEventArgs MiddleDischargeComplete;
+        private ScaleActionEventArgs chd;
+        public event ScaleActionEventArgs MiddleDischargeComplete { add { chd += value; } remove { chd -= value; } }
 
 
 
-        /// <summary>
-        /// 启动测量值读取
-        /// </summary>
-        public delegate void MeasurementActionEventArgs(int NO);
         /// <summary>
         /// 测量值启动
         /// </summary>
-        public event MeasurementActionEventArgs MeasurementONComplete;
+        private MeasurementActionEventArgs che;
+        public event MeasurementActionEventArgs MeasurementONComplete { add { che += value; } remove { che -= value; } }
 
         /// <summary>
         /// 测量值关闭
         /// </summary>
-        public event MeasurementActionEventArgs MeasurementOFFComplete;
+        private MeasurementActionEventArgs chf;
+        public event MeasurementActionEventArgs MeasurementOFFComplete { add { chf += value; } remove { chf -= value; } }
 
-
-        /// <summary>
-        /// 记录称量每一桶物料称量值委托
-        /// </summary>
-        public delegate void WeighingRecordEventArgs(int BarrelNo, string MID, long Value);
 
         /// <summary>
         /// 记录每一桶原材料称量值

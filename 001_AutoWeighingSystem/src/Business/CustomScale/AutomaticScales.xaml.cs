@@ -1,5 +1,4 @@
 using AutoWeighingSystem.Business.CustomModel;
-using AutoWeighingSystem.BLL;
 using Common;
 using DeviceService.Device;
 using DeviceService;
@@ -17,6 +16,7 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 namespace AutoWeighingSystem.Business.CustomScale
 {
+    using Common = global::Common;
     public partial class AutomaticScales: UserControl,IDisposable
     {
         /// <summary>

@@ -1,28 +1,23 @@
 using System;
 using System.Collections;
 using AutoScale.BLL;
-using AutoScale.Common;
 using AutoWeighingSystem.Business.Common;
-using AutoWeighingSystem.Business.Graph;
-using AutoWeighingSystem.Business.ViewModel;
 using AutoWeighingSystem.Model;
 using DeviceService;
 using AutoWeighingSystem.Business.PropertyUI;
 using DeviceService.Device;
 using DeviceService.Handshake;
-using UsersAndPersonnel;
-using WinSoftEncrypt;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Media;
 using AutoWeighingSystem.Business.Common.GroupDevice;
+using AutoWeighingSystem.Business.CustomModel;
+using AutoWeighingSystem.Business.CustomScale;
+using SystemClass = AutoWeighingSystem.Business.Common.SystemClass;
 using LEDDeviceService;
-using AutoWeighingSystem.Business.Scales;
-using AutoWeighingSystem.Business.Common.FormulaAnalysis;
-using AutoWeighingSystem.Business.StationUI.Control;
 
-namespace AutoWeighingSystem.Business.StationUI
+namespace AutoWeighingSystem.Business.CustomMachine
 {
     #region 称量控件
     [TemplatePart(Name = "PART_ButtonStart", Type = typeof(Button))]
@@ -43,6 +38,13 @@ namespace AutoWeighingSystem.Business.StationUI
         /// Wires the templated start button to this control. Every binding names this control as
         /// Source, so it works whatever DataContext the button inherits.
         /// </summary>
+        /// <summary>
+        /// Called once the PLC has confirmed the system-ready signal, before the line starts
+        /// running.
+        /// </summary>
+        public virtual void OnSystemReadyONPre()
+        {
+        }
         public override void OnApplyTemplate()
         {
             base.OnApplyTemplate();
@@ -276,29 +278,45 @@ namespace AutoWeighingSystem.Business.StationUI
         private DeviceService.Device.Group gMeasurement;
         private DeviceService.Device.Group gAlarm;
         private DeviceService.Device.Group gHandshake;
+        private DeviceService.Device.Group gHelixFanAlarm;
+        private DeviceService.Device.Group gHelixMaterialLevelAlarm;
+        private DeviceService.Device.Group gSystemDoubleParameter;
         protected string[] strLineNo;
-        private ArrayList arrLog;
+        protected ArrayList arrLog;
+        private ArrayList ahu;
+        private ArrayList showInfo;
+        private ArrayList listString;
         //刷新进度
-        public delegate void RefreshScheduleEventArgs(bool isEnable);
+        private RefreshScheduleEventArgs ahv;
         /// <summary>
-        /// Raised with a flag that enables or disables the progress refresh.
+        /// Raised when the work-order schedule changes, so the windows refresh it.
         /// </summary>
-        public event RefreshScheduleEventArgs RefreshSchedule;
+        public event RefreshScheduleEventArgs RefreshSchedule { add { ahv += value; } remove { ahv -= value; } }
         //批次开始虚拟投料
-        public delegate void WorkBatchEventArgs(object obj);
+        private WorkBatchEventArgs ahw;
         /// <summary>
-        /// Raised at batch start for virtual feeding. The payload is passed as a plain object.
+        /// Raised when a batch formula is loaded (virtual feeding).
         /// </summary>
-        public event WorkBatchEventArgs UpdateWorkBatch;
+        public event WorkBatchEventArgs UpdateWorkBatch { add { ahw += value; } remove { ahw -= value; } }
         #region 修改投料状态
         //Rubber物料投料状态[Meter-B]
-        public delegate void MaterialMeterChangeEventArgs(bool b);
+        private MaterialMeterChangeEventArgs ahx;
         /// <summary>
         /// Feeding state of rubber material on meter B.
         /// </summary>
-        public event MaterialMeterChangeEventArgs RubberMaterialChange;
+        public event MaterialMeterChangeEventArgs RubberMaterialChange { add { ahx += value; } remove { ahx -= value; } }
         //Host物料投料状态[Meter-A]
-        public event MaterialMeterChangeEventArgs HostMaterialChange;
+        private MaterialMeterChangeEventArgs batching;
+        public event MaterialMeterChangeEventArgs HostMaterialChange { add { batching += value; } remove { batching -= value; } }
+        /// <summary>
+        /// 磅秤类型（与ScaleGroupParamModel.ScaleType相同）
+        /// </summary>
+        protected static class JCScaleTypeEnum
+        {
+            public const string 主磅秤 = hostFormulaType;
+            public const string 副磅秤 = deputyFormulaType;
+            public const string 液体磅 = liquidFormulaType;
+        }
         #endregion
         #endregion
 
@@ -398,12 +416,12 @@ namespace AutoWeighingSystem.Business.StationUI
         /// Each scale kind (host, deputy, liquid) pairs its parameter group with the station that
         /// uses it.
         /// </summary>
-        private AutoWeighingSystem.Business.Scales.ScaleGroupParam HostScaleParam;
-        protected AutomaticStation HostScale;
-        private AutoWeighingSystem.Business.Scales.ScaleGroupParam DeputyScaleParam;
-        protected AutomaticStation DeputyScale;
-        private AutoWeighingSystem.Business.Scales.ScaleGroupParam LiquidScaleParam;
-        protected AutomaticStation LiquidScale;
+        private ScaleGroupParamModel HostScaleParam;
+        protected AutomaticScales HostScale;
+        private ScaleGroupParamModel DeputyScaleParam;
+        protected AutomaticScales DeputyScale;
+        private ScaleGroupParamModel LiquidScaleParam;
+        protected AutomaticScales LiquidScale;
         #endregion
 
         #region 过橡胶流道标志
@@ -431,6 +449,10 @@ namespace AutoWeighingSystem.Business.StationUI
         /// </summary>
         private bool bIsInB = false;
         #endregion
+        /// <summary>
+        /// 橡胶秤及输送信号（RubberUploadStart…FeedingConveyor）
+        /// </summary>
+        private bool ahz, aia, aib, aic, aid, aie, aif, aig, aih, aii;
         #endregion
         #endregion
 

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using AutoWeighingSystem.Business.CustomModel;
-using AutoWeighingSystem.LanguageOperate;
 using Common;
 
 namespace AutoWeighingSystem.Business.WindowsForm
