@@ -283,7 +283,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
         private DeviceService.Device.Group gSystemDoubleParameter;
         protected string[] strLineNo;
         protected ArrayList arrLog;
-        private ArrayList ahu;
+        protected ArrayList ahu;
         private ArrayList showInfo;
         private ArrayList listString;
         //刷新进度
