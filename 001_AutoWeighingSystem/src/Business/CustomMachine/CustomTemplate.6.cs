@@ -210,7 +210,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
 
         private void Scale_WeighingRecord(string ScaleType, List<WeighingRecordModel> listWeighingRecordModels)
         {
-
+            AddWeighingRecord(listWeighingRecordModels);
         }
         private void Scale_BarcodeWeighingRecord(string ScaleType, List<WeighingRecordModel> listWeighingRecordModels)
         {

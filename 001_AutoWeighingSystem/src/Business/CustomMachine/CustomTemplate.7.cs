@@ -307,6 +307,8 @@ namespace AutoWeighingSystem.Business.CustomMachine
                     };
                     bgw.RunWorkerCompleted += (send, args) =>
                     {
+                        //刷新排程
+                        ExcuteWorkOrderChange();
                     };
                     bgw.RunWorkerAsync();
                 }
@@ -344,7 +346,8 @@ namespace AutoWeighingSystem.Business.CustomMachine
                     };
                     bgw.RunWorkerCompleted += (send, args) =>
                     {
-
+                        //刷新排程
+                        ExcuteWorkOrderChange();
                     };
                     bgw.RunWorkerAsync();
                 }
@@ -360,8 +363,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
         #region 物料余量提醒
 
         /// <summary>
-        /// Both handlers are empty, so calling this starts a worker that does nothing. The
-        /// arguments are not used.
+        /// Shows the bucket's stock and barcode on the scale's live display (GetMaterialStock).
         /// </summary>
         private void GetMaterialQty(string strScale, BucketsModel bucketsModel)
         {
@@ -371,6 +373,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
                 {
                     bgw.DoWork += (send, args) =>
                     {
+                        GetMaterialStock(strScale, bucketsModel);
                     };
 
                     bgw.RunWorkerCompleted += (send, args) =>
@@ -651,6 +654,8 @@ namespace AutoWeighingSystem.Business.CustomMachine
                     {
                         bgw.DoWork += (send, args) =>
                         {
+                            //计量记录入库
+                            CommitWeighingRecord(listWeighingRecordModels);
                         };
 
                         bgw.RunWorkerCompleted += (send, args) =>

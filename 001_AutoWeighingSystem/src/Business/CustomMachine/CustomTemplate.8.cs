@@ -30,9 +30,17 @@ namespace AutoWeighingSystem.Business.CustomMachine
                 backgroundWorker.DoWork += (se, ev) =>
                 {
                     ev.Result = false;
+                    b_WeighingRecord.AddWorkOrderCompletion(workOrderCompletionModel);
+                    ev.Result = true;
                 };
                 backgroundWorker.RunWorkerCompleted += (se, ev) =>
                 {
+                    if (ev.Error != null)
+                    {
+                        Log.GetIns().WriteErrorLog(ev.Error, Log.LogType.异常日志);
+                    }
+                    //批次完成，刷新排程
+                    ExcuteWorkOrderChange();
                 };
                 backgroundWorker.RunWorkerAsync();
             }
