@@ -347,8 +347,8 @@ namespace AutoWeighingSystem.Tests
     }
 
     /// <summary>
-    /// Installs NoWpf before any test runs: Mono remembers an assembly it could not find, so the stand-in types must be
-    /// there before the first test touches a WPF-naming type of the program.
+    /// Installs NoWpf when the test framework starts, before tests are even found: Mono remembers an assembly it could
+    /// not load, and the program's assembly attributes (ThemeInfo) already name PresentationFramework.
     /// </summary>
     public class NoWpfTestFramework : XunitTestFramework
     {
@@ -359,42 +359,32 @@ namespace AutoWeighingSystem.Tests
     }
 
     /// <summary>
-    /// Mono has no WPF. The OPC settings (the message of a failed connect) and the calibration form (its WPF live-value
-    /// view in an ElementHost) name a few WPF types, so those assemblies resolve to empty types of the same names: the
-    /// WinForms forms load, and building the WPF view fails inside the form's own catch.
+    /// Mono has no WPF. The calibration form shows a WPF live-value view in an ElementHost, so its fields name WPF types:
+    /// those are given empty types (added to the PresentationFramework that StateTests' WpfOnMono hands Mono), so the
+    /// WinForms form loads and building the WPF view fails inside the form's own catch.
     /// </summary>
     internal static class NoWpf
     {
-        private static readonly string[] Assemblies = { "PresentationFramework", "PresentationCore", "WindowsFormsIntegration" };
-        private static readonly Assembly Types = Build();
+        private static readonly string[] Assemblies = { "PresentationCore", "WindowsFormsIntegration" };
 
-        static NoWpf()
+        internal static void Install()
         {
-            AppDomain.CurrentDomain.AssemblyResolve += (s, e) => Assemblies.Contains(new AssemblyName(e.Name).Name) ? Types : null;
-        }
+            var framework = (AssemblyBuilder)typeof(WpfOnMono).GetMethod("Shim", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+            ModuleBuilder controls = framework.GetModules().OfType<ModuleBuilder>().First();
+            Define(controls, "System.Windows.Controls.UserControl", typeof(object));
+            Define(controls, "System.Windows.Controls.TextBlock", typeof(object));
 
-        public static void Install()
-        {
-        }
-
-        private static Assembly Build()
-        {
             AssemblyBuilder assembly = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("NoWpf"), AssemblyBuilderAccess.Run);
             ModuleBuilder module = assembly.DefineDynamicModule("NoWpf");
-            Type result = module.DefineEnum("System.Windows.MessageBoxResult", TypeAttributes.Public, typeof(int)).CreateType();
-            TypeBuilder box = module.DefineType("System.Windows.MessageBox", TypeAttributes.Public | TypeAttributes.Abstract | TypeAttributes.Sealed);
-            Return(box.DefineMethod("Show", MethodAttributes.Public | MethodAttributes.Static, result, new[] { typeof(string) }), OpCodes.Ldc_I4_0);
-            box.CreateType();
             Type element = Define(module, "System.Windows.UIElement", typeof(object));
-            Define(module, "System.Windows.Controls.UserControl", element);
-            Define(module, "System.Windows.Controls.TextBlock", element);
             TypeBuilder host = module.DefineType("System.Windows.Forms.Integration.ElementHost", TypeAttributes.Public, typeof(Control));
             host.DefineDefaultConstructor(MethodAttributes.Public);
             PropertyBuilder child = host.DefineProperty("Child", PropertyAttributes.None, element, null);
             child.SetGetMethod(Return(host.DefineMethod("get_Child", MethodAttributes.Public | MethodAttributes.SpecialName, element, Type.EmptyTypes), OpCodes.Ldnull));
             child.SetSetMethod(Return(host.DefineMethod("set_Child", MethodAttributes.Public | MethodAttributes.SpecialName, null, new[] { element }), OpCodes.Nop));
             host.CreateType();
-            return assembly;
+            AppDomain.CurrentDomain.AssemblyResolve += (s, e) =>
+                new AssemblyName(e.Name).Name == "PresentationFramework" ? framework : Assemblies.Contains(new AssemblyName(e.Name).Name) ? assembly : null;
         }
 
         private static MethodBuilder Return(MethodBuilder method, OpCode value)
