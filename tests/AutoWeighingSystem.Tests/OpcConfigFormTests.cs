@@ -110,20 +110,22 @@ namespace AutoWeighingSystem.Tests
             }
         }
 
-        [Fact]
-        public void DischargeConfigShowsThePlcSwitchesAndWritesTheEditedOnes()
+        [Theory]
+        [InlineData("IOConfig_Discharge")]   // frm_SystemConfig2
+        [InlineData("IOConfig_Factory")]     // frm_FactoryConfig, first tab
+        public void SwitchConfigShowsThePlcSwitchesAndWritesTheEditedOnes(string group)
         {
             using (var ui = new Ui())
             {
-                Plc.Write("IOConfig_Discharge", 1, 1);
-                var form = ui.Open(new frm_SystemConfig2(Machine()));
+                Plc.Write(group, 1, 1);
+                Form form = ui.Open(group == "IOConfig_Discharge" ? (Form)new frm_SystemConfig2(Machine()) : new frm_FactoryConfig(Machine()));
                 DataGridView grid = Control<DataGridView>(form, "dgvConfig");
                 Assert.True(ui.WaitFor(() => Column(grid, "IOValue").SequenceEqual(new[] { "True" })));
 
                 grid.Rows[0].Cells["IOValue"].Value = false;
                 Field<ToolStripMenuItem>(form, "tsmiSave").PerformClick();
 
-                Assert.True(ui.WaitFor(() => Plc.Read("IOConfig_Discharge", 1).ToString() == "0"));
+                Assert.True(ui.WaitFor(() => Plc.Read(group, 1).ToString() == "0"));
             }
         }
 
@@ -171,23 +173,6 @@ namespace AutoWeighingSystem.Tests
                     Environment.CurrentDirectory = cwd;
                     Directory.Delete(dir, true);
                 }
-            }
-        }
-
-        [Fact]
-        public void FactoryConfigShowsAndWritesTheFactorySwitches()
-        {
-            using (var ui = new Ui())
-            {
-                Plc.Write("IOConfig_Factory", 1, 0);
-                var form = ui.Open(new frm_FactoryConfig(Machine()));
-                DataGridView grid = Control<DataGridView>(form, "dgvConfig");
-                Assert.True(ui.WaitFor(() => Column(grid, "IOValue").SequenceEqual(new[] { "False" })));
-
-                grid.Rows[0].Cells["IOValue"].Value = true;
-                Field<ToolStripMenuItem>(form, "tsmiSave").PerformClick();
-
-                Assert.True(ui.WaitFor(() => Plc.Read("IOConfig_Factory", 1).ToString() == "1"));
             }
         }
 
