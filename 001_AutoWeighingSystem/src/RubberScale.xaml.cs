@@ -3,10 +3,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
-using AutoWeighingSystem.DataModel;
 using AutoWeighingSystem.Business;
 using AutoWeighingSystem.Business.Common;
-using AutoWeighingSystem.ModuleInterface;
+using SystemClass = AutoWeighingSystem.Business.Common.SystemClass;
 
 namespace AutoWeighingSystem
 {

@@ -9,7 +9,6 @@ using AutoScale.BLL.AWS;
 using System.Data;
 using System.Xml;
 using AutoScale.Model;
-using AutoScale.BLL.Interface;
 using AutoScale.BLL;
 
 namespace AutoWeighingSystem

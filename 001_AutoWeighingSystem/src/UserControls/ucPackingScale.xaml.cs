@@ -71,7 +71,7 @@ namespace AutoWeighingSystem.UserControls
         private string _PlanWT = string.Empty;//理论重量
         private string _AchieveWT = string.Empty;//实际重量
         private string _Barcode = string.Empty;
-        PrintModel _pm = new Model.PrintModel();//打印对象
+        PrintModel _pm = new PrintModel();//打印对象
 
         private int PackingOddDataUpload = 0;//包装余料重量确认PLC与图控交握信号
         private Boolean PackingOddDataUpload1 = false;//包装余料重量确认点位状态1
