@@ -52,9 +52,13 @@ namespace AutoWeighingSystem.Forms.Classes
                     string content = string.IsNullOrEmpty(code.Code) ? pm.Barcode : code.Code;
                     if (string.IsNullOrEmpty(content))
                         continue;
-                    BarcodeWriter writer = new BarcodeWriter { Format = BarcodeFormat.CODE_128, Options = new EncodingOptions { Height = int.Parse(code.Height), Margin = 0, PureBarcode = code.Readable != "1" } };
+                    BarcodeWriter writer = new BarcodeWriter { Format = BarcodeFormat.CODE_128, Options = new EncodingOptions { Height = int.Parse(code.Height), Margin = 0, PureBarcode = true } };
                     using (Bitmap bmp = writer.Write(content))
                         g.DrawImage(bmp, float.Parse(code.X), float.Parse(code.Y), bmp.Width * float.Parse(code.Narrow), bmp.Height);
+                    //条码下方打印条码内容
+                    if (code.Readable == "1")
+                        using (Font font = new Font("Arial", 20, FontStyle.Regular, GraphicsUnit.World))
+                            g.DrawString(content, font, Brushes.Black, float.Parse(code.X), float.Parse(code.Y) + int.Parse(code.Height));
                 }
 
                 //打印线
