@@ -52,10 +52,6 @@ namespace AutoWeighingSystem.Tests
     [Collection("Database")]
     public class AlarmStoreTests
     {
-        static AlarmStoreTests()
-        {
-            WpfOnMono.Install();
-        }
 
         [Fact]
         public void AlarmRaisedOnMachineAlarmIsStoredWithTheCurrentOrderAndBatch()
@@ -105,6 +101,13 @@ namespace AutoWeighingSystem.Tests
     {
         private static Assembly shim;
 
+        /// <summary>Installed when the test assembly loads, before any test can touch WPF (Mono remembers a failed load).</summary>
+        [System.Runtime.CompilerServices.ModuleInitializer]
+        internal static void Init()
+        {
+            Install();
+        }
+
         public static void Install()
         {
             AppDomain.CurrentDomain.AssemblyResolve += (s, e) => e.Name.StartsWith("PresentationFramework,") ? Shim() : null;
@@ -132,5 +135,13 @@ namespace AutoWeighingSystem.Tests
             app.CreateType();
             return shim = ab;
         }
+    }
+}
+
+namespace System.Runtime.CompilerServices
+{
+    [AttributeUsage(AttributeTargets.Method)]
+    internal sealed class ModuleInitializerAttribute : Attribute
+    {
     }
 }
