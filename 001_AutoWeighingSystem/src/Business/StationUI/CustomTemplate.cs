@@ -35,16 +35,16 @@ namespace AutoWeighingSystem.Business.CustomMachine
              typeof(CustomTemplate), new FrameworkPropertyMetadata(typeof(CustomTemplate)));
         }
         /// <summary>
-        /// Wires the templated start button to this control. Every binding names this control as
-        /// Source, so it works whatever DataContext the button inherits.
-        /// </summary>
-        /// <summary>
         /// Called once the PLC has confirmed the system-ready signal, before the line starts
         /// running.
         /// </summary>
         public virtual void OnSystemReadyONPre()
         {
         }
+        /// <summary>
+        /// Wires the templated start button to this control. Every binding names this control as
+        /// Source, so it works whatever DataContext the button inherits.
+        /// </summary>
         public override void OnApplyTemplate()
         {
             base.OnApplyTemplate();
