@@ -64,13 +64,16 @@ namespace DeviceService
         public event PLCRespondHandler ReadMixedDataComplete;
         public event PLCRespondHandler LoopBackComplete;
 
-        /// <summary>Writes values[i] to the i-th register from startAddress; the reply lists what was written.</summary>
+        /// <summary>Writes values[i] to the i-th register from startAddress; the reply gives each address written the PLC's "0" (no error).</summary>
         public void WriteSeriesData(string ip, int port, string stationNo, CommandCode cmd, string startAddress, string[] values)
         {
             var registers = PlcStation.Registers(ip, stationNo);
             var reply = new Dictionary<string, string>();
             for (int i = 0; i < values.Length; i++)
-                reply[PlcStation.Address(startAddress, i)] = registers[PlcStation.Address(startAddress, i)] = values[i];
+            {
+                registers[PlcStation.Address(startAddress, i)] = values[i];
+                reply[PlcStation.Address(startAddress, i)] = "0";
+            }
             PlcStation.Reply(() => WriteSeriesDataComplete?.Invoke(this, reply));
         }
 
@@ -89,7 +92,10 @@ namespace DeviceService
             var registers = PlcStation.Registers(ip, stationNo);
             var reply = new Dictionary<string, string>();
             for (int i = 0; i < pairs.GetLength(0); i++)
-                reply[pairs[i, 0]] = registers[pairs[i, 0]] = pairs[i, 1];
+            {
+                registers[pairs[i, 0]] = pairs[i, 1];
+                reply[pairs[i, 0]] = "0";
+            }
             PlcStation.Reply(() => WriteMixedDataComplete?.Invoke(this, reply));
         }
 

@@ -30,14 +30,14 @@ namespace LEDDeviceService
 {
     public enum CommandCode { LED_WRITE_CONTENT, LED_WRITE_TITLE }
 
-    /// <summary>An LED board: each text sent is accepted and the write is confirmed on a worker thread.</summary>
+    /// <summary>An LED board: each text sent is accepted and the board answers "OK" for its row on a worker thread.</summary>
     public class LEDProtocol
     {
         public event NetWork.ReceiveEvent.PLCRespondHandler WriteDataComplete;
 
         public void WriteData(string ip, int port, string text, CommandCode cmd, string row)
         {
-            var reply = new Dictionary<string, string> { { row, text } };
+            var reply = new Dictionary<string, string> { { row, "OK" } };
             Task.Run(() => WriteDataComplete?.Invoke(this, reply));
         }
     }
