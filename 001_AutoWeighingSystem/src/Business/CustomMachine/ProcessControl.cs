@@ -5,7 +5,6 @@ using AutoWeighingSystem.Business.Common.SystemClass;
 using AutoWeighingSystem.Business.CustomData;
 using AutoWeighingSystem.Business.CustomModel;
 using AutoWeighingSystem.Business.CustomScale;
-using AutoWeighingSystem.Business.dsReportTableAdapters;
 using AutoWeighingSystem.Business.PropertyUI;
 using AutoWeighingSystem.Business.Scales;
 using AutoWeighingSystem.Business.WindowsForm;
@@ -22,9 +21,13 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Media;
+using SystemClass = AutoWeighingSystem.Business.Common.SystemClass;
+using WorkOrderModel = AutoScale.Model.WorkOrderModel;
 
 namespace AutoWeighingSystem.Business.CustomMachine
 {
+    using Common = global::Common;
+
     [TemplatePart(Name = "PART_ButtonProcess", Type = typeof(Button))]
     public class ProcessControl : CustomTemplate
     {
@@ -88,7 +91,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
                         switch (value)
                         {
                             case RunningState.IDLE:
-                                this.btnProcess.SetResourceReference(ContentProperty, "W0510");
+                                this.btnProcess.SetResourceReference(Button.ContentProperty, "W0510");
                                 this.TitleNameProcess = "IDLE";
                                 this.b_ColorProcess = new SolidColorBrush(Color.FromRgb(230, 146, 4));
                                 this.f_ColorProcess = new SolidColorBrush(Colors.White);
@@ -97,7 +100,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
                                 break;
 
                             case RunningState.Ready:
-                                this.btnProcess.SetResourceReference(ContentProperty, "W0511");
+                                this.btnProcess.SetResourceReference(Button.ContentProperty, "W0511");
                                 this.TitleNameProcess = "READY";
                                 this.b_ColorProcess = new SolidColorBrush(Color.FromRgb(0, 51, 153));
                                 this.f_ColorProcess = new SolidColorBrush(Colors.White);
@@ -106,7 +109,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
                                 break;
 
                             case RunningState.RUNNING:
-                                this.btnProcess.SetResourceReference(ContentProperty, "W0512");
+                                this.btnProcess.SetResourceReference(Button.ContentProperty, "W0512");
                                 this.TitleNameProcess = "RUNNING";
                                 this.b_ColorProcess = new SolidColorBrush(Color.FromRgb(102, 204, 0));
                                 this.f_ColorProcess = new SolidColorBrush(Colors.Black);
@@ -115,7 +118,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
                                 break;
 
                             case RunningState.Pause:
-                                this.btnProcess.SetResourceReference(ContentProperty, "W0513");
+                                this.btnProcess.SetResourceReference(Button.ContentProperty, "W0513");
                                 this.TitleNameProcess = "PAUSE";
                                 this.b_ColorProcess = new SolidColorBrush(Color.FromRgb(230, 146, 4));
                                 this.f_ColorProcess = new SolidColorBrush(Colors.Black);
@@ -124,7 +127,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
                                 break;
 
                             case RunningState.MANUAL:
-                                this.btnProcess.SetResourceReference(ContentProperty, "W0515");
+                                this.btnProcess.SetResourceReference(Button.ContentProperty, "W0515");
                                 this.TitleNameProcess = "MANUAL";
                                 this.b_ColorProcess = new SolidColorBrush(Color.FromRgb(102, 204, 0));
                                 this.f_ColorProcess = new SolidColorBrush(Colors.White);
@@ -1316,7 +1319,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
         {
             try
             {
-                WorkOrderModel wModel = listWorkOrders.Where(wo => wo.WorkOrderNo == strWorkOrderNO).FirstOrDefault();
+                CustomModel.WorkOrderModel wModel = listWorkOrders.Where(wo => wo.WorkOrderNo == strWorkOrderNO).FirstOrDefault();
                 if (wModel != null)
                 {
                     // The finished batch recorded is the highest of the requested batch, the main
@@ -1410,7 +1413,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
             CurrentBatch = 0;
             try
             {
-                WorkOrderModel wModel = listWorkOrders.Where(wo => wo.WorkOrderNo == strWorkOrderNO).FirstOrDefault();
+                CustomModel.WorkOrderModel wModel = listWorkOrders.Where(wo => wo.WorkOrderNo == strWorkOrderNO).FirstOrDefault();
                 if (wModel != null)
                 {
                     int tmpBatch = MaxBatch(Batch, CurrentWorkOrder.CurrentBatch, CurrentRubberWorkOrder.CurrentRubberBatch, SystemClass.RealTimeValue.processNotify.CurrentBatch);
@@ -2478,7 +2481,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
                             // MStateProcess keeps its value, so the repaint above can restore it.
                             btnProcess.Dispatcher.Invoke(() =>
                             {
-                                this.btnProcess.SetResourceReference(ContentProperty, "W0514");
+                                this.btnProcess.SetResourceReference(Button.ContentProperty, "W0514");
 
                                 this.runningStateProcess = RunningState.Error;
 
