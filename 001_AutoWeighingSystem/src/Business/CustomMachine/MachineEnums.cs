@@ -29,4 +29,26 @@ namespace AutoWeighingSystem.Business.CustomMachine
         Current = 10,
         Complete = 20
     }
+
+    /// <summary>
+    /// 工艺步骤状态（TRSProcessControl 的写法）：0 排队、10 执行中、20 完成
+    /// </summary>
+    public enum L_d_State
+    {
+        Qued = 0,
+        Procee_ = 10,
+        Procee = 20
+    }
+
+    /// <summary>
+    /// 工艺动作类型（CurrentProcess.Type）：4～6 开始混炼计时，10 排胶结束计时
+    /// </summary>
+    public enum ProcessState
+    {
+        ADDBLACK = 4,
+        ADDWHITE = 5,
+        ADDMICRO = 6,
+        ADDMeterial_ = 6,
+        Discharging = 10
+    }
 }

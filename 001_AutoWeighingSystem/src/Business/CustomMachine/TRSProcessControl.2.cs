@@ -1,6 +1,5 @@
 using AutoScale.Model;
 using AutoScale.Model.AWS;
-using AutoScale.Model.RCS;
 using AutoScale.Model.XML;
 using AutoWeighingSystem.Business.Common;
 using AutoWeighingSystem.Business.CustomModel;
@@ -19,6 +18,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using LogType = Common.Log.LogType;
+using SystemClass = AutoWeighingSystem.Business.Common.SystemClass;
 
 namespace AutoWeighingSystem.Business.CustomMachine
 {
@@ -27,6 +27,11 @@ namespace AutoWeighingSystem.Business.CustomMachine
 	/// </summary>
 	public partial class TRSProcessControl : CustomTemplate
 	{
+        /// <summary>
+        /// 流程日志内容
+        /// </summary>
+        private ArrayList arrayList;
+
         /// <summary>
         /// 更新工艺信息至全局
         /// </summary>
@@ -418,7 +423,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
                                 case "1":
                                     // Disposing the BackgroundWorker at the end of the using block
                                     // does not cancel work it has already queued. The DoWork
-                                    // delegate still runs and marshals onto CustomDispatcher,
+                                    // delegate still runs and marshals onto the control's Dispatcher,
                                     // which is why the three cases can be identical.
                                     using (BackgroundWorker worker = new BackgroundWorker())
                                     {
@@ -428,9 +433,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                                             // thread, so it may touch UI-bound objects. The worker
                                             // thread only blocks until the dispatcher has executed
                                             // it.
-                                            CustomDispatcher.Invoke((ThreadStart)(() =>
+                                            Dispatcher.Invoke((ThreadStart)(() =>
                                             {
-                                                CreateInstance(itemSf, item.ScaleType);
+                                                CreateInstance(itemSf, item.FormulaType);
                                             }));
                                         };
                                         worker.RunWorkerAsync();
@@ -441,9 +446,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                                     {
                                         worker.DoWork += (sender, e) =>
                                         {
-                                            CustomDispatcher.Invoke((ThreadStart)(() =>
+                                            Dispatcher.Invoke((ThreadStart)(() =>
                                             {
-                                                CreateInstance(itemSf, item.ScaleType);
+                                                CreateInstance(itemSf, item.FormulaType);
                                             }));
                                         };
                                         worker.RunWorkerAsync();
@@ -454,9 +459,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                                     {
                                         worker.DoWork += (sender, e) =>
                                         {
-                                            CustomDispatcher.Invoke((ThreadStart)(() =>
+                                            Dispatcher.Invoke((ThreadStart)(() =>
                                             {
-                                                CreateInstance(itemSf, item.ScaleType);
+                                                CreateInstance(itemSf, item.FormulaType);
                                             }));
                                         };
                                         worker.RunWorkerAsync();
@@ -478,6 +483,36 @@ namespace AutoWeighingSystem.Business.CustomMachine
             {
                 Log.GetIns().WriteErrorLog(ex, LogType.Error);
             }
+        }
+        /// <summary>
+        /// 建立该秤中间桶排料的延时计时器，段间隔时间到后启动中间桶排料
+        /// </summary>
+        /// <param name="itemSf">排料段</param>
+        /// <param name="ScaleType">磅秤类型</param>
+        private void CreateInstance(SectionFormulaModel itemSf, string ScaleType)
+        {
+            DispatcherTimer timer = new DispatcherTimer { Interval = TimeSpan.FromSeconds(itemSf.Interval) };
+            timer.Tick += (sender, e) =>
+            {
+                timer.Stop();
+                arrayList = new ArrayList();
+                arrayList.Add(ScaleType + "中间桶排料启动");
+                Log.GetIns().WriteReadmeLog(arrayList, LogType.BatchControl, ScaleType);
+                // A bucket that is already discharging is not started a second time.
+                switch (ScaleType)
+                {
+                    case "1":
+                        if (!SystemClass.RealTimeValue.HostRealTimeValue.isMiddleDischarge) HostScale.MiddleDischargeStartRun();
+                        break;
+                    case "2":
+                        if (!SystemClass.RealTimeValue.DeputyRealTimeValue.isMiddleDischarge) DeputyScale.MiddleDischargeStartRun();
+                        break;
+                    case "3":
+                        if (!SystemClass.RealTimeValue.LiquidRealTimeValue.isMiddleDischarge) LiquidScale.MiddleDischargeStartRun();
+                        break;
+                }
+            };
+            timer.Start();
         }
 
     }

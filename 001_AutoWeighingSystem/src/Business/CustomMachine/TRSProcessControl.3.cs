@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using Common;
 using AutoWeighingSystem.Business;
-using AutoWeighingSystem.Common;
+using AutoWeighingSystem.Business.Common.SystemClass;
 using AutoScale.Model;
 using AutoScale.Model.AWS;
 using AutoWeighingSystem.Business.Common;

@@ -3,12 +3,10 @@ using AutoScale.Model.AWS;
 using AutoWeighingSystem.Business.Common;
 using AutoWeighingSystem.Business.CustomData;
 using AutoWeighingSystem.Business.CustomModel;
-using AutoWeighingSystem.Business.CustomView;
 using AutoWeighingSystem.Business.PropertyUI;
 using AutoWeighingSystem.Business.Scales;
 using AutoWeighingSystem.Business.WindowsForm;
 using Common;
-using Scale.BLL;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -17,6 +15,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
+using SystemClass = AutoWeighingSystem.Business.Common.SystemClass;
 
 namespace AutoWeighingSystem.Business.CustomMachine
 {
@@ -428,7 +427,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
                         // which work order processNotify refers to.
                         listWorkOrders[0].CurrentProcessBatch += 1;
                         
-                        Boolean b = b_WorkOrder.UpdateWorkOrderFinishBatch(new WorkOrderModel() { WorkOrderNo = SystemClass.RealTimeValue.processNotify.WorkOrderNo, FinishBatchNum = SystemClass.RealTimeValue.processNotify.CurrentBatch });
+                        Boolean b = b_WorkOrder.UpdateWorkOrderFinishBatch(new AutoScale.Model.WorkOrderModel() { WorkOrderNo = SystemClass.RealTimeValue.processNotify.WorkOrderNo, FinishBatchNum = SystemClass.RealTimeValue.processNotify.CurrentBatch });
                     }
                     catch (Exception ex)
                     {
@@ -457,7 +456,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
                     {
                         // Example: FinishBatch 5 with Batch 5 gives Complete. FinishBatch 3 with
                         // Batch 5 gives Complete only if isComplete is set, and Error otherwise.
-                        OnUpdateWorkOrderState(new WorkOrderModel()
+                        OnUpdateWorkOrderState(new AutoScale.Model.WorkOrderModel()
                         {
                             OrderState = SystemClass.RealTimeValue.processNotify.FinishBatch >= SystemClass.RealTimeValue.processNotify.Batch ? (int)WorkOrderState.Complete
                                                                        : SystemClass.RealTimeValue.processNotify.isComplete ? (int)WorkOrderState.Complete
@@ -517,7 +516,8 @@ namespace AutoWeighingSystem.Business.CustomMachine
                 List<ProcessDataCollectionModel> listProcessDataCollectionModels = new List<ProcessDataCollectionModel>();
                 // The save runs on a thread-pool task so the mixer sequence is not held up by the
                 // database. The task reads the shared collection while the sequence may continue.
-                // Exceptions inside the task do not reach the catch below.
+                // Exceptions inside the task do not reach the catch below. After the save the task
+                // goes on sampling every ten seconds (CollectData).
                 Task task = new Task(() =>
                         {
                             foreach (var item in SystemClass.RealTimeValue.processNotify.listProcessDataCollectionModel)
@@ -659,7 +659,8 @@ namespace AutoWeighingSystem.Business.CustomMachine
                                 listProcessDataCollectionModels.Add(processDataCollectionModel);
                             }
                             // All records of one call are saved together in a single call.
-                            base_ProcessParameter.AddProcessDataCollection(listProcessDataCollectionModels);
+                            b_Process.AddProcessDataCollection(listProcessDataCollectionModels);
+                            CollectData();
                         });
                 task.Start();
             }

@@ -12,19 +12,13 @@ using AutoWeighingSystem.Business.CustomData;
 using AutoWeighingSystem.Business.CustomModel;
 using AutoWeighingSystem.Business.PropertyUI;
 using AutoWeighingSystem.Business.CustomScale;
-using AutoWeighingSystem.Business.CustomScale.TSD;
-using DeviceControl;
 using DeviceService;
-using Scale;
-using AutoWeighingSystem.Business.CustomSerialPort;
 using System.IO.Ports;
 using AutoScale.Model.AWS;
 using System.ComponentModel;
 using AutoScale.BLL.AWS;
 using AutoScale.Model;
-using AutoWeighingSystem.Business.CustomWindow;
 using Common;
-using DeviceControl.BLL;
 
 namespace AutoWeighingSystem.Business.CustomMachine
 {
@@ -488,15 +482,15 @@ namespace AutoWeighingSystem.Business.CustomMachine
                 // a second time.
                 using (backgroundWorker = new BackgroundWorker())
                 {
-                    // DoWork runs on a thread-pool thread, so AddProcessTypeRecordData must not
+                    // DoWork runs on a thread-pool thread, so b_Process.AddProcessTypeRecord must not
                     // touch WPF controls. The list is captured by reference, so callers must not
                     // change it after this call.
                     backgroundWorker.DoWork += delegate(object send, DoWorkEventArgs args)
                     {
-                        AddProcessTypeRecordData(ListProcessTypeRecordModels);
+                        b_Process.AddProcessTypeRecord(ListProcessTypeRecordModels);
 
                         // Nothing reads this result. An exception thrown by
-                        // AddProcessTypeRecordData does not reach the catch below. It is stored in
+                        // b_Process.AddProcessTypeRecord does not reach the catch below. It is stored in
                         // the completed event's Error, which is not checked, so a failed insert
                         // leaves no log entry.
                         args.Result = 0;
@@ -540,7 +534,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
                     {
                         // WorkOrderNo and Batch are captured when the call is made, so later
                         // changes by the caller do not affect which records are deleted.
-                        DeletePossibleProcessRemainsData(WorkOrderNo, Batch);
+                        b_Process.DeletePossibleProcessRemains(WorkOrderNo, Batch);
 
                         args.Result = 0;
                     };
@@ -572,8 +566,8 @@ namespace AutoWeighingSystem.Business.CustomMachine
         /// </summary>
         public RunningState runningStateProcess = RunningState.Error;
         /// <summary>
-        /// This field is not read or written in the code shown here. The displayed state lives in
-        /// runningStateProcess, which starts as Error until SetMixerState first runs.
+        /// Backing field of MStateProcess. The displayed state lives in runningStateProcess, which
+        /// starts as Error until SetMixerState first runs.
         /// </summary>
         private RunningState _MStateProcess = RunningState.IDLE;
 

@@ -5,10 +5,10 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.ComponentModel;
 using System.Threading;
-using DeviceService.DataStruct;
 using AutoWeighingSystem.Business.Common;
 using AutoScale.Model.AWS;
 using AutoWeighingSystem.Business.PropertyUI;
+using SystemClass = AutoWeighingSystem.Business.Common.SystemClass;
 
 namespace AutoWeighingSystem.Business.CustomMachine
 {

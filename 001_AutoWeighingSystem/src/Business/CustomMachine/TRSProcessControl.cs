@@ -5,15 +5,12 @@ using System.Windows.Media.Animation;
 using System.Windows.Threading;
 using System.Windows.Data;
 using System.Windows.Media;
-using Common.Data;
 using System.Data;
 using AutoWeighingSystem.Business.Common;
 using AutoWeighingSystem.Business.CustomModel;
 using AutoWeighingSystem.Business.CustomScale;
 using AutoWeighingSystem.Business.PropertyUI;
-using AutoWeighingSystem.Business.Resource;
 using AutoWeighingSystem.Business.Scales;
-using AutoWeighingSystem.Business.View;
 using Common;
 using System.Windows.Controls;
 using AutoWeighingSystem.Business.WindowsForm;
@@ -22,6 +19,7 @@ using DeviceService;
 using DeviceService.Device;
 using AutoScale.Model.XML;
 using AutoScale.Model;
+using SystemClass = AutoWeighingSystem.Business.Common.SystemClass;
 
 namespace AutoWeighingSystem.Business.CustomMachine
 {
@@ -243,10 +241,11 @@ namespace AutoWeighingSystem.Business.CustomMachine
                 _MStateProcess = value;
                 if (btnProcess != null)
                 {
-                    // The empty Invoke only blocks until the button's dispatcher has worked
-                    // through its queue; it updates nothing on screen.
+                    // The button is updated through its dispatcher because PLC callbacks set this
+                    // property from other threads.
                     this.btnProcess.Dispatcher.Invoke(new Action(() =>
                     {
+                        SetMixerState(value);
                     }));
                 }
             }

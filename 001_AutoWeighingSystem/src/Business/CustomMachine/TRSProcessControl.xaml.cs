@@ -10,9 +10,9 @@ using System.Windows.Threading;
 using System.IO;
 using AutoWeighingSystem.Business.Common;
 using AutoScale.BLL;
-using AutoWeighingSystem.Business.ServerBLL;
 using AutoScale.Model;
 using AutoWeighingSystem.Business.PropertyUI;
+using SystemClass = AutoWeighingSystem.Business.Common.SystemClass;
 namespace AutoWeighingSystem.Business.CustomMachine
 {
     using AutoWeighingSystem.Business.WindowsForm;
@@ -281,9 +281,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                     case 12:
                     case 13:
                         // Discharge completion runs for every step type from 4 to 13. The next
-                        // step is entered only on Stop or Skip.
+                        // step is entered on Continue or Skip.
                         MixerDischargingComplete();
-                        if (SystemClass.RealTimeValue.processNotify.CurrentProcess.processExecute == ProcessExecute.ProcessStop
+                        if (SystemClass.RealTimeValue.processNotify.CurrentProcess.processExecute == ProcessExecute.ProcessContinue
                             || SystemClass.RealTimeValue.processNotify.CurrentProcess.processExecute == ProcessExecute.ProcessSkip)
                         {
                             UpdateProcessStateAndNextProcess();

@@ -13,6 +13,8 @@ using AutoWeighingSystem.Business.Common;
 using AutoWeighingSystem.Business.CustomModel;
 using AutoWeighingSystem.Business.CustomMachine;
 using AutoWeighingSystem.Business.CustomScale;
+using SystemClass = AutoWeighingSystem.Business.Common.SystemClass;
+using WorkOrderModel = AutoScale.Model.WorkOrderModel;
 
 namespace AutoWeighingSystem.Business.CustomMachine
 {
