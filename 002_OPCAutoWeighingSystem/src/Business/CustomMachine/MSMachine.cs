@@ -7,26 +7,28 @@ using System.Windows;
 using Common;
 using AutoScale.Model;
 using AutoScale.Model.AWS;
-using OPC.AutoWeighingSystem.Business.Common.SystemManage.SystemClass;
-using OPC.AutoWeighingSystem.Business.Common.SystemManage.SystemEnum;
-using OPC.AutoWeighingSystem.Business.CustomModel;
+using AutoScale.Model.XML;
+using AutoWeighingSystem.Business.PropertyUI;
+using SystemClass = AutoWeighingSystem.Business.Common.SystemClass;
+using AutoWeighingSystem.Business.CustomModel;
+using System.Data;
+using WorkOrderModel = AutoScale.Model.WorkOrderModel;
 
-namespace OPC.AutoWeighingSystem.Business.CustomMachine
+namespace AutoWeighingSystem.Business.CustomMachine
 {
     /// <summary>
     /// 密炼机处理过程对象
     /// </summary>
-    public class MSMachine : CustomProcessTemplate
+    public class MSMachine : CustomTemplate
     {
         static MSMachine()
         {
-            // All instances share the CustomTemplateEx style, so this type needs no style of its
+            // All instances share the CustomTemplate style, so this type needs no style of its
             // own.
-            FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(MSMachine), new FrameworkPropertyMetadata(typeof(CustomTemplateEx)));
+            FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(MSMachine), new FrameworkPropertyMetadata(typeof(CustomTemplate)));
         }
 
-        public MSMachine(SystemSetting systemSetting)
-            : base(systemSetting)
+        public MSMachine()
         {
         }
 
@@ -39,7 +41,7 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                     bool entryInto = false;
                     // Metering and the running state start only when the first queued work order's
                     // batch formula loads. If it does not load, the PC control is reset instead.
-                    bool bo = OnUpdateCurrentBatchFormula(listWorkOrders[0].LineNo);
+                    bool bo = UpdateCurrentBatchFormula(listWorkOrders[0].LineNo);
                     if (bo)
                     {
                         entryInto = true;
@@ -68,12 +70,12 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                     }
                     else
                     {
-                        PCControlReset(false);
+                        OnSystemReadyOFF();
                     }
                 }
                 else
                 {
-                    PCControlReset(false);
+                    OnSystemReadyOFF();
                 }
             }
             catch (Exception ex)
@@ -82,13 +84,29 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
             }
         }
 
-        protected override void OnLocalCallA()
+        /// <summary>
+        /// A线叫料：站端为远端时按远端叫料处理，否则按本地叫料处理
+        /// </summary>
+        protected override void OnCallA()
+        {
+            base.OnCallA();
+            if (SystemClass.RealTimeValue.systemParametersNotify.MainRemote)
+            {
+                OnRemoteCallA();
+            }
+            else
+            {
+                OnLocalCallA();
+            }
+        }
+
+        protected virtual void OnLocalCallA()
         {
             try
             {
                 // A call that arrives while the main scale is already discharging is only logged
                 // and is never queued.
-                if (LightsNotify.ADischarge)
+                if (SystemClass.RealTimeValue.lightsNotify.ADischarge)
                 {
                     arrLog = new ArrayList();
                     arrLog.Add("启动主磅叫料讯号时，主磅正在排料中");
@@ -103,8 +121,8 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                         Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.读取密炼机讯号);
                         if (strLineNo.Length > 0)
                         {
-                            if (MixerRealTimeValueNotify.CurrentProcessConfig.ProcessType == ProcessTypeEnum.Discharging_Main
-                         || MixerRealTimeValueNotify.CurrentProcessConfig.ProcessType == ProcessTypeEnum.Discharging_Float)
+                            if (SystemClass.RealTimeValue.processNotify.CurrentProcess.Type == 2
+                         || SystemClass.RealTimeValue.processNotify.CurrentProcess.Type == 3)
                             {
                                 arrLog = new ArrayList();
                                 arrLog.Add("A线本地叫料信号,在主磅投料工艺中");
@@ -139,11 +157,11 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
             }
         }
 
-        protected override void OnRemoteCallA()
+        protected virtual void OnRemoteCallA()
         {
             try
             {
-                if (LightsNotify.ADischarge)
+                if (SystemClass.RealTimeValue.lightsNotify.ADischarge)
                 {
                     arrLog = new ArrayList();
                     arrLog.Add("启动主磅叫料讯号时，主磅正在排料中");
@@ -165,8 +183,8 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                             {
                                 FeedingSelectQueue.Add(new CallSelectModel() { LineNo = strLineNo[0] });
                             }
-                            if (MixerRealTimeValueNotify.CurrentProcessConfig.ProcessType == ProcessTypeEnum.Discharging_Main
-                                || MixerRealTimeValueNotify.CurrentProcessConfig.ProcessType == ProcessTypeEnum.Discharging_Float)
+                            if (SystemClass.RealTimeValue.processNotify.CurrentProcess.Type == 2
+                                || SystemClass.RealTimeValue.processNotify.CurrentProcess.Type == 3)
                             {
                                 arrLog = new ArrayList();
                                 arrLog.Add("A线远端叫料信号,在主磅投料工艺中");
@@ -194,19 +212,19 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
         /// 计量完成
         /// </summary>
         /// <param name="ScaleType"></param>
-        protected override void OnScaleMeteringComplete(ScaleType ScaleType)
+        protected override void OnScaleMeteringComplete(string ScaleType)
         {
             try
             {
                 base.OnScaleMeteringComplete(ScaleType);
                 ScaleFormulaModel ft = this.CurrentWorkOrder.listScaleFormulas
-                    .Where(c => c.ScaleType == ScaleType).FirstOrDefault();
+                    .Where(c => c.FormulaType == ScaleType).FirstOrDefault();
                 if (ft != null)
                 {
                     // While any section of this scale is still waiting in MiddleDischarge, the
                     // scale keeps its load. Discharge is signalled to the PLC only when no bucket
                     // is occupied.
-                    SectionFormulaModel sm = ft.listSectionFormulas.Where(sms => sms.sectionFormulaState == SectionFormulaEnum.MiddleDischarge).FirstOrDefault();
+                    SectionFormulaModel sm = ft.listSectionFormulas.Where(sms => sms.meteringState == MeteringStateEnum.MiddleDischarge).FirstOrDefault();
                     if (sm != null)
                     {
                         arrLog = new System.Collections.ArrayList();
@@ -217,30 +235,30 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                     {
                         switch (ScaleType)
                         {
-                            case ScaleType.RubberScale:
+                            case "0":
                                 break;
-                            case ScaleType.HostScale:
+                            case "1":
                                 {
                                     arrLog = new ArrayList();
                                     arrLog.Add("多段主磅开始通知PLC排料旗标");
                                     Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.读取密炼机讯号, ScaleType.ToString());
-                                    HostScale.DischargeFlag(0);
+                                    HostScale.DischargeFlag("0");
                                 }
                                 break;
-                            case ScaleType.DeputyScale:
+                            case "2":
                                 {
                                     arrLog = new ArrayList();
                                     arrLog.Add("多段副磅开始通知PLC排料旗标");
                                     Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.读取密炼机讯号, ScaleType.ToString());
-                                    DeputyScale.DischargeFlag(0);
+                                    DeputyScale.DischargeFlag("0");
                                 }
                                 break;
-                            case ScaleType.LiquidScale:
+                            case "3":
                                 {
                                     arrLog = new ArrayList();
                                     arrLog.Add("多段液磅开始通知PLC排料旗标");
                                     Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.读取密炼机讯号, ScaleType.ToString());
-                                    LiquidScale.DischargeFlag(0);
+                                    LiquidScale.DischargeFlag("0");
                                 }
                                 break;
                         }
@@ -257,7 +275,7 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
         /// 排料完成
         /// </summary>
         /// <param name="ScaleType"></param>
-        protected override void OnScaleDischargeComplete(ScaleType ScaleType)
+        protected override void OnScaleDischargeComplete(string ScaleType)
         {
             base.OnScaleDischargeComplete(ScaleType);
             // The section that was discharging moves to MiddleChecking before the check below
@@ -267,30 +285,30 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
             {
                 switch (ScaleType)
                 {
-                    case ScaleType.RubberScale:
+                    case "0":
                         break;
-                    case ScaleType.HostScale:
+                    case "1":
                         {
                             arrLog = new ArrayList();
                             arrLog.Add("主磅开始校磅，获取中间桶以及中间桶允差值");
                             Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.读取密炼机讯号, ScaleType.ToString());
-                            HostScale.MiddleCheckStart();
+                            HostScale.CheckWeighing();
                         }
                         break;
-                    case ScaleType.DeputyScale:
+                    case "2":
                         {
                             arrLog = new ArrayList();
                             arrLog.Add("副磅开始校磅，获取中间桶以及中间桶允差值");
                             Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.读取密炼机讯号, ScaleType.ToString());
-                            DeputyScale.MiddleCheckStart();
+                            DeputyScale.CheckWeighing();
                         }
                         break;
-                    case ScaleType.LiquidScale:
+                    case "3":
                         {
                             arrLog = new ArrayList();
                             arrLog.Add("液磅开始校磅，获取中间桶以及中间桶允差值");
                             Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.读取密炼机讯号, ScaleType.ToString());
-                            LiquidScale.MiddleCheckStart();
+                            LiquidScale.CheckWeighing();
                         }
                         break;
                 }
@@ -305,47 +323,47 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
         /// 较磅完成后做计量 判断计量是否完成
         /// </summary>
         /// <param name="ScaleType"></param>
-        protected override void OnScaleMiddleCheckComplete(ScaleType ScaleType)
+        protected override void OnScaleMiddleCheckComplete(string ScaleType)
         {
             base.OnScaleMiddleCheckComplete(ScaleType);
             try
             {
-                var formulas = CurrentWorkOrder.listScaleFormulas.Where(ft => ft.ScaleType == ScaleType);
+                var formulas = CurrentWorkOrder.listScaleFormulas.Where(ft => ft.FormulaType == ScaleType);
                 foreach (var items in formulas)
                 {
                     if (items.listSectionFormulas != null)
                     {
                         // Metering flag 1 is written only when a section of this scale is still in
                         // DownloadFormula, which means there is another segment left to weigh.
-                        if (items.listSectionFormulas.Where(ms => ms.sectionFormulaState == SectionFormulaEnum.DownloadFormula).Count() > 0)
+                        if (items.listSectionFormulas.Where(ms => ms.meteringState == MeteringStateEnum.DownloadFormula).Count() > 0)
                         {
-                            switch (items.ScaleType)
+                            switch (items.FormulaType)
                             {
-                                case ScaleType.HostScale:
+                                case "1":
                                     {
                                         arrLog = new ArrayList();
                                         arrLog.Add("主磅计量旗标 1(通知PLC下载新的配方)");
                                         arrLog.Add("开始写入计量旗标");
                                         Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.读取密炼机讯号, ScaleType.ToString());
-                                        HostScale.MeasurementStart(1);
+                                        HostScale.MeteringFlag("1");
                                     }
                                     break;
-                                case ScaleType.DeputyScale:
+                                case "2":
                                     {
                                         arrLog = new ArrayList();
                                         arrLog.Add("副磅计量旗标 1(通知PLC下载新的配方)");
                                         arrLog.Add("开始写入计量旗标");
                                         Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.读取密炼机讯号, ScaleType.ToString());
-                                        DeputyScale.MeasurementStart(1);
+                                        DeputyScale.MeteringFlag("1");
                                     }
                                     break;
-                                case ScaleType.LiquidScale:
+                                case "3":
                                     {
                                         arrLog = new ArrayList();
                                         arrLog.Add("液磅计量旗标 1(通知PLC下载新的配方)");
                                         arrLog.Add("开始写入计量旗标");
                                         Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.读取密炼机讯号, ScaleType.ToString());
-                                        LiquidScale.MeasurementStart(1);
+                                        LiquidScale.MeteringFlag("1");
                                     }
                                     break;
 
@@ -368,12 +386,12 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
             {
                 // The ready flag is cleared before discharge starts, so the PLC never sees ready
                 // and discharge at the same time.
-                if (LightsNotify.ADischargeReady)
+                if (SystemClass.RealTimeValue.lightsNotify.ADischargeReady)
                 {
-                    ScaleDischargeReadyFlag(false);
+                    OnADischargeReadyOFF();
                 }
                 OnMainDischargeStart();
-                var formulas = CurrentWorkOrder.listScaleFormulas.Where(ft => ft.ScaleFormulaType == FormulaType.AutoDischarge);
+                var formulas = CurrentWorkOrder.listScaleFormulas.Where(ft => ft.ScaleFormulaType == ScaleFormulaTypeEnum.AutoDischarge);
                 foreach (var items in formulas)
                 {
                     if (items.listSectionFormulas != null)
@@ -384,11 +402,11 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                         if (itemSf != null)
                         {
 
-                            switch (items.ScaleType)
+                            switch (items.FormulaType)
                             {
-                                case ScaleType.RubberScale:
+                                case "0":
                                     break;
-                                case ScaleType.HostScale:
+                                case "1":
                                     {
                                         // Each scale waits on its own worker thread, so one
                                         // scale's delay does not hold up the others or the caller.
@@ -402,13 +420,13 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                                                 Thread.Sleep(itemSf.Interval * 1000);
                                                 arrLog = new ArrayList();
                                                 arrLog.Add("主磅中间桶排料启动");
-                                                Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.读取密炼机讯号, items.ScaleType.ToString());
+                                                Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.读取密炼机讯号, items.FormulaType.ToString());
                                                 // The flag is re-read after the wait, so a bucket
                                                 // that began discharging during the delay is not
                                                 // started a second time.
-                                                if (!this.HostRealTimeValue.isMiddleDischarge)
+                                                if (!SystemClass.RealTimeValue.HostRealTimeValue.isMiddleDischarge)
                                                 {
-                                                    HostScale.MiddleDischargeStart();
+                                                    HostScale.MiddleDischargeStartRun();
                                                 }
                                                 args.Result = 0;
                                             };
@@ -420,7 +438,7 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                                         }
                                     }
                                     break;
-                                case ScaleType.DeputyScale:
+                                case "2":
                                     {
                                         using (BackgroundWorker b = new BackgroundWorker())
                                         {
@@ -430,10 +448,10 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                                                 Thread.Sleep(itemSf.Interval * 1000);
                                                 arrLog = new ArrayList();
                                                 arrLog.Add("副磅中间桶排料启动");
-                                                Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.读取密炼机讯号, items.ScaleType.ToString());
-                                                if (!this.DeputyRealTimeValue.isMiddleDischarge)
+                                                Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.读取密炼机讯号, items.FormulaType.ToString());
+                                                if (!SystemClass.RealTimeValue.DeputyRealTimeValue.isMiddleDischarge)
                                                 {
-                                                    DeputyScale.MiddleDischargeStart();
+                                                    DeputyScale.MiddleDischargeStartRun();
                                                 }
                                                 args.Result = 0;
                                             };
@@ -445,7 +463,7 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                                         }
                                     }
                                     break;
-                                case ScaleType.LiquidScale:
+                                case "3":
                                     {
                                         using (BackgroundWorker b = new BackgroundWorker())
                                         {
@@ -456,10 +474,10 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
 
                                                 arrLog = new ArrayList();
                                                 arrLog.Add("液磅中间桶排料启动");
-                                                Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.读取密炼机讯号, items.ScaleType.ToString());
-                                                if (!this.LiquidRealTimeValue.isMiddleDischarge)
+                                                Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.读取密炼机讯号, items.FormulaType.ToString());
+                                                if (!SystemClass.RealTimeValue.LiquidRealTimeValue.isMiddleDischarge)
                                                 {
-                                                    LiquidScale.MiddleDischargeStart();
+                                                    LiquidScale.MiddleDischargeStartRun();
                                                 }
                                                 args.Result = 0;
                                             };
@@ -477,9 +495,9 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                 }
                 // The discharge flag is raised right away and does not wait for the workers. The
                 // buckets themselves open only after their delays.
-                if (!LightsNotify.ADischarge)
+                if (!SystemClass.RealTimeValue.lightsNotify.ADischarge)
                 {
-                    ScaleDischargeFlag(true);
+                    OnADischargeON();
                 }
             }
             catch (Exception ex)
@@ -492,7 +510,7 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
         /// 中间桶排料完成事件
         /// </summary>
         /// <param name="ScaleType"></param>
-        protected override void OnScaleMiddleDischargeComplete(ScaleType ScaleType)
+        protected override void OnScaleMiddleDischargeComplete(string ScaleType)
         {
             base.OnScaleMiddleDischargeComplete(ScaleType);
             try
@@ -504,12 +522,12 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                 // the scale that just reported would still count as pending.
                 OnMeteringScaleDischare(ScaleType);
                 bool isEnd = true;
-                foreach (var items in CurrentWorkOrder.listScaleFormulas.Where(ft => ft.ScaleFormulaType == FormulaType.AutoDischarge))
+                foreach (var items in CurrentWorkOrder.listScaleFormulas.Where(ft => ft.ScaleFormulaType == ScaleFormulaTypeEnum.AutoDischarge))
                 {
                     // Only the sections of the current AutoScaleStep are checked. The stage
                     // handshake runs once none of them is left outside MiddleDischargeComplete. A
                     // step with no matching sections also counts as ended.
-                    if (items.listSectionFormulas.Where(sms => sms.Section == AutoScaleStep && sms.sectionFormulaState != SectionFormulaEnum.MiddleDischargeComplete).Count() > 0)
+                    if (items.listSectionFormulas.Where(sms => sms.Section == AutoScaleStep && sms.meteringState != MeteringStateEnum.MiddleDischargeComplete).Count() > 0)
                     {
                         isEnd = false;
                         break;
@@ -521,7 +539,7 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                     arrLog.Add("一段排料完成");
                     arrLog.Add("执行排料完成交握讯号");
                     Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.读取密炼机讯号);
-                    ADischargeCompleteRun();
+                    OnDischargeCompleteRun();
                 }
             }
             catch (Exception ex)
@@ -530,9 +548,9 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
             }
         }
 
-        protected override void OnADischargeComplete()
+        protected override void OnDischargeComplete()
         {
-            base.OnADischargeComplete();
+            base.OnDischargeComplete();
             arrLog = new ArrayList();
             arrLog.Add("本地排料完成交握讯号完成，执行下一个工艺");
             Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.读取密炼机讯号);
@@ -541,21 +559,29 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
             OnALLScaleDischargeComplete();
         }
 
-        private void ScaleDischargeComplete(ScaleType ScaleType)
+        private void ScaleDischargeComplete(string ScaleType)
         {
             try
             {
                 ScaleFormulaModel ft = this.CurrentWorkOrder.listScaleFormulas
-                    .Where(c => c.ScaleType == ScaleType).FirstOrDefault();
+                    .Where(c => c.FormulaType == ScaleType).FirstOrDefault();
                 if (ft != null)
                 {
-                    SectionFormulaModel sm = ft.listSectionFormulas.Where(sms => sms.sectionFormulaState == SectionFormulaEnum.Discharge).FirstOrDefault();
+                    SectionFormulaModel sm = ft.listSectionFormulas.Where(sms => sms.meteringState == MeteringStateEnum.Discharge).FirstOrDefault();
                     if (sm != null)
                     {
                         arrLog = new System.Collections.ArrayList();
                         arrLog.Add("多段中间桶开始较磅");
                         Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.读取密炼机讯号, ScaleType.ToString());
-                        sm.sectionFormulaState = SectionFormulaEnum.MiddleChecking;
+                        sm.meteringState = MeteringStateEnum.MiddleChecking;
+                        // The section's weighings are stored once it has left the scale. Materials
+                        // with no actual weight leave no record; the area is stored one-based.
+                        AddWeighingRecord(sm.listFormulaDetails.Where(fd => fd.ActualValue > 0).Select(fd => new WeighingRecordModel
+                        {
+                            WorkOrderNo = fd.WorkOrderNo, WeighingValue = fd.ActualValue, AreaNo = fd.AreaNo + 1, Batch = CurrentWorkOrder.CurrentBatch,
+                            BucketNo = fd.BarrelNo, ChannelNo = fd.ConduitNoSort, MaterialNo = fd.MaterialNo, ScaleNo = ScaleType, StepNo = sm.Section,
+                            StartTime = fd.StartTime, HighSpeedTime = fd.HighSpeedTime, LowSpeedTime = fd.LowSpeedTime
+                        }).ToList());
                     }
                     else
                     {
@@ -590,8 +616,8 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
         {
             try
             {
-                if (MixerRealTimeValueNotify.CurrentProcessConfig.ProcessType == ProcessTypeEnum.Discharging_Main
-                    || MixerRealTimeValueNotify.CurrentProcessConfig.ProcessType == ProcessTypeEnum.Discharging_Float)
+                if (SystemClass.RealTimeValue.processNotify.CurrentProcess.Type == 2
+                    || SystemClass.RealTimeValue.processNotify.CurrentProcess.Type == 3)
                 {
                     int Step = 0;
                     if (MiddleDischargeJudge(out Step))
@@ -601,15 +627,15 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                         AutoScaleStep = Step;
                         if (this.FeedingSelectQueue.Count > 0)
                         {
-                            if (this.SystemSetting.UseAutomaticControl)
+                            if (Mtd.UseAutomaticControl)
                             {
-                                if (MixerStateNotify.MixerControlMode)
+                                if (SystemClass.RealTimeValue.mixerStateNotify.MixerControlMode)
                                 {
                                     MainSacleMiddleDischarge(AutoScaleStep);
                                 }
                                 else
                                 {
-                                    if (MachineParametersNotify.Loacl == true)
+                                    if (SystemClass.RealTimeValue.systemParametersNotify.MainLocal == true)
                                     {
                                         MainSacleMiddleDischarge(AutoScaleStep);
                                     }
@@ -633,7 +659,7 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                             Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.读取密炼机讯号);
                             // With no feed call yet, only the ready flag is raised and the buckets
                             // wait for a call.
-                            ScaleDischargeReadyFlag(true);
+                            OnADischargeReadyON();
                         }
                     }
                 }
@@ -648,41 +674,41 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
         /// 进入中间桶计量 调 半自动排料
         /// </summary>
         /// <param name="ScaleType"></param>
-        protected virtual void OnMeteringScaleDischare(ScaleType ScaleType)
+        protected virtual void OnMeteringScaleDischare(string ScaleType)
         {
             try
             {
-                foreach (var items in CurrentWorkOrder.listScaleFormulas.Where(ft => ft.ScaleType == ScaleType && ft.ScaleFormulaType == FormulaType.AutoDischarge))
+                foreach (var items in CurrentWorkOrder.listScaleFormulas.Where(ft => ft.FormulaType == ScaleType && ft.ScaleFormulaType == ScaleFormulaTypeEnum.AutoDischarge))
                 {
-                    var itemSf = items.listSectionFormulas.Where(sms => sms.sectionFormulaState == SectionFormulaEnum.MiddleDischarge).FirstOrDefault();
+                    var itemSf = items.listSectionFormulas.Where(sms => sms.meteringState == MeteringStateEnum.MiddleDischarge).FirstOrDefault();
                     if (itemSf != null)
                     {
-                        itemSf.sectionFormulaState = SectionFormulaEnum.MiddleDischargeComplete;
+                        itemSf.meteringState = MeteringStateEnum.MiddleDischargeComplete;
                         arrLog = new ArrayList();
                         arrLog.Add("中间桶排料完成");
                         Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.读取密炼机讯号, ScaleType.ToString());
                     }
                     // A scale that still holds a section in Discharge is told to discharge again,
                     // which feeds the next segment into its emptied bucket.
-                    if (items.listSectionFormulas.Where(sms => sms.sectionFormulaState == SectionFormulaEnum.Discharge).Count() > 0)
+                    if (items.listSectionFormulas.Where(sms => sms.meteringState == MeteringStateEnum.Discharge).Count() > 0)
                     {
-                        switch (items.ScaleType)
+                        switch (items.FormulaType)
                         {
-                            case ScaleType.RubberScale:
+                            case "0":
                                 break;
-                            case ScaleType.HostScale:
+                            case "1":
                                 {
-                                    HostScale.DischargeFlag(0);
+                                    HostScale.DischargeFlag("0");
                                 }
                                 break;
-                            case ScaleType.DeputyScale:
+                            case "2":
                                 {
-                                    DeputyScale.DischargeFlag(0);
+                                    DeputyScale.DischargeFlag("0");
                                 }
                                 break;
-                            case ScaleType.LiquidScale:
+                            case "3":
                                 {
-                                    LiquidScale.DischargeFlag(0);
+                                    LiquidScale.DischargeFlag("0");
                                 }
                                 break;
                         }
@@ -705,9 +731,9 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                 bool IsCompete = true;
                 //判断是否存在未排料完成的步骤
 
-                foreach (var items in CurrentWorkOrder.listScaleFormulas.Where(ft => ft.ScaleFormulaType == FormulaType.AutoDischarge))
+                foreach (var items in CurrentWorkOrder.listScaleFormulas.Where(ft => ft.ScaleFormulaType == ScaleFormulaTypeEnum.AutoDischarge))
                 {
-                    if (items.listSectionFormulas.Where(sms => sms.sectionFormulaState != SectionFormulaEnum.MiddleDischargeComplete).Count() > 0)
+                    if (items.listSectionFormulas.Where(sms => sms.meteringState != MeteringStateEnum.MiddleDischargeComplete).Count() > 0)
                     {
                         IsCompete = false;
                         break;
@@ -716,7 +742,7 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
 
                 // The next process step is requested whether or not the cycle is complete. Only
                 // the loading of the next batch formula depends on IsCompete.
-                OnMainDischargingCompleteNextProcess();
+                OnUpdateProcessStateAndNextProcess();
 
                 if (IsCompete)
                 {
@@ -727,7 +753,7 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                     {
                         if (listWorkOrders.Count > 0)
                         {
-                            bool bo = OnUpdateCurrentBatchFormula(listWorkOrders[0].LineNo);
+                            bool bo = UpdateCurrentBatchFormula(listWorkOrders[0].LineNo);
                             if (bo)
                             {
                                 BatchStartMetering();
@@ -736,9 +762,9 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                     }
                 }
 
-                if (LightsNotify.ADischarge)
+                if (SystemClass.RealTimeValue.lightsNotify.ADischarge)
                 {
-                    ScaleDischargeFlag(false);
+                    OnADischargeOFF();
                 }
 
                 // The feed-call queue is cleared once per cycle, so a line that called during this
@@ -754,7 +780,7 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
         /// <summary>
         /// 一个批次结束
         /// </summary>
-        protected override void OnProcessBatchEnd()
+        protected override void OnMixerProcessEnd()
         {
             try
             {
@@ -775,13 +801,13 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                 {
                     //开始存储配方状态日志
                     WorkOrderCompletionModel WorkOrderCompletion = new WorkOrderCompletionModel();
-                    WorkOrderCompletion.WorkOrderNo = CurrentProcessWorkOrder.WorkOrderNo;
-                    WorkOrderCompletion.Batch = CurrentProcessWorkOrder.CurrentBatch;
+                    WorkOrderCompletion.WorkOrderNo = SystemClass.RealTimeValue.processNotify.WorkOrderNo;
+                    WorkOrderCompletion.Batch = SystemClass.RealTimeValue.processNotify.CurrentBatch;
                     AddWorkOrderCompletion(WorkOrderCompletion);
                     bool b = b_WorkOrder.UpdateWorkOrderFinishBatch(new WorkOrderModel()
                     {
-                        FinishBatchNum = this.CurrentProcessWorkOrder.CurrentBatch,
-                        WorkOrderNo = this.CurrentProcessWorkOrder.WorkOrderNo
+                        FinishBatchNum = SystemClass.RealTimeValue.processNotify.CurrentBatch,
+                        WorkOrderNo = SystemClass.RealTimeValue.processNotify.WorkOrderNo
                     });
                 }
                 catch (Exception ex)
@@ -795,13 +821,13 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                     {
                         // State 3 is written when FinishBatch has reached the planned Batch count,
                         // or when isComplete is set. Otherwise state 1 is written. Both values are
-                        // read from CurrentProcessWorkOrder, not CurrentWorkOrder, which the entry
-                        // test above uses.
+                        // read from the process (processNotify), not CurrentWorkOrder, which the
+                        // entry test above uses.
                         OnUpdateWorkOrderState(new WorkOrderModel()
                         {
-                            OrderState = this.CurrentProcessWorkOrder.FinishBatch >= this.CurrentProcessWorkOrder.Batch ?
-                            3 : this.CurrentProcessWorkOrder.isComplete ? 3 : 1,
-                            WorkOrderNo = this.CurrentProcessWorkOrder.WorkOrderNo
+                            OrderState = SystemClass.RealTimeValue.processNotify.FinishBatch >= SystemClass.RealTimeValue.processNotify.Batch ?
+                            3 : SystemClass.RealTimeValue.processNotify.isComplete ? 3 : 1,
+                            WorkOrderNo = SystemClass.RealTimeValue.processNotify.WorkOrderNo
                         });
                     }
                     catch (Exception ex)
@@ -813,16 +839,14 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                     arrLog.Add("PC Ready 讯号 OFF 启动");
                     Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.读取密炼机讯号);
 
-                    PCControlReset(false);
+                    OnSystemReadyOFF();
                 }
                 else
                 {
-                    // Only reached while FinishBatch is still above CurrentBatch. The batch
-                    // counter is bumped on the process work order before the state update and the
-                    // next mixer cycle read it, so swapping these lines would run the next cycle
-                    // against the old batch number.
-                    CurrentProcessWorkOrder.CurrentBatch += 1;
-                    OnUpdateCurrentProcessState();
+                    // Only reached while FinishBatch is still above CurrentBatch. The steps are set
+                    // back to pending, and OnMixerProcessRun counts the process batch up when the
+                    // first step of the next cycle starts.
+                    SystemClass.RealTimeValue.processNotify.ClearProcess();
                     OnMixerProcessRun();
                 }
             }
@@ -831,5 +855,108 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                 Log.GetIns().WriteErrorLog(ex, Log.LogType.投料失败原因);
             }
         }
+
+        #region 批次计量与工艺步序
+        /// <summary>
+        /// 启动所有配方开始计量：有段等待下载配方的自动排料磅写计量旗标 1（通知PLC下载新的配方）
+        /// </summary>
+        protected virtual void BatchStartMetering()
+        {
+            bool isMetering = false;
+            foreach (ScaleFormulaModel item in CurrentWorkOrder.listScaleFormulas.Where(ft => ft.ScaleFormulaType == ScaleFormulaTypeEnum.AutoDischarge
+                && ft.listSectionFormulas != null && ft.listSectionFormulas.Any(ms => ms.meteringState == MeteringStateEnum.DownloadFormula)))
+            {
+                CustomScale.AutomaticScales scale = item.FormulaType == "1" ? HostScale : item.FormulaType == "2" ? DeputyScale : item.FormulaType == "3" ? LiquidScale : null;
+                if (scale == null) continue;
+                isMetering = true;
+                arrLog = new ArrayList();
+                arrLog.Add(item.FormulaType + "磅计量旗标 1(通知PLC下载新的配方)");
+                Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.读取密炼机讯号, item.FormulaType);
+                scale.MeteringFlag("1");
+            }
+            // The metering light comes on only when at least one scale was flagged.
+            if (isMetering)
+            {
+                OnAMeteringON();
+            }
+        }
+
+        /// <summary>
+        /// 中间桶排料判定：Step 为各自动排料配方中尚未排完的最小段；含该段的配方都已进入中间桶（MiddleDischarge）才可排料
+        /// </summary>
+        protected virtual bool MiddleDischargeJudge(out int Step)
+        {
+            var open = CurrentWorkOrder.listScaleFormulas.Where(ft => ft.ScaleFormulaType == ScaleFormulaTypeEnum.AutoDischarge && ft.listSectionFormulas != null)
+                .SelectMany(ft => ft.listSectionFormulas).Where(sms => sms.meteringState != MeteringStateEnum.MiddleDischargeComplete).ToList();
+            int step = open.Count > 0 ? open.Min(sms => sms.Section) : 0;
+            Step = step;
+            // Section 0 means nothing is left to discharge.
+            return step != 0 && open.Where(sms => sms.Section == step).All(sms => sms.meteringState == MeteringStateEnum.MiddleDischarge);
+        }
+
+        /// <summary>
+        /// 加载当前执行工序配置：该线第一个工单的密炼工艺步骤（都从待执行、继续开始）
+        /// </summary>
+        protected virtual void OnUpdateCurrentProcessDetail(string LineNo)
+        {
+            try
+            {
+                CustomModel.WorkOrderModel CPW = listWorkOrders.Where(wo => wo.LineNo == LineNo).FirstOrDefault();
+                if (CPW != null)
+                {
+                    DataSet ds = b_Process.GetWorkOrderMixerProcess(new string[] { CPW.WorkOrderNo });
+                    WordCodeGroupModel words = SystemClass.LoadDeviceXml.listWordCodeGroupModels.Where(g => g.GroupName == "ProcessConfigTable").FirstOrDefault();
+                    SystemClass.RealTimeValue.processNotify.WorkOrderNo = CPW.WorkOrderNo;
+                    SystemClass.RealTimeValue.processNotify.FormulaNo = CPW.FormulaNo;
+                    // OnMixerProcessRun counts the batch up when the first step starts.
+                    SystemClass.RealTimeValue.processNotify.CurrentBatch = CPW.CurrentProcessBatch;
+                    SystemClass.RealTimeValue.processNotify.Batch = CPW.Batch;
+                    SystemClass.RealTimeValue.processNotify.FinishBatch = CPW.FinishBatch;
+                    SystemClass.RealTimeValue.processNotify.listWorkOrderProcessDetails = chMixerProcessModel.ConvertToList(ds.Tables[0]).Select(p => new WorkOrderProcessNotify
+                    {
+                        WorkOrderNo = p.WorkOrderNo, SN = p.SN, StepNo = p.StepNo, Type = p.Type, ConfigCode = p.ConfigCode, Condition = p.Condition,
+                        MixingTime = p.MixingTime, Temperature = p.Temperature, Speed = p.Speed, Pressure = p.Pressure, TippingBucketTime = p.TippingBucketTime,
+                        DownTime = p.DownTime, UpTime = p.UpTime, ProcessState = 0, processExecute = ProcessExecute.ProcessContinue,
+                        ProcessMassage = words == null ? null : string.Join("/", words.ListWordCodeModels.Where(code => (p.WordCode ?? "").Split(',').Contains(code.ControlName)
+                            && code.LanguageCode == Thread.CurrentThread.CurrentUICulture.Name).Select(code => code.LanguageText))
+                    }).ToList();
+                    SystemClass.RealTimeValue.processNotify.UpdateShowProcess();
+                }
+            }
+            catch (Exception ex)
+            {
+                Log.GetIns().WriteErrorLog(ex, Log.LogType.数据库错误信息);
+            }
+        }
+
+        /// <summary>
+        /// 工艺步序开始：胶料投料（1）与主磅投料（2、3）步序等排料完成，其余步序由基类处理
+        /// </summary>
+        protected override void OnMixerProcessRunComplete()
+        {
+            switch (SystemClass.RealTimeValue.processNotify.CurrentProcess.Type)
+            {
+                case 1:
+                    OnDischargingRubberProcessRunComplete();
+                    break;
+                case 2:
+                case 3:
+                    OnDischargingMainProcessRunComplete();
+                    break;
+                default:
+                    base.OnMixerProcessRunComplete();
+                    break;
+            }
+        }
+
+        /// <summary>密炼机放胶工序开始（子类处理胶料排料）</summary>
+        protected virtual void OnDischargingRubberProcessRunComplete() { }
+
+        /// <summary>密炼机下料工序开始（子类处理主磅排料）</summary>
+        protected virtual void OnDischargingMainProcessRunComplete() { }
+
+        /// <summary>主卸料开始（子类记录排料时间）</summary>
+        protected virtual void OnMainDischargeStart() { }
+        #endregion
     }
 }

@@ -1,10 +1,9 @@
 using AutoScale.BLL;
 using DeviceOpcNetEx;
-using OPC.AutoWeighingSystem.Business.CustomModel;
-using OPC.AutoWeighingSystem.Business.Common.SystemManage.SystemEnum;
-using OPC.AutoWeighingSystem.Business.Common.SystemManage.SystemClass;
+using AutoWeighingSystem.Business.CustomModel;
+using AutoWeighingSystem.Business.PropertyUI;
+using SystemClass = AutoWeighingSystem.Business.Common.SystemClass;
 using OPC;
-using OPC.AutoWeighingSystem.Business.CustomScale;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -15,8 +14,9 @@ using System.Windows.Documents;
 using Common;
 using AutoScale.Model;
 using AutoScale.Model.AWS;
+using WorkOrderModel = AutoScale.Model.WorkOrderModel;
 
-namespace OPC.AutoWeighingSystem.Business.CustomMachine
+namespace AutoWeighingSystem.Business.CustomMachine
 {
     /// <summary>
     /// 密炼机主体
@@ -31,51 +31,50 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
         /// <summary>
         /// Rubber Scale
         /// </summary>
-        protected CustomScale.RubberScalesEx RubberScale;
+        protected CustomScale.RubberScales RubberScale;
+
+        /// <summary>
+        /// 胶料排料召唤队列
+        /// </summary>
+        protected List<CallSelectModel> RubberFeedingQueue = new List<CallSelectModel>();
 
         static MSRMachine()
         {
 
-            // Instances use the CustomTemplateEx style as their default template.
-            DefaultStyleKeyProperty.OverrideMetadata(typeof(MSRMachine), new FrameworkPropertyMetadata(typeof(CustomTemplateEx)));
+            // Instances use the CustomTemplate style as their default template.
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(MSRMachine), new FrameworkPropertyMetadata(typeof(CustomTemplate)));
         }
 
-        public MSRMachine(SystemSetting systemSetting)
-            : base(systemSetting)
+        protected override void OnChildConstructors(DeviceService.Device.DeviceService deviceService)
         {
+            base.OnChildConstructors(deviceService);
             RubberScaleParam = new CustomModel.ScaleGroupParamModel()
             {
-                ConduitWeighingGroupName = "",
-                DischargeFlagGroupName = "",
-                DischargeStartGroupName = "RubberDischargeStart",
-                FormulaGroupName = "RubberFormula",
-                FormulaHandShakeGroupName = "",
-                MeasurementFlagGroupName = "",
-                MeasurementStartGroupName = "RubberMeteringStart",
-                MiddleDischargeStartGroupName = "RubberMiddleDischargeStart",
-                ScaleType = OPC.AutoWeighingSystem.Business.Common.SystemManage.SystemEnum.ScaleType.RubberScale,
-                WeighingGroupName = "RubberWeighing",
-                WeighingHandShakeGroupName = "RubberDataUpload",
-                ScanBarcodeFlagGroupName = "ScanBarcodeFlag",
-                ScanBarcodeStartGroupName = "RubberScanBarcodeStart",
-                CallFlagGroupName = "RubberCallRecive",
-                ControlResetGroupName = "PCRubberControlReset",
-                RestartGroupName = "RubberRestart",
+                ConduitNo = "RubberConduitNo",
+                FunctionFlag = "RubberFunctionFlag",
+                DischargeStart = "RubberDischargeStart",
+                Fromula = "Formula_Rubber",
+                MeteringStart = "RubberMeteringStart",
+                MiddleDischargeStart = "RubberMiddleDischargeStart",
+                ScaleType = "0",
+                GetWeighings = "RubberGetWeighings",
+                UploadWeighings = "RubberUploadWeighings",
+                ScanBarcodeStart = "RubberScanBarcodeStart",
             };
 
             // The scale gets the same work order, material list and parameter model that this
             // machine uses. Both sides therefore act on the same section list.
-            RubberScale = new CustomScale.RubberScalesEx(RubberScaleParam, IOPCServer, IDeviceChannel, systemSetting, CurrentRubberWorkOrder, ListRubberMaterialNotifys, RubberMachineParameterNotify);
-            RubberScale.OnCallComplete += RubberScale_OnCallComplete;
-            RubberScale.OnAutoComplete += RubberScale_OnAutoComplete;
-            RubberScale.OnManualComplete += RubberScale_OnManualComplete;
-            RubberScale.OnMeteringComplete += RubberScale_OnMeteringComplete;
-            RubberScale.OnDischargeComplete += RubberScale_OnDischargeComplete;
-            RubberScale.OnMiddleDischargeComplete += RubberScale_OnMiddleDischargeComplete;
+            RubberScale = new CustomScale.RubberScales(RubberScaleParam, deviceService, CurrentRubberWorkOrder);
+            RubberScale.CallComplete += RubberScale_OnCallComplete;
+            RubberScale.AutoComplete += RubberScale_OnAutoComplete;
+            RubberScale.ManualComplete += RubberScale_OnManualComplete;
+            RubberScale.MeteringComplete += RubberScale_OnMeteringComplete;
+            RubberScale.DischargeComplete += RubberScale_OnDischargeComplete;
+            RubberScale.MiddleDischargeComplete += RubberScale_OnMiddleDischargeComplete;
             RubberScale.WeighingRecord += RubberScale_WeighingRecord;
             // The barcode weighing event feeds the real-time value and the rubber value. The plain
             // weighing event only stores records.
-            RubberScale.ScaleWeighingRecordBarcode += new CustomScale.RubberScalesEx.WeighingRecordEventArgs(RubberScale_ScaleWeighingRecordBarcode);
+            RubberScale.ScaleWeighingRecordBarcode += new CustomScale.RubberScales.WeighingRecordEventArgs(RubberScale_ScaleWeighingRecordBarcode);
         }
 
         #region Overrides
@@ -89,13 +88,13 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                     // When the first queued work order has batch formula data, metering starts and
                     // the process counts as running. The rubber scale check below can also set the
                     // running flag on its own.
-                    bool isBatchMetering = OnUpdateCurrentBatchFormula(listWorkOrders[0].LineNo);
+                    bool isBatchMetering = UpdateCurrentBatchFormula(listWorkOrders[0].LineNo);
                     if (isBatchMetering)
                     {
                         isRunProcess = true;
                         BatchStartMetering();
                     }
-                    if (SystemSetting.RubberScaleExist)
+                    if (SystemClass.SystemSetting.RubberScaleExist)
                     {
                         if (listWorkOrders.Count > 0)
                         {
@@ -103,18 +102,18 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                             // starts from an empty section list instead of adding to sections left
                             // from an earlier run.
                             CurrentRubberWorkOrder.Dispose();
-                            OnUpdateRubberFormula(listWorkOrders[0].LineNo, 0, 0);
+                            UpdateRubberFormula(listWorkOrders[0].WorkOrderNo);
                         }
                         // Metering starts only when a section is waiting in DownloadFormula and
                         // none is in Discharge. A Discharge section means the scale still holds
                         // weighed rubber that has not gone to the hopper, and metering again would
                         // overwrite it.
-                        if (CurrentRubberWorkOrder.listRubberSectionFormulas.Where(sms => sms.sectionFormulaState == SectionFormulaEnum.DownloadFormula).Count() > 0)
+                        if (CurrentRubberWorkOrder.listRubberSectionFormulas.Where(sms => sms.meteringState == MeteringStateEnum.DownloadFormula).Count() > 0)
                         {
-                            if (CurrentRubberWorkOrder.listRubberSectionFormulas.Where(sms => sms.sectionFormulaState == SectionFormulaEnum.Discharge).Count() == 0)
+                            if (CurrentRubberWorkOrder.listRubberSectionFormulas.Where(sms => sms.meteringState == MeteringStateEnum.Discharge).Count() == 0)
                             {
                                 isRunProcess = true;
-                                RubberScale.MeasurementStart();
+                                RubberScale.MeteringRun();
                             }
                         }
                     }
@@ -141,12 +140,12 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                     }
                     else
                     {
-                        PCControlReset(false);
+                        OnSystemReadyOFF();
                     }
                 }
                 else
                 {
-                    PCControlReset(false);
+                    OnSystemReadyOFF();
                 }
             }
             catch (Exception ex)
@@ -160,13 +159,14 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
             try
             {
                 base.OnSystemReset();
+                RubberFeedingQueue.Clear();
                 CurrentRubberWorkOrder.Dispose();
-                RubberMachineParameterNotify.Dispose();
+                SystemClass.RealTimeValue.currentRubberNotify.Dispose();
                 // The material list is cleared through the Dispatcher, so the change happens on
                 // the UI thread. This reset can be raised from a non-UI thread.
                 Dispatcher.Invoke(new Action(delegate
                 {
-                    ListRubberMaterialNotifys.Clear();
+                    SystemClass.RealTimeValue.listRubberMaterialNotifys.Clear();
                 }), null);
             }
             catch (Exception ex)
@@ -188,7 +188,7 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                 // After the main scale discharge completes, middle discharge is tried only while
                 // the current step is Discharging_Main or Discharging_Float. In any other step it
                 // only logs.
-                if (MixerRealTimeValueNotify.CurrentProcessConfig.ProcessType == ProcessTypeEnum.Discharging_Main || MixerRealTimeValueNotify.CurrentProcessConfig.ProcessType == ProcessTypeEnum.Discharging_Float)
+                if (SystemClass.RealTimeValue.processNotify.CurrentProcess.Type == 2 || SystemClass.RealTimeValue.processNotify.CurrentProcess.Type == 3)
                 {
                     arrLog = new System.Collections.ArrayList();
                     arrLog.Add("排料完成执行排料判断,在主磅投料工艺中");
@@ -211,7 +211,7 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
 
         #region function
 
-        protected override void OnProcessBatchEnd()
+        protected override void OnMixerProcessEnd()
         {
             try
             {
@@ -220,7 +220,7 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                 // Both flags are named as they stand. The first is set only when the rubber work
                 // order has reached its finish batch and has no sections left. For example,
                 // FinishBatch 5 with CurrentBatch 5 and an empty list sets it.
-                if (CurrentRubberWorkOrder.FinishBatch <= CurrentRubberWorkOrder.CurrentBatch)
+                if (CurrentRubberWorkOrder.FinishBatch <= CurrentRubberWorkOrder.CurrentRubberBatch)
                 {
                     if (CurrentRubberWorkOrder.listRubberSectionFormulas.Count == 0)
                     {
@@ -243,13 +243,13 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                     // end, before deciding whether the order ends. A failure here is logged and
                     // does not stop the batch from advancing.
                     WorkOrderCompletionModel workcomp = new WorkOrderCompletionModel();
-                    workcomp.WorkOrderNo = CurrentProcessWorkOrder.WorkOrderNo;
-                    workcomp.Batch = CurrentProcessWorkOrder.CurrentBatch;
+                    workcomp.WorkOrderNo = SystemClass.RealTimeValue.processNotify.WorkOrderNo;
+                    workcomp.Batch = SystemClass.RealTimeValue.processNotify.CurrentBatch;
                     AddWorkOrderCompletion(workcomp);
                     bool finished = b_WorkOrder.UpdateWorkOrderFinishBatch(new AutoScale.Model.WorkOrderModel()
                     {
-                        WorkOrderNo = CurrentProcessWorkOrder.WorkOrderNo,
-                        FinishBatchNum = CurrentProcessWorkOrder.CurrentBatch
+                        WorkOrderNo = SystemClass.RealTimeValue.processNotify.WorkOrderNo,
+                        FinishBatchNum = SystemClass.RealTimeValue.processNotify.CurrentBatch
                     });
                 }
                 catch (Exception ex)
@@ -266,8 +266,8 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                     {
                         OnUpdateWorkOrderState(new WorkOrderModel()
                         {
-                            OrderState = CurrentProcessWorkOrder.FinishBatch >= CurrentProcessWorkOrder.Batch ? (int)RunningState.FINISHED : CurrentProcessWorkOrder.isComplete ? (int)RunningState.FINISHED : (int)RunningState.WAITE,
-                            WorkOrderNo = CurrentProcessWorkOrder.WorkOrderNo,
+                            OrderState = SystemClass.RealTimeValue.processNotify.FinishBatch >= SystemClass.RealTimeValue.processNotify.Batch ? 3 : SystemClass.RealTimeValue.processNotify.isComplete ? 3 : 1,
+                            WorkOrderNo = SystemClass.RealTimeValue.processNotify.WorkOrderNo,
                         });
                     }
                     catch (Exception ex)
@@ -278,14 +278,13 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                     arrLog = new System.Collections.ArrayList();
                     arrLog.Add("PC Ready 讯号 OFF 启动");
                     Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.Machine);
-                    PCControlReset(false);
+                    OnSystemReadyOFF();
                 }
                 else
                 {
-                    // The batch number is raised before the state update and the process run, so
-                    // both act on the new batch.
-                    CurrentProcessWorkOrder.CurrentBatch += 1;
-                    OnUpdateCurrentProcessState();
+                    // The steps are set back to pending; OnMixerProcessRun counts the process batch
+                    // up when the first step of the next cycle starts.
+                    SystemClass.RealTimeValue.processNotify.ClearProcess();
                     OnMixerProcessRun();
                 }
             }
@@ -306,6 +305,10 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
             set
             {
                 base.Rubber_AUTO = value;
+                if (RubberScale != null)
+                {
+                    RubberScale.rubberAuto.DeviceValue = value;
+                }
             }
         }
 
@@ -318,6 +321,10 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
             set
             {
                 base.Rubber_MANUAL = value;
+                if (RubberScale != null)
+                {
+                    RubberScale.rubberManual.DeviceValue = value;
+                }
             }
         }
 
@@ -334,7 +341,7 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                 // forward to the scale's handshake is skipped while it is still null.
                 if (RubberScale != null)
                 {
-                    RubberScale.IPLCRepuestHandshakeCall.Start = value;
+                    RubberScale.H_RubberCall.Start = value;
                 }
             }
         }
@@ -350,7 +357,7 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                 base.RubberCallRequest = value;
                 if (RubberScale != null)
                 {
-                    RubberScale.IPLCRepuestHandshakeCall.Request = value;
+                    RubberScale.H_RubberCall.Request = value;
                 }
             }
         }
@@ -365,7 +372,7 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                 base.RubberUploadStart = value;
                 if (RubberScale != null)
                 {
-                    RubberScale.IPLCRepuestHandshakeDataUpload.Start = value;
+                    RubberScale.H_RubberUpLoad.Start = value;
                 }
             }
         }
@@ -381,7 +388,7 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                 base.RubberUploadRequest = value;
                 if (RubberScale != null)
                 {
-                    RubberScale.IPLCRepuestHandshakeDataUpload.Request = value;
+                    RubberScale.H_RubberUpLoad.Request = value;
                 }
             }
         }
@@ -397,7 +404,7 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                 base.RubberLaser = value;
                 // Laser states are copied into the notify model so that the displayed value
                 // follows the PLC value.
-                RubberMachineParameterNotify.RubberLaser = value;
+                SystemClass.RealTimeValue.currentRubberNotify.RubberLaser = value;
             }
         }
         protected override bool RubberDeliverLaser
@@ -409,7 +416,7 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
             set
             {
                 base.RubberDeliverLaser = value;
-                RubberMachineParameterNotify.DeliverRubberLaser = value;
+                SystemClass.RealTimeValue.currentRubberNotify.DeliverRubberLaser = value;
             }
         }
 
@@ -438,7 +445,7 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
         #endregion
 
         #region 胶料秤事件
-        void RubberScale_ScaleWeighingRecordBarcode(Common.SystemManage.SystemEnum.ScaleType ScaleType, List<AutoScale.Model.AWS.WeighingRecordModel> listWeighingRecordModels)
+        void RubberScale_ScaleWeighingRecordBarcode(string ScaleType, List<AutoScale.Model.AWS.WeighingRecordModel> listWeighingRecordModels)
         {
             // Only the first record of the list is used here. On an empty list FirstOrDefault
             // passes null.
@@ -451,14 +458,14 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
         /// </summary>
         /// <param name="ScaleType"></param>
         /// <param name="listWeighingRecordModels"></param>
-        void RubberScale_WeighingRecord(Common.SystemManage.SystemEnum.ScaleType ScaleType, List<AutoScale.Model.AWS.WeighingRecordModel> listWeighingRecordModels)
+        void RubberScale_WeighingRecord(string ScaleType, List<AutoScale.Model.AWS.WeighingRecordModel> listWeighingRecordModels)
         {
             AddWeighingRecord(listWeighingRecordModels);
         }
 
-        void RubberScale_OnCallComplete(Common.SystemManage.SystemEnum.ScaleType ScaleType)
+        void RubberScale_OnCallComplete(string ScaleType)
         {
-            if (MachineParametersNotify.Loacl)
+            if (SystemClass.RealTimeValue.systemParametersNotify.MainLocal)
             {
                 OnRubberLocalCallComplete();
             }
@@ -477,9 +484,9 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                 // to the PLC.
                 if (this.RubberFeedingQueue.Count > 0)
                 {
-                    if (CurrentRubberWorkOrder.listRubberSectionFormulas.Where(sms => sms.sectionFormulaState == SectionFormulaEnum.MiddleDischarge).Count() > 0)
+                    if (CurrentRubberWorkOrder.listRubberSectionFormulas.Where(sms => sms.meteringState == MeteringStateEnum.MiddleDischarge).Count() > 0)
                     {
-                        CustomModel.SectionFormulaModel CurrentSection = CurrentRubberWorkOrder.listRubberSectionFormulas.Where(meterState => meterState.sectionFormulaState == SectionFormulaEnum.MiddleDischarge).FirstOrDefault();
+                        CustomModel.SectionFormulaModel CurrentSection = CurrentRubberWorkOrder.listRubberSectionFormulas.Where(meterState => meterState.meteringState == MeteringStateEnum.MiddleDischarge).FirstOrDefault();
                         if (CurrentSection != null)
                         {
                             arrLog = new System.Collections.ArrayList();
@@ -489,23 +496,23 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                             // or else when the machine is in local mode. In remote mode without
                             // that flag, discharge is refused and only logged. Without automatic
                             // control it always discharges.
-                            if (SystemSetting.UseAutomaticControl)
+                            if (Mtd.UseAutomaticControl)
                             {
                                 //只有在密炼机叫料前提下才让排料
-                                if(this.MixerStateNotify.MixerControlMode)
+                                if(SystemClass.RealTimeValue.mixerStateNotify.MixerControlMode)
                                 {
-                                    RubberScale.MiddleDischargeStart();
+                                    RubberScale.MiddleDischargeRun();
                                     // isMiddleDischarge stays true until the middle discharge
                                     // complete event clears it.
-                                    RubberMachineParameterNotify.isMiddleDischarge = true;
+                                    SystemClass.RealTimeValue.currentRubberNotify.isMiddleDischarge = true;
                                     OnRubberMiddleDischargeStart();
                                 }
                                 else
                                 {
-                                if (MachineParametersNotify.Loacl)
+                                if (SystemClass.RealTimeValue.systemParametersNotify.MainLocal)
                                 {
-                                    RubberScale.MiddleDischargeStart();
-                                    RubberMachineParameterNotify.isMiddleDischarge = true;
+                                    RubberScale.MiddleDischargeRun();
+                                    SystemClass.RealTimeValue.currentRubberNotify.isMiddleDischarge = true;
                                     OnRubberMiddleDischargeStart();
                                 }
                                 else
@@ -518,8 +525,8 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                             }
                             else
                             {
-                                RubberScale.MiddleDischargeStart();
-                                RubberMachineParameterNotify.isMiddleDischarge = true;
+                                RubberScale.MiddleDischargeRun();
+                                SystemClass.RealTimeValue.currentRubberNotify.isMiddleDischarge = true;
                                 OnRubberMiddleDischargeStart();
                             }
                         }
@@ -538,7 +545,7 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
             }
         }
 
-        void RubberScale_OnMeteringComplete(Common.SystemManage.SystemEnum.ScaleType ScaleType)
+        void RubberScale_OnMeteringComplete(string ScaleType)
         {
             try
             {
@@ -546,10 +553,10 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                 // example, with RubberSNum 1 and one section already in MiddleDischarge, the scale
                 // holds its load until the hopper is emptied. The discharge complete event from
                 // the hopper starts it later.
-                if (CurrentRubberWorkOrder.listRubberSectionFormulas.Where(sms => sms.sectionFormulaState == SectionFormulaEnum.MiddleDischarge).Count() < SystemSetting.RubberSNum)
+                if (CurrentRubberWorkOrder.listRubberSectionFormulas.Where(sms => sms.meteringState == MeteringStateEnum.MiddleDischarge).Count() < SystemClass.SystemSetting.RubberSNum)
                 {
-                    if (CurrentRubberWorkOrder.listRubberSectionFormulas.Where(sms => sms.sectionFormulaState == SectionFormulaEnum.Discharge).Count() > 0)
-                        RubberScale.DischargeStart();
+                    if (CurrentRubberWorkOrder.listRubberSectionFormulas.Where(sms => sms.meteringState == MeteringStateEnum.Discharge).Count() > 0)
+                        RubberScale.DischargeRun();
                 }
             }
             catch (Exception ex)
@@ -558,16 +565,16 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
             }
         }
 
-        void RubberScale_OnDischargeComplete(Common.SystemManage.SystemEnum.ScaleType ScaleType)
+        void RubberScale_OnDischargeComplete(string ScaleType)
         {
             try
             {
                 // LastOrDefault moves the most recent Discharge section to MiddleDischarge. Only
                 // one section changes state per discharge.
-                CustomModel.SectionFormulaModel CurrentSection = CurrentRubberWorkOrder.listRubberSectionFormulas.Where(sms => sms.sectionFormulaState == SectionFormulaEnum.Discharge).LastOrDefault();
+                CustomModel.SectionFormulaModel CurrentSection = CurrentRubberWorkOrder.listRubberSectionFormulas.Where(sms => sms.meteringState == MeteringStateEnum.Discharge).LastOrDefault();
                 if (CurrentSection != null)
                 {
-                    CurrentSection.sectionFormulaState = SectionFormulaEnum.MiddleDischarge;
+                    CurrentSection.meteringState = MeteringStateEnum.MiddleDischarge;
                     arrLog = new System.Collections.ArrayList();
                     arrLog.Add("胶料秤排料完成");
                     Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.Machine, this.RubberScaleParam.ScaleType.ToString());
@@ -581,11 +588,11 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                 // Feeding the mixer is tried right after the scale empties, because a call may
                 // already be queued.
                 OnRubberDischargeRun();
-                if (CurrentRubberWorkOrder.listRubberSectionFormulas.Where(wm => wm.sectionFormulaState == SectionFormulaEnum.DownloadFormula).Count() > 0)
+                if (CurrentRubberWorkOrder.listRubberSectionFormulas.Where(wm => wm.meteringState == MeteringStateEnum.DownloadFormula).Count() > 0)
                 {
-                    if (CurrentRubberWorkOrder.listRubberSectionFormulas.Where(sms => sms.sectionFormulaState == SectionFormulaEnum.Discharge).Count() == 0)
+                    if (CurrentRubberWorkOrder.listRubberSectionFormulas.Where(sms => sms.meteringState == MeteringStateEnum.Discharge).Count() == 0)
                     {
-                        RubberScale.MeasurementStart();
+                        RubberScale.MeteringRun();
                     }
                 }
                 else
@@ -593,17 +600,17 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                     // When no section is waiting and batches remain, the next rubber formula is
                     // loaded and metering restarts. This keeps the scale weighing ahead of the
                     // mixer.
-                    if (CurrentRubberWorkOrder.CurrentBatch < CurrentRubberWorkOrder.FinishBatch)
+                    if (CurrentRubberWorkOrder.CurrentRubberBatch < CurrentRubberWorkOrder.FinishBatch)
                     {
                         if (listWorkOrders.Count > 0)
                         {
-                            OnUpdateRubberFormula(listWorkOrders[0].LineNo, 0, 0);
+                            UpdateRubberFormula(listWorkOrders[0].WorkOrderNo);
                         }
-                        if (CurrentRubberWorkOrder.listRubberSectionFormulas.Where(wm => wm.sectionFormulaState == SectionFormulaEnum.DownloadFormula).Count() > 0)
+                        if (CurrentRubberWorkOrder.listRubberSectionFormulas.Where(wm => wm.meteringState == MeteringStateEnum.DownloadFormula).Count() > 0)
                         {
-                            if (CurrentRubberWorkOrder.listRubberSectionFormulas.Where(sms => sms.sectionFormulaState == SectionFormulaEnum.Discharge).Count() == 0)
+                            if (CurrentRubberWorkOrder.listRubberSectionFormulas.Where(sms => sms.meteringState == MeteringStateEnum.Discharge).Count() == 0)
                             {
-                                RubberScale.MeasurementStart();
+                                RubberScale.MeteringRun();
                             }
                         }
                     }
@@ -616,21 +623,21 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
 
         }
 
-        void RubberScale_OnMiddleDischargeComplete(Common.SystemManage.SystemEnum.ScaleType ScaleType)
+        void RubberScale_OnMiddleDischargeComplete(string ScaleType)
         {
             try
             {
                 // The queue is cleared first so the next mixer call can enqueue "Rubber" again.
                 // The duplicate check in the call handlers would otherwise reject it.
                 RubberFeedingQueue.Clear();
-                RubberMachineParameterNotify.isMiddleDischarge = false;
-                CustomModel.SectionFormulaModel CurrentSection = CurrentRubberWorkOrder.listRubberSectionFormulas.Where(meterState => meterState.sectionFormulaState == SectionFormulaEnum.MiddleDischarge).FirstOrDefault();
+                SystemClass.RealTimeValue.currentRubberNotify.isMiddleDischarge = false;
+                CustomModel.SectionFormulaModel CurrentSection = CurrentRubberWorkOrder.listRubberSectionFormulas.Where(meterState => meterState.meteringState == MeteringStateEnum.MiddleDischarge).FirstOrDefault();
                 if (CurrentSection != null)
                 {
                     // The head of the list is removed. This relies on the oldest section, the
                     // first in MiddleDischarge, being at index 0.
                     CurrentRubberWorkOrder.listRubberSectionFormulas.RemoveAt(0);
-                    if (MachineParametersNotify.Loacl)
+                    if (SystemClass.RealTimeValue.systemParametersNotify.MainLocal)
                     {
                         OnRubberLocalMiddleDischargeComplete();
                     }
@@ -641,12 +648,12 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                 }
                 // Once the hopper is empty, a load held on the scale in Discharge state can now
                 // move to the hopper.
-                if (CurrentRubberWorkOrder.listRubberSectionFormulas.Where(sms => sms.sectionFormulaState == SectionFormulaEnum.Discharge).Count() > 0)
+                if (CurrentRubberWorkOrder.listRubberSectionFormulas.Where(sms => sms.meteringState == MeteringStateEnum.Discharge).Count() > 0)
                 {
                     arrLog = new System.Collections.ArrayList();
                     arrLog.Add("中间桶排料完成，计量磅需要排料，执行排料动作");
                     Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.Machine, this.RubberScaleParam.ScaleType.ToString());
-                    RubberScale.DischargeStart();
+                    RubberScale.DischargeRun();
                 }
             }
             catch (Exception ex)
@@ -654,27 +661,27 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                 Log.GetIns().WriteErrorLog(ex);
             }
         }
-        void RubberScale_OnManualComplete(Common.SystemManage.SystemEnum.ScaleType ScaleType)
+        void RubberScale_OnManualComplete(string ScaleType)
         {
             try
             {
                 // When neither Loacl nor Remote is set, no completion handler runs, but the reset
                 // below still happens.
-                if (MachineParametersNotify.Loacl)
+                if (SystemClass.RealTimeValue.systemParametersNotify.MainLocal)
                 {
                     OnRubberLocalManualComplete();
                 }
-                else if (MachineParametersNotify.Remote)
+                else if (SystemClass.RealTimeValue.systemParametersNotify.MainRemote)
                 {
                     OnRubberRemoteManualComplete();
                 }
                 // After a switch to manual, the scale handshake, the pending calls and the
                 // displayed materials are all cleared, so automatic flow restarts from nothing.
-                RubberScale.PCControlReset();
+                RubberScale.Dispose();
                 RubberFeedingQueue.Clear();
                 Dispatcher.Invoke(new Action(delegate
                 {
-                    ListRubberMaterialNotifys.Clear();
+                    SystemClass.RealTimeValue.listRubberMaterialNotifys.Clear();
                 }), null);
             }
             catch (Exception ex)
@@ -683,34 +690,28 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
             }
         }
 
-        void RubberScale_OnAutoComplete(Common.SystemManage.SystemEnum.ScaleType ScaleType)
+        void RubberScale_OnAutoComplete(string ScaleType)
         {
             try
             {
-                // The rubber section list is dropped and rebuilt for the next batch, CurrentBatch
-                // + 1. Its step is the first DischargingRubber step still in Default state, or 0
-                // if there is none.
-                if (CurrentProcessWorkOrder.listProcessConfigModels.Count > 0)
+                // The rubber section list is dropped and rebuilt for the order's next rubber batch
+                // (UpdateRubberFormula counts it up).
+                if (SystemClass.RealTimeValue.processNotify.listWorkOrderProcessDetails.Count > 0)
                 {
-                    CustomModel.ProcessConfigModel pcm = CurrentProcessWorkOrder.listProcessConfigModels
-                        .Where(
-                            prl =>
-                            prl.ProcessType == ProcessTypeEnum.DischargingRubber &&
-                            prl.ProcessStepState == ProcessStepStateEnum.Default).FirstOrDefault();
                     CurrentRubberWorkOrder.listRubberSectionFormulas.Clear();
                     // When the process has reached its finish batch, no new formula is loaded and
                     // the section list stays empty.
-                    if (CurrentProcessWorkOrder.CurrentBatch < CurrentProcessWorkOrder.FinishBatch)
+                    if (SystemClass.RealTimeValue.processNotify.CurrentBatch < SystemClass.RealTimeValue.processNotify.FinishBatch)
                     {
                         if (listWorkOrders.Count > 0)
                         {
-                            OnUpdateRubberFormula(listWorkOrders[0].LineNo, CurrentProcessWorkOrder.CurrentBatch + 1, pcm == null ? 0 : pcm.StepNo);
+                            UpdateRubberFormula(listWorkOrders[0].WorkOrderNo);
                         }
-                        if (CurrentRubberWorkOrder.listRubberSectionFormulas.Where(wm => wm.sectionFormulaState == SectionFormulaEnum.DownloadFormula).Count() > 0)
+                        if (CurrentRubberWorkOrder.listRubberSectionFormulas.Where(wm => wm.meteringState == MeteringStateEnum.DownloadFormula).Count() > 0)
                         {
-                            if (CurrentRubberWorkOrder.listRubberSectionFormulas.Where(sms => sms.sectionFormulaState == SectionFormulaEnum.Discharge).Count() == 0)
+                            if (CurrentRubberWorkOrder.listRubberSectionFormulas.Where(sms => sms.meteringState == MeteringStateEnum.Discharge).Count() == 0)
                             {
-                                RubberScale.MeasurementStart();
+                                RubberScale.MeteringRun();
                             }
                         }
                     }
@@ -730,7 +731,7 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                 Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.Machine, this.RubberScaleParam.ScaleType.ToString());
                 // The process advances only if the mixer is still in the DischargingRubber step.
                 // Completions that arrive in other steps only log.
-                if (MixerRealTimeValueNotify.CurrentProcessConfig.ProcessType == ProcessTypeEnum.DischargingRubber)
+                if (SystemClass.RealTimeValue.processNotify.CurrentProcess.Type == 1)
                 {
                     OnUpdateProcessStateAndNextProcess();
                 }
@@ -747,7 +748,7 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                 arrLog = new System.Collections.ArrayList();
                 arrLog.Add("中间桶排料完成，主磅当前为远端叫料");
                 Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.Machine, this.RubberScaleParam.ScaleType.ToString());
-                if (MixerRealTimeValueNotify.CurrentProcessConfig.ProcessType == ProcessTypeEnum.DischargingRubber)
+                if (SystemClass.RealTimeValue.processNotify.CurrentProcess.Type == 1)
                 {
                     OnUpdateProcessStateAndNextProcess();
                 }
@@ -761,11 +762,11 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
         {
             try
             {
-                if (MixerRealTimeValueNotify.CurrentProcessConfig.ProcessType == ProcessTypeEnum.DischargingRubber)
+                if (SystemClass.RealTimeValue.processNotify.CurrentProcess.Type == 1)
                 {
-                    if (CurrentRubberWorkOrder.listRubberSectionFormulas.Where(sms => sms.sectionFormulaState == SectionFormulaEnum.MiddleDischarge).Count() > 0)
+                    if (CurrentRubberWorkOrder.listRubberSectionFormulas.Where(sms => sms.meteringState == MeteringStateEnum.MiddleDischarge).Count() > 0)
                     {
-                        CustomModel.SectionFormulaModel CurrentSection = CurrentRubberWorkOrder.listRubberSectionFormulas.Where(meterState => meterState.sectionFormulaState == SectionFormulaEnum.MiddleDischarge).FirstOrDefault();
+                        CustomModel.SectionFormulaModel CurrentSection = CurrentRubberWorkOrder.listRubberSectionFormulas.Where(meterState => meterState.meteringState == MeteringStateEnum.MiddleDischarge).FirstOrDefault();
                         if (CurrentSection != null)
                         {
                             // The "Rubber" entry is added only once. This keeps repeated calls
@@ -800,16 +801,16 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                         LineNo = "Rubber"
                     });
                 }
-                if (MixerRealTimeValueNotify.CurrentProcessConfig.ProcessType == ProcessTypeEnum.DischargingRubber)
+                if (SystemClass.RealTimeValue.processNotify.CurrentProcess.Type == 1)
                 {
-                    if (CurrentRubberWorkOrder.listRubberSectionFormulas.Where(sms => sms.sectionFormulaState == SectionFormulaEnum.MiddleDischarge).Count() > 0)
+                    if (CurrentRubberWorkOrder.listRubberSectionFormulas.Where(sms => sms.meteringState == MeteringStateEnum.MiddleDischarge).Count() > 0)
                     {
-                        CustomModel.SectionFormulaModel CurrentSection = CurrentRubberWorkOrder.listRubberSectionFormulas.Where(meterState => meterState.sectionFormulaState == SectionFormulaEnum.MiddleDischarge).FirstOrDefault();
+                        CustomModel.SectionFormulaModel CurrentSection = CurrentRubberWorkOrder.listRubberSectionFormulas.Where(meterState => meterState.meteringState == MeteringStateEnum.MiddleDischarge).FirstOrDefault();
                         if (CurrentSection != null)
                         {
                             arrLog = new System.Collections.ArrayList();
-                            arrLog.Add(string.Format("胶料当前批次:{0},工艺当前批次：{1}", CurrentSection.CurrentBatch, CurrentProcessWorkOrder.CurrentBatch));
-                            arrLog.Add(string.Format("胶料当前段:{0},工艺当前段：{1}", CurrentSection.Section, MixerRealTimeValueNotify.CurrentProcessConfig.StepNo));
+                            arrLog.Add(string.Format("胶料当前批次:{0},工艺当前批次：{1}", CurrentSection.CurrentBatch, SystemClass.RealTimeValue.processNotify.CurrentBatch));
+                            arrLog.Add(string.Format("胶料当前段:{0},工艺当前段：{1}", CurrentSection.Section, SystemClass.RealTimeValue.processNotify.CurrentProcess.StepNo));
                             Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.Machine, "process");
                             arrLog = new System.Collections.ArrayList();
                             arrLog.Add("主磅当前为远端叫料");
@@ -817,7 +818,7 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                             // In remote mode, discharge happens only when the section's batch and
                             // section number match the process batch and step. This keeps rubber
                             // for a later batch or step out of the mixer.
-                            if (CurrentProcessWorkOrder.CurrentBatch == CurrentSection.CurrentBatch && MixerRealTimeValueNotify.CurrentProcessConfig.StepNo == CurrentSection.Section)
+                            if (SystemClass.RealTimeValue.processNotify.CurrentBatch == CurrentSection.CurrentBatch && SystemClass.RealTimeValue.processNotify.CurrentProcess.StepNo == CurrentSection.Section)
                             {
                                 OnRubberDischargeRun();
                             }
@@ -844,7 +845,7 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                 arrLog = new System.Collections.ArrayList();
                 arrLog.Add("胶料秤切手动，胶料秤为本地下料");
                 Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.Machine, this.RubberScaleParam.ScaleType.ToString());
-                if (MixerRealTimeValueNotify.CurrentProcessConfig.ProcessType == ProcessTypeEnum.DischargingRubber)
+                if (SystemClass.RealTimeValue.processNotify.CurrentProcess.Type == 1)
                 {
                     OnUpdateProcessStateAndNextProcess();
                 }
@@ -862,7 +863,7 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                 arrLog = new System.Collections.ArrayList();
                 arrLog.Add("胶料秤切手动，胶料秤为远端下料");
                 Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.Machine, this.RubberScaleParam.ScaleType.ToString());
-                if (MixerRealTimeValueNotify.CurrentProcessConfig.ProcessType == ProcessTypeEnum.DischargingRubber)
+                if (SystemClass.RealTimeValue.processNotify.CurrentProcess.Type == 1)
                 {
                     OnUpdateProcessStateAndNextProcess();
                 }
