@@ -445,6 +445,14 @@ namespace AutoWeighingSystem.Business.CustomMachine
         #endregion
 
         #region 胶料秤事件
+        /// <summary>
+        /// 手动输入的条码交给胶料秤
+        /// </summary>
+        public override void ManualBarcode_DataReceived(string data)
+        {
+            if (RubberScale != null) RubberScale.ManualBarcode_DataReceived(data);
+        }
+
         void RubberScale_ScaleWeighingRecordBarcode(string ScaleType, List<AutoScale.Model.AWS.WeighingRecordModel> listWeighingRecordModels)
         {
             // Only the first record of the list is used here. On an empty list FirstOrDefault
