@@ -1,7 +1,8 @@
 namespace AutoWeighingSystem.Business.CustomMachine
 {
     /// <summary>
-    /// 工单状态，数值与资料库 OrderState 一致（1 等待、2 生产中、3 完成）
+    /// 工单状态，数值与资料库 OrderState 一致（1 等待、2 生产中、3 完成）。机台停下而工单未完成时
+    /// 写回等待（下料中），完成时写 3（强制下达）
     /// </summary>
     public enum OrderState
     {

@@ -40,7 +40,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
                 {
                     bool entryInto = false;
                     // Metering and the running state start only when the first queued work order's
-                    // batch formula loads. If it does not load, the PC control is reset instead.
+                    // batch formula loads. If it does not load, system ready is turned off.
                     bool bo = UpdateCurrentBatchFormula(listWorkOrders[0].LineNo);
                     if (bo)
                     {
@@ -748,7 +748,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
                 {
                     // The next batch formula is loaded only while FinishBatch is still above
                     // CurrentBatch. When they are equal, nothing new is metered here, and
-                    // OnProcessBatchEnd decides whether the order closes.
+                    // OnMixerProcessEnd decides whether the order closes.
                     if (CurrentWorkOrder.FinishBatch > CurrentWorkOrder.CurrentBatch)
                     {
                         if (listWorkOrders.Count > 0)

@@ -118,7 +118,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
                         }
                     }
                     // The mixer process is marked running only if at least one scale was started.
-                    // Otherwise the PC control handshake is reset, so the PLC is not left waiting
+                    // Otherwise system ready is turned off, so the PLC is not left waiting
                     // on a batch that will never be metered.
                     if (isRunProcess)
                     {
@@ -186,7 +186,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
             {
                 base.OnDischargingMainProcessRunComplete();
                 // After the main scale discharge completes, middle discharge is tried only while
-                // the current step is Discharging_Main or Discharging_Float. In any other step it
+                // the current step is a main feeding step (type 2 or 3). In any other step it
                 // only logs.
                 if (SystemClass.RealTimeValue.processNotify.CurrentProcess.Type == 2 || SystemClass.RealTimeValue.processNotify.CurrentProcess.Type == 3)
                 {
@@ -673,7 +673,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
         {
             try
             {
-                // When neither Loacl nor Remote is set, no completion handler runs, but the reset
+                // When neither local nor remote is set, no completion handler runs, but the reset
                 // below still happens.
                 if (SystemClass.RealTimeValue.systemParametersNotify.MainLocal)
                 {
