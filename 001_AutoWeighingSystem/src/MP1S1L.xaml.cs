@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using System.Threading;
 using System.Configuration;
 using AutoWeighingSystem.Business.Common;
+using SystemClass = AutoWeighingSystem.Business.Common.SystemClass;
 using System.Data;
 using AutoScale.BLL.AWS;
 using Common;

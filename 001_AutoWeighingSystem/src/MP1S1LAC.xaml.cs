@@ -8,10 +8,10 @@ using System.Windows.Input;
 using System.Windows.Shapes;
 using AutoScale.Model;
 using AutoScale.BLL.AWS;
-using AutoScale.Common;
 using AutoWeighingSystem.Business.CustomMachine;
 using AutoWeighingSystem.Business;
 using AutoWeighingSystem.Business.Common;
+using SystemClass = AutoWeighingSystem.Business.Common.SystemClass;
 using System.Windows.Threading;
 using System.Threading;
 using System.Threading.Tasks;
@@ -398,12 +398,13 @@ namespace AutoWeighingSystem
         }
 
         /// <summary>
-        /// Asks for the same confirmation as the system reset.
+        /// Asks for the same confirmation as the system reset, then resets the mixer.
         /// </summary>
         private void imgBanburyReset_MouseLeftButtonDown(object sender, MouseButtonEventArgs e) {
             try {
                 if (MessageBox.Show(Application.Current.FindResource("W005").ToString() + "?", Application.Current.FindResource("W006").ToString(), MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes) {
                     if (ms != null) {
+                        ms.OnMixerReset();
                     }
                 }
                 else {
