@@ -1,9 +1,8 @@
 using AutoScale.BLL.AWS;
-using AutoScale.Common;
-using AutoScale.Common.AutoMes;
 using AutoScale.Model;
 using AutoWeighingSystem.Business.Common;
 using AutoWeighingSystem.Business.Common.SystemClass;
+using SystemClass = AutoWeighingSystem.Business.Common.SystemClass;
 using System;
 using System.ComponentModel;
 using System.Configuration;

@@ -12,6 +12,7 @@ using System.ComponentModel;
 using AutoWeighingSystem.Business.CustomMachine;
 using AutoWeighingSystem.Business.Common.SystemClass;
 using AutoWeighingSystem.UserControls.uc;
+using uc = AutoWeighingSystem.UserControls.uc;
 using AutoScale.Model;
 
 namespace AutoWeighingSystem
