@@ -100,6 +100,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
                                 {
                                     FormulaDetailModel formulaDetailModel = new FormulaDetailModel();
                                     formulaDetailModel.MaterialNo = details.MaterialNo;
+                                    formulaDetailModel.MaterialName = details.MaterialName;
                                     formulaDetailModel.MaterialType = details.MaterialType;
                                     formulaDetailModel.SetValue = details.SetValue;
                                     formulaDetailModel.AreaNo = details.AreaNo;
@@ -210,6 +211,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
                                     {
                                         FormulaDetailModel formulaDetailModel = new FormulaDetailModel();
                                         formulaDetailModel.MaterialNo = details.MaterialNo;
+                                        formulaDetailModel.MaterialName = details.MaterialName;
                                         formulaDetailModel.MaterialType = details.MaterialType;
                                         formulaDetailModel.SetValue = details.SetValue;
                                         formulaDetailModel.AreaNo = details.AreaNo;

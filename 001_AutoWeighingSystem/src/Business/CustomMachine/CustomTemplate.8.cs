@@ -135,6 +135,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
                                         foModel.FormulaType = item.FormulaType;
                                         foModel.LineNo = item.LineNo;
                                         foModel.MaterialNo = item.MaterialNo;
+                                        foModel.MaterialName = item.MaterialName;
                                         foModel.SetValue = item.SetValue;
                                         // Each threshold is stored as an absolute weight below
                                         // SetValue and is clamped at zero. For example, SetValue
@@ -217,6 +218,20 @@ namespace AutoWeighingSystem.Business.CustomMachine
             Log.GetIns().WriteErrorLog(ex, Log.LogType.异常日志);
             return false;
         }
+    }
+
+    /// <summary>
+    /// 获取密炼机工单信息；isNextBatch 为 false 时只备妥配方，不推进批次
+    /// </summary>
+    protected Boolean UpdateCurrentBatchFormula(String LineNo, Boolean isNextBatch)
+    {
+        Boolean UpdateFormula = UpdateCurrentBatchFormula(LineNo);
+        var work = listWorkOrders.Where(us => us.LineNo == LineNo).FirstOrDefault();
+        if (!isNextBatch && work != null)
+        {
+            work.CurrentBatch -= 1;
+        }
+        return UpdateFormula;
     }
 
     /// <summary>

@@ -3,7 +3,6 @@ namespace AutoWeighingSystem.Business.CustomMachine
     using AutoScale.Model.AWS;
     using SystemClass = AutoWeighingSystem.Business.Common.SystemClass;
     using AutoWeighingSystem.Business.CustomModel;
-    using AutoWeighingSystem.Business.PCL;
     using AutoWeighingSystem.Business.PropertyUI;
     using global::Common;
     using System;

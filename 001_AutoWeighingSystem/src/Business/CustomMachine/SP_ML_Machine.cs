@@ -14,6 +14,7 @@ using AutoScale.Model.AWS;
 using AutoScale.Model.XML;
 using AutoScale.Model;
 using Common;
+using SystemClass = AutoWeighingSystem.Business.Common.SystemClass;
 
 namespace AutoWeighingSystem.Business.CustomMachine
 {
@@ -244,7 +245,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
                             // before any scale has actually started discharging.
                             switch (item.FormulaType)
                             {
-                                case SystemClass.HostFormula:
+                                case hostFormulaType:
                                     using (var b = new BackgroundWorker())
                                     {
                                         b.DoWork += (send, args) =>
@@ -275,7 +276,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
                                                     HostScale.MiddleDischargeStartRun();
                                                 }
                                             }
-                                            Log.GetIns().WriteReadmeLog(ahu, Log.LogType.DischargeStateNotsync, SystemClass.HostFormula);
+                                            Log.GetIns().WriteReadmeLog(ahu, Log.LogType.DischargeStateNotsync, hostFormulaType);
                                             args.Result = 0;
                                         };
                                         b.RunWorkerCompleted += (send, args) =>
@@ -289,7 +290,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
                                         b.RunWorkerAsync();
                                     }
                                     break;
-                                case SystemClass.DeputyFormula:
+                                case deputyFormulaType:
                                     using (var b = new BackgroundWorker())
                                     {
                                         b.DoWork += (send, args) =>
@@ -309,7 +310,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
                                                     DeputyScale.MiddleDischargeStartRun();
                                                 }
                                             }
-                                            Log.GetIns().WriteReadmeLog(ahu, Log.LogType.DischargeStateNotsync, SystemClass.DeputyFormula);
+                                            Log.GetIns().WriteReadmeLog(ahu, Log.LogType.DischargeStateNotsync, deputyFormulaType);
                                             args.Result = 0;
                                         };
                                         b.RunWorkerCompleted += (send, args) =>
@@ -319,7 +320,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
                                         b.RunWorkerAsync();
                                     }
                                     break;
-                                case SystemClass.LiquidFormula:
+                                case liquidFormulaType:
                                     using (var b = new BackgroundWorker())
                                     {
                                         b.DoWork += (send, args) =>
@@ -339,7 +340,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
                                                     LiquidScale.MiddleDischargeStartRun();
                                                 }
                                             }
-                                            Log.GetIns().WriteReadmeLog(ahu, Log.LogType.DischargeStateNotsync, SystemClass.LiquidFormula);
+                                            Log.GetIns().WriteReadmeLog(ahu, Log.LogType.DischargeStateNotsync, liquidFormulaType);
                                             args.Result = 0;
                                         };
                                         b.RunWorkerCompleted += (send, args) =>
@@ -536,7 +537,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
             {
                 switch (ScaleType)
                 {
-                    case SystemClass.HostFormula:
+                    case hostFormulaType:
                         // If ScaleType has no entry for this scale, the completion is ignored and
                         // the section stays in Discharge.
                         if (SystemClass.SystemSetting.ScaleType.Count() > 0)
@@ -557,7 +558,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
                             }
                         }
                         break;
-                    case SystemClass.DeputyFormula:
+                    case deputyFormulaType:
                         if (SystemClass.SystemSetting.ScaleType.Count() > 1)
                         {
                             if (SystemClass.SystemSetting.ScaleType[1].ToString().ToUpper() == "L")
@@ -576,7 +577,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
                             }
                         }
                         break;
-                    case SystemClass.LiquidFormula:
+                    case liquidFormulaType:
                         if (SystemClass.SystemSetting.ScaleType.Count() > 2)
                         {
                             if (SystemClass.SystemSetting.ScaleType[2].ToString().ToUpper() == "L")
@@ -679,13 +680,13 @@ namespace AutoWeighingSystem.Business.CustomMachine
                     {
                         switch (ScaleType)
                         {
-                            case SystemClass.HostFormula:
+                            case hostFormulaType:
                                 HostScale.MeteringFlag("1");
                                 break;
-                            case SystemClass.DeputyFormula:
+                            case deputyFormulaType:
                                 DeputyScale.MeteringFlag("1");
                                 break;
-                            case SystemClass.LiquidFormula:
+                            case liquidFormulaType:
                                 LiquidScale.MeteringFlag("1");
                                 break;
                         }
@@ -873,28 +874,28 @@ namespace AutoWeighingSystem.Business.CustomMachine
                     {
                         switch (item.FormulaType)
                         {
-                            case SystemClass.HostFormula:
+                            case hostFormulaType:
                                 flag = true;
                                 ahu = new ArrayList();
                                 ahu.Add("主磅计量旗标 1(通知PLC下载新的配方)");
                                 ahu.Add("开始写入计量旗标");
-                                Log.GetIns().WriteReadmeLog(ahu, Log.LogType.DischargeStateNotsync, SystemClass.HostFormula);
+                                Log.GetIns().WriteReadmeLog(ahu, Log.LogType.DischargeStateNotsync, hostFormulaType);
                                 HostScale.MeteringFlag("1");
                                 break;
-                            case SystemClass.DeputyFormula:
+                            case deputyFormulaType:
                                 flag = true;
                                 ahu = new ArrayList();
                                 ahu.Add("副磅计量旗标 1(通知PLC下载新的配方)");
                                 ahu.Add("开始写入计量旗标");
-                                Log.GetIns().WriteReadmeLog(ahu, Log.LogType.DischargeStateNotsync, SystemClass.DeputyFormula);
+                                Log.GetIns().WriteReadmeLog(ahu, Log.LogType.DischargeStateNotsync, deputyFormulaType);
                                 DeputyScale.MeteringFlag("1");
                                 break;
-                            case SystemClass.LiquidFormula:
+                            case liquidFormulaType:
                                 flag = true;
                                 ahu = new ArrayList();
                                 ahu.Add("液磅计量旗标 1(通知PLC下载新的配方)");
                                 ahu.Add("开始写入计量旗标");
-                                Log.GetIns().WriteReadmeLog(ahu, Log.LogType.DischargeStateNotsync, SystemClass.LiquidFormula);
+                                Log.GetIns().WriteReadmeLog(ahu, Log.LogType.DischargeStateNotsync, liquidFormulaType);
                                 LiquidScale.MeteringFlag("1");
                                 break;
                         }

@@ -13,7 +13,6 @@ using AutoWeighingSystem.Business.PropertyUI;
 using AutoWeighingSystem.Business.CustomScale;
 using AutoWeighingSystem.Business.Common;
 using AutoWeighingSystem.Business.CustomModel;
-using Common.PublicDataClass.DataClass;
 
 using System.Data.SqlClient;
 using SystemClass = AutoWeighingSystem.Business.Common.SystemClass;

@@ -20,6 +20,7 @@ using System.Windows.Data;
 using System.Windows.Media;
 using System.Windows.Threading;
 using WorkOrderModel = AutoScale.Model.WorkOrderModel;
+using SystemClass = AutoWeighingSystem.Business.Common.SystemClass;
 
 
 namespace AutoWeighingSystem.Business.CustomMachine

@@ -1,15 +1,10 @@
 using AutoScale.BLL.AWS;
-using AutoScale.Common.AWS;
-using AutoScale.Common.EnumType.AWS;
 using AutoScale.Model;
 using AutoScale.Model.AWS;
 using AutoWeighingSystem.Business.CustomModel;
-using AutoWeighingSystem.Business.Common.DataService;
 using AutoWeighingSystem.Business.Common.SystemClass;
 using Common;
-using DeviceService.OPC;
 using LEDDeviceService;
-using Microsoft.Reporting.WinForms;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -19,6 +14,7 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using LogType = Common.Log.LogType;
+using WorkOrderModel = AutoScale.Model.WorkOrderModel;
 
 namespace AutoWeighingSystem.Business.CustomMachine
 {

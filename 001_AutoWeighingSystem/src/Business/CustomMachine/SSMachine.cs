@@ -12,16 +12,10 @@ using System.Xml.Serialization;
 using AutoScale.Model;
 using AutoWeighingSystem.Business.Common.SystemClass;
 using AutoWeighingSystem.Business.CustomModel;
-using AutoWeighingSystem.Business.DataModel;
-using AutoWeighingSystem.Business.DataValue;
 using AutoWeighingSystem.Business.PropertyUI;
-using AutoWeighingSystem.Business.PropertyUI.HMI;
-using AutoWeighingSystem.Business.XmlModel;
-using DeviceOperationService;
 using Common;
 using AutoScale.Model.AWS;
 using AutoScale.Model.XML;
-using AutoScale.Model.Permission;
 
 namespace AutoWeighingSystem.Business.CustomMachine
 {

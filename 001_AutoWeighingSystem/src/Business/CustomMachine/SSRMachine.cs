@@ -11,8 +11,9 @@ using AutoScale.Model.AWS;
 using Common;
 using AutoWeighingSystem.Business.CustomScale;
 using AutoWeighingSystem.Business.CustomModel;
-using AutoWeighingSystem.Business.CustomDevice;
 using AutoWeighingSystem.Business.Common;
+using SystemClass = AutoWeighingSystem.Business.Common.SystemClass;
+using LogType = Common.Log.LogType;
 
 namespace AutoWeighingSystem.Business.CustomMachine
 {
@@ -47,6 +48,12 @@ namespace AutoWeighingSystem.Business.CustomMachine
         /// 胶料设备类
         /// </summary>
         RubberScales rubberScale;
+
+        /// <summary>
+        /// 调试日志
+        /// </summary>
+        private Log LogWriter = Log.GetIns();
+        private ArrayList debugParam;
 
         /// <summary>
         /// 初始化胶料磅和当前胶料工单类

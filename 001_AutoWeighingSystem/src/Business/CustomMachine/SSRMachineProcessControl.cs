@@ -20,6 +20,7 @@ using System.Windows.Data;
 using System.Windows.Media;
 using System.Windows.Threading;
 using Log = global::Common.Log;
+using SystemClass = AutoWeighingSystem.Business.Common.SystemClass;
 
 namespace AutoWeighingSystem.Business.CustomMachine
 {
@@ -33,6 +34,8 @@ namespace AutoWeighingSystem.Business.CustomMachine
     public class SSRMachineProcessControl : SSRMachine
     {
         #region 变量
+
+        private System.Collections.ArrayList OIP;
 
         /// <summary>
         /// 运行状态

@@ -91,6 +91,11 @@ namespace AutoWeighingSystem.Business.CustomModel
         public string MaterialNo { get; set; }
 
         /// <summary>
+        /// 物料名称
+        /// </summary>
+        public string MaterialName { get; set; }
+
+        /// <summary>
         /// 物料类型
         /// </summary>
         public string MaterialType { get; set; }
