@@ -1129,6 +1129,8 @@ namespace AutoWeighingSystem.Business.CustomMachine
                         list2 = new ArrayList();
                         list2.Add($"更新工单{this.CurrentWorkOrder.WorkOrderNo}状态为3");
                         Log.GetIns().WriteReadmeLog(list2, Log.LogType.VersionLog);
+                        //完成的工单移出队列，该线再叫料时取下一张工单
+                        this.listWorkOrders.RemoveAll(wo => wo.WorkOrderNo == this.CurrentWorkOrder.WorkOrderNo);
                     }
                     if (this.CallSelectQueue.Count > 0)
                     {
