@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Reflection.Emit;
 using System.Threading;
 using System.Windows.Forms;
 using Common;
@@ -12,11 +11,7 @@ using DeviceService.Device;
 using OPC.AutoWeighingSystem.Business.Common.SystemManage.SystemClass;
 using OPC.AutoWeighingSystem.Business.SystemConfig;
 using Xunit;
-using Xunit.Abstractions;
-using Xunit.Sdk;
 using ScaleRealTimeNotify = AutoWeighingSystem.Business.PropertyUI.ScaleRealTimeNotify;
-
-[assembly: TestFramework("AutoWeighingSystem.Tests.NoWpfTestFramework", "AutoWeighingSystem.Tests")]
 
 namespace AutoWeighingSystem.Tests
 {
@@ -328,63 +323,6 @@ namespace AutoWeighingSystem.Tests
         {
             foreach (Form form in forms) form.Close();
             timer.Dispose();
-        }
-    }
-
-    /// <summary>
-    /// Installs NoWpf when the test framework starts, before tests are even found: Mono remembers an assembly it could
-    /// not load, and the program's assembly attributes (ThemeInfo) already name PresentationFramework.
-    /// </summary>
-    public class NoWpfTestFramework : XunitTestFramework
-    {
-        public NoWpfTestFramework(IMessageSink messageSink) : base(messageSink)
-        {
-            NoWpf.Install();
-        }
-    }
-
-    /// <summary>
-    /// Mono has no WPF. The calibration form shows a WPF live-value view in an ElementHost, so its fields name WPF types:
-    /// those are given empty types (added to the PresentationFramework that StateTests' WpfOnMono hands Mono), so the
-    /// WinForms form loads and building the WPF view fails inside the form's own catch.
-    /// </summary>
-    internal static class NoWpf
-    {
-        private static readonly string[] Assemblies = { "PresentationCore", "WindowsFormsIntegration" };
-
-        internal static void Install()
-        {
-            var framework = (AssemblyBuilder)typeof(WpfOnMono).GetMethod("Shim", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
-            ModuleBuilder controls = framework.GetModules().OfType<ModuleBuilder>().First();
-            Define(controls, "System.Windows.Controls.UserControl", typeof(object));
-            Define(controls, "System.Windows.Controls.TextBlock", typeof(object));
-
-            AssemblyBuilder assembly = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("NoWpf"), AssemblyBuilderAccess.Run);
-            ModuleBuilder module = assembly.DefineDynamicModule("NoWpf");
-            Type element = Define(module, "System.Windows.UIElement", typeof(object));
-            TypeBuilder host = module.DefineType("System.Windows.Forms.Integration.ElementHost", TypeAttributes.Public, typeof(Control));
-            host.DefineDefaultConstructor(MethodAttributes.Public);
-            PropertyBuilder child = host.DefineProperty("Child", PropertyAttributes.None, element, null);
-            child.SetGetMethod(Return(host.DefineMethod("get_Child", MethodAttributes.Public | MethodAttributes.SpecialName, element, Type.EmptyTypes), OpCodes.Ldnull));
-            child.SetSetMethod(Return(host.DefineMethod("set_Child", MethodAttributes.Public | MethodAttributes.SpecialName, null, new[] { element }), OpCodes.Nop));
-            host.CreateType();
-            AppDomain.CurrentDomain.AssemblyResolve += (s, e) =>
-                new AssemblyName(e.Name).Name == "PresentationFramework" ? framework : Assemblies.Contains(new AssemblyName(e.Name).Name) ? assembly : null;
-        }
-
-        private static MethodBuilder Return(MethodBuilder method, OpCode value)
-        {
-            ILGenerator il = method.GetILGenerator();
-            il.Emit(value);
-            il.Emit(OpCodes.Ret);
-            return method;
-        }
-
-        private static Type Define(ModuleBuilder module, string name, Type parent)
-        {
-            TypeBuilder type = module.DefineType(name, TypeAttributes.Public, parent);
-            type.DefineDefaultConstructor(MethodAttributes.Public);
-            return type.CreateType();
         }
     }
 }

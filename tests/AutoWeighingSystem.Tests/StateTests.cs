@@ -2,8 +2,6 @@ using System;
 using System.Data;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Reflection.Emit;
 using System.Xml.Linq;
 using AutoWeighingSystem.Business.Common.SystemClass;
 using Xunit;
@@ -90,58 +88,5 @@ namespace AutoWeighingSystem.Tests
                 SystemSetting.BlankingWay == null ? null : new string(SystemSetting.BlankingWay)
             };
         }
-    }
-
-    /// <summary>
-    /// Mono has no WPF. SystemSetting's loader names MessageBox and the alarm setters look their
-    /// texts up through Application.Current.FindResource; when Mono cannot load PresentationFramework
-    /// this hands it those members (the message box shows nothing, a resource is its own key).
-    /// </summary>
-    internal static class WpfOnMono
-    {
-        private static Assembly shim;
-
-        /// <summary>Installed when the test assembly loads, before any test can touch WPF (Mono remembers a failed load).</summary>
-        [System.Runtime.CompilerServices.ModuleInitializer]
-        internal static void Init()
-        {
-            Install();
-        }
-
-        public static void Install()
-        {
-            AppDomain.CurrentDomain.AssemblyResolve += (s, e) => e.Name.StartsWith("PresentationFramework,") ? Shim() : null;
-        }
-
-        private static Assembly Shim()
-        {
-            if (shim != null) return shim;
-            AssemblyBuilder ab = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("PresentationFramework"), AssemblyBuilderAccess.Run);
-            ModuleBuilder mb = ab.DefineDynamicModule("PresentationFramework");
-            Type result = mb.DefineEnum("System.Windows.MessageBoxResult", TypeAttributes.Public, typeof(int)).CreateType();
-            TypeBuilder box = mb.DefineType("System.Windows.MessageBox", TypeAttributes.Public | TypeAttributes.Abstract | TypeAttributes.Sealed);
-            ILGenerator il = box.DefineMethod("Show", MethodAttributes.Public | MethodAttributes.Static, result, new[] { typeof(string) }).GetILGenerator();
-            il.Emit(OpCodes.Ldc_I4_0);
-            il.Emit(OpCodes.Ret);
-            box.CreateType();
-            TypeBuilder app = mb.DefineType("System.Windows.Application", TypeAttributes.Public);
-            ConstructorBuilder ctor = app.DefineDefaultConstructor(MethodAttributes.Public);
-            il = app.DefineMethod("get_Current", MethodAttributes.Public | MethodAttributes.Static, app, Type.EmptyTypes).GetILGenerator();
-            il.Emit(OpCodes.Newobj, ctor);
-            il.Emit(OpCodes.Ret);
-            il = app.DefineMethod("FindResource", MethodAttributes.Public, typeof(object), new[] { typeof(object) }).GetILGenerator();
-            il.Emit(OpCodes.Ldarg_1);
-            il.Emit(OpCodes.Ret);
-            app.CreateType();
-            return shim = ab;
-        }
-    }
-}
-
-namespace System.Runtime.CompilerServices
-{
-    [AttributeUsage(AttributeTargets.Method)]
-    internal sealed class ModuleInitializerAttribute : Attribute
-    {
     }
 }
