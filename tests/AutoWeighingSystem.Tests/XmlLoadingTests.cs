@@ -2,12 +2,9 @@ using System;
 using System.Data;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Runtime.Serialization;
-using System.Xml;
+using System.Threading;
 using System.Xml.Linq;
 using AutoScale.BLL;
-using AutoScale.BLL.AWS;
 using AutoWeighingSystem.XML;
 using Common;
 using Xunit;
@@ -33,16 +30,9 @@ namespace AutoWeighingSystem.Tests
                 Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
                 int[] rows = Files.Select(f => XDocument.Load(Path.Combine("XML", f + ".xml")).Root.Elements().Count()).ToArray();
 
-                // XmlLoading's worker cannot be compiled on Mono (its catch shows a WPF MessageBox), so its steps run
-                // here in the same order: each file as XmlDocument, through its ConvertXMLToDataSet, Tables[0] saved
-                XmlLoading loading = (XmlLoading)FormatterServices.GetUninitializedObject(typeof(XmlLoading));
-                MethodInfo convert = typeof(XmlLoading).GetMethod("ConvertXMLToDataSet", BindingFlags.NonPublic | BindingFlags.Instance);
-                XmlDocument xd = new XmlDocument { XmlResolver = null };
-                for (int i = 0; i < Files.Length; i++)
-                {
-                    xd.Load(@"XML\" + Files[i] + ".xml");
-                    new B_MainForm().SaveDataTableToDB(Tables[i], ((DataSet)convert.Invoke(loading, new object[] { xd.InnerXml })).Tables[0]);
-                }
+                // XmlLoading loads the four files in the background, in this order; the word bank comes last
+                new XmlLoading();
+                for (int i = 0; i < 100 && Count(Tables[3]) < rows[3]; i++) Thread.Sleep(100);
 
                 Assert.Equal(rows, Tables.Select(Count).ToArray());
                 Assert.Equal("配方背景启动", TestDb.Scalar("SELECT ConfigName FROM t_MFG_ProcessConfig WHERE id = 24"));
