@@ -188,7 +188,8 @@ namespace AutoScale.BLL.AWS
         public bool AddFormulaEntry(string formulaGuid, string materialNo, int scaleNo, decimal materialWeight, int stepNo)
         {
             const string where = " FROM t_MFG_FormulaEntry WHERE MFormulaGUID = @guid AND ScaleNo = @scale AND StepNo = @step";
-            object[] args = { "@guid", formulaGuid, "@material", materialNo, "@scale", scaleNo, "@step", stepNo, "@weight", materialWeight };
+            object[] args = { "@guid", formulaGuid, "@material", materialNo, "@scale", scaleNo, "@step", stepNo, "@weight", materialWeight,
+                "@sequence", SqlHelper.Scalar("SELECT COUNT(*) + 1" + where, "@guid", formulaGuid, "@scale", scaleNo, "@step", stepNo) };
             if (Convert.ToInt32(SqlHelper.Scalar("SELECT COUNT(*)" + where + " AND MaterialNo = @material", args)) > 0)
                 return false;
             SqlHelper.Execute(@"INSERT INTO t_MFG_FormulaEntry (MFormulaGUID, MaterialNo, PartName, ScaleNo, MaterialWeight, StepNo, Speed1, DropDiff,
@@ -198,7 +199,7 @@ namespace AutoScale.BLL.AWS
                     (SELECT DropDiff FROM t_BAS_MachineParameter WHERE ScaleNo = @scale LIMIT 1),
                     (SELECT Tolerance FROM t_BAS_MachineParameter WHERE ScaleNo = @scale LIMIT 1),
                     (SELECT Inch FROM t_BAS_MachineParameter WHERE ScaleNo = @scale LIMIT 1),
-                    (SELECT COUNT(*) + 1" + where + "), NOW())", args);
+                    @sequence, NOW())", args);
             RefreshFormula(formulaGuid);
             return true;
         }
