@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Reflection.Emit;
@@ -8,6 +9,8 @@ using Xunit.Abstractions;
 using Xunit.Sdk;
 
 [assembly: TestFramework("AutoWeighingSystem.Tests.WpfOnMonoTestFramework", "AutoWeighingSystem.Tests")]
+// Mono 6.8 can crash when several test threads load the same assembly references at once.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace AutoWeighingSystem.Tests
 {
@@ -45,10 +48,30 @@ namespace AutoWeighingSystem.Tests
                 new AssemblyName(e.Name).Name == "PresentationFramework" ? framework : OtherNames.Contains(new AssemblyName(e.Name).Name) ? others : null;
         }
 
+        private static readonly string Dir = Path.Combine(Path.GetTempPath(), "WpfOnMono", Guid.NewGuid().ToString("N"));
+
+        /// <summary>
+        /// The types are written to a file and loaded from there: Mono resolves type references into a file-backed
+        /// assembly more reliably than into an in-memory one while tests run on several threads.
+        /// </summary>
+        private static ModuleBuilder Module(string name, out AssemblyBuilder assembly)
+        {
+            Directory.CreateDirectory(Dir);
+            assembly = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName(name), AssemblyBuilderAccess.Save, Dir);
+            return assembly.DefineDynamicModule(name, name + ".dll");
+        }
+
+        private static Assembly Saved(AssemblyBuilder assembly)
+        {
+            string file = assembly.GetName().Name + ".dll";
+            assembly.Save(file);
+            return Assembly.LoadFile(Path.Combine(Dir, file));
+        }
+
         private static Assembly Framework()
         {
-            AssemblyBuilder ab = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("PresentationFramework"), AssemblyBuilderAccess.Run);
-            ModuleBuilder mb = ab.DefineDynamicModule("PresentationFramework");
+            AssemblyBuilder ab;
+            ModuleBuilder mb = Module("PresentationFramework", out ab);
             Type result = mb.DefineEnum("System.Windows.MessageBoxResult", TypeAttributes.Public, typeof(int)).CreateType();
             TypeBuilder box = mb.DefineType("System.Windows.MessageBox", TypeAttributes.Public | TypeAttributes.Abstract | TypeAttributes.Sealed);
             Return(box.DefineMethod("Show", MethodAttributes.Public | MethodAttributes.Static, result, new[] { typeof(string) }), OpCodes.Ldc_I4_0);
@@ -64,13 +87,13 @@ namespace AutoWeighingSystem.Tests
             app.CreateType();
             Define(mb, "System.Windows.Controls.UserControl", typeof(object));
             Define(mb, "System.Windows.Controls.TextBlock", typeof(object));
-            return ab;
+            return Saved(ab);
         }
 
         private static Assembly Others()
         {
-            AssemblyBuilder assembly = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("NoWpf"), AssemblyBuilderAccess.Run);
-            ModuleBuilder module = assembly.DefineDynamicModule("NoWpf");
+            AssemblyBuilder assembly;
+            ModuleBuilder module = Module("NoWpf", out assembly);
             Type element = Define(module, "System.Windows.UIElement", typeof(object));
             TypeBuilder host = module.DefineType("System.Windows.Forms.Integration.ElementHost", TypeAttributes.Public, typeof(Control));
             host.DefineDefaultConstructor(MethodAttributes.Public);
@@ -78,7 +101,7 @@ namespace AutoWeighingSystem.Tests
             child.SetGetMethod(Return(host.DefineMethod("get_Child", MethodAttributes.Public | MethodAttributes.SpecialName, element, Type.EmptyTypes), OpCodes.Ldnull));
             child.SetSetMethod(Return(host.DefineMethod("set_Child", MethodAttributes.Public | MethodAttributes.SpecialName, null, new[] { element }), OpCodes.Nop));
             host.CreateType();
-            return assembly;
+            return Saved(assembly);
         }
 
         private static MethodBuilder Return(MethodBuilder method, OpCode value)
