@@ -20,7 +20,7 @@ dotnet build AutoWeighingSystem.sln -nologo -v q
 port=${AWS_DB_PORT:-3307}
 sed -i "s/Port=[0-9]*;Database=awstest/Port=$port;Database=awstest/" tests/AutoWeighingSystem.Tests/bin/Debug/net48/AutoWeighingSystem.Tests.dll.config
 db=$root/tests/AutoWeighingSystem.Tests/bin/mariadb
-pkill -f -- "--datadir=$db/data" 2>/dev/null || true
+pkill -f -- "--datadir=$db/data" 2>/dev/null && while pgrep -f -- "--datadir=$db/data" >/dev/null; do sleep 0.2; done
 rm -rf "$db"; mkdir -p "$db"
 mariadb-install-db --no-defaults --datadir="$db/data" --auth-root-authentication-method=normal >"$db/install.log" 2>&1
 /usr/sbin/mariadbd --no-defaults --datadir="$db/data" --socket="$db/sock" --pid-file="$db/pid" \
@@ -32,4 +32,6 @@ mariadb --socket="$db/sock" -uroot -e "CREATE USER IF NOT EXISTS 'root'@'127.0.0
 mariadb --socket="$db/sock" -uroot awstest < db/schema.sql
 
 export MONO_IOMAP=all
-xvfb-run -a dotnet test tests/AutoWeighingSystem.Tests/AutoWeighingSystem.Tests.csproj --no-build -nologo "$@"
+mkdir -p "${HOME:-$root}/Desktop" # Mono's file dialog opens on the desktop folder and waits on a message box when it is missing
+xvfb-run -a dotnet test tests/AutoWeighingSystem.Tests/AutoWeighingSystem.Tests.csproj --no-build -nologo \
+  --blame-hang-timeout 5m --blame-hang-dump-type none "$@"

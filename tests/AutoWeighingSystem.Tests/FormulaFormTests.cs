@@ -292,7 +292,7 @@ namespace AutoWeighingSystem.Tests
             using (Database())
             {
                 Recipe("F001");
-                string csv = Path.GetTempFileName();
+                string csv = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".csv");
                 File.WriteAllText(csv, "FormulaCode,FormulaName,MaterialNo,ScaleNo,MaterialWeight,StepNo\r\nF001,旧,M1,1,1,1\r\n"
                     + "F300,导入一,M1,1,12.5,1\r\nF300,导入一,M3,1,2,2\r\nF301,导入二,M2,2,4,1\r\n", System.Text.Encoding.Default);
                 using (FormDriver d = Open())
