@@ -208,6 +208,7 @@ namespace AutoWeighingSystem
                 Mtd.ImportPath = ConfigurationManager.AppSettings["WorkOrderCompletionPath"] != null && !String.IsNullOrWhiteSpace(ConfigurationManager.AppSettings["WorkOrderCompletionPath"].ToString()) ? System.Configuration.ConfigurationManager.AppSettings["WorkOrderCompletionPath"].ToString().Trim() : "D\\File";
                 Mtd.IntegratedDbMode = ConfigurationManager.AppSettings["IntegratedDbMode"].ToString() == "Y";
                 Mtd.UseElectValvePosit = ConfigurationManager.AppSettings["UseElectValvePosit"].ToString() == "Y";
+                Mtd.ShowScaleRealtimeValue = ConfigurationManager.AppSettings["ShowScaleRealtimeValue"].ToString() == "Y";
 
                 // The culture must be set before the dictionary load so that culture-aware
                 // formatting matches the language. An invalid culture name throws.
@@ -256,6 +257,8 @@ namespace AutoWeighingSystem
                 // Runs after the window choice and resource load. If it throws, the catch shuts
                 // the app down before the main window opens.
                 new B_MainForm().TestDBConn();
+                //从 XML 文件载入设备参数、工艺、IO 配置与词库
+                new AutoWeighingSystem.XML.XmlLoading();
             }
             catch (Exception error)
             {
