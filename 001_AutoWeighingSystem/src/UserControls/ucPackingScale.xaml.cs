@@ -135,6 +135,7 @@ namespace AutoWeighingSystem.UserControls
             {
                 lp = new LEDProtocol();
                 lp.WriteDataComplete += new LEDDeviceService.NetWork.ReceiveEvent.PLCRespondHandler(lp_WriteDataComplete);
+                IniLEDboardTitle(LEDIP, 26);
 
                 fpReadWorkOrderCompleteStatus = new FatekProtocol();
                 fpReadWorkOrderCompleteStatus.ReadMixedDataComplete += new DeviceService.NetWork.ReceiveEvent.PLCRespondHandler(fpReadWorkOrderCompleteStatus_ReadMixedDataComplete);

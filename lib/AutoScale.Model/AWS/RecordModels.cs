@@ -50,11 +50,4 @@ namespace AutoScale.Model.AWS
         public string AttributeName { get; set; }
         public string AttributeValue { get; set; }
     }
-
-    /// <summary>
-    /// 称量事件的参数（不带数据）
-    /// </summary>
-    public class EmptyWeighingModel
-    {
-    }
 }

@@ -58,11 +58,6 @@ namespace AutoWeighingSystem.Business.PropertyUI
         /// <summary>
         /// 批次结束
         /// </summary>
-        BATCH_END,
-        /// <summary>
-        /// 已完成、等待生产：按工单状态码（1未生产、2正在生产、3已完成）取值，写入OrderState
-        /// </summary>
-        FINISHED = 3,
-        WAITE = 1
+        BATCH_END
     }
 }
