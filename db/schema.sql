@@ -330,7 +330,8 @@ INSERT INTO t_MFG_ProcessConfig (id, ConfigName, ConfigGroup, ConfigCode, SN) VA
   (19, '液体秤', 'C', '', 3),
   (20, '胶料秤', 'C', '', 4),
   (21, '无', 'R', '', 0),
-  (24, '配方背景启动', 'A', '', 12);
+  (24, '配方背景启动', 'A', '', 12),
+  (25, '温升斜率控制', 'A', '', 13);
 
 INSERT INTO t_SYS_WordBank (GroupName, Code, ControlName, LanguageCode, LanguageText, WordCodeType) VALUES
   ('ProcessConfigTable', 'PC01', 1, 'zh-CN', '投胶料', 0),
