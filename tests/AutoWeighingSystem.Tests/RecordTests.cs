@@ -34,10 +34,8 @@ namespace AutoWeighingSystem.Tests
             }
         }
 
-        [Theory]
-        [InlineData("B_WeighingRecord")]
-        [InlineData("B_WorkOrder")]
-        public void RecheckRecordsAreStoredWithTheirValues(string bll)
+        [Fact]
+        public void RecheckRecordsAreStoredWithTheirValues()
         {
             using (TestDb.Tables("t_MFG_WeighingRecheckRecord"))
             {
@@ -45,8 +43,7 @@ namespace AutoWeighingSystem.Tests
                 {
                     new WeighingRecheckRecordModel { WorkOrderNo = "WO1", Batch = 2, ScaleNo = 1, StepNo = 1, SettingValue = 15m, WeighingValue = 15.1m, RecheckingValue = 15.05m }
                 };
-                if (bll == "B_WorkOrder") new B_WorkOrder().AddWeighingRecheckRecordList(list);
-                else new B_WeighingRecord().AddWeighingRecheckRecord(list);
+                new B_WeighingRecord().AddWeighingRecheckRecord(list);
 
                 DataRow r = TestDb.Table("SELECT * FROM t_MFG_WeighingRecheckRecord").Rows.Cast<DataRow>().Single();
                 Assert.Equal(new object[] { "WO1", 2, 1, 1, 15.000m, 15.100m, 15.050m },

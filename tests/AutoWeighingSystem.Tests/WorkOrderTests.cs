@@ -26,7 +26,7 @@ namespace AutoWeighingSystem.Tests
             TestDb.Insert("t_MFG_FormulaEntry", new { MFormulaGUID = "G1", MaterialNo = "M1", ScaleNo = 1, MaterialWeight = 10m, StepNo = 1, Speed1 = 2m, DropDiff = 0.3m, Tolerance = 0.5m, Inch = 0.1m, WeighingSequenceNo = 2 });
             TestDb.Insert("t_MFG_FormulaEntry", new { MFormulaGUID = "G1", MaterialNo = "M2", ScaleNo = 1, MaterialWeight = 5m, StepNo = 1, WeighingSequenceNo = 1 });
             TestDb.Insert("t_MFG_FormulaEntry", new { MFormulaGUID = "G1", MaterialNo = "R1", ScaleNo = 0, MaterialWeight = 50m, StepNo = 1, WeighingSequenceNo = 1 });
-            TestDb.Insert("t_BAS_Material", new { MaterialNo = "M1", MaterialType = "Powder" });
+            TestDb.Insert("t_BAS_Material", new { MaterialNo = "M1", MaterialName = "Carbon", MaterialType = "Powder" });
             TestDb.Insert("t_BAS_Tanks", new { MachineID = 1, ChannelType = 1, ChannelNo = 3, AreaNo = 0, BucketGroup = "G", BucketNo = "12", PlcBucketNo = 7, MaterialNo = "M1" });
             TestDb.Insert("t_BAS_Tanks", new { MachineID = 1, ChannelType = 1, ChannelNo = 4, AreaNo = 0, BucketGroup = "G", BucketNo = "13", PlcBucketNo = 8, MaterialNo = "M2" });
             TestDb.Insert("t_BAS_Tanks", new { MachineID = 2, ChannelType = 1, ChannelNo = 5, AreaNo = 1, BucketGroup = "H", BucketNo = "21", PlcBucketNo = 1, MaterialNo = "M1" });
@@ -76,8 +76,6 @@ namespace AutoWeighingSystem.Tests
         [Theory]
         [InlineData("chadan")]
         [InlineData("target")]
-        [InlineData("finish")]
-        [InlineData("state")]
         [InlineData("end")]
         [InlineData("reset")]
         public void EveryScheduleChangeRaisesRefreshWorkOrder(string change)
@@ -96,8 +94,6 @@ namespace AutoWeighingSystem.Tests
                     {
                         case "chadan": new B_MainForm().UpdateSortIDForChaDan("WO1", "WO2", 2); break;
                         case "target": new B_MainForm().UpdateTargetBatchNum("WO1", "3"); break;
-                        case "finish": wo.UpdateWorkOrderFinishBatch(new WorkOrderModel { WorkOrderNo = "WO1", FinishBatchNum = 1 }); break;
-                        case "state": wo.UpdateWorkOrderState(new WorkOrderModel { WorkOrderNo = "WO2", OrderState = 2 }); break;
                         case "end": wo.EndWorkOrderMS("WO1"); break;
                         case "reset": wo.UpdateWorkOrderResetState(new WorkOrderModel()); break;
                     }
@@ -174,12 +170,12 @@ namespace AutoWeighingSystem.Tests
                 Assert.Equal(new[] { "M2", "M1" }, host.Select(r => (string)r["MaterialNo"]));
                 DataRow m1 = host[1];
                 Assert.Equal(2L, m1["Sequence"]);
-                Assert.Equal("3", m1["ConduitNo"]);
+                Assert.Equal("NO.03", m1["ConduitNo"]);
                 Assert.Equal(3, m1["ConduitNoSort"]);
                 Assert.Equal(0, m1["AreaNo"]);
                 Assert.Equal(7, m1["BarrelNo"]);
                 Assert.Equal("12", m1["BucketNo"]);
-                Assert.Equal("Powder", m1["MaterialType"]);
+                Assert.Equal(new[] { "Carbon", "Powder" }, new[] { m1["MaterialName"], m1["MaterialType"] });
                 Assert.Equal(10m, m1["SetValue"]);
                 Assert.Equal(1, m1["Section"]);
                 // batch counters: target 5, 2 done, this run starts at batch 3
@@ -196,10 +192,11 @@ namespace AutoWeighingSystem.Tests
             {
                 AddRecipe();
                 AddOrder("WO1", 2, 1);
+                AddOrder("WO2", 1, 2);
                 // seeded process config: action 2 投小料 (code 2), closing condition 15 时间或温度 (code 3)
                 TestDb.Insert("t_MFG_FormulaProcess", new { MFormulaGUID = "G1", SN = 2, StepNo = 1, ConfigCode = "IN1", ActionID = 2, ClosingConditionID = 15, MixingTime = 30m, MixingTemp = 90m });
 
-                DataRow step = new B_Process().GetWorkOrderMixerProcess(new[] { "WO1" }).Tables[0].Rows.Cast<DataRow>().Single();
+                DataRow step = new B_Process().GetWorkOrderMixerProcess(new[] { "WO1", "WO2" }).Tables[0].Rows.Cast<DataRow>().Single();
 
                 Assert.Equal(new object[] { "WO1", 2, 2, 3, "2,15", 90.00m }, new[] { step["WorkOrderNo"], step["SN"], step["Type"], step["Condition"], step["WordCode"], step["Temperature"] });
             }

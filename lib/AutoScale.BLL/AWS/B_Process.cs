@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using AutoScale.Model;
 using AutoScale.Model.AWS;
 
@@ -12,12 +13,13 @@ namespace AutoScale.BLL.AWS
     {
         /// <summary>
         /// 工单配方的密炼工艺步骤。Type 为动作的代码，Condition 为完成条件的代码，
-        /// WordCode 为动作与完成条件在词库 ProcessConfigTable 组中的键
+        /// WordCode 为动作与完成条件在词库 ProcessConfigTable 组中的键。每张工单一张表，按传入的顺序
         /// </summary>
         public DataSet GetWorkOrderMixerProcess(string[] workOrderNos)
         {
             List<object> args = new List<object>();
-            return SqlHelper.DataSet(@"SELECT w.WorkOrderNo, p.SN, p.StepNo, p.ConfigCode, a.SN AS Type, p.MixingTime,
+            SqlHelper.InList("wo", workOrderNos, args);
+            return SqlHelper.DataSet(string.Join(";", workOrderNos.Select((wo, i) => @"SELECT w.WorkOrderNo, p.SN, p.StepNo, p.ConfigCode, a.SN AS Type, p.MixingTime,
                     p.MixingTemp AS Temperature, p.RotateSpeed AS Speed, p.Pressure, c.SN AS `Condition`,
                     p.TurningTimes AS TippingBucketTime, p.FallingTime AS DownTime, p.RisingTime AS UpTime,
                     CONCAT_WS(',', p.ActionID, p.ClosingConditionID) AS WordCode, CAST(pf.SN AS CHAR) AS DischargeScale
@@ -27,8 +29,8 @@ namespace AutoScale.BLL.AWS
                 LEFT JOIN t_MFG_ProcessConfig a ON a.id = p.ActionID
                 LEFT JOIN t_MFG_ProcessConfig c ON c.id = p.ClosingConditionID
                 LEFT JOIN t_MFG_ProcessConfig pf ON pf.id = p.PlatformID
-                WHERE w.WorkOrderNo IN (" + SqlHelper.InList("wo", workOrderNos, args) + @")
-                ORDER BY w.SortID, p.SN", args.ToArray());
+                WHERE w.WorkOrderNo = @wo" + i + @"
+                ORDER BY p.SN")), args.ToArray());
         }
 
         /// <summary>

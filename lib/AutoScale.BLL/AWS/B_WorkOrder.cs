@@ -15,7 +15,7 @@ namespace AutoScale.BLL.AWS
         /// </summary>
         private const string DetailSql = @"SELECT w.LineNo, w.BU_Code, w.WorkOrderNo, w.FormulaCode AS FormulaNo, w.BatchNum AS Batch,
                 w.FinishBatchNum AS CurrentBatch, CAST(e.ScaleNo AS CHAR) AS FormulaType, e.StepNo AS Section, 0 AS `Interval`,
-                t.AreaNo, CAST(t.ChannelNo AS CHAR) AS ConduitNo, t.ChannelNo AS ConduitNoSort, t.PlcBucketNo AS BarrelNo,
+                t.AreaNo, CONCAT('NO.', LPAD(t.ChannelNo, 2, '0')) AS ConduitNo, t.ChannelNo AS ConduitNoSort, t.PlcBucketNo AS BarrelNo,
                 t.BucketNo, t.BucketGroup AS BucketGroupNo, e.MaterialNo, m.MaterialName, m.MaterialType,
                 e.MaterialWeight AS SetValue, e.MaterialWeight AS OriginalWeight, e.Speed1 AS Speed, e.DropDiff AS `Drop`,
                 CAST(0 AS DECIMAL(10,3)) AS StopValue, e.Inch, e.Tolerance AS OverproofUp, e.Tolerance AS OverproofDown,
