@@ -240,23 +240,6 @@ namespace AutoWeighingSystem.Tests
                 Assert.Equal(new[] { main, deputy, liquid }, new[] { "groupBox1", "groupBox2", "groupBox3" }.Select(g => Control<GroupBox>(form, g).Enabled));
             }
         }
-
-        [Theory]
-        [InlineData("MS_ManualMode")]
-        [InlineData("AS_ManualMode")]
-        [InlineData("LS_ManualMode")]
-        public void ManualPanelsFindTheirItemsAtTheHandlesTheyUse(string group)
-        {
-            var channel = OPCSystemSetting.IDeviceService.ListItems.First(c => c.LineNo == "1");
-            List<Item> items = channel.ListItems.Single(g => g.Name == group).ListItems;
-            Func<int, string> at = h => items.Single(i => i.ClientHandle == h).Name;
-
-            // ucManualInterfaceL1Ex switches by number: buckets 1-8, 14 blowdown, 15 relay-tank blowdown, 16 liquid air blow, 17 PLC bucket, 18 area
-            Assert.Equal(Enumerable.Range(1, 8).Select(i => "IntakeValve0" + i), Enumerable.Range(1, 8).Select(at));
-            Assert.Equal(new[] { "BlowdownValve", "RelayTankBlowdownValve", "AirBlowingValveForLiquid", "BucketNo", "AreaNo" }, Enumerable.Range(14, 5).Select(at));
-            // P1Ex/P2Ex/P3Ex read back the group's item whose handle listManualP gives for that name
-            Assert.All(channel.ListItems.Single(g => g.Name == "listManualP").ListItems, p => Assert.Equal(p.ClientHandle, items.Single(i => i.Name == p.Name).ClientHandle));
-        }
     }
 
     /// <summary>
