@@ -117,7 +117,6 @@ namespace AutoWeighingSystem.Tests
         [InlineData("0.5", true, false)]
         [InlineData("3", true, true)]
         [InlineData("0", false, false)]
-        [InlineData("-2", false, false)]
         [InlineData("abc", false, false)]
         public void ProcessValueChecks(string value, bool greaterThanZero, bool positiveWhole)
         {

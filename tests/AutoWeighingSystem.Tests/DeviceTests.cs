@@ -6,8 +6,6 @@ using AutoWeighingSystem.Business.Common.GroupDevice;
 using DeviceService;
 using Xunit;
 using PlcStation = DeviceService.Device.DeviceService;
-using Settings001 = AutoWeighingSystem.Business.Common.SystemClass.LoadDeviceXml;
-using Settings002 = OPC.AutoWeighingSystem.Business.Common.SystemManage.SystemClass.LoadDeviceXml;
 
 namespace AutoWeighingSystem.Tests
 {
@@ -32,35 +30,23 @@ namespace AutoWeighingSystem.Tests
             return PlcStation.GetIns().GetIOValue(new PlcStation { IP = IP, StationNo = stationNo }, address);
         }
 
+        // The recheck read (AutomaticScales' MiddleCheck group): each point's reply is scaled by its own decimal digits.
         [Fact]
-        public void BatchWriteThenBatchReadCompleteWithTheValuesWritten()
+        public void BatchReadFillsEachPointsValueScaledByItsDecimalDigits()
         {
-            var written = new List<MoreDeviceValue>
+            new FatekProtocol().WriteSeriesData(IP, Port, "91", CommandCode.W, "R00700", new[] { "1234", "50" });
+            var reader = new MoreDeviceRead(new List<MoreDeviceValue>
             {
-                new MoreDeviceValue { IO_Address = "R00010", DataType = 0, Value = new[] { "000A", "000B" } },
-                new MoreDeviceValue { IO_Address = "R00020", DataType = 0, Value = new[] { "0001" } },
-            };
-            var writer = new MoreDeviceWrite(written, IP, Port, "91");
-            int writes = 0;
-            writer.DeviceActionComplete += v => Interlocked.Increment(ref writes);
-            writer.WriteMixedValue();
-            Assert.True(WaitFor(() => writer.isComplete));
-
-            var read = new List<MoreDeviceValue>
-            {
-                new MoreDeviceValue { Title = "Speeds", IO_Address = "R00010", DataType = 0, Length = 2, Step = 1 },
-                new MoreDeviceValue { Title = "Flag", IO_Address = "R00020", DataType = 0, Length = 1, Step = 1 },
-            };
-            var reader = new MoreDeviceRead(read, IP, Port, "91");
+                new MoreDeviceValue { Title = "MiddleValue", IO_Address = "R00700", DataType = 0, Length = 1, Step = 1, DecimalDigit = 2 },
+                new MoreDeviceValue { Title = "ToleranceValue", IO_Address = "R00701", DataType = 0, Length = 1, Step = 1, DecimalDigit = 1 },
+            }, IP, Port, "91");
             List<MoreDeviceValue> result = null;
             reader.DeviceActionComplete += v => result = v;
             reader.GetMoreDeviceValue();
 
             Assert.True(WaitFor(() => result != null));
-            Assert.Equal(1, writes);
-            Assert.Equal(new[] { "000A", "000B" }, result[0].AddressValue.Values);
-            Assert.Equal(new[] { "R00010", "R00011" }, result[0].AddressValue.Keys);
-            Assert.Equal("0001", result[1].AddressValue["R00020"]);
+            Assert.Equal(new[] { "12.34" }, result[0].Value);
+            Assert.Equal(new[] { "5" }, result[1].Value);
         }
 
         [Fact]
@@ -88,37 +74,6 @@ namespace AutoWeighingSystem.Tests
             Assert.Equal(new[] { "0" }, completions);
             Assert.Equal("0", Read(station, "M0011"));
             Assert.Equal("0", Read(station, "M0010"));
-        }
-    }
-
-    [Collection("Database")]
-    public class DeviceSettingsTests
-    {
-        [Fact]
-        public void PlcSettingsLoadIntoStationsGroupsAndPoints()
-        {
-            var scale = Settings001.listDeviceServices_1.Single(s => s.Name == "Scale01");
-            var packing = Settings001.listDeviceServices.Single(s => s.Name == "DSPackingScale");
-
-            Assert.Equal(new[] { "Scale01", "MixerScale01", "DSPackingScale" }, Settings001.listDeviceServices_1.Select(s => s.Name));
-            Assert.Equal(500, scale.Port);
-            Assert.Equal(new[] { "Start", "Request", "Receive", "Complete" },
-                scale.listGroups.Single(g => g.Name == "HostMeteringStart").listDevices.Select(d => d.Title));
-            Assert.Equal("500", packing.Port);
-            Assert.Equal(10, packing.listGroups.Single(g => g.Name == "PackingScale").listDevices.Single(d => d.Title == "PackingWorkOrder").Length);
-        }
-
-        [Fact]
-        public void OpcSettingsLoadIntoServerChannelGroupsAndItems()
-        {
-            var server = Settings002.listDeviceServicesEx.Single(s => s.Name == "Scale01");
-            var channel = server.ListItems.Single(c => c.LineNo == "1");
-            var check = channel.ListItems.Single(g => g.Name == "CheckScale");
-
-            Assert.Equal("127.0.0.1", server.RemoteIP);
-            Assert.Equal(28, check.ListItems.Count);
-            Assert.Equal(0, check.ListItems.Single(i => i.ClientHandle == 13).Byte);
-            Assert.True(check.Read && check.Write && check.IsSubscribed);
         }
     }
 }

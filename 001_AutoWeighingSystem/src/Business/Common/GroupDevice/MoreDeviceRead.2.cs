@@ -7,7 +7,7 @@ namespace AutoWeighingSystem.Business.Common.GroupDevice
     public partial class MoreDeviceRead
     {
         /// <summary>
-        /// 读取完成：按发出请求的协议对象找到对应项，存入读到的地址值，全部项完成后通知
+        /// 读取完成：按发出请求的协议对象找到对应项，存入读到的地址值及按小数位换算后的值，全部项完成后通知
         /// </summary>
         private void MoreDeviceRead_ReadSeriesDataComplete(object sender, Dictionary<string, string> pointValue)
         {
@@ -19,6 +19,7 @@ namespace AutoWeighingSystem.Business.Common.GroupDevice
                     if (index < 0 || index >= moreDeviceValue.Count)
                         return;
                     moreDeviceValue[index].AddressValue = pointValue;
+                    moreDeviceValue[index].Value = pointValue.Values.Select(v => (decimal.Parse(v) / decimal.Parse("1".PadRight(moreDeviceValue[index].DecimalDigit + 1, '0'))).ToString()).ToArray();
                     moreDeviceValue[index].IsComplete = true;
                     //全部项读取完成且有订阅时通知
                     isComplete = moreDeviceValue.All(ic => ic.IsComplete) && DeviceActionComplete != null;
