@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using AutoWeighingSystem.Business.Common.GroupDevice;
+using AutoWeighingSystem.Business.Common.SystemClass;
 using DeviceService;
 using Xunit;
 using PlcStation = DeviceService.Device.DeviceService;
@@ -30,23 +31,26 @@ namespace AutoWeighingSystem.Tests
             return PlcStation.GetIns().GetIOValue(new PlcStation { IP = IP, StationNo = stationNo }, address);
         }
 
-        // The recheck read (AutomaticScales' MiddleCheck group): each point's reply is scaled by its own decimal digits.
+        // The recheck read, with its points taken from the loaded device settings as AutomaticScales takes them:
+        // each point's reply is scaled by its own decimal digits.
         [Fact]
-        public void BatchReadFillsEachPointsValueScaledByItsDecimalDigits()
+        public void RecheckReadFillsEachPointsValueScaledByItsDecimalDigits()
         {
-            new FatekProtocol().WriteSeriesData(IP, Port, "91", CommandCode.W, "R00700", new[] { "1234", "50" });
-            var reader = new MoreDeviceRead(new List<MoreDeviceValue>
+            var station = LoadDeviceXml.listDeviceServices_1.Single(s => s.Name == "Scale01");
+            var points = station.listGroups.Single(g => g.Name == "HostMiddleCheck").listDevices;
+            new FatekProtocol().WriteSeriesData(station.IP, station.Port, station.StationNo, CommandCode.W, points[0].IO_Address, new[] { "1234" });
+            new FatekProtocol().WriteSeriesData(station.IP, station.Port, station.StationNo, CommandCode.W, points[1].IO_Address, new[] { "50" });
+            var reader = new MoreDeviceRead(points.Select(d => new MoreDeviceValue
             {
-                new MoreDeviceValue { Title = "MiddleValue", IO_Address = "R00700", DataType = 0, Length = 1, Step = 1, DecimalDigit = 2 },
-                new MoreDeviceValue { Title = "ToleranceValue", IO_Address = "R00701", DataType = 0, Length = 1, Step = 1, DecimalDigit = 1 },
-            }, IP, Port, "91");
+                DataType = d.DataType, DecimalDigit = d.DecimalDigit, IO_Address = d.IO_Address, Length = d.Length, Step = d.Step, Title = d.Title
+            }).ToList(), station.IP, station.Port, station.StationNo);
             List<MoreDeviceValue> result = null;
             reader.DeviceActionComplete += v => result = v;
             reader.GetMoreDeviceValue();
 
             Assert.True(WaitFor(() => result != null));
             Assert.Equal(new[] { "12.34" }, result[0].Value);
-            Assert.Equal(new[] { "5" }, result[1].Value);
+            Assert.Equal(new[] { "0.5" }, result[1].Value);
         }
 
         [Fact]

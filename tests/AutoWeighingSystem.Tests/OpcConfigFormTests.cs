@@ -321,6 +321,9 @@ namespace AutoWeighingSystem.Tests
         public void Dispose()
         {
             foreach (Form form in forms) form.Close();
+            // what the closed forms' OPC callbacks still hand to the UI runs here, on the thread that made the forms:
+            // the next test may run on another thread, where such a callback waits on this one for ever
+            WaitFor(() => false, 1);
             timer.Dispose();
         }
     }
