@@ -275,7 +275,7 @@ namespace AutoWeighingSystem.Tests
 
     /// <summary>
     /// Shows forms and runs their message loop for a test; message boxes are answered (Answer) and their texts kept,
-    /// since under Xvfb no one would close them. Dispose closes the forms (their groups are removed on close).
+    /// since under Xvfb no one would close them. Dispose hides the forms; the next opening of a form removes the group it left.
     /// </summary>
     internal sealed class Ui : IDisposable
     {
@@ -320,10 +320,9 @@ namespace AutoWeighingSystem.Tests
 
         public void Dispose()
         {
-            foreach (Form form in forms) form.Close();
-            // what the closed forms' OPC callbacks still hand to the UI runs here, on the thread that made the forms:
-            // the next test may run on another thread, where such a callback waits on this one for ever
-            WaitFor(() => false, 1);
+            // not closed: closing destroys a form's windows while its OPC callbacks still come (FormClosing writes), and
+            // Mono's Invoke then makes the window anew on the callback's thread (.NET throws), where a later Invoke waits for ever
+            foreach (Form form in forms) form.Hide();
             timer.Dispose();
         }
     }
