@@ -31,6 +31,7 @@ namespace AutoWeighingSystem.Business.Common.Device
         private string StationNo = "";//站号
         //设备点位
         private Dictionary<string, bool> pointAddress = new Dictionary<string, bool>();
+        private readonly object pointLock = new object();
         //定义动作通知 
         public delegate void DeviceActionEventArgs(string ActionEventArgs);             // 信号动作委托
         public event DeviceActionEventArgs DeviceActionComplete = null;          // 信号灯动作完成后出发此事件
@@ -121,15 +122,25 @@ namespace AutoWeighingSystem.Business.Common.Device
                     // next line then throws inside the task, where the catch around task.Start
                     // does not see it.
                     SystemClass.Device ss = NotifyGroup.listDevices.Where(t => t.Title == "Signal").FirstOrDefault();
-                    if (!pointAddress.ContainsKey(ss.IO_Address))
+                    lock (pointLock)
                     {
-                        pointAddress.Add(ss.IO_Address, false);
+                        if (!pointAddress.ContainsKey(ss.IO_Address))
+                        {
+                            pointAddress.Add(ss.IO_Address, false);
+                        }
                     }
                     // The loop has no exit; it polls once a second for as long as the process
                     // runs.
                     while (true)
                     {
-                        FpSignal.ReadSeriesData(IP, int.Parse(Port), StationNo, CommandCode.DateReading, ss.IO_Address, 1);
+                        try
+                        {
+                            FpSignal.ReadSeriesData(IP, int.Parse(Port), StationNo, CommandCode.DateReading, ss.IO_Address, 1);
+                        }
+                        catch (Exception ex)
+                        {
+                            Log.GetIns().WriteErrorLog(ex, Log.LogType.ERROR);
+                        }
                         System.Threading.Thread.Sleep(1000);
                     }
                 });
@@ -151,13 +162,23 @@ namespace AutoWeighingSystem.Business.Common.Device
                 Task task = new Task(() =>
                 {
                     SystemClass.Device hs = NotifyGroup.listDevices.Where(t => t.Title == "Handshake").FirstOrDefault();
-                    if (!pointAddress.ContainsKey(hs.IO_Address))
+                    lock (pointLock)
                     {
-                        pointAddress.Add(hs.IO_Address, false);
+                        if (!pointAddress.ContainsKey(hs.IO_Address))
+                        {
+                            pointAddress.Add(hs.IO_Address, false);
+                        }
                     }
                     while (true)
                     {
-                        FpHandshake.ReadSeriesData(IP, int.Parse(Port), StationNo, CommandCode.DateReading, hs.IO_Address, 1);
+                        try
+                        {
+                            FpHandshake.ReadSeriesData(IP, int.Parse(Port), StationNo, CommandCode.DateReading, hs.IO_Address, 1);
+                        }
+                        catch (Exception ex)
+                        {
+                            Log.GetIns().WriteErrorLog(ex, Log.LogType.ERROR);
+                        }
                         System.Threading.Thread.Sleep(1000);
                     }
                 });
@@ -173,6 +194,8 @@ namespace AutoWeighingSystem.Business.Common.Device
         {
             try
             {
+                lock (pointLock)
+                {
                 if (pointValue.Count > 0)
                 {
                     if (pointAddress.Count > 0)
@@ -200,6 +223,7 @@ namespace AutoWeighingSystem.Business.Common.Device
                     }
 
                 }
+                }
             }
             catch (Exception ex)
             {
@@ -214,10 +238,13 @@ namespace AutoWeighingSystem.Business.Common.Device
         {
             // Clears the edge flag and all cached point states so the next pair of ON reads raises
             // the event again; a change this causes is logged as OFF.
-            this.SignalChange = false;
-            foreach (string keys in pointAddress.Keys.ToList())
+            lock (pointLock)
             {
-                pointAddress[keys] = false;
+                this.SignalChange = false;
+                foreach (string keys in pointAddress.Keys.ToList())
+                {
+                    pointAddress[keys] = false;
+                }
             }
         }
         #endregion
