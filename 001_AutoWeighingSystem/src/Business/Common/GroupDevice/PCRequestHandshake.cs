@@ -92,7 +92,7 @@ namespace AutoWeighingSystem.Business.Common.GroupDevice
                         // The whole chain runs off the calling thread. Each step blocks its own
                         // worker while it waits, so the caller returns straight after the "Start
                         // ON" log line.
-                        bw.DoWork += (send, args) => { StartONAction(); };
+                        bw.DoWork += (send, args) => { isStartON = false; StartONAction(); };
                         bw.RunWorkerCompleted += (send, args) => { bw.Dispose(); };
                         bw.RunWorkerAsync();
                     }
@@ -116,9 +116,11 @@ namespace AutoWeighingSystem.Business.Common.GroupDevice
         {
             try
             {
-                // Clear the flag before the write is sent. The write-complete handler only acts
-                // while the flag is false, so a confirmation that arrives early is still caught.
-                isStartON = false;
+                // The caller clears the flag before the first write is sent. The write-complete handler only acts
+                // while the flag is false, so a confirmation that arrives early is still caught. A retry
+                // leaves the flag as it is and stops once the step is confirmed.
+                if (isStartON)
+                    return;
 
                 // FirstOrDefault gives null when no device has this Title, and reading IO_Address
                 // then throws. The catch below logs that and the handshake stops at this step. The
@@ -185,6 +187,7 @@ namespace AutoWeighingSystem.Business.Common.GroupDevice
 
                 // Runs on the thread that raised the write-complete event, so the next step's wait
                 // happens there.
+                isRequestON = false;
                 RequestONAction();
             }
         }
@@ -197,8 +200,10 @@ namespace AutoWeighingSystem.Business.Common.GroupDevice
             try
             {
                 // Start OFF is the last step of the handshake, and its confirmation releases the
-                // load with "0".
-                isStartOFF = false;
+                // load with "0". The caller clears the flag before the first write; a retry stops
+                // once the step is confirmed.
+                if (isStartOFF)
+                    return;
 
                 Device device = NotifyGroup.listDevices.Where(t => t.Title == "Start").FirstOrDefault();
                 FpStartOFF.WriteSeriesData(IP, int.Parse(Port), StationNo, CommandCode.W, device.IO_Address, new string[] { "0" });
@@ -271,8 +276,10 @@ namespace AutoWeighingSystem.Business.Common.GroupDevice
             try
             {
                 // Request ON comes only after Start ON is confirmed, and its confirmation starts
-                // polling for Receive.
-                isRequestON = false;
+                // polling for Receive. The caller clears the flag before the first write; a retry
+                // stops once the step is confirmed.
+                if (isRequestON)
+                    return;
 
                 Device device = NotifyGroup.listDevices.Where(t => t.Title == "Request").FirstOrDefault();
                 FpRequestON.WriteSeriesData(IP, int.Parse(Port), StationNo, CommandCode.W, device.IO_Address, new string[] { "1" });
@@ -344,8 +351,10 @@ namespace AutoWeighingSystem.Business.Common.GroupDevice
             try
             {
                 // Request OFF is written only after Receive has read "1", and its confirmation
-                // starts polling for Complete.
-                isRequestOFF = false;
+                // starts polling for Complete. The caller clears the flag before the first write;
+                // a retry stops once the step is confirmed.
+                if (isRequestOFF)
+                    return;
 
                 Device device = NotifyGroup.listDevices.Where(t => t.Title == "Request").FirstOrDefault();
                 FpRequestOFF.WriteSeriesData(IP, int.Parse(Port), StationNo, CommandCode.W, device.IO_Address, new string[] { "0" });
@@ -475,6 +484,7 @@ namespace AutoWeighingSystem.Business.Common.GroupDevice
 
                         // Request OFF starts from the read-complete handler's thread, while
                         // GetReceiveON's loop exits on its next check.
+                        isRequestOFF = false;
                         RequestOFFAction();
                     }
                 }
@@ -543,6 +553,7 @@ namespace AutoWeighingSystem.Business.Common.GroupDevice
 
                         // Start OFF runs on the read-complete handler's thread. Its confirmation
                         // releases the load.
+                        isStartOFF = false;
                         StartOFFAction();
                     }
                 }
