@@ -121,6 +121,7 @@ namespace AutoWeighingSystem.Business.Common.GroupDevice
                     // A group with no "Start" device makes ss null and the task fails on its first
                     // line, out of reach of the surrounding catch.
                     SystemClass.Device ss = NotifyGroup.listDevices.Where(t => t.Title == "Start").FirstOrDefault();
+                    lock (pointAddress)
                     if (!pointAddress.ContainsKey(ss.IO_Address))
                     {
                         pointAddress.Add(ss.IO_Address, false);
@@ -128,7 +129,14 @@ namespace AutoWeighingSystem.Business.Common.GroupDevice
                     // Endless one-second poll; nothing in this class stops it.
                     while (true)
                     {
-                        FpSignal.ReadSeriesData(IP, Port, StationNo, CommandCode.DateReading, ss.IO_Address, 1);
+                        try
+                        {
+                            FpSignal.ReadSeriesData(IP, Port, StationNo, CommandCode.DateReading, ss.IO_Address, 1);
+                        }
+                        catch (Exception ex)
+                        {
+                            Log.GetIns().WriteErrorLog(ex, Log.LogType.ERROR);
+                        }
                         System.Threading.Thread.Sleep(1000);
                     }
                 });
@@ -153,13 +161,21 @@ namespace AutoWeighingSystem.Business.Common.GroupDevice
                     // address with "Start", only one entry exists and the pair can never reach
                     // two.
                     SystemClass.Device hs = NotifyGroup.listDevices.Where(t => t.Title == "Request").FirstOrDefault();
+                    lock (pointAddress)
                     if (!pointAddress.ContainsKey(hs.IO_Address))
                     {
                         pointAddress.Add(hs.IO_Address, false);
                     }
                     while (true)
                     {
-                        FpHandshake.ReadSeriesData(IP, Port, StationNo, CommandCode.DateReading, hs.IO_Address, 1);
+                        try
+                        {
+                            FpHandshake.ReadSeriesData(IP, Port, StationNo, CommandCode.DateReading, hs.IO_Address, 1);
+                        }
+                        catch (Exception ex)
+                        {
+                            Log.GetIns().WriteErrorLog(ex, Log.LogType.ERROR);
+                        }
                         System.Threading.Thread.Sleep(1000);
                     }
                 });
@@ -177,6 +193,7 @@ namespace AutoWeighingSystem.Business.Common.GroupDevice
             {
                 if (pointValue.Count > 0)
                 {
+                    lock (pointAddress)
                     if (pointAddress.Count > 0)
                     {
                         if (pointAddress.ContainsKey(pointValue.Keys.FirstOrDefault()))
@@ -212,10 +229,13 @@ namespace AutoWeighingSystem.Business.Common.GroupDevice
         {
             // Resets the flag and every cached point to OFF so the next joint ON is treated as a
             // new edge.
-            this.SignalChange = false;
-            foreach (string keys in pointAddress.Keys.ToList())
+            lock (pointAddress)
             {
-                pointAddress[keys] = false;
+                this.SignalChange = false;
+                foreach (string keys in pointAddress.Keys.ToList())
+                {
+                    pointAddress[keys] = false;
+                }
             }
         }
         #endregion
