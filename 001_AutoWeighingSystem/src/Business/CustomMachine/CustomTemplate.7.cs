@@ -689,9 +689,15 @@ namespace AutoWeighingSystem.Business.CustomMachine
                         bgw.DoWork += (send, args) =>
                         {
                             // The list is captured by reference. Items the caller adds or removes
-                            // after this call may be saved too. There is no try block here, so a
-                            // failure goes only to the ignored completed handler.
-                            b_WorkOrder.AddWeighingRecheckRecordList(listWeighingRecheckRecordModels);
+                            // after this call may be saved too. A failure is caught and logged.
+                            try
+                            {
+                                b_WorkOrder.AddWeighingRecheckRecordList(listWeighingRecheckRecordModels);
+                            }
+                            catch (Exception ex)
+                            {
+                                Log.GetIns().WriteErrorLog(ex, Log.LogType.OperationLog);
+                            }
                         };
 
                         bgw.RunWorkerCompleted += (send, args) =>
