@@ -131,7 +131,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
                                         foModel.AreaNo = item.AreaNo;
                                         foModel.BarrelNo = item.BarrelNo;
                                         foModel.Batch = item.Batch;
-                                        foModel.CurrentBatch = this.CurrentWorkOrder.CurrentBatch;
+                                        foModel.CurrentBatch = work.CurrentBatch;
                                         foModel.FormulaType = item.FormulaType;
                                         foModel.LineNo = item.LineNo;
                                         foModel.MaterialNo = item.MaterialNo;
