@@ -1434,9 +1434,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
         /// <param name="e"></param>
         private void btnProcess_Click(object sender, RoutedEventArgs e)
         {
-            // Cleared on every button press, so a cancel that has not finished its reset chain no
-            // longer ends the process when the reset completes.
-            isMixerPasuse = false;
+            // Cleared only when a new process starts from IDLE, so a cancel that has not finished
+            // its reset chain still ends the process when the reset completes.
+            if (runningStateProcess == RunningState.IDLE) isMixerPasuse = false;
             try
             {
                 // The process button does nothing unless the weighing side is already RUNNING.
