@@ -299,20 +299,20 @@ namespace AutoWeighingSystem.Business.CustomMachine
                     {
                         if (isFirst)
                         {
-                            if (listScaleFormulas.listSectionFormulas.Where(sms => sms.meteringState != MeteringStateEnum.MiddleDischargeComplete).Count() > 0)
+                            if (listScaleFormulas.listSectionFormulas.Where(sms => sms.meteringState != MeteringStateEnum.MiddleDischargeComplete && sms.meteringState != MeteringStateEnum.TimeFormula).Count() > 0)
                             {
                                 // mSection becomes the smallest DischargeIndex among the sections
                                 // not yet middle-discharged, taken across all scales. isFirst
                                 // marks that no scale has contributed a value yet.
-                                mSection = listScaleFormulas.listSectionFormulas.Where(sms => sms.meteringState != MeteringStateEnum.MiddleDischargeComplete).Min(s => s.DischargeIndex);
+                                mSection = listScaleFormulas.listSectionFormulas.Where(sms => sms.meteringState != MeteringStateEnum.MiddleDischargeComplete && sms.meteringState != MeteringStateEnum.TimeFormula).Min(s => s.DischargeIndex);
                                 isFirst = false;
                             }
                         }
                         else
                         {
-                            if (listScaleFormulas.listSectionFormulas.Where(sms => sms.meteringState != MeteringStateEnum.MiddleDischargeComplete).Count() > 0)
+                            if (listScaleFormulas.listSectionFormulas.Where(sms => sms.meteringState != MeteringStateEnum.MiddleDischargeComplete && sms.meteringState != MeteringStateEnum.TimeFormula).Count() > 0)
                             {
-                                var iTemp = listScaleFormulas.listSectionFormulas.Where(sms => sms.meteringState != MeteringStateEnum.MiddleDischargeComplete).Min(s => s.DischargeIndex);
+                                var iTemp = listScaleFormulas.listSectionFormulas.Where(sms => sms.meteringState != MeteringStateEnum.MiddleDischargeComplete && sms.meteringState != MeteringStateEnum.TimeFormula).Min(s => s.DischargeIndex);
                                 if (iTemp < mSection)
                                 {
                                     mSection = iTemp;
@@ -475,7 +475,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
                             section.Section = Section.Section;
                             section.Interval = Section.Interval;
                             section.DischargeIndex = 0;
-                            section.meteringState = MeteringStateEnum.DownloadFormula;
+                            section.meteringState = MeteringStateEnum.TimeFormula;
                             section.listFormulaDetails = new List<FormulaDetailModel>();
 
                             if (Model.ScaleFormulaType == ScaleFormulaTypeEnum.AutoDischarge)
