@@ -353,7 +353,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
                         //保存工艺斜率控制参数
                         TRS_Parameter tp = new TRS_Parameter();
                         tp.TRS_WorkOrderNo = SystemClass.RealTimeValue.processNotify.WorkOrderNo;
-                        tp.TRS_Batch = SystemClass.RealTimeValue.processNotify.Batch;
+                        tp.TRS_Batch = SystemClass.RealTimeValue.processNotify.CurrentBatch;
                         tp.TRS_LowSpeed = RotatingSpeed01;
                         tp.TRS_LowTime = TemperatureRiseTime01;
                         tp.TRS_HighSpeed = RotatingSpeed02;
@@ -389,7 +389,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
                         TRS_StepData sd = new TRS_StepData();
                         sd.Index = 0;
                         sd.WorkOrderNo = SystemClass.RealTimeValue.processNotify.WorkOrderNo;
-                        sd.Batch = SystemClass.RealTimeValue.processNotify.Batch;
+                        sd.Batch = SystemClass.RealTimeValue.processNotify.CurrentBatch;
                         sd.SetTime = SetTime;
                         sd.SetTemperature = SetTemperature;
                         sd.CurrentTime = new decimal(0);
