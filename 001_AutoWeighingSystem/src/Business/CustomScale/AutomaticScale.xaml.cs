@@ -22,6 +22,8 @@ namespace AutoWeighingSystem.Business.CustomScale
     /// </summary>
     public partial class AutomaticScales : UserControl, IDisposable
     {
+        private readonly object handshakeConfirmLock = new object();
+
         #region 变量赋值
         /// <summary>
         /// Stores a metered weight into the current work order's formula detail and logs it as
@@ -196,7 +198,7 @@ namespace AutoWeighingSystem.Business.CustomScale
                         runFill.DoWork += new DoWorkEventHandler(
                         (object send, DoWorkEventArgs args) =>
                         {
-                            UpLoadOFF();
+                            if (!isUpLoadOFF) UpLoadOFF();
                         }
 
                         );
@@ -227,7 +229,11 @@ namespace AutoWeighingSystem.Business.CustomScale
             try
             {
                 // Setting this flag is what releases the polling loop in UpLoadOFF.
-                isUpLoadOFF = true;
+                lock (handshakeConfirmLock)
+                {
+                    if (isUpLoadOFF) return;
+                    isUpLoadOFF = true;
+                }
                 arrLog = new ArrayList();
 
                 foreach (string keyName in pointValue.Keys)
@@ -326,7 +332,7 @@ namespace AutoWeighingSystem.Business.CustomScale
                             runFill.DoWork += new DoWorkEventHandler(
                             (object send, DoWorkEventArgs args) =>
                             {
-                                MeteringFlag(strValue);
+                                if (!isMeteringFlag) MeteringFlag(strValue);
                             }
 
                             );
@@ -355,7 +361,11 @@ namespace AutoWeighingSystem.Business.CustomScale
         {
             try
             {
-                isMeteringFlag = true;
+                lock (handshakeConfirmLock)
+                {
+                    if (isMeteringFlag) return;
+                    isMeteringFlag = true;
+                }
 
                 arrLog = new ArrayList();
                 arrLog.Add("计量旗标写入成功");
@@ -491,7 +501,7 @@ namespace AutoWeighingSystem.Business.CustomScale
                         runFill.DoWork += new DoWorkEventHandler(
                         (object send, DoWorkEventArgs args) =>
                         {
-                            DischargeFlag(strValue);
+                            if (!isDischargeFlag) DischargeFlag(strValue);
                         }
 
                         );
@@ -521,7 +531,11 @@ namespace AutoWeighingSystem.Business.CustomScale
         {
             try
             {
-                isDischargeFlag = true;
+                lock (handshakeConfirmLock)
+                {
+                    if (isDischargeFlag) return;
+                    isDischargeFlag = true;
+                }
 
                 arrLog = new ArrayList();
                 arrLog.Add("排料旗标写入成功");
