@@ -259,9 +259,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("HostMeteringOverproof_NO_1");
                             // HostRealTimeValue.ScaleAlarm is one flag shared by every main scale
-                            // alarm. Clearing this alarm sets it false even if other main scale
+                            // alarm. Clearing this alarm keeps it true while other main scale
                             // keys are still in the dictionary.
-                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
                         }
                     }
                     SystemClass.RealTimeValue.MachineAlarm.ImportantMassage = "HostMeteringOverproof_NO_1";
@@ -299,8 +299,8 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("HostMeteringOverproof_NO_2");
                             // This shares the single main scale flag with the other main scale
-                            // alarms. The last one to clear or rise decides its value.
-                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                            // alarms. It stays true while any of them is still in the dictionary.
+                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
                         }
                     }
                     SystemClass.RealTimeValue.MachineAlarm.ImportantMassage = "HostMeteringOverproof_NO_2";
@@ -337,7 +337,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("HostMeteringOverproof_NO_3"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("HostMeteringOverproof_NO_3");
-                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
                         }
                     }
                     SystemClass.RealTimeValue.MachineAlarm.ImportantMassage = "HostMeteringOverproof_NO_3";
@@ -374,7 +374,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("HostMeteringOverproof_NO_4"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("HostMeteringOverproof_NO_4");
-                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
                         }
                     }
                     SystemClass.RealTimeValue.MachineAlarm.ImportantMassage = "HostMeteringOverproof_NO_4";
@@ -412,7 +412,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("HostMeteringOverproof_NO_5"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("HostMeteringOverproof_NO_5");
-                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
                         }
                     }
                     SystemClass.RealTimeValue.MachineAlarm.ImportantMassage = "HostMeteringOverproof_NO_5";
@@ -448,7 +448,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("HostMeteringOverproof_NO_6"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("HostMeteringOverproof_NO_6");
-                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
                         }
                     }
                     SystemClass.RealTimeValue.MachineAlarm.ImportantMassage = "HostMeteringOverproof_NO_6";
@@ -485,7 +485,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("HostMeteringOverproof_NO_7"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("HostMeteringOverproof_NO_7");
-                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
                         }
                     }
                     SystemClass.RealTimeValue.MachineAlarm.ImportantMassage = "HostMeteringOverproof_NO_7";
@@ -521,7 +521,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("HostMeteringOverproof_NO_8"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("HostMeteringOverproof_NO_8");
-                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
                         }
                     }
                     SystemClass.RealTimeValue.MachineAlarm.ImportantMassage = "HostMeteringOverproof_NO_8";
@@ -557,7 +557,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("HostMeteringOverproof_NO_9"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("HostMeteringOverproof_NO_9");
-                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
                         }
                     }
                     SystemClass.RealTimeValue.MachineAlarm.ImportantMassage = "HostMeteringOverproof_NO_9";
@@ -593,7 +593,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("HostMeteringOverproof_NO_10"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("HostMeteringOverproof_NO_10");
-                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
                         }
                     }
                     SystemClass.RealTimeValue.MachineAlarm.ImportantMassage = "HostMeteringOverproof_NO_10";
@@ -629,7 +629,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("HostMeteringOverproof_NO_11"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("HostMeteringOverproof_NO_11");
-                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
                         }
                     }
                     SystemClass.RealTimeValue.MachineAlarm.ImportantMassage = "HostMeteringOverproof_NO_11";
@@ -666,7 +666,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("HostMeteringOverproof_NO_12"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("HostMeteringOverproof_NO_12");
-                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
                         }
                     }
                     SystemClass.RealTimeValue.MachineAlarm.ImportantMassage = "HostMeteringOverproof_NO_12";
@@ -706,9 +706,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("DeputyMeteringOverproof_NO_1"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("DeputyMeteringOverproof_NO_1");
-                            // Clearing any one secondary scale alarm resets the shared secondary
-                            // flag, whatever the others' state.
-                            SystemClass.RealTimeValue.DeputyRealTimeValue.ScaleAlarm = false;
+                            // Clearing one secondary scale alarm keeps the shared secondary
+                            // flag true while another secondary alarm is still present.
+                            SystemClass.RealTimeValue.DeputyRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(DeputyScaleAlarmPrefixes);
                         }
                     }
                     SystemClass.RealTimeValue.MachineAlarm.ImportantMassage = "DeputyMeteringOverproof_NO_1";
@@ -745,7 +745,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("DeputyMeteringOverproof_NO_2"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("DeputyMeteringOverproof_NO_2");
-                            SystemClass.RealTimeValue.DeputyRealTimeValue.ScaleAlarm = false;
+                            SystemClass.RealTimeValue.DeputyRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(DeputyScaleAlarmPrefixes);
                         }
                     }
                     SystemClass.RealTimeValue.MachineAlarm.ImportantMassage = "DeputyMeteringOverproof_NO_2";
@@ -784,7 +784,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("DeputyMeteringOverproof_NO_3");
                             // Only reached when the key was in the dictionary, so an unmatched
                             // clear leaves the flag alone.
-                            SystemClass.RealTimeValue.DeputyRealTimeValue.ScaleAlarm = false;
+                            SystemClass.RealTimeValue.DeputyRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(DeputyScaleAlarmPrefixes);
                         }
                     }
                     // The latest-change marker is shared with every other alarm in this class.
@@ -794,6 +794,26 @@ namespace AutoWeighingSystem.Business.PropertyUI
                     _DeputyMeteringOverproof_NO_3 = value;
                 }
             }
+        }
+
+        // Key prefixes of the alarms that raise the host, deputy and liquid ScaleAlarm flags.
+        private static readonly string[] HostScaleAlarmPrefixes = { "HostMeteringOverproof_NO_", "TheMain", "TheDeputyHelix" };
+        private static readonly string[] DeputyScaleAlarmPrefixes = { "DeputyMeteringOverproof_NO_", "TheDeputyFan", "TheDeputySpiral", "TheDeputyStir", "TheDeputyInverter", "AbsorptionSystemAbnormal" };
+        private static readonly string[] LiquidScaleAlarmPrefixes = { "LiquidMeteringOverproof_NO_" };
+
+        private static bool HasAlarmWithPrefix(string[] prefixes)
+        {
+            foreach (string key in SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Keys)
+            {
+                foreach (string prefix in prefixes)
+                {
+                    if (key.StartsWith(prefix))
+                    {
+                        return true;
+                    }
+                }
+            }
+            return false;
         }
 
     }
