@@ -62,10 +62,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
         						if(SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheMainHelixLowLevel_03"))
         						{
         						    SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheMainHelixLowLevel_03");
-                                    // This drops the shared scale alarm flag as soon as this one
-                                    // entry is removed. Other entries still in ImportantAlarm do
-                                    // not hold it up.
-                                    SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                                    // This drops the shared scale alarm flag only when no other
+                                    // alarm that raises it is still listed in ImportantAlarm.
+                                    SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
         						}                                           
         					}
 
@@ -120,9 +119,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
         						if(SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheMainHelixLowLevel_04"))
         						{
         						    SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheMainHelixLowLevel_04");
-                                    // The flag is cleared regardless of any other active entries,
+                                    // The flag is cleared only when no other such alarm remains,
                                     // the same as in every property in this class.
-                                    SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                                    SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
         						}                                           
         					}
 
@@ -174,7 +173,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
         						    SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheMainHelixLowLevel_05");
                                     // Removal happens before the flag is cleared, so a reader
                                     // never sees the flag down while this entry is still listed.
-                                    SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                                    SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
         						}                                           
         					}
 
@@ -223,7 +222,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
         						    SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheMainHelixLowLevel_06");
                                     // Clearing leaves the listener unnotified. Only raising calls
                                     // it.
-                                    SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                                    SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
         						}                                           
         					}
 
@@ -272,7 +271,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
         						if(SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheMainHelixLowLevel_07"))
         						{
         						    SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheMainHelixLowLevel_07");
-                                    SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                                    SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
         						}                                           
         					}
 
@@ -320,7 +319,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
         						if(SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheMainHelixLowLevel_08"))
         						{
         						    SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheMainHelixLowLevel_08");
-                                    SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                                    SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
         						}                                           
         					}
 
@@ -367,7 +366,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
         						if(SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheMainHelixLowLevel_09"))
         						{
         						    SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheMainHelixLowLevel_09");
-                                    SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                                    SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
         						}                                           
         					}
 
@@ -411,7 +410,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
         						if(SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheMainHelixLowLevel_10"))
         						{
         						    SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheMainHelixLowLevel_10");
-                                    SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                                    SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
         						}                                           
         					}
 
@@ -457,7 +456,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
         						if(SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheMainHelixLowLevel_11"))
         						{
         						    SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheMainHelixLowLevel_11");
-                                    SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                                    SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
         						}                                           
         					}
 
@@ -502,7 +501,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
         						if(SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheMainHelixLowLevel_12"))
         						{
         						    SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheMainHelixLowLevel_12");
-                                    SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                                    SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
         						}                                           
         					}
 
@@ -548,9 +547,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
         						if(SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheDeputyHelixHighLevel_01"))
         						{
         						    SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheDeputyHelixHighLevel_01");
-                                    // Clearing any auxiliary alarm drops the same shared flag that
+                                    // Clearing any auxiliary alarm updates the same shared flag that
                                     // the main hopper alarms raise.
-                                    SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                                    SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
         						}                                           
         					}
 
@@ -597,7 +596,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
         						if(SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheDeputyHelixHighLevel_02"))
         						{
         						    SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheDeputyHelixHighLevel_02");
-                                    SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                                    SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
         						}                                           
         					}
 
@@ -644,7 +643,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
         						if(SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheDeputyHelixHighLevel_03"))
         						{
         						    SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheDeputyHelixHighLevel_03");
-                                    SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                                    SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
         						}                                           
         					}
 
@@ -687,7 +686,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
         						if(SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheDeputyHelixHighLevel_04"))
         						{
         						    SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheDeputyHelixHighLevel_04");
-                                    SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                                    SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
         						}                                           
         					}
 
@@ -734,7 +733,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
         						if(SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheDeputyHelixHighLevel_05"))
         						{
         						    SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheDeputyHelixHighLevel_05");
-                                    SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                                    SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
         						}                                           
         					}
 
@@ -780,7 +779,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
         						if(SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheDeputyHelixHighLevel_06"))
         						{
         						    SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheDeputyHelixHighLevel_06");
-                                    SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                                    SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
         						}                                           
         					}
 
@@ -826,7 +825,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
         						if(SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheDeputyHelixHighLevel_07"))
         						{
         						    SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheDeputyHelixHighLevel_07");
-                                    SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                                    SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
         						}                                           
         					}
 
@@ -869,7 +868,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
         						if(SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheDeputyHelixHighLevel_08"))
         						{
         						    SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheDeputyHelixHighLevel_08");
-                                    SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                                    SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
         						}                                           
         					}
 
@@ -913,7 +912,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
         						if(SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheDeputyHelixHighLevel_09"))
         						{
         						    SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheDeputyHelixHighLevel_09");
-                                    SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                                    SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
         						}                                           
         					}
 
