@@ -17,7 +17,8 @@ namespace AutoWeighingSystem.Business.PropertyUI
         /// Deputy stations NO_4 to NO_12 follow one pattern: a rising edge adds the entry keyed by
         /// the property name with the text of resources A132 to A140 in order, raises hlz with
         /// group "2" and sets the deputy ScaleAlarm. A falling edge removes the entry and clears
-        /// ScaleAlarm. Keep key, resource and group in step when adding a station.
+        /// ScaleAlarm unless another deputy station is still listed. Keep key, resource and group
+        /// in step when adding a station.
         /// </summary>
         public bool DeputyMeteringOverproof_NO_4
         {
@@ -49,9 +50,8 @@ namespace AutoWeighingSystem.Business.PropertyUI
                             {
                                 hlz("2", "A132");
                             }
-                            // ScaleAlarm is one flag shared by all deputy stations. It takes the
-                            // value of whichever station last changed state and is not recomputed
-                            // from the whole list.
+                            // ScaleAlarm is one flag shared by all deputy stations. It stays set
+                            // while any deputy station is still listed.
                             RealTimeValue.DeputyRealTimeValue.ScaleAlarm = true;
                         }
                     }
@@ -62,9 +62,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("DeputyMeteringOverproof_NO_4"))
                         {
                             RealTimeValue.MachineAlarm.ImportantAlarm.Remove("DeputyMeteringOverproof_NO_4");
-                            // ScaleAlarm is cleared only when this station's entry was actually
-                            // removed.
-                            RealTimeValue.DeputyRealTimeValue.ScaleAlarm = false;
+                            // ScaleAlarm is recomputed only when this station's entry was actually
+                            // removed, and stays set while another deputy station is listed.
+                            RealTimeValue.DeputyRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(DeputyScaleAlarmPrefixes);
                         }
                     }
                     // The last-changed name is written on both rising and falling edges, after the
@@ -109,7 +109,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("DeputyMeteringOverproof_NO_5"))
                         {
                             RealTimeValue.MachineAlarm.ImportantAlarm.Remove("DeputyMeteringOverproof_NO_5");
-                             RealTimeValue.DeputyRealTimeValue.ScaleAlarm = false;
+                             RealTimeValue.DeputyRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(DeputyScaleAlarmPrefixes);
                         }
                     }
                     RealTimeValue.MachineAlarm.ImportantMassage = "DeputyMeteringOverproof_NO_5";
@@ -147,7 +147,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("DeputyMeteringOverproof_NO_6"))
                         {
                             RealTimeValue.MachineAlarm.ImportantAlarm.Remove("DeputyMeteringOverproof_NO_6");
-                             RealTimeValue.DeputyRealTimeValue.ScaleAlarm = false;
+                             RealTimeValue.DeputyRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(DeputyScaleAlarmPrefixes);
                         }
                     }
                     RealTimeValue.MachineAlarm.ImportantMassage = "DeputyMeteringOverproof_NO_6";
@@ -188,7 +188,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("DeputyMeteringOverproof_NO_7"))
                         {
                             RealTimeValue.MachineAlarm.ImportantAlarm.Remove("DeputyMeteringOverproof_NO_7");
-                             RealTimeValue.DeputyRealTimeValue.ScaleAlarm = false;
+                             RealTimeValue.DeputyRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(DeputyScaleAlarmPrefixes);
                         }
                     }
                     RealTimeValue.MachineAlarm.ImportantMassage = "DeputyMeteringOverproof_NO_7";
@@ -227,7 +227,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("DeputyMeteringOverproof_NO_8"))
                         {
                             RealTimeValue.MachineAlarm.ImportantAlarm.Remove("DeputyMeteringOverproof_NO_8");
-                            RealTimeValue.DeputyRealTimeValue.ScaleAlarm = false;
+                            RealTimeValue.DeputyRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(DeputyScaleAlarmPrefixes);
                         }
                     }
                     RealTimeValue.MachineAlarm.ImportantMassage = "DeputyMeteringOverproof_NO_8";
@@ -266,7 +266,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("DeputyMeteringOverproof_NO_9"))
                         {
                             RealTimeValue.MachineAlarm.ImportantAlarm.Remove("DeputyMeteringOverproof_NO_9");
-                           RealTimeValue.DeputyRealTimeValue.ScaleAlarm = false;
+                           RealTimeValue.DeputyRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(DeputyScaleAlarmPrefixes);
                         }
                     }
                     RealTimeValue.MachineAlarm.ImportantMassage = "DeputyMeteringOverproof_NO_9";
@@ -305,7 +305,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("DeputyMeteringOverproof_NO_10"))
                         {
                             RealTimeValue.MachineAlarm.ImportantAlarm.Remove("DeputyMeteringOverproof_NO_10");
-                            RealTimeValue.DeputyRealTimeValue.ScaleAlarm = false;
+                            RealTimeValue.DeputyRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(DeputyScaleAlarmPrefixes);
                         }
 
                     }
@@ -345,7 +345,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("DeputyMeteringOverproof_NO_11"))
                         {
                             RealTimeValue.MachineAlarm.ImportantAlarm.Remove("DeputyMeteringOverproof_NO_11");
-                            RealTimeValue.DeputyRealTimeValue.ScaleAlarm = false;
+                            RealTimeValue.DeputyRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(DeputyScaleAlarmPrefixes);
                         }
                     }
                     RealTimeValue.MachineAlarm.ImportantMassage = "DeputyMeteringOverproof_NO_11";
@@ -383,7 +383,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("DeputyMeteringOverproof_NO_12"))
                         {
                             RealTimeValue.MachineAlarm.ImportantAlarm.Remove("DeputyMeteringOverproof_NO_12");
-                            RealTimeValue.DeputyRealTimeValue.ScaleAlarm = false;
+                            RealTimeValue.DeputyRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(DeputyScaleAlarmPrefixes);
                         }
 
                     }
@@ -432,9 +432,8 @@ namespace AutoWeighingSystem.Business.PropertyUI
                             RealTimeValue.MachineAlarm.ImportantAlarm.Remove("LiquidMeteringOverproof_NO_1");
                         }
                     }
-                    // Assigned from value directly. The shared liquid flag follows this station's
-                    // last transition, even when the list was not touched.
-                    RealTimeValue.LiquidRealTimeValue.ScaleAlarm = value;
+                    // The shared liquid flag stays set while any liquid station is listed.
+                    RealTimeValue.LiquidRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(LiquidScaleAlarmPrefixes);
                     // Written after the list and flag updates, on both edges, so it names the last
                     // station to change.
                     RealTimeValue.MachineAlarm.ImportantMassage = "LiquidMeteringOverproof_NO_1";
@@ -478,7 +477,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                             RealTimeValue.MachineAlarm.ImportantAlarm.Remove("LiquidMeteringOverproof_NO_2");
                         }
                     }
-                    RealTimeValue.LiquidRealTimeValue.ScaleAlarm = value;
+                    RealTimeValue.LiquidRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(LiquidScaleAlarmPrefixes);
                     RealTimeValue.MachineAlarm.ImportantMassage = "LiquidMeteringOverproof_NO_2";
                     _LiquidMeteringOverproof_NO_2 = value;
                   
@@ -517,7 +516,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                             RealTimeValue.MachineAlarm.ImportantAlarm.Remove("LiquidMeteringOverproof_NO_3");
                         }
                     }
-                    RealTimeValue.LiquidRealTimeValue.ScaleAlarm = value;
+                    RealTimeValue.LiquidRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(LiquidScaleAlarmPrefixes);
                     RealTimeValue.MachineAlarm.ImportantMassage = "LiquidMeteringOverproof_NO_3";
                     _LiquidMeteringOverproof_NO_3 = value;
                   
@@ -555,7 +554,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                             RealTimeValue.MachineAlarm.ImportantAlarm.Remove("LiquidMeteringOverproof_NO_4");
                         }
                     }
-                    RealTimeValue.LiquidRealTimeValue.ScaleAlarm = value;
+                    RealTimeValue.LiquidRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(LiquidScaleAlarmPrefixes);
                     RealTimeValue.MachineAlarm.ImportantMassage = "LiquidMeteringOverproof_NO_4";
                     _LiquidMeteringOverproof_NO_4 = value;
                   
@@ -594,7 +593,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                             RealTimeValue.MachineAlarm.ImportantAlarm.Remove("LiquidMeteringOverproof_NO_5");
                         }
                     }
-                    RealTimeValue.LiquidRealTimeValue.ScaleAlarm = value;
+                    RealTimeValue.LiquidRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(LiquidScaleAlarmPrefixes);
                     RealTimeValue.MachineAlarm.ImportantMassage = "LiquidMeteringOverproof_NO_5";
                     _LiquidMeteringOverproof_NO_5 = value;
                   
@@ -633,7 +632,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                             RealTimeValue.MachineAlarm.ImportantAlarm.Remove("LiquidMeteringOverproof_NO_6");
                         }
                     }
-                    RealTimeValue.LiquidRealTimeValue.ScaleAlarm = value;
+                    RealTimeValue.LiquidRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(LiquidScaleAlarmPrefixes);
                     RealTimeValue.MachineAlarm.ImportantMassage = "LiquidMeteringOverproof_NO_6";
                     _LiquidMeteringOverproof_NO_6 = value;
                   
@@ -672,7 +671,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                             RealTimeValue.MachineAlarm.ImportantAlarm.Remove("LiquidMeteringOverproof_NO_7");
                         }
                     }
-                    RealTimeValue.LiquidRealTimeValue.ScaleAlarm = value;
+                    RealTimeValue.LiquidRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(LiquidScaleAlarmPrefixes);
                     RealTimeValue.MachineAlarm.ImportantMassage = "LiquidMeteringOverproof_NO_7";
                     _LiquidMeteringOverproof_NO_7 = value;
                   
@@ -711,7 +710,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                             RealTimeValue.MachineAlarm.ImportantAlarm.Remove("LiquidMeteringOverproof_NO_8");
                         }
                     }
-                    RealTimeValue.LiquidRealTimeValue.ScaleAlarm = value;
+                    RealTimeValue.LiquidRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(LiquidScaleAlarmPrefixes);
                     RealTimeValue.MachineAlarm.ImportantMassage = "LiquidMeteringOverproof_NO_8";
                     _LiquidMeteringOverproof_NO_8 = value;
                   
@@ -750,7 +749,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                             RealTimeValue.MachineAlarm.ImportantAlarm.Remove("LiquidMeteringOverproof_NO_9");
                         }
                     }
-                    RealTimeValue.LiquidRealTimeValue.ScaleAlarm = value;
+                    RealTimeValue.LiquidRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(LiquidScaleAlarmPrefixes);
                     RealTimeValue.MachineAlarm.ImportantMassage = "LiquidMeteringOverproof_NO_9";
                     _LiquidMeteringOverproof_NO_9 = value;
                   
@@ -790,9 +789,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                             RealTimeValue.MachineAlarm.ImportantAlarm.Remove("LiquidMeteringOverproof_NO_10");
                         }
                     }
-                    // As with the other liquid stations, ScaleAlarm here reflects only this
-                    // station's most recent value.
-                    RealTimeValue.LiquidRealTimeValue.ScaleAlarm = value;
+                    // As with the other liquid stations, ScaleAlarm here stays set while any
+                    // liquid station is listed.
+                    RealTimeValue.LiquidRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(LiquidScaleAlarmPrefixes);
                     RealTimeValue.MachineAlarm.ImportantMassage = "LiquidMeteringOverproof_NO_10";
                     _LiquidMeteringOverproof_NO_10 = value;
                   
