@@ -57,11 +57,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                             RealTimeValue.MachineAlarm.ImportantAlarm.Remove("LiquidMeteringOverproof_NO_11");
                         }
                     }
-                    // Both liquid metering overruns write this same ScaleAlarm flag, so it holds
-                    // whichever of them changed last. If NO_11 goes false while NO_12 is still
-                    // true, the flag reads false even though NO_12 is still listed in
-                    // ImportantAlarm.
-                    RealTimeValue.LiquidRealTimeValue.ScaleAlarm = value;
+                    // All liquid metering overruns write this same ScaleAlarm flag, so it stays
+                    // true while any of them is listed.
+                    RealTimeValue.LiquidRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(LiquidScaleAlarmPrefixes);
                     // This is written on both raise and clear. It names the alarm that last
                     // changed state, not the last one raised, so after a clear it points at an
                     // alarm no longer in the list.
@@ -113,9 +111,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                             RealTimeValue.MachineAlarm.ImportantAlarm.Remove("LiquidMeteringOverproof_NO_12");
                         }
                     }
-                    // Shares ScaleAlarm with NO_11, so the last of the two to change decides the
-                    // value. One clearing can hide the other still being active.
-                    RealTimeValue.LiquidRealTimeValue.ScaleAlarm = value;
+                    // Shares ScaleAlarm with NO_11 and the others, so the flag stays true while any
+                    // of them is listed.
+                    RealTimeValue.LiquidRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(LiquidScaleAlarmPrefixes);
 
                     // Set on clear as well as raise, so it always holds the most recently changed
                     // key.
