@@ -428,9 +428,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
 						if (SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheMainFanMotorOverload_01"))
 						{
 							SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheMainFanMotorOverload_01");
-							// This writes false regardless of the other main-side flags that share
-							// ScaleAlarm.
-							SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+							// This stays true while any other main-side flag that shares
+							// ScaleAlarm is still in the list.
+							SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
 						}
 					}
 					// Records the last flag to change state, on raise and on clear alike.
@@ -469,11 +469,11 @@ namespace AutoWeighingSystem.Business.PropertyUI
 					}
 					else
 					{
-						// Clears the shared main-scale alarm only when this entry existed.
+						// Updates the shared main-scale alarm only when this entry existed.
 						if (SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheMainFanMotorOverload_02"))
 						{
 							SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheMainFanMotorOverload_02");
-							SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+							SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
 						}
 					}
 					SystemClass.RealTimeValue.MachineAlarm.ImportantMassage = "TheMainFanMotorOverload_02";
@@ -511,7 +511,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
 						if (SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheMainFanMotorOverload_03"))
 						{
 							SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheMainFanMotorOverload_03");
-							SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+							SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
 						}
 					}
 					SystemClass.RealTimeValue.MachineAlarm.ImportantMassage = "TheMainFanMotorOverload_03";
@@ -553,12 +553,12 @@ namespace AutoWeighingSystem.Business.PropertyUI
 					}
 					else
 					{
-						// Clears the shared deputy-scale alarm only when this entry existed. Other
-						// deputy flags are not consulted.
+						// Updates the shared deputy-scale alarm only when this entry existed. It
+						// stays set while other deputy flags remain in the list.
 						if (SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheDeputyFanMotorOverload_01"))
 						{
 							SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheDeputyFanMotorOverload_01");
-							SystemClass.RealTimeValue.DeputyRealTimeValue.ScaleAlarm = false;
+							SystemClass.RealTimeValue.DeputyRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(DeputyScaleAlarmPrefixes);
 						}
 					}
 					SystemClass.RealTimeValue.MachineAlarm.ImportantMassage = "TheDeputyFanMotorOverload_01";
@@ -597,7 +597,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
 						if (SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheDeputyFanMotorOverload_02"))
 						{
 							SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheDeputyFanMotorOverload_02");
-							SystemClass.RealTimeValue.DeputyRealTimeValue.ScaleAlarm = false;
+							SystemClass.RealTimeValue.DeputyRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(DeputyScaleAlarmPrefixes);
 						}
 					}
 					SystemClass.RealTimeValue.MachineAlarm.ImportantMassage = "TheDeputyFanMotorOverload_02";
@@ -635,7 +635,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
 						if (SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheDeputyFanMotorOverload_03"))
 						{
 							SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheDeputyFanMotorOverload_03");
-							SystemClass.RealTimeValue.DeputyRealTimeValue.ScaleAlarm = false;
+							SystemClass.RealTimeValue.DeputyRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(DeputyScaleAlarmPrefixes);
 						}
 					}
 					SystemClass.RealTimeValue.MachineAlarm.ImportantMassage = "TheDeputyFanMotorOverload_03";
@@ -677,11 +677,11 @@ namespace AutoWeighingSystem.Business.PropertyUI
 					}
 					else
 					{
-						// Clears the shared main-scale alarm only when this entry existed.
+						// Updates the shared main-scale alarm only when this entry existed.
 						if (SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheMainFanPressureOverload_01"))
 						{
 							SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheMainFanPressureOverload_01");
-							SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+							SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
 						}
 					}
 					SystemClass.RealTimeValue.MachineAlarm.ImportantMassage = "TheMainFanPressureOverload_01";
@@ -719,7 +719,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
 						if (SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheMainFanPressureOverload_02"))
 						{
 							SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheMainFanPressureOverload_02");
-							SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+							SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
 						}
 					}
 					SystemClass.RealTimeValue.MachineAlarm.ImportantMassage = "TheMainFanPressureOverload_02";
@@ -757,7 +757,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
 						if (SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheMainFanPressureOverload_03"))
 						{
 							SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheMainFanPressureOverload_03");
-							SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+							SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
 						}
 					}
 					SystemClass.RealTimeValue.MachineAlarm.ImportantMassage = "TheMainFanPressureOverload_03";
@@ -795,11 +795,11 @@ namespace AutoWeighingSystem.Business.PropertyUI
 					}
 					else
 					{
-						// Clears the shared deputy-scale alarm only when this entry existed.
+						// Updates the shared deputy-scale alarm only when this entry existed.
 						if (SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheDeputyFanPressureOverload_01"))
 						{
 							SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheDeputyFanPressureOverload_01");
-							SystemClass.RealTimeValue.DeputyRealTimeValue.ScaleAlarm = false;
+							SystemClass.RealTimeValue.DeputyRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(DeputyScaleAlarmPrefixes);
 						}
 					}
 					SystemClass.RealTimeValue.MachineAlarm.ImportantMassage = "TheDeputyFanPressureOverload_01";
@@ -834,12 +834,12 @@ namespace AutoWeighingSystem.Business.PropertyUI
 					}
 					else
 					{
-						// Clearing writes false to the deputy-scale alarm even if another deputy
+						// Clearing writes false to the deputy-scale alarm only if no other deputy
 						// flag is still raised.
 						if (SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheDeputyFanPressureOverload_02"))
 						{
 							SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheDeputyFanPressureOverload_02");
-							SystemClass.RealTimeValue.DeputyRealTimeValue.ScaleAlarm = false;
+							SystemClass.RealTimeValue.DeputyRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(DeputyScaleAlarmPrefixes);
 						}
 					}
 					SystemClass.RealTimeValue.MachineAlarm.ImportantMassage = "TheDeputyFanPressureOverload_02";
