@@ -12,8 +12,8 @@ namespace AutoWeighingSystem.Business.PropertyUI
         /// <summary>
         /// Each property in this region follows the same pattern. A rising edge adds a keyed
         /// message to the shared ImportantAlarm dictionary, raises the owning scale's alarm flag
-        /// and calls hlz. A falling edge removes the entry and lowers the flag. The dictionary key
-        /// is always the property's own name.
+        /// and calls hlz. A falling edge removes the entry and lowers the flag once no alarm that
+        /// raises it is listed. The dictionary key is always the property's own name.
         /// </summary>
         public bool TheDeputyFanPressureOverload_03
         {
@@ -55,7 +55,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheDeputyFanPressureOverload_03");
                             // On clearing, hlz is not called; only the dictionary entry and the
                             // scale flag change.
-                            SystemClass.RealTimeValue.DeputyRealTimeValue.ScaleAlarm = false;
+                            SystemClass.RealTimeValue.DeputyRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(DeputyScaleAlarmPrefixes);
                         }
                     }
 
@@ -99,7 +99,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheMainSpiralMotorOverload"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheMainSpiralMotorOverload");
-                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
                         }
                     }
 
@@ -138,9 +138,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheMainStirMotorOverload"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheMainStirMotorOverload");
-                            // Clearing this entry lowers the main scale flag directly, without
-                            // looking at other keys in ImportantAlarm.
-                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                            // Clearing this entry lowers the main scale flag only when no other
+                            // main scale key remains in ImportantAlarm.
+                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
                         }
                     }
 
@@ -178,8 +178,8 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheDeputySpiralMotorOverload"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheDeputySpiralMotorOverload");
-                            // Only this key's removal drives the deputy flag to false here.
-                            SystemClass.RealTimeValue.DeputyRealTimeValue.ScaleAlarm = false;
+                            // The deputy flag stays up while another deputy alarm is listed.
+                            SystemClass.RealTimeValue.DeputyRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(DeputyScaleAlarmPrefixes);
                         }
                     }
 
@@ -217,7 +217,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheDeputyStirMotorOverload"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheDeputyStirMotorOverload");
-                            SystemClass.RealTimeValue.DeputyRealTimeValue.ScaleAlarm = false;
+                            SystemClass.RealTimeValue.DeputyRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(DeputyScaleAlarmPrefixes);
                         }
                     }
 
@@ -260,7 +260,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheMainHelixHighLevel_01"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheMainHelixHighLevel_01");
-                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
                         }
                     }
 
@@ -295,7 +295,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheMainHelixHighLevel_02"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheMainHelixHighLevel_02");
-                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
                         }
                     }
 
@@ -330,7 +330,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheMainHelixHighLevel_03"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheMainHelixHighLevel_03");
-                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
                         }
                     }
 
@@ -365,7 +365,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheMainHelixHighLevel_04"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheMainHelixHighLevel_04");
-                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
                         }
                     }
 
@@ -400,7 +400,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheMainHelixHighLevel_05"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheMainHelixHighLevel_05");
-                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
                         }
                     }
 
@@ -435,7 +435,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheMainHelixHighLevel_06"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheMainHelixHighLevel_06");
-                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
                         }
                     }
 
@@ -470,7 +470,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheMainHelixHighLevel_07"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheMainHelixHighLevel_07");
-                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
                         }
                     }
 
@@ -505,7 +505,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheMainHelixHighLevel_08"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheMainHelixHighLevel_08");
-                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
                         }
                     }
 
@@ -540,7 +540,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheMainHelixHighLevel_09"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheMainHelixHighLevel_09");
-                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
                         }
                     }
 
@@ -575,7 +575,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheMainHelixHighLevel_10"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheMainHelixHighLevel_10");
-                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
                         }
                     }
 
@@ -610,7 +610,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheMainHelixHighLevel_11"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheMainHelixHighLevel_11");
-                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
                         }
                     }
 
@@ -646,7 +646,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheMainHelixHighLevel_12"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheMainHelixHighLevel_12");
-                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
                         }
                     }
 
@@ -688,7 +688,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheMainHelixLowLevel_01");
                             // Clearing the low level entry lowers HostRealTimeValue.ScaleAlarm,
                             // just as the high level setters do.
-                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
                         }
                     }
 
@@ -725,7 +725,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheMainHelixLowLevel_02"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheMainHelixLowLevel_02");
-                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
                         }
                     }
 
