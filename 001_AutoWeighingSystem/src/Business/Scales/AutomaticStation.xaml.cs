@@ -201,6 +201,7 @@ namespace AutoWeighingSystem.Business.Scales
         /// </summary>
         private bool isMeteringFlag = true;
         private bool isDischargeFlag = true;
+        private readonly object handshakeConfirmLock = new object();
         private bool isConduitWeighing = true;
 
         #endregion
@@ -803,6 +804,8 @@ namespace AutoWeighingSystem.Business.Scales
 
                 // listFormula is cleared and refilled on every attempt, retries included, so
                 // completion is always judged against the writes of the latest attempt.
+                lock (listFormula)
+                {
                 listFormula.Clear();
 
                 List<FormulaDetail> listFormulaDetails;
@@ -1099,6 +1102,7 @@ namespace AutoWeighingSystem.Business.Scales
                     }
 
                 }
+                }
 
                 // Same 10 s wait as DownloadON. isDownload becomes true only once every write in
                 // listFormula has been confirmed, not after the first one.
@@ -1174,6 +1178,9 @@ namespace AutoWeighingSystem.Business.Scales
 
                 // An address that matches no entry is ignored, so a late reply from an earlier
                 // attempt can only mark an entry whose address is the same.
+                bool isAllSet;
+                lock (listFormula)
+                {
                 FormulaSetComplete fsc = listFormula.Where(ia => ia.IO_Address == pointValue.Keys.First()).FirstOrDefault();
                 if (fsc != null)
                 {
@@ -1181,7 +1188,9 @@ namespace AutoWeighingSystem.Business.Scales
                 }
                 // Runs once every entry is set. With an empty listFormula, meaning no known device
                 // titles, the first reply that arrives already satisfies this.
-                if (listFormula.Where(isc => isc.isSetComplete == false).Count() == 0)
+                isAllSet = listFormula.Where(isc => isc.isSetComplete == false).Count() == 0;
+                }
+                if (isAllSet)
                 {
                     isDownload = true;
                     try
@@ -1722,7 +1731,7 @@ namespace AutoWeighingSystem.Business.Scales
                         {
                             bw.b.DoWork += (send, args) =>
                             {
-                                UpLoadOFF();
+                                if (!isUpLoadOFF) UpLoadOFF();
                             };
                             bw.b.RunWorkerCompleted +=
                                 RunWorkerCompleted ?? (RunWorkerCompleted = (send, args) =>
@@ -1756,7 +1765,11 @@ namespace AutoWeighingSystem.Business.Scales
         {
             try
             {
-                isUpLoadOFF = true;
+                lock (handshakeConfirmLock)
+                {
+                    if (isUpLoadOFF) return;
+                    isUpLoadOFF = true;
+                }
                 arrLog = new ArrayList();
                 foreach (string item in pointValue.Keys)
                 {
@@ -1819,7 +1832,7 @@ namespace AutoWeighingSystem.Business.Scales
                         {
                             bw.b.DoWork += (send, args) =>
                             {
-                                MeteringFlag(strValue);
+                                if (!isMeteringFlag) MeteringFlag(strValue);
                             };
                             bw.b.RunWorkerCompleted +=
                                 RunWorkerCompleted ?? (RunWorkerCompleted = (send, args) =>
@@ -1854,7 +1867,11 @@ namespace AutoWeighingSystem.Business.Scales
         {
             try
             {
-                isMeteringFlag = true;
+                lock (handshakeConfirmLock)
+                {
+                    if (isMeteringFlag) return;
+                    isMeteringFlag = true;
+                }
                 arrLog = new ArrayList();
                 arrLog.Add("Write 计量旗标 1(通知PLC下载新的配方) 写入成功");
                 arrLog.Add("启动开始计量讯号");
@@ -1953,7 +1970,7 @@ namespace AutoWeighingSystem.Business.Scales
                         {
                             bw.b.DoWork += (send, args) =>
                             {
-                                DischargeFlag(strValue);
+                                if (!isDischargeFlag) DischargeFlag(strValue);
                             };
                             bw.b.RunWorkerCompleted +=
                                 RunWorkerCompleted ?? (RunWorkerCompleted = (send, args) =>
@@ -1984,7 +2001,11 @@ namespace AutoWeighingSystem.Business.Scales
         {
             try
             {
-                isDischargeFlag = true;
+                lock (handshakeConfirmLock)
+                {
+                    if (isDischargeFlag) return;
+                    isDischargeFlag = true;
+                }
                 arrLog = new ArrayList();
                 arrLog.Add("排料旗标写入成功");
                 Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.CONNECTION, scaleGroupParam.ScaleType);
