@@ -620,6 +620,8 @@ namespace AutoWeighingSystem.Business.Scales
                 // listFormula is rebuilt on every call, including each retry. Acknowledgements
                 // from an earlier attempt that arrive after this Clear find no entry and are
                 // ignored.
+                lock (listFormula)
+                {
                 listFormula.Clear();
                 foreach (DeviceService.Device.Device device in gProcessParameter.listDevices)
                 {
@@ -706,6 +708,7 @@ namespace AutoWeighingSystem.Business.Scales
                             break;
                     }
                 }
+                }
                 Task task = new Task(() =>
                 {
                     // The loop polls every 100 ms while s * 100 < 10000, so 100 checks give a wait
@@ -778,6 +781,8 @@ namespace AutoWeighingSystem.Business.Scales
                 // dictionary only. Each WriteSeriesData call writes one address, so the first key
                 // is taken to be that address. A reply whose address is not in listFormula changes
                 // nothing.
+                lock (listFormula)
+                {
                 FormulaSetComplete formulaSetComplete = listFormula.Where(ia => ia.IO_Address == pointValue.Keys.First()).FirstOrDefault();
                 if (formulaSetComplete != null)
                 {
@@ -809,6 +814,7 @@ namespace AutoWeighingSystem.Business.Scales
                         Log.GetIns().WriteErrorLog(ex, Log.LogType.Hardware);
                     }
 
+                }
                 }
                 #endregion
             }
