@@ -75,6 +75,7 @@ namespace AutoWeighingSystem.Business.Scales
         /// </summary>
         private FatekProtocol FpMeteringFlag;
         private bool isMeteringFlag = true;
+        private readonly object handshakeConfirmLock = new object();
 
         /// <summary>
         /// 扫描枪串口
@@ -398,6 +399,8 @@ namespace AutoWeighingSystem.Business.Scales
 
                 Group DGroup = deviceService.listGroups.Where(n => n.Name == scaleGroupParam.Fromula).FirstOrDefault();
 
+                lock (listFormula)
+                {
                 //防止配方数据未被取走之前 错误再次启动获取配方 清空上次的配方数据
                 listFormula.Clear();
 
@@ -563,6 +566,7 @@ namespace AutoWeighingSystem.Business.Scales
                             break;
                     }
                 }
+                }
 
                 //等待配方下载完成
                 Task t = new Task(() =>
@@ -624,6 +628,9 @@ namespace AutoWeighingSystem.Business.Scales
                     arrLog.Add(deviceService.LineNo + " 下载配方  " + s + " " + pointValue[s]);
                 }
                 Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.RECEIVE_TO);
+                bool allSet;
+                lock (listFormula)
+                {
                 // Only the first key of the reply is matched. Each write covers a single address,
                 // so one reply completes one entry.
                 FormulaSetComplete FSC = listFormula.Where(ia => ia.IO_Address == pointValue.Keys.First()).FirstOrDefault();
@@ -633,7 +640,9 @@ namespace AutoWeighingSystem.Business.Scales
                 }
                 // All entries must be acknowledged before metering starts. If no device titles
                 // matched, the list is empty, and the first reply completes the download at once.
-                if (listFormula.Where(isc => isc.isSetComplete == false).Count() == 0)
+                allSet = listFormula.Where(isc => isc.isSetComplete == false).Count() == 0;
+                }
+                if (allSet)
                 {
                     isDownload = true;
                     try
@@ -675,12 +684,17 @@ namespace AutoWeighingSystem.Business.Scales
                     arrLog.Add(deviceService.LineNo + " 下载配方  " + s + " " + pointValue[s]);
                 }
                 Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.RECEIVE_TO);
+                bool allSet;
+                lock (listFormula)
+                {
                 FormulaSetComplete FSC = listFormula.Where(ia => ia.IO_Address == pointValue.Keys.First()).FirstOrDefault();
                 if (FSC != null)
                 {
                     FSC.isSetComplete = true;
                 }
-                if (listFormula.Where(isc => isc.isSetComplete == false).Count() == 0)
+                allSet = listFormula.Where(isc => isc.isSetComplete == false).Count() == 0;
+                }
+                if (allSet)
                 {
                     isDownload = true;
                     try
@@ -1101,7 +1115,7 @@ namespace AutoWeighingSystem.Business.Scales
                     BackgroundWorker b = new BackgroundWorker();
                     try
                     {
-                        b.DoWork += (send, args) => this.UpLoadOFF();
+                        b.DoWork += (send, args) => { if (!isUpLoadOFF) this.UpLoadOFF(); };
                         b.RunWorkerCompleted += (send, args) => b.Dispose();
                         b.RunWorkerAsync();
                     }
@@ -1131,7 +1145,11 @@ namespace AutoWeighingSystem.Business.Scales
             try
             {
                 //重新赋值为true
-                isUpLoadOFF = true;
+                lock (handshakeConfirmLock)
+                {
+                    if (isUpLoadOFF) return;
+                    isUpLoadOFF = true;
+                }
 
                 arrLog = new ArrayList();
                 foreach (string s in pointValue.Keys)
@@ -1253,7 +1271,7 @@ namespace AutoWeighingSystem.Business.Scales
                     BackgroundWorker b = new BackgroundWorker();
                     try
                     {
-                        b.DoWork += (send, args) => this.MeteringFlag(strValue);
+                        b.DoWork += (send, args) => { if (!isMeteringFlag) this.MeteringFlag(strValue); };
                         b.RunWorkerCompleted += (send, args) => b.Dispose();
                         b.RunWorkerAsync();
                     }
@@ -1283,7 +1301,11 @@ namespace AutoWeighingSystem.Business.Scales
         {
             try
             {
-                isMeteringFlag = true;
+                lock (handshakeConfirmLock)
+                {
+                    if (isMeteringFlag) return;
+                    isMeteringFlag = true;
+                }
                 arrLog = new ArrayList();
                 arrLog.Add(string.Format("Write 胶磅计量旗标 1(通知PLC下载新的配方或停止) 写入成功"));
                 // Every metering-flag write ends the current upload handshake, whatever flag value
