@@ -644,10 +644,20 @@ namespace AutoWeighingSystem.Business.StationUI
                             arrLog.Add("6、写入计量开始时间:" + DateTime.Now.ToString());
                             arrLog.Add("磅秤：" + strScale);
                             Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.control);
-                            // The start time is always written to the host scale's WgtStartdate,
-                            // even when strScale is "2" or "3", while MeasurementOFF reads the
-                            // deputy and liquid start times for those scales.
-                            SystemClass.RealTimeValue.HostRealTimeValue.WgtStartdate = DateTime.Now;
+                            // The start time is written to the WgtStartdate of the scale given by
+                            // strScale, which is where MeasurementOFF reads it.
+                            if (strScale == "2")
+                            {
+                                SystemClass.RealTimeValue.DeputyRealTimeValue.WgtStartdate = DateTime.Now;
+                            }
+                            else if (strScale == "3")
+                            {
+                                SystemClass.RealTimeValue.LiquidRealTimeValue.WgtStartdate = DateTime.Now;
+                            }
+                            else
+                            {
+                                SystemClass.RealTimeValue.HostRealTimeValue.WgtStartdate = DateTime.Now;
+                            }
                             #endregion
 
                             #region 获取原料剩余数量
@@ -904,7 +914,7 @@ namespace AutoWeighingSystem.Business.StationUI
                                         //is试投？
                                         string LittleConfirmation = CommonClass.SetEditText.bolPutLittleTest ? "T" : "F";
                                         // The liquid start time is passed here; MeasurementON
-                                        // writes only the host start time.
+                                        // writes it for scale "3".
                                         P_WO.Weighing.Weigh.AddIntoSingleFlow_StartAndOverMeasurePLC(strScale, SystemClass.SysConfigClasss.BoxId, CommonClass.SetEditText.NormalInput, MeasurementIndex.ToString(), model.LssNo, dtFlourTime, DateTime.Now, SystemClass.RealTimeValue.LiquidRealTimeValue.WgtStartdate.ToString(), "", LittleConfirmation, 0);
 
                                         if (DilutionManualAgain == true)
