@@ -58,7 +58,7 @@ namespace AutoWeighingSystem.Business.StationUI
                 {
                     for (int i = 0; i * 100 < 5000; i++)
                     {
-                        if (isCall_AON)
+                        if (isCall_BON)
                         {
                             return;
                         }
