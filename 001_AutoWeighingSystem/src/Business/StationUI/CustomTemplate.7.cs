@@ -15,11 +15,17 @@ namespace AutoWeighingSystem.Business.StationUI
 {
     public partial class CustomTemplate : Control
     {
+        // Incremented by ADischargeOFF so that a pending ON retry does not write the output again.
+        private volatile int aDischargeRequest;
+        // Incremented by BDischargeOFF in the same way.
+        private volatile int bDischargeRequest;
+
         #region 动作前置讯号
         private void ADischargeON()
         {
             try
             {
+                int request = aDischargeRequest;
                 isADischargeON = false;
                 // Clearing the flag before the write keeps an earlier confirmation from ending
                 // this wait. A missing "OtherParameter" group or "DischargeA" device throws here.
@@ -52,8 +58,8 @@ namespace AutoWeighingSystem.Business.StationUI
 
                 // Without a confirmation, the same write is sent again from a BackgroundWorker and
                 // this call returns. Each retry repeats the 5 second wait, so retries continue
-                // until the controller confirms or an exception is logged.
-                if (!isADischargeON)
+                // until the controller confirms, ADischargeOFF is called, or an exception is logged.
+                if (!isADischargeON && request == aDischargeRequest)
                 {
                     // The completion handler is null, so nothing observes when the retry finishes.
                     System.ComponentModel.RunWorkerCompletedEventHandler wcompleteHandler = null;
@@ -61,7 +67,10 @@ namespace AutoWeighingSystem.Business.StationUI
                     {
                         bw.DoWork += delegate(object send, System.ComponentModel.DoWorkEventArgs args)
                         {
-                            ADischargeON();
+                            if (request == aDischargeRequest)
+                            {
+                                ADischargeON();
+                            }
                         };
                         bw.RunWorkerCompleted += wcompleteHandler;
                         bw.RunWorkerAsync();
@@ -105,6 +114,7 @@ namespace AutoWeighingSystem.Business.StationUI
             {
                 // Reset before writing so that only a confirmation of this OFF write ends the
                 // wait.
+                aDischargeRequest++;
                 isADischargeOFF = false;
                 Device deviceOut = deviceService.listGroups.Where(g => g.Name == "OtherParameter").ToList().FirstOrDefault().listDevices.Where(t => t.Title == "DischargeA").FirstOrDefault();
                 ((FatekProtocolYH)FpADischargeOFF).WriteSeriesData(deviceService.IP, deviceService.Port, deviceService.StationNo, CommandCode.WriteSingleTransform, deviceOut.IO_Address, new string[1] { "0" });
@@ -175,6 +185,7 @@ namespace AutoWeighingSystem.Business.StationUI
         {
             try
             {
+                int request = bDischargeRequest;
                 isBDischargeON = false;
                 Device deviceOut = deviceService.listGroups.Where(g => g.Name == "OtherParameter").ToList().FirstOrDefault().listDevices.Where(t => t.Title == "DischargeB").FirstOrDefault();
                 ((FatekProtocolYH)FpBDischargeON).WriteSeriesData(deviceService.IP, deviceService.Port, deviceService.StationNo, CommandCode.WriteSingleTransform, deviceOut.IO_Address, new string[1] { "1" });
@@ -199,14 +210,17 @@ namespace AutoWeighingSystem.Business.StationUI
                     task.Dispose();
                 }
 
-                if (!isBDischargeON)
+                if (!isBDischargeON && request == bDischargeRequest)
                 {
                     System.ComponentModel.RunWorkerCompletedEventHandler wcompleteHandler = null;
                     using (var bw = new System.ComponentModel.BackgroundWorker())
                     {
                         bw.DoWork += delegate(object send, System.ComponentModel.DoWorkEventArgs args)
                         {
-                            BDischargeON();
+                            if (request == bDischargeRequest)
+                            {
+                                BDischargeON();
+                            }
                         };
                         bw.RunWorkerCompleted += wcompleteHandler;
                         bw.RunWorkerAsync();
@@ -239,6 +253,7 @@ namespace AutoWeighingSystem.Business.StationUI
         {
             try
             {
+                bDischargeRequest++;
                 isBDischargeOFF = false;
                 Device deviceOut = deviceService.listGroups.Where(g => g.Name == "OtherParameter").ToList().FirstOrDefault().listDevices.Where(t => t.Title == "DischargeB").FirstOrDefault();
                 ((FatekProtocolYH)FpBDischargeOFF).WriteSeriesData(deviceService.IP, deviceService.Port, deviceService.StationNo, CommandCode.WriteSingleTransform, deviceOut.IO_Address, new string[1] { "0" });
