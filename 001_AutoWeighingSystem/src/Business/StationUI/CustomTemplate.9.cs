@@ -675,9 +675,17 @@ namespace AutoWeighingSystem.Business.StationUI
                                     continue;
                                 }
 
-                                if (_IisServer2.b_Weighingrecord.Add(listWeighingRecordModels) == true)
+                                try
                                 {
-                                    break;
+                                    if (_IisServer2.b_Weighingrecord.Add(listWeighingRecordModels) == true)
+                                    {
+                                        break;
+                                    }
+                                }
+                                catch (Exception ex)
+                                {
+                                    global::Common.Log.GetIns().WriteErrorLog(ex, global::Common.Log.LogType.称量软件错误日志);
+                                    System.Threading.Thread.Sleep(1000);
                                 }
                             }
                         };
@@ -750,9 +758,17 @@ namespace AutoWeighingSystem.Business.StationUI
                                     continue;
                                 }
 
-                                if (_IisServer2.b_Weighingrecheckrecord.add(listWeighingRecheckRecordModels))
+                                try
                                 {
-                                    break;
+                                    if (_IisServer2.b_Weighingrecheckrecord.add(listWeighingRecheckRecordModels))
+                                    {
+                                        break;
+                                    }
+                                }
+                                catch (Exception ex)
+                                {
+                                    global::Common.Log.GetIns().WriteErrorLog(ex, global::Common.Log.LogType.称量软件错误日志);
+                                    System.Threading.Thread.Sleep(1000);
                                 }
                             }
                         };
