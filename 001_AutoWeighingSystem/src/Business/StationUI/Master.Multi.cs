@@ -615,11 +615,11 @@ namespace AutoWeighingSystem.Business.StationUI
             {
                 bool isAllscale = true;
                 // A step counts as finished only when every AutoDischarge scale's sections with
-                // DischargeIndex equal to the stored AutoScaleStep are MiddleDischargeComplete.
+                // section number equal to the stored AutoScaleStep are MiddleDischargeComplete.
                 // One scale still pending is enough to stop the check.
                 foreach (var formula in CurrentWorkOrder.listScaleFormulas.Where(ft => ft.FormulaTypeSelection == FormulaTypes.AutoDischarge))
                 {
-                    if (formula.listSectionFormulas.Where(sms => sms.DischargeIndex == AutoScaleStep && sms.meteringState != MeteringState.MiddleDischargeComplete).Count() > 0)
+                    if (formula.listSectionFormulas.Where(sms => sms.Section == AutoScaleStep && sms.meteringState != MeteringState.MiddleDischargeComplete).Count() > 0)
                     {
                         isAllscale = false;
                         break;
