@@ -63,7 +63,7 @@ namespace AutoWeighingSystem.Business.StationUI
             mixingSliceTimer.Enabled = false;
             // When the slice time is shorter than the collection time, the setting is read as
             // seconds and turned into milliseconds, so 30 becomes 30000 ms.
-            mixingSliceTimer.Interval = SystemClass.SystemSetting.MixingSliceTime < SystemClass.SystemSetting.MixingCollectionTime ? SystemClass.SystemSetting.MixingSliceTime * 1000 : SystemClass.SystemSetting.MixingSliceTime - SystemClass.SystemSetting.DataCollectionIntervalTime * 1000;
+            mixingSliceTimer.Interval = SystemClass.SystemSetting.MixingSliceTime < SystemClass.SystemSetting.MixingCollectionTime ? SystemClass.SystemSetting.MixingSliceTime * 1000 : (SystemClass.SystemSetting.MixingSliceTime - SystemClass.SystemSetting.DataCollectionIntervalTime) * 1000;
             mixingSliceTimer.Elapsed += new ElapsedEventHandler(mixingSliceTimer_Elapsed);
 
             coolongTimer = new System.Timers.Timer();
@@ -515,6 +515,8 @@ namespace AutoWeighingSystem.Business.StationUI
                     };
 
                 Task task = new Task(action);
+                //开启任务
+                task.Start();
             }
             catch (Exception ex)
             {
