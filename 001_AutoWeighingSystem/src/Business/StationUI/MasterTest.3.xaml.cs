@@ -42,10 +42,12 @@ namespace AutoWeighingSystem.Business.StationUI
                 //该部分代码使用线程任务来模拟定时器不停的测试PLC连通状态
                 Task task = new Task(() => {
 
-                    // Runs for the life of the process with no exit condition. Any exception
-                    // inside the task is not caught by the try around task.Start.
+                    // Runs for the life of the process with no exit condition. An exception in
+                    // one pass is logged, and the next probe follows after 5 s.
                     while (true)
                     {
+                        try
+                        {
                         //为了让内存尽快回收,睡眠时间至少5s
 
                         Thread.Sleep(sleepTime);
@@ -73,6 +75,12 @@ namespace AutoWeighingSystem.Business.StationUI
                             continue;
                         }
                         isPLCStateChange(false);
+                        }
+                        catch (Exception ex)
+                        {
+                            Log.GetIns().WriteErrorLog(ex, Log.LogType.Error);
+                            sleepTime = 5000;
+                        }
                     }
                 });
                 task.Start();
