@@ -558,7 +558,7 @@ namespace AutoWeighingSystem.Business.StationUI
                 // confirmation. Otherwise ISWaitFeeding decides and also sets AutoScaleStep.
                 if (SystemSetting.WaitFeeding)
                 {
-                    MinSection = 0;
+                    MinSection = int.MaxValue;
                     foreach (ScaleFormulaType sft in CurrentWorkOrder.listScaleFormulas.Where(ft => ft.FormulaTypeSelection == FormulaTypes.AutoDischarge))
                     {
                         foreach (SectionFormula sf in sft.listSectionFormulas)
