@@ -226,6 +226,10 @@ namespace AutoWeighingSystem.Business.StationUI
 
         #region 出料门A开启
         /// <summary>
+        /// Counts close commands for DischargeA, so an open retry chain ends once a close is issued.
+        /// </summary>
+        private int aDischargeRequest;
+        /// <summary>
         /// This switches the DischargeA coil on with the same confirm-and-retry pattern.
         /// </summary>
         private void ADischargeON()
@@ -233,6 +237,7 @@ namespace AutoWeighingSystem.Business.StationUI
             try
             {
                 isADischargeON = false;
+                int request = Interlocked.CompareExchange(ref aDischargeRequest, 0, 0);
                 // DischargeA is shared by ADischargeON and ADischargeOFF, which write "1" and "0"
                 // to the same coil.
                 var device = deviceService.listGroups.Where(g => g.Name == GroupName.Interaction.ToString()).ToList().FirstOrDefault().listDevices.Where(t => t.Title == SimpleEnum.DischargeA.ToString()).FirstOrDefault();
@@ -252,8 +257,8 @@ namespace AutoWeighingSystem.Business.StationUI
                 taskADischargeON.Start();
                 taskADischargeON.Wait();
                 taskADischargeON.Dispose();
-                // An unconfirmed write is resent in the background with no limit on retries.
-                if (!isADischargeON)
+                // An unconfirmed write is resent in the background until confirmed or a close is issued.
+                if (!isADischargeON && request == Interlocked.CompareExchange(ref aDischargeRequest, 0, 0))
                 {
                     BackgroundWorker backgroundWorkerADischargeON = new BackgroundWorker();
                     backgroundWorkerADischargeON.DoWork += new DoWorkEventHandler(delegate(object send, DoWorkEventArgs args)
@@ -291,6 +296,7 @@ namespace AutoWeighingSystem.Business.StationUI
             try
             {
                 isADischargeOFF = false;
+                Interlocked.Increment(ref aDischargeRequest);
                 var device = deviceService.listGroups.Where(g => g.Name == GroupName.Interaction.ToString()).ToList().FirstOrDefault().listDevices.Where(t => t.Title == SimpleEnum.DischargeA.ToString()).FirstOrDefault();
                 FpADischargeOFF.WriteSeriesData(deviceService.IP, int.Parse(deviceService.Port), deviceService.StationNo, CommandCode.强制单线圈, device.IO_Address, "0");
                 Task taskADischargeOFF = new Task(() =>
@@ -340,6 +346,10 @@ namespace AutoWeighingSystem.Business.StationUI
 
         #region 出料门B开启
         /// <summary>
+        /// Counts close commands for DischargeB, so an open retry chain ends once a close is issued.
+        /// </summary>
+        private int bDischargeRequest;
+        /// <summary>
         /// This switches the DischargeB coil on with the same confirm-and-retry pattern.
         /// </summary>
         private void BDischargeON()
@@ -347,6 +357,7 @@ namespace AutoWeighingSystem.Business.StationUI
             try
             {
                 isBDischargeON = false;
+                int request = Interlocked.CompareExchange(ref bDischargeRequest, 0, 0);
                 // DischargeB is shared by BDischargeON and BDischargeOFF, which write "1" and "0"
                 // to the same coil.
                 var device = deviceService.listGroups.Where(g => g.Name == GroupName.Interaction.ToString()).ToList().FirstOrDefault().listDevices.Where(t => t.Title == SimpleEnum.DischargeB.ToString()).FirstOrDefault();
@@ -366,8 +377,8 @@ namespace AutoWeighingSystem.Business.StationUI
                 taskBDischargeON.Start();
                 taskBDischargeON.Wait();
                 taskBDischargeON.Dispose();
-                // An unconfirmed write is resent in the background with no limit on retries.
-                if (!isBDischargeON)
+                // An unconfirmed write is resent in the background until confirmed or a close is issued.
+                if (!isBDischargeON && request == Interlocked.CompareExchange(ref bDischargeRequest, 0, 0))
                 {
                     BackgroundWorker backgroundWorkerBDischargeON = new BackgroundWorker();
                     backgroundWorkerBDischargeON.DoWork += new DoWorkEventHandler(delegate(object send, DoWorkEventArgs args)
@@ -405,6 +416,7 @@ namespace AutoWeighingSystem.Business.StationUI
             try
             {
                 isBDischargeOFF = false;
+                Interlocked.Increment(ref bDischargeRequest);
                 var device = deviceService.listGroups.Where(g => g.Name == GroupName.Interaction.ToString()).ToList().FirstOrDefault().listDevices.Where(t => t.Title == SimpleEnum.DischargeB.ToString()).FirstOrDefault();
                 FpBDischargeOFF.WriteSeriesData(deviceService.IP, int.Parse(deviceService.Port), deviceService.StationNo, CommandCode.强制单线圈, device.IO_Address, "0");
                 Task taskBDischargeOFF = new Task(() =>
