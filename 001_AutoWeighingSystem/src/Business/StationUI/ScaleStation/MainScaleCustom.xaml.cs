@@ -2661,10 +2661,15 @@ namespace AutoWeighingSystem.Business.StationUI.ScaleStation
                 // An empty reply clears the wait but leaves the record queued for the next call.
                 if (pointValue.Keys.Count > 0)
                 {
-                    if (listWeighingRecordModels.Count > 0)
+                    AutoWeighingSystem.Business.Common.SystemClass.Device expectedDevice = listWeighingRecordModels.Count > 0
+                        ? deviceService.listGroups.Where(g => g.Name == deviceParam.GetWeighing).ToList().FirstOrDefault()
+                            .listDevices.Where(t => t.Title == listWeighingRecordModels.Peek().MeasurementIndex.ToString("00")).FirstOrDefault()
+                        : null;
+                    if (expectedDevice != null && pointValue.Keys.First() == expectedDevice.IO_Address)
                     {
-                        // The record is dequeued only after a reply, one record per read. The
-                        // value is in hundredths, so a raw value of 250 becomes 2.50.
+                        // The record is dequeued only after a reply for its own address, one
+                        // record per read. The value is in hundredths, so a raw value of 250
+                        // becomes 2.50.
                         WeighingRecordModel model = listWeighingRecordModels.Dequeue();
                         model.WeighingValue = decimal.Parse(Function.GetIns().Convert16To10(pointValue[pointValue.Keys.FirstOrDefault()]).ToString()) / 100;
 
