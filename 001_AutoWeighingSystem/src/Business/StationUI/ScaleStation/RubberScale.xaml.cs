@@ -225,7 +225,7 @@ namespace AutoWeighingSystem.Business.StationUI.ScaleStation
                 FpDownloadON.WriteMixedDataComplete += FpDownloadON_WriteMixedDataComplete;
                 //配方读取 Off
                 FpDownloadOFF = new FatekProtocol();
-                FpDownloadOFF.WriteSeriesDataComplete += FpDownloadOFF_WriteSeriesDataComplete;
+                FpDownloadOFF.WriteMixedDataComplete += FpDownloadOFF_WriteSeriesDataComplete;
                 ////配方写入 设定值
                 FpDownloadSetValue = new FatekProtocol();
                 FpDownloadSetValue.WriteSeriesDataComplete += FpDownload_WriteSeriesDataComplete;
@@ -1465,7 +1465,7 @@ namespace AutoWeighingSystem.Business.StationUI.ScaleStation
                                     }
                                     catch (Exception ex)
                                     {
-
+                                        global::Common.Log.GetIns().WriteErrorLog(ex, global::Common.Log.LogType.E27);
                                     }
 
                                     if (RealTimeValue.currentRubberNotify.CurrentMatering1)
