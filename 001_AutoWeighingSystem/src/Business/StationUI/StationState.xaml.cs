@@ -244,6 +244,8 @@ namespace AutoWeighingSystem.Business.StationUI
                 {
                     while (true)
                     {
+                        try
+                        {
                         // sleepTime is 0 only on the first pass, so the first link check runs at
                         // once; from then on each round waits ten seconds before the next
                         // loopback.
@@ -251,9 +253,9 @@ namespace AutoWeighingSystem.Business.StationUI
                         // Cleared before each loopback so a reply left over from the previous
                         // round cannot count as success for this one.
                         isState = false;
-                        // The loopback goes to the DataCollection01 address, not
-                        // packingdeviceService. The reply is reported through LoopBackComplete.
-                        FpPackingConnectionStatus.LoopBack(deviceService.IP, int.Parse(deviceService.Port), deviceService.StationNo, CommandCode.RS, "ABC");
+                        // The loopback goes to the packingdeviceService address. The reply is
+                        // reported through LoopBackComplete.
+                        FpPackingConnectionStatus.LoopBack(packingdeviceService.IP, int.Parse(packingdeviceService.Port), packingdeviceService.StationNo, CommandCode.RS, "ABC");
                         sleepTime = 10000;
                         // The wait is 100 polls of 100 ms, about ten seconds in all; it ends early
                         // once the loopback handler sets isState.
@@ -271,6 +273,12 @@ namespace AutoWeighingSystem.Business.StationUI
                         if (isState == false)
                         {
                             isPLCStateChange(false);
+                        }
+                        }
+                        catch (Exception ex)
+                        {
+                            Log.GetIns().WriteErrorLog(ex, Log.LogType.MainFrom);
+                            sleepTime = 10000;
                         }
                     }
                 });
