@@ -101,8 +101,8 @@ namespace AutoWeighingSystem.Forms
                         dgvWeighing.DataSource = null;
                         dgvWeighing.DataSource = dtRpt;
                         SetLanguage();
-                        // The button is enabled again only on success. After an exception it stays
-                        // disabled.
+                        // The button is enabled again here on success, and in the catch block
+                        // after an exception.
                         btnQuery.Enabled = true;
                     }));
                 }
@@ -110,6 +110,7 @@ namespace AutoWeighingSystem.Forms
                 {
                     MessageBox.Show(exc.Message);
                     Common.Log.GetIns().WriteErrorLog(exc, Common.Log.LogType.界面日志);
+                    btnQuery.Invoke(new Action(() => { btnQuery.Enabled = true; }));
                 }
             }));
             task.Start();
