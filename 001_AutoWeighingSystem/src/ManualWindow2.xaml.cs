@@ -287,6 +287,13 @@ namespace AutoWeighingSystem
                     MIP3.OffButtonStatus();
                     MIP3.Dispose();
                 }
+                // Panels of a type built for more than one scale, which the fields no longer hold.
+                foreach (UserControls.ucManualInterface OtherPanel in MainGrid.Children.OfType<UserControls.ucManualInterface>()
+                    .Where(c => c != MIP1 && c != MIP2 && c != MIP3 && c != MIL1 && c != MIL3 && !(c is UserControls3.ucManualInterfaceP4Ex) && !(c is UserControls3.ucManualInterfaceP5Ex)).ToList())
+                {
+                    OtherPanel.OffButtonStatus();
+                    OtherPanel.Dispose();
+                }
                 if (MIL1 != null)
                 {
                     MIL1.OffButtonStatus();
