@@ -32,12 +32,12 @@ namespace AutoWeighingSystem
         }
 
         /// <summary>
-        /// Only Escape is expected here; its key name "Escape" is the one whose first three letters
-        /// upper-case to "ESC".
+        /// Closes on Escape, the only key whose name starts with "ESC" once upper-cased; any other
+        /// key is ignored.
         /// </summary>
         private void Window_KeyDown(object sender, KeyEventArgs e)
         {
-            if (e.Key.ToString().Substring(0, 3).ToUpper() == "ESC")
+            if (e.Key.ToString().ToUpper().StartsWith("ESC"))
                 this.Close();
         }
 
