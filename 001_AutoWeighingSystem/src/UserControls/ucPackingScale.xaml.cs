@@ -1125,7 +1125,6 @@ namespace AutoWeighingSystem.UserControls
                     // The empty argument selects automatic choice: the order that follows the
                     // current WorkOrderNo.
                     UpdatePackingWorkOrder(string.Empty, true);
-                    UpdatePackingCompleteStatus();
                 }
                 else
                 {
@@ -1268,6 +1267,9 @@ namespace AutoWeighingSystem.UserControls
             bw.RunWorkerCompleted += delegate(object send, RunWorkerCompletedEventArgs args)
             {
                 bw.Dispose();
+                // After an order end, the completion check runs only once the next order is loaded.
+                if (isWorkOrderComplete)
+                    UpdatePackingCompleteStatus();
             };
             //启动异步
             bw.RunWorkerAsync();
