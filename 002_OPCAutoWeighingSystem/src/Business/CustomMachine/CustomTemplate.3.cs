@@ -472,11 +472,10 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                                             itemQuery.AreaNo = formullaDetail.AreaNo;
                                             itemQuery.BarrelNo = formullaDetail.BarrelNo;
                                             itemQuery.Batch = formullaDetail.Batch;
-                                            // CurrentBatch is read from CurrentWorkOrder, which
-                                            // was cleared above and only gets its batch number at
-                                            // the end of this method, so this field does not take
-                                            // the new batch from NewCurrentWorkOrder.
-                                            itemQuery.CurrentBatch = CurrentWorkOrder.CurrentBatch;
+                                            // CurrentBatch takes the new batch from
+                                            // NewCurrentWorkOrder, the same one used by the
+                                            // section.
+                                            itemQuery.CurrentBatch = NewCurrentWorkOrder.CurrentBatch;
                                             itemQuery.FormulaType = formullaDetail.FormulaType;
                                             itemQuery.LineNo = formullaDetail.LineNo;
                                             itemQuery.MaterialNo = formullaDetail.MaterialNo;
