@@ -479,7 +479,7 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                 {
                     // The database update runs off the UI thread; an exception thrown here is not
                     // caught by the surrounding try and only surfaces in the completed handler's
-                    // event args, which the empty handler ignores.
+                    // event args, where it is logged.
                     bw.DoWork += (sd, de) =>
                     {
                         b_WorkOrder.upWorkOrderState(workOrderModel.WorkOrderNo, workOrderModel.WorkOrderState, "System");
@@ -492,10 +492,12 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                                 b_WorkOrder.upWorkOrderStateFromWms(workOrderModel.WorkOrderNo, workOrderModel.LineNo);
                             }
                     };
-                    // The completed handler is empty, so callers get no signal about success or
-                    // failure.
+                    // The completed handler only logs a failure, so callers get no signal about
+                    // success or failure.
                     bw.RunWorkerCompleted += handler = (e, de) =>
                     {
+                        if (de.Error != null)
+                            Log.GetIns().WriteErrorLog(de.Error, global::Common.Log.LogType.SystemLanguage);
                     };
                     bw.RunWorkerAsync();
                 }
