@@ -96,6 +96,7 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                         });
                         worker.RunWorkerCompleted += new RunWorkerCompletedEventHandler((send, args) =>
                         {
+                            if (args.Error != null) Log.GetIns().WriteErrorLog(args.Error, LogType.DATABASE);
                             worker.Dispose();
                         });
                         worker.RunWorkerAsync();
@@ -135,6 +136,7 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                         });
                         worker.RunWorkerCompleted += new RunWorkerCompletedEventHandler((send, args) =>
                         {
+                            if (args.Error != null) Log.GetIns().WriteErrorLog(args.Error, LogType.DATABASE);
                             worker.Dispose();
                         });
                         worker.RunWorkerAsync();
@@ -167,6 +169,7 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                     });
                     worker.RunWorkerCompleted += new RunWorkerCompletedEventHandler((send, args) =>
                     {
+                        if (args.Error != null) Log.GetIns().WriteErrorLog(args.Error, LogType.DATABASE);
                         worker.Dispose();
                     });
                     worker.RunWorkerAsync();
@@ -222,6 +225,7 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                     });
                     worker.RunWorkerCompleted += new RunWorkerCompletedEventHandler((send, args) =>
                     {
+                        if (args.Error != null) Log.GetIns().WriteErrorLog(args.Error, LogType.DATABASE);
                         worker.Dispose();
                     });
                     worker.RunWorkerAsync();
@@ -251,6 +255,7 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                     });
                     worker.RunWorkerCompleted += new RunWorkerCompletedEventHandler((send, args) =>
                     {
+                        if (args.Error != null) Log.GetIns().WriteErrorLog(args.Error, LogType.DATABASE);
                         worker.Dispose();
                     });
                     worker.RunWorkerAsync();
@@ -282,6 +287,7 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                     });
                     worker.RunWorkerCompleted += new RunWorkerCompletedEventHandler((send, args) =>
                     {
+                        if (args.Error != null) Log.GetIns().WriteErrorLog(args.Error, LogType.DATABASE);
                         worker.Dispose();
                     });
                     worker.RunWorkerAsync();
@@ -311,6 +317,7 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                     });
                     worker.RunWorkerCompleted += new RunWorkerCompletedEventHandler((send, args) =>
                     {
+                        if (args.Error != null) Log.GetIns().WriteErrorLog(args.Error, LogType.DATABASE);
                         worker.Dispose();
                     });
                     worker.RunWorkerAsync();
