@@ -542,11 +542,9 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                                             modelFormulaDetail.AreaNo = modelSectionFormulaDetail.AreaNo;
                                             modelFormulaDetail.BarrelNo = modelSectionFormulaDetail.BarrelNo;
                                             modelFormulaDetail.Batch = modelSectionFormulaDetail.Batch;
-                                            // This takes CurrentBatch from CurrentWorkOrder, which
-                                            // was disposed above and is filled in only after the
-                                            // loop. The section itself takes its batch from
-                                            // modelWorkorder.CurrentBatch.
-                                            modelFormulaDetail.CurrentBatch = CurrentWorkOrder.CurrentBatch;
+                                            // This takes CurrentBatch from modelWorkorder, as the
+                                            // section itself does.
+                                            modelFormulaDetail.CurrentBatch = modelWorkorder.CurrentBatch;
                                             modelFormulaDetail.FormulaType = modelSectionFormulaDetail.FormulaType;
                                             modelFormulaDetail.LineNo = modelSectionFormulaDetail.LineNo;
                                             modelFormulaDetail.MaterialNo = modelSectionFormulaDetail.MaterialNo;
