@@ -507,7 +507,7 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                MixerRealTimeValueNotify.CurrentProcessConfig.Dispose();
                 // isPCControlReset true means no reset write is outstanding. It is set back to
                 // true by the write completion, by the timeout, or by an exception while the task
-                // is being started.
+                // is being started or run.
                 if (isPCControlReset == false)
                {
                    arrLog = new ArrayList();
@@ -518,6 +518,8 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
 
                Task task = new Task(delegate()
                {
+                   try
+                   {
                    // The busy flag is set inside the task, not before it starts. A second call
                    // made before the task runs can therefore still pass the check above.
                    isPCControlReset = false;
@@ -547,6 +549,12 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                    // The completion of this write arrives in
                    // IOPCGroupPCControlReset_AsyncWriteComplete.
                    timeouInterval.WriteValue();
+                   }
+                   catch (Exception ex)
+                   {
+                       isPCControlReset = true;
+                       Log.GetIns().WriteErrorLog(ex, Log.LogType.OPCTemplateEvents);
+                   }
                });
                task.Start();
            }
@@ -810,6 +818,8 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                }
                Task task = new Task(delegate()
                {
+                   try
+                   {
                    isPause = false;
                    Connect system_connect = (Connect)IOPCGroupPause.DeviceGroup.OwnerConnect;
                    // A pause request with the link down is tagged CompleteWrite. A resume request
@@ -833,6 +843,12 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                    transactionId.DecimalValue = IOPCGroupPause.DeviceGroup.TransactionID;
                    transactionId.Writable = true;
                    transactionId.WriteValue();
+                   }
+                   catch (Exception ex)
+                   {
+                       isPause = true;
+                       Log.GetIns().WriteErrorLog(ex, Log.LogType.OPCTemplateEvents);
+                   }
                });
                task.Start();
            }
@@ -955,6 +971,8 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
 
                Task task = new Task(delegate()
                {
+                   try
+                   {
                    isAuto_Manual = false;
                    Connect system_connect = (Connect)IOPCGroupAuto_Manual.DeviceGroup.OwnerConnect;
                    // An automatic request with the link down is tagged CompleteWrite. A manual
@@ -972,13 +990,19 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                    transactionId.DecimalValue = IOPCGroupAuto_Manual.DeviceGroup.TransactionID;
                    transactionId.Writable = true;
                    transactionId.WriteValue();
+                   }
+                   catch (Exception ex)
+                   {
+                       isAuto_Manual = true;
+                       Log.GetIns().WriteErrorLog(ex, Log.LogType.OPCTemplateEvents);
+                   }
                });
                task.Start();
            }
            catch (Exception ex)
            {
-               // Reopens the gate only when starting the task throws. Exceptions inside the task
-               // are not caught here.
+               // Reopens the gate when starting the task throws. Exceptions inside the task are
+               // caught in the task, which reopens it too.
                isAuto_Manual = true;
                Log.GetIns().WriteErrorLog(ex, Log.LogType.OPCTemplateEvents);
            }
