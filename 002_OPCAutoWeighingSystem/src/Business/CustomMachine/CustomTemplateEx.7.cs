@@ -520,12 +520,14 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                     b.DoWork += (o, v) =>
                     { this.b_WorkOrder.UpdateWorkOrderInfo(workOrderModel); };
 
-                    // The completion handler is empty, so errors thrown inside UpdateWorkOrderInfo
-                    // are not logged by the catch here. That catch sees only exceptions from
-                    // setting up or starting the worker.
+                    // The completion handler logs errors thrown inside UpdateWorkOrderInfo; the
+                    // catch here sees only exceptions from setting up or starting the worker.
                     b.RunWorkerCompleted += recipeComplete = (s, evt) =>
                         {
-
+                            if (evt.Error != null)
+                            {
+                                Log.GetIns().WriteErrorLog(evt.Error, Log.LogType.界面显示);
+                            }
                         };
 
                     b.RunWorkerAsync();
