@@ -751,7 +751,7 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                 bool isBatch = false;
                 // This is the last batch once CurrentBatch has reached FinishBatch. The order is
                 // then closed and the PC handshake is reset instead of mixing again.
-                if (!(this.CurrentWorkOrder.FinishBatch > this.CurrentWorkOrder.CurrentBatch))
+                if (!(this.CurrentProcessWorkOrder.FinishBatch > this.CurrentProcessWorkOrder.CurrentBatch))
                 {
                     isBatch = true;
                 }
