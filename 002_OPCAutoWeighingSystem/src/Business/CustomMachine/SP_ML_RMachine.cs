@@ -220,7 +220,7 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                         isRubber = true;
                     }
                 }
-                if (CurrentWorkOrder.FinishBatch <= CurrentWorkOrder.CurrentBatch)
+                if (CurrentProcessWorkOrder.FinishBatch <= CurrentProcessWorkOrder.CurrentBatch)
                 {
                     isWorkOrderBatch = true;
                 }
@@ -454,11 +454,11 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
         {
             try
             {
-                // Discharge to the intermediate hopper only starts once at least RubberSNum
-                // sections are waiting in MiddleDischarge. For example, with RubberSNum = 1, one
-                // section already in the hopper lets the next weighed section be discharged. With
-                // RubberSNum = 2, the scale holds its load until two sections are waiting.
-                if (CurrentRubberWorkOrder.listRubberSectionFormulas.Where(sms => sms.sectionFormulaState == SectionFormulaEnum.MiddleDischarge).Count() >= this.SystemSetting.RubberSNum)
+                // Discharge to the intermediate hopper only starts while fewer than RubberSNum
+                // sections are waiting in MiddleDischarge. For example, with RubberSNum = 1, the
+                // next weighed section is discharged only into an empty hopper. With
+                // RubberSNum = 2, the hopper can hold two sections before the scale holds its load.
+                if (CurrentRubberWorkOrder.listRubberSectionFormulas.Where(sms => sms.sectionFormulaState == SectionFormulaEnum.MiddleDischarge).Count() < this.SystemSetting.RubberSNum)
                 {
                     if (CurrentRubberWorkOrder.listRubberSectionFormulas.Where(sms => sms.sectionFormulaState == SectionFormulaEnum.Discharge).Count() > 0)
                     {
