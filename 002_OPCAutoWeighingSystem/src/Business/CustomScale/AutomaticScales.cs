@@ -318,10 +318,14 @@ namespace OPC.AutoWeighingSystem.Business.CustomScale
                         if (ScaleFormulaModel != null)
                         {
                             // This takes the first section still waiting for download. If no
-                            // section is in that state, SectionFormulaModel is null, the foreach
-                            // throws, and the error is only logged. In that case no write goes out
-                            // and the PLC request is never released.
+                            // section is in that state, nothing is written and the PLC request
+                            // is released so the handshake can finish.
                             SectionFormulaModel SectionFormulaModel = ScaleFormulaModel.listSectionFormulas.Where(sms => sms.sectionFormulaState == SectionFormulaEnum.DownloadFormula).FirstOrDefault();
+                            if (SectionFormulaModel == null)
+                            {
+                                GetFormulaPLCRepuest();
+                                return;
+                            }
                             arrLog = new ArrayList();
                             int Count = 1;
                             // Details go out in Sequence order. The slot index Count starts at 1
@@ -1894,10 +1898,9 @@ namespace OPC.AutoWeighingSystem.Business.CustomScale
                             // The record is dequeued before the match is checked. If no item
                             // matches, it is lost without a barcode event.
                             WeighingRecordModel WeighingRecordModel = listWeighingRecordModels.Dequeue();
-                            // This search runs over the weighing group's items, not the conduit
-                            // group that was read. The handle and DecimalDigit therefore come from
-                            // the weighing group.
-                            foreach (Item item in OPCGroupWeighing.DeviceItem)
+                            // This search runs over the conduit group's items, the group that was
+                            // read. The handle and DecimalDigit therefore come from that group.
+                            foreach (Item item in OPCGroupConduitWeighing.DeviceItem)
                             {
                                 for (int i = 0; i < itemhandles.Length; i++)
                                 {
