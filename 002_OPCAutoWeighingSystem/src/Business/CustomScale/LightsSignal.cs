@@ -22,6 +22,7 @@ namespace OPC.AutoWeighingSystem.Business.CustomScale
         private SystemEnum.LightsSignalEnum lightEnum;
         private bool isLightsSignal = true;
         private ArrayList arrLog;
+        private System.Threading.ManualResetEvent initDone = new System.Threading.ManualResetEvent(false);
 
         public LightsSignal(Server OPCServer, OPCDeviceService.Device.Group DeviceServiceLightsSignal, SystemEnum.LightsSignalEnum lightEnum, bool value)
         {
@@ -82,6 +83,10 @@ namespace OPC.AutoWeighingSystem.Business.CustomScale
                                                                         {
                                                                             global::Common.Log.GetIns().WriteErrorLog(ex);
                                                                         }
+                                                                        finally
+                                                                        {
+                                                                            initDone.Set();
+                                                                        }
                                                                     });
                     InitBg.RunWorkerCompleted += new System.ComponentModel.RunWorkerCompletedEventHandler(
                                                     delegate(object send, System.ComponentModel.RunWorkerCompletedEventArgs args) { InitBg.Dispose();  });
@@ -104,6 +109,7 @@ namespace OPC.AutoWeighingSystem.Business.CustomScale
                 {
                     try
                     {
+                        initDone.WaitOne();
                         // Writes happen only when the source group was subscribed; otherwise the
                         // call does nothing and logs nothing.
                         if (DeviceServiceLightSignal.IsSubscribed)
