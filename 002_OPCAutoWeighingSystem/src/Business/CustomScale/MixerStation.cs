@@ -552,8 +552,8 @@ namespace OPC.AutoWeighingSystem.Business.CustomScale
                             global::Common.Log.GetIns().WriteReadmeLog(arrLog, global::Common.Log.LogType.ReadmeLog, "process");
                             // The busy flag is set just before the write starts. Until the
                             // completion callback clears it, further PCControlReset calls only log
-                            // and return. It stays false if the write throws, because this catch
-                            // does not reset it.
+                            // and return. If the write throws, the catch below sets it back to
+                            // true.
                             isPCControlReset = false;
                             // The value flag is carried only in the transaction ID. The base
                             // TransactionID marks a system reset and TransactionID + 1 marks a
@@ -568,6 +568,7 @@ namespace OPC.AutoWeighingSystem.Business.CustomScale
                     }
                     catch (Exception ex)
                     {
+                        isPCControlReset = true;
                         global::Common.Log.GetIns().WriteErrorLog(ex, global::Common.Log.LogType.EventLog);
                     }
                 });
