@@ -91,6 +91,8 @@ namespace OPC.AutoWeighingSystem.Business.CustomScale
         public IMonitorDevice IMonitorDevicePause;
         /// <summary> 工艺完工参数读取工位 </summary>
         private IOPCGroup IOPCGroupProcessCompleteParameter;
+        /// <summary> 超时处理机制 </summary>
+        private Dountdown DountdownProcessCompleteParameter;
         /// <summary> 实时图表数据读取工位 </summary>
         private IOPCGroup IOPCGroupChartRealValue;
 
@@ -1032,6 +1034,9 @@ namespace OPC.AutoWeighingSystem.Business.CustomScale
                             //混炼机工艺完工参数读取工位
                             IOPCGroupProcessCompleteParameter = IOPCServer.CreateGroup(IDeviceChannel, "MixerProcessComplete");
                             IOPCGroupProcessCompleteParameter.AsyncReadComplete += new AsyncReadCompleteEventHandler(IOPCGroupProcessCompleteParameter_AsyncReadComplete);
+                            //读取超时监控
+                            DountdownProcessCompleteParameter = new Dountdown(90);
+                            DountdownProcessCompleteParameter.TimeElapsedComplete += new DountdownEventArgs(DountdownProcessCompleteParameter_TimeElapsedComplete);
                             #endregion
 
                             #region 初始化混炼机实时图表数据读取工位
@@ -1078,6 +1083,7 @@ namespace OPC.AutoWeighingSystem.Business.CustomScale
                         global::Common.Log.GetIns().WriteReadmeLog(arrLog, global::Common.Log.LogType.Produce, "process");
 
                         isProcessCompleteParameter = false;
+                        DountdownProcessCompleteParameter.Start();
                         // Passing null for the items asks the group to read its full item set.
                         // This relies on that library's handling of null.
                         IOPCGroupProcessCompleteParameter.AsyncRead(null, IOPCGroupProcessCompleteParameter.DeviceGroup.TransactionID);
@@ -1108,6 +1114,7 @@ namespace OPC.AutoWeighingSystem.Business.CustomScale
         {
             try
             {
+                DountdownProcessCompleteParameter.Stop();
                 // Freed first so the retry call below is not rejected as busy.
                 isProcessCompleteParameter = true;
                 if (ItemValues != null && ItemValues.Where(b => b.ResultID == false).Count() == 0)
@@ -1131,6 +1138,24 @@ namespace OPC.AutoWeighingSystem.Business.CustomScale
                     global::Common.Log.GetIns().WriteReadmeLog(arrLog, global::Common.Log.LogType.Produce, "process");
                     GetProcessCompleteParameter();
                 }
+            }
+            catch (Exception ex)
+            {
+                global::Common.Log.GetIns().WriteErrorLog(ex, global::Common.Log.LogType.Device);
+            }
+        }
+
+        /// <summary> 工艺完工参数读取超时处理 </summary>
+        /// <param name="ActionEventArgs">超时参数</param>
+        private void DountdownProcessCompleteParameter_TimeElapsedComplete(object[] ActionEventArgs)
+        {
+            try
+            {
+                isProcessCompleteParameter = true;
+                arrLog = new ArrayList();
+                arrLog.Add("获取工艺完工参数失败,读取超时,重新获取");
+                global::Common.Log.GetIns().WriteReadmeLog(arrLog, global::Common.Log.LogType.Produce, "process");
+                GetProcessCompleteParameter();
             }
             catch (Exception ex)
             {
