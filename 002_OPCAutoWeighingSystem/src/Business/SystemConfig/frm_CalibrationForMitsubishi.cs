@@ -690,7 +690,7 @@ namespace OPC.AutoWeighingSystem.Business.SystemConfig
                         WriteItemList.Clear();
                         foreach (var item in IOPCGroupCheckScale.DeviceGroup.ListItems)
                         {
-                            if (item.ClientHandle == 28)
+                            if (item.ClientHandle == 24)
                             {
                                 itemwrite = new Item();
                                 itemwrite.ClientHandle = item.ClientHandle;
