@@ -1019,7 +1019,7 @@ namespace OPC.AutoWeighingSystem.Business.SystemConfig
                                         // written as 1234 and 12.349 also as 1234; with
                                         // DecimalDigit 0, -1.5 becomes -2. A null cell is written
                                         // as 0.
-                                        item.Value = Math.Floor(double.Parse(row.Cells["IOValueM"].Value == null ? "0" : row.Cells["IOValueM"].Value.ToString()) * Math.Pow(10, item.DecimalDigit));
+                                        item.Value = (double)Math.Floor((decimal)double.Parse(row.Cells["IOValueM"].Value == null ? "0" : row.Cells["IOValueM"].Value.ToString()) * (decimal)Math.Pow(10, item.DecimalDigit));
                                         break;
                                     }
                                 }
@@ -1039,7 +1039,7 @@ namespace OPC.AutoWeighingSystem.Business.SystemConfig
                                 {
                                     if (item.ClientHandle == (int)row.Cells["ClientHandleA"].Value)
                                     {
-                                        item.Value = Math.Floor(double.Parse(row.Cells["IOValueA"].Value == null ? "0" : row.Cells["IOValueA"].Value.ToString()) * Math.Pow(10, item.DecimalDigit));
+                                        item.Value = (double)Math.Floor((decimal)double.Parse(row.Cells["IOValueA"].Value == null ? "0" : row.Cells["IOValueA"].Value.ToString()) * (decimal)Math.Pow(10, item.DecimalDigit));
                                         break;
                                     }
                                 }
@@ -1059,7 +1059,7 @@ namespace OPC.AutoWeighingSystem.Business.SystemConfig
                                 {
                                     if (item.ClientHandle == (int)row.Cells["ClientHandleL"].Value)
                                     {
-                                        item.Value = Math.Floor(double.Parse(row.Cells["IOValueL"].Value == null ? "0" : row.Cells["IOValueL"].Value.ToString()) * Math.Pow(10, item.DecimalDigit));
+                                        item.Value = (double)Math.Floor((decimal)double.Parse(row.Cells["IOValueL"].Value == null ? "0" : row.Cells["IOValueL"].Value.ToString()) * (decimal)Math.Pow(10, item.DecimalDigit));
                                         break;
                                     }
                                 }
@@ -1079,7 +1079,7 @@ namespace OPC.AutoWeighingSystem.Business.SystemConfig
                                 {
                                     if (item.ClientHandle == (int)row.Cells["ClientHandleR"].Value)
                                     {
-                                        item.Value = Math.Floor(double.Parse(row.Cells["IOValueR"].Value == null ? "0" : row.Cells["IOValueR"].Value.ToString()) * Math.Pow(10, item.DecimalDigit));
+                                        item.Value = (double)Math.Floor((decimal)double.Parse(row.Cells["IOValueR"].Value == null ? "0" : row.Cells["IOValueR"].Value.ToString()) * (decimal)Math.Pow(10, item.DecimalDigit));
                                         break;
                                     }
                                 }
@@ -1101,7 +1101,7 @@ namespace OPC.AutoWeighingSystem.Business.SystemConfig
                                     {
                                         // Same scaling as the main scale: with DecimalDigit 3, 0.5
                                         // is written as 500.
-                                        item.Value = Math.Floor(double.Parse(row.Cells["IOValueB"].Value == null ? "0" : row.Cells["IOValueB"].Value.ToString()) * Math.Pow(10, item.DecimalDigit));
+                                        item.Value = (double)Math.Floor((decimal)double.Parse(row.Cells["IOValueB"].Value == null ? "0" : row.Cells["IOValueB"].Value.ToString()) * (decimal)Math.Pow(10, item.DecimalDigit));
                                         break;
                                     }
                                 }
