@@ -88,8 +88,7 @@ namespace OPC.AutoWeighingSystem.Business.SystemConfig
                         break;
                 }
                 // A group of this name already on the server is reused and only gets handlers
-                // attached; otherwise a new group is built and loaded. The new-group branch does
-                // not attach AsyncReadComplete.
+                // attached; otherwise a new group is built and loaded.
                 if ((OPCServer.ListOPCGroups).Where(nn => nn.opcGroup.Name == DeviceGroupName).Count() > 0)
                 {
                     DeviceServiceManualP = (DeviceSeviceServer.listGroups).Where(n => n.Name == DeviceGroupName).FirstOrDefault();
@@ -103,6 +102,7 @@ namespace OPC.AutoWeighingSystem.Business.SystemConfig
                 {
                     DeviceServiceManualP = (DeviceSeviceServer.listGroups).Where(n => n.Name == DeviceGroupName).FirstOrDefault();
                     OPCGroupManualP = new  OPCDeviceService.Group(OPCServer, DeviceServiceManualP);
+                    OPCGroupManualP.AsyncReadComplete += new OPCDeviceService.Group.AsyncReadCompleteEventHandler(OPCGroupManualP_AsyncReadComplete);
                     OPCGroupManualP.DataChange += new OPCDeviceService.Group.DataChangeEventHandler(OPCGroupManualP_DataChange);
                     OPCGroupManualP.InitLoad();
                     bindList(OPCGroupManualP, "listManualP");
@@ -490,7 +490,7 @@ namespace OPC.AutoWeighingSystem.Business.SystemConfig
         }
 
         /// <summary>
-        /// Intended to switch valves off when leaving manual mode; does nothing when no group was
+        /// Switches all valves off when leaving manual mode; does nothing when no group was
         /// set up.
         /// </summary>
         public void OffButtonStatus()
@@ -506,7 +506,6 @@ namespace OPC.AutoWeighingSystem.Business.SystemConfig
                     if (it.Byte == 0)
                     {
                         DicWrite.Add(it.ServerHandle, false);
-                        break;
                     }
                 }
                 OPCGroupManualP.AsyncWrite(DicWrite, DeviceServiceManualP.TransactionID);
