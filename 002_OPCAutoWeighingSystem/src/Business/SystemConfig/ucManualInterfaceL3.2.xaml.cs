@@ -148,11 +148,10 @@ namespace OPC.AutoWeighingSystem.Business.SystemConfig
                 }
                 else
                 {
-                    // Otherwise a new group is built from the device group of the same name. Only
-                    // DataChange is attached here, so the initial read reaches this screen only
-                    // through DataChange.
+                    // Otherwise a new group is built from the device group of the same name.
                     this.DeviceServiceManualP = DeviceSeviceServer.listGroups.Where(n => n.Name == DeviceGroupName).FirstOrDefault();
                     OPCGroupManualP = new Group(this.OPCServer, this.DeviceServiceManualP);
+                    OPCGroupManualP.AsyncReadComplete+=OPCGroupManualP_AsyncReadComplete;
                     OPCGroupManualP.DataChange += OPCGroupManualP_DataChange;
                     OPCGroupManualP.InitLoad();
                     bindList(OPCGroupManualP, "listManualP");
@@ -600,7 +599,6 @@ namespace OPC.AutoWeighingSystem.Business.SystemConfig
                     if (item.Byte == 0)
                     {
                         Dic.Add(item.ServerHandle, false);
-                        break;
                     }
                 }
                 OPCGroupManualP.AsyncWrite(Dic, DeviceServiceManualP.TransactionID);
