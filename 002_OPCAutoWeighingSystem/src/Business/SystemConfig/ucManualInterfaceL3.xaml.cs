@@ -443,6 +443,7 @@ namespace OPC.AutoWeighingSystem.Business.SystemConfig
                     item.Value = "0";
                     listItem.Add(item);
                 }
+                IOPCGroupManualP.AsyncWrite(listItem.ToArray(), IOPCGroupManualP.DeviceGroup.TransactionID);
             }
             catch (Exception ex)
             {
