@@ -125,6 +125,7 @@ namespace OPC.AutoWeighingSystem.Business.SystemConfig
                     //否则从服务类查找对应的组并实例化监控组类
                     this.DeviceServiceManualP = this.DeviceSeviceServer.listGroups.Where(n => n.Name == DeviceGroupName).FirstOrDefault();
                     this.OPCGroupManualP = new OPCDeviceService.Group(this.OPCServer, this.DeviceServiceManualP);
+                    this.OPCGroupManualP.AsyncReadComplete += OPCGroupManualP_AsyncReadComplete;
                     this.OPCGroupManualP.DataChange += OPCGroupManualP_DataChange;
                     OPCGroupManualP.InitLoad();
                     bindList(OPCGroupManualP, "listManualP");
@@ -582,9 +583,7 @@ namespace OPC.AutoWeighingSystem.Business.SystemConfig
                     if (dg.Byte == 0)
                     {
                         di2.Add(dg.ServerHandle, false);
-                        // The break limits this write to the first item with Byte 0 in DeviceItem
-                        // order.
-                        break;
+                        // Every item with Byte 0 is written false in the same write.
                     }
 
                 }
