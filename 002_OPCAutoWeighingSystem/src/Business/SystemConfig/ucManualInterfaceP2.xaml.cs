@@ -116,6 +116,7 @@ namespace OPC.AutoWeighingSystem.Business.SystemConfig
                 {
                     DeviceServiceManualP = DeviceSeviceServer.listGroups.Where(n => n.Name == DeviceGroupName).FirstOrDefault();
                     OPCGroupManualP = new OPCDeviceService.Group(OPCServer, DeviceServiceManualP);
+                    OPCGroupManualP.AsyncReadComplete += OPCGroupManualP_AsyncReadComplete;
                     OPCGroupManualP.DataChange += OPCGroupManualP_DataChange;
                     OPCGroupManualP.InitLoad();
                     bindList(OPCGroupManualP, "listManualP");
