@@ -119,9 +119,6 @@ namespace OPC.AutoWeighingSystem.Business.SystemConfig
                     DeviceGroupName = "AS_ManualMode";
                 }
 
-                // A reused group gets AsyncReadComplete wired here, but a newly built group only
-                // gets DataChange, so the initial AsyncRead result reaches the UI only on the
-                // reuse path.
                 if (OPCServer.ListOPCGroups.Where(nn => nn.opcGroup.Name == DeviceGroupName).Count() > 0)
                 {
                     DeviceServiceManualP = DeviceSeviceServer.listGroups.Where(n => n.Name == DeviceGroupName).FirstOrDefault();
@@ -135,6 +132,7 @@ namespace OPC.AutoWeighingSystem.Business.SystemConfig
                 {
                     DeviceServiceManualP = DeviceSeviceServer.listGroups.Where(n => n.Name == DeviceGroupName).FirstOrDefault();
                     OPCGroupManualP = new OPCDeviceService.Group(OPCServer, DeviceServiceManualP);
+                    OPCGroupManualP.AsyncReadComplete += new OPCDeviceService.Group.AsyncReadCompleteEventHandler(OPCGroupManualP_AsyncReadComplete);
                     OPCGroupManualP.DataChange += new OPCDeviceService.Group.DataChangeEventHandler(OPCGroupManualP_DataChange);
                     OPCGroupManualP.InitLoad();
 
@@ -355,7 +353,7 @@ namespace OPC.AutoWeighingSystem.Business.SystemConfig
                 using (BackgroundWorker b = new BackgroundWorker())
                 {
                     // The read runs off the UI thread. Its result comes back through
-                    // AsyncReadComplete only when that handler was attached in InitLoad.
+                    // AsyncReadComplete.
                     b.DoWork += (send, args) =>
                     {
                         try
@@ -579,7 +577,6 @@ namespace OPC.AutoWeighingSystem.Business.SystemConfig
                     if(d.Byte==0)
                     {
                         status.Add(d.ServerHandle, false);
-                        break;
                     }
                 }
                 OPCGroupManualP.AsyncWrite(status, DeviceServiceManualP.TransactionID);
