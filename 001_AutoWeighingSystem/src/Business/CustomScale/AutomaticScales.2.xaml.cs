@@ -43,6 +43,9 @@ namespace AutoWeighingSystem.Business.CustomScale
                 global::Common.Log.GetIns().WriteReadmeLog(arrLog, global::Common.Log.LogType.SERIAL, scaleGroupParamModel.ScaleType);
 
 
+                bool allSet;
+                lock (listFormula)
+                {
                 // Only the first key of the completion is matched to a recipe entry. If one
                 // completion carried several addresses, only the entry for the first address would
                 // be marked done.
@@ -55,7 +58,9 @@ namespace AutoWeighingSystem.Business.CustomScale
 
                 // The handshake is only released once every entry in listFormula has reported
                 // completion. With an empty listFormula this holds on the first completion.
-                if (listFormula.Where(p => !p.isSetComplete).Count() == 0)
+                allSet = listFormula.Where(p => !p.isSetComplete).Count() == 0;
+                }
+                if (allSet)
                 {
                     isDownload = true;
 

@@ -39,6 +39,8 @@ namespace AutoWeighingSystem.Business.CustomScale
                 DeviceService.Device.Group group = deviceService.listGroups.Where(n => n.Name == scaleGroupParamModel.Fromula).FirstOrDefault();
 
                 //2.然后读取当前工单下的磅秤配方，写入到相应的点位中。
+                lock (listFormula)
+                {
                 listFormula.Clear();
                 //当前磅秤的工单配方
                 var scaleFormula = CurrentWorkOrder.listScaleFormulas.Where(ft => ft.FormulaType == scaleGroupParamModel.ScaleType).FirstOrDefault();
@@ -244,6 +246,7 @@ namespace AutoWeighingSystem.Business.CustomScale
 
                             #endregion 螺距搅拌转速
                     }
+                }
                 }
                 //检测状态，如果PLC写入没有完成动作没有中断则报错
                 Task t = new Task(

@@ -115,6 +115,7 @@ namespace AutoWeighingSystem.Business.CustomScale
         private bool isWeighingComplete = true;
         private bool isUpLoadOFF = true;
         private bool isMeteringFlag = true;
+        private readonly object handshakeConfirmLock = new object();
         private bool isScanComplete = true;
         private bool isScanBarcodeFlag = true;
         /// <summary>
@@ -442,6 +443,8 @@ namespace AutoWeighingSystem.Business.CustomScale
                 // Clearing the list before the writes start lets the completion handlers judge
                 // success by this download alone. An earlier download's entries would otherwise
                 // stay marked unfinished.
+                lock (listFormula)
+                {
                 listFormula.Clear();
                 var sf = CurrentRubberWorkOrder.listRubberSectionFormulas.Where(sms => sms.meteringState == MeteringStateEnum.Metering).FirstOrDefault();
                 FormulaDetailModel WorkOrderModel;
@@ -627,6 +630,7 @@ namespace AutoWeighingSystem.Business.CustomScale
                     }
 
                 }
+                }
 
                 //10秒检测是否下载成功，下载超时重新再下载一次
                 Task MONTask = new Task(() =>
@@ -711,6 +715,9 @@ namespace AutoWeighingSystem.Business.CustomScale
                     arrLog.Add(deviceService.LineNo+" 启动下载配方  "+ item + " " + pointValue[item]);
                 }
                 global::Common.Log.GetIns().WriteReadmeLog(arrLog, global::Common.Log.LogType.运行, scaleGroupParamModel.ScaleType);
+                bool allSet;
+                lock (listFormula)
+                {
                 // Only the first key of the reply is matched, because each write in
                 // DownloadFormula covers exactly one address.
                 var fsm = listFormula.Where(ia => ia.IO_Address == pointValue.Keys.First()).FirstOrDefault();
@@ -718,7 +725,9 @@ namespace AutoWeighingSystem.Business.CustomScale
                 {
                     fsm.isSetComplete = true;
                 }
-                if (listFormula.Where(isc => isc.isSetComplete == false).Count() == 0)
+                allSet = listFormula.Where(isc => isc.isSetComplete == false).Count() == 0;
+                }
+                if (allSet)
                 {
                     isDownload = true;
                     try
@@ -753,12 +762,17 @@ namespace AutoWeighingSystem.Business.CustomScale
                     arrLog.Add(deviceService.LineNo+"下一个原料 下载配方  " + item + " " + pointValue[item]);
                 }
                 global::Common.Log.GetIns().WriteReadmeLog(arrLog, global::Common.Log.LogType.运行, scaleGroupParamModel.ScaleType);
+                bool allSet;
+                lock (listFormula)
+                {
                 var fsm = listFormula.Where(ia => ia.IO_Address == pointValue.Keys.First()).FirstOrDefault();
                 if (fsm != null)
                 {
                     fsm.isSetComplete = true;
                 }
-                if (listFormula.Where(isc => isc.isSetComplete == false).Count() == 0)
+                allSet = listFormula.Where(isc => isc.isSetComplete == false).Count() == 0;
+                }
+                if (allSet)
                 {
                     isDownload = true;
                     try
@@ -1286,7 +1300,7 @@ namespace AutoWeighingSystem.Business.CustomScale
                     {
                         backgroundWorker.DoWork += new System.ComponentModel.DoWorkEventHandler((object send, System.ComponentModel.DoWorkEventArgs args) =>
                         {
-                            UpLoadOFF();
+                            if (!isUpLoadOFF) UpLoadOFF();
                         });
                         if (runWorkerCompletedEventHandler == null)
                         {
@@ -1318,7 +1332,11 @@ namespace AutoWeighingSystem.Business.CustomScale
         {
             try
             {
-                isUpLoadOFF = true;
+                lock (handshakeConfirmLock)
+                {
+                    if (isUpLoadOFF) return;
+                    isUpLoadOFF = true;
+                }
                 arrLog = new ArrayList();
                 foreach (var item in pointValue.Keys)
                 {
@@ -1397,7 +1415,7 @@ namespace AutoWeighingSystem.Business.CustomScale
                     {
                         backgroundWorker.DoWork += new System.ComponentModel.DoWorkEventHandler((object send, System.ComponentModel.DoWorkEventArgs args) =>
                         {
-                            MeteringFlag(strValue);
+                            if (!isMeteringFlag) MeteringFlag(strValue);
                         });
                         if (runWorkerCompletedEventHandler == null)
                         {
@@ -1430,7 +1448,11 @@ namespace AutoWeighingSystem.Business.CustomScale
         {
             try
             {
-                isMeteringFlag = true;
+                lock (handshakeConfirmLock)
+                {
+                    if (isMeteringFlag) return;
+                    isMeteringFlag = true;
+                }
                 arrLog = new ArrayList();
                 arrLog.Add("Write 胶磅计量旗标 1(通知PLC下载新的配方或停止) 写入成功");
                 global::Common.Log.GetIns().WriteReadmeLog(arrLog, global::Common.Log.LogType.运行, scaleGroupParamModel.ScaleType);

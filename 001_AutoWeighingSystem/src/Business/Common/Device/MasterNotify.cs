@@ -79,6 +79,7 @@ namespace AutoWeighingSystem.Business.Common.Device
                     {
                         bw.DoWork += new System.ComponentModel.DoWorkEventHandler((send, args) =>
                         {
+                            isStartON = false;
                             StartONAction();
                         });
                         bw.RunWorkerCompleted += new System.ComponentModel.RunWorkerCompletedEventHandler((send, args) =>
@@ -127,9 +128,11 @@ namespace AutoWeighingSystem.Business.Common.Device
         {
             try
             {
-                // Cleared before the write so that a completion callback arriving during the write
-                // is still seen as the answer to this attempt.
-                isStartON = false;
+                // The caller clears the flag before the first write, so a completion callback
+                // arriving during the write is still seen as the answer. A retry stops once the
+                // step is confirmed.
+                if (isStartON == true)
+                    return;
                 // FirstOrDefault returns null when no device is titled "Start"; the IO_Address
                 // access then throws, and the catch only logs it, so the cycle stops without
                 // reporting.
@@ -195,6 +198,7 @@ namespace AutoWeighingSystem.Business.Common.Device
                 // The next step runs on the callback's thread, so the protocol callback does not
                 // return until Request ON has been acknowledged or has handed off to a retry
                 // worker.
+                isRequestON = false;
                 RequestONAction();
             }
         }
@@ -206,7 +210,8 @@ namespace AutoWeighingSystem.Business.Common.Device
         {
             try
             {
-                isStartOFF = false;
+                if (isStartOFF == true)
+                    return;
                 AutoWeighingSystem.Business.Common.SystemClass.Device ObjDevice = NotifyGroup.listDevices.Where(t => t.Title == "Start").FirstOrDefault();
                 // Writing "0" clears the Start signal that the first step set to "1", which ends
                 // the cycle.
@@ -280,7 +285,8 @@ namespace AutoWeighingSystem.Business.Common.Device
 
             try
             {
-                isRequestON = false;
+                if (isRequestON == true)
+                    return;
                 AutoWeighingSystem.Business.Common.SystemClass.Device ObjDevice = NotifyGroup.listDevices.Where(t => t.Title == "Request").FirstOrDefault();
                 FpRequestON.WriteSeriesData(IP, int.Parse(Port),
                     StationNo, DeviceService.CommandCode.PcWirteDataByte, ObjDevice.IO_Address, new string[] { "1" });
@@ -353,7 +359,8 @@ namespace AutoWeighingSystem.Business.Common.Device
         {
             try
             {
-                isRequestOFF = false;
+                if (isRequestOFF == true)
+                    return;
                 AutoWeighingSystem.Business.Common.SystemClass.Device ObjDevice = NotifyGroup.listDevices.Where(t => t.Title == "Request").FirstOrDefault();
 
                 FpRequestOFF.WriteSeriesData(IP, int.Parse(Port),
@@ -473,6 +480,7 @@ namespace AutoWeighingSystem.Business.Common.Device
                         // RequestOFFAction runs inside the read callback while GetReceiveON's task
                         // is still waiting; the task sees isReceive = true on its next round and
                         // returns.
+                        isRequestOFF = false;
                         RequestOFFAction();
                     }
                 }
@@ -533,6 +541,7 @@ namespace AutoWeighingSystem.Business.Common.Device
                         arrLog.Add(NotifyGroup.Name + "=>GetCompleteOFF Complete");
                         arrLog.Add(NotifyGroup.Name + "=>Start OFF");
                         Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.RunTime);
+                        isStartOFF = false;
                         StartOFFAction();
                     }
                 }
