@@ -2294,7 +2294,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
         {
             try
             {
-                isMixerPasuse = false;
+                if (runningStateProcess == RunningState.IDLE) isMixerPasuse = false;
 
                 // The process button only works while the weighing side is RUNNING.
                 if (this.runningState == RunningState.RUNNING)

@@ -1558,10 +1558,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
         {
             try
             {
-                // Clicking always clears the cancel-and-end marker, so a pending cancel from the
-                // pause window can be forgotten if the operator presses this button before the
-                // reset completes.
-                isMixerPasuse = false;
+                // Cleared only when a new process starts from IDLE, so a cancel that has not
+                // finished its reset chain still ends the process when the reset completes.
+                if (runningStateProcess == RunningState.IDLE) isMixerPasuse = false;
 
                 if (runningState == RunningState.RUNNING)
                 {

@@ -28,7 +28,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
         {
             try
             {
-                isMixerPasuse = false;
+                if (runningStateProcess == RunningState.IDLE) isMixerPasuse = false;
                 //处于运行状态，继续时可进入手动出胶流程
                 if (runningState == RunningState.RUNNING)
                 {
