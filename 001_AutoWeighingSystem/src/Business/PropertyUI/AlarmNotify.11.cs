@@ -52,7 +52,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheDeputyHelixHighLevel_10");
                             // The host ScaleAlarm flag is only reset when this key was present. No
                             // listener call is made on clearing.
-                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
                         }
                     }
                     // ImportantMassage is written on both raise and clear, so it holds the key of
@@ -90,7 +90,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheDeputyHelixHighLevel_11"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheDeputyHelixHighLevel_11");
-                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
                         }
                     }
                     SystemClass.RealTimeValue.MachineAlarm.ImportantMassage = "TheDeputyHelixHighLevel_11";
@@ -122,7 +122,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheDeputyHelixHighLevel_12"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheDeputyHelixHighLevel_12");
-                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
                         }
                     }
                     SystemClass.RealTimeValue.MachineAlarm.ImportantMassage = "TheDeputyHelixHighLevel_12";
@@ -157,7 +157,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheDeputyHelixLowLevel_01"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheDeputyHelixLowLevel_01");
-                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
                         }
                     }
                     SystemClass.RealTimeValue.MachineAlarm.ImportantMassage = "TheDeputyHelixLowLevel_01";
@@ -189,7 +189,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheDeputyHelixLowLevel_02"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheDeputyHelixLowLevel_02");
-                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
                         }
                     }
                     SystemClass.RealTimeValue.MachineAlarm.ImportantMassage = "TheDeputyHelixLowLevel_02";
@@ -221,7 +221,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheDeputyHelixLowLevel_03"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheDeputyHelixLowLevel_03");
-                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
                         }
                     }
                     SystemClass.RealTimeValue.MachineAlarm.ImportantMassage = "TheDeputyHelixLowLevel_03";
@@ -253,7 +253,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheDeputyHelixLowLevel_04"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheDeputyHelixLowLevel_04");
-                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
                         }
                     }
                     SystemClass.RealTimeValue.MachineAlarm.ImportantMassage = "TheDeputyHelixLowLevel_04";
@@ -285,7 +285,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheDeputyHelixLowLevel_05"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheDeputyHelixLowLevel_05");
-                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
                         }
                     }
                     SystemClass.RealTimeValue.MachineAlarm.ImportantMassage = "TheDeputyHelixLowLevel_05";
@@ -317,7 +317,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheDeputyHelixLowLevel_06"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheDeputyHelixLowLevel_06");
-                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
                         }
                     }
                     SystemClass.RealTimeValue.MachineAlarm.ImportantMassage = "TheDeputyHelixLowLevel_06";
@@ -349,7 +349,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheDeputyHelixLowLevel_07"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheDeputyHelixLowLevel_07");
-                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
                         }
                     }
                     SystemClass.RealTimeValue.MachineAlarm.ImportantMassage = "TheDeputyHelixLowLevel_07";
@@ -381,7 +381,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheDeputyHelixLowLevel_08"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheDeputyHelixLowLevel_08");
-                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
                         }
                     }
                     SystemClass.RealTimeValue.MachineAlarm.ImportantMassage = "TheDeputyHelixLowLevel_08";
@@ -413,7 +413,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheDeputyHelixLowLevel_09"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheDeputyHelixLowLevel_09");
-                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
                         }
                     }
                     SystemClass.RealTimeValue.MachineAlarm.ImportantMassage = "TheDeputyHelixLowLevel_09";
@@ -445,7 +445,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheDeputyHelixLowLevel_10"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheDeputyHelixLowLevel_10");
-                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
                         }
                     }
                     SystemClass.RealTimeValue.MachineAlarm.ImportantMassage = "TheDeputyHelixLowLevel_10";
@@ -477,7 +477,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheDeputyHelixLowLevel_11"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheDeputyHelixLowLevel_11");
-                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
                         }
                     }
                     SystemClass.RealTimeValue.MachineAlarm.ImportantMassage = "TheDeputyHelixLowLevel_11";
@@ -511,7 +511,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheDeputyHelixLowLevel_12"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheDeputyHelixLowLevel_12");
-                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
                         }
                     }
                     SystemClass.RealTimeValue.MachineAlarm.ImportantMassage = "TheDeputyHelixLowLevel_12";
@@ -544,7 +544,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheMainInverterOverload"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheMainInverterOverload");
-                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = false;
+                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(HostScaleAlarmPrefixes);
                         }
                     }
                     SystemClass.RealTimeValue.MachineAlarm.ImportantMassage = "TheMainInverterOverload";
@@ -585,9 +585,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheDeputyInverterOverload"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheDeputyInverterOverload");
-                            // Clearing resets the deputy scale flag, matching the flag set when
-                            // the alarm was raised.
-                            SystemClass.RealTimeValue.DeputyRealTimeValue.ScaleAlarm = false;
+                            // Clearing resets the deputy scale flag unless another alarm that
+                            // raises it is still listed.
+                            SystemClass.RealTimeValue.DeputyRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(DeputyScaleAlarmPrefixes);
                         }
                     }
                     SystemClass.RealTimeValue.MachineAlarm.ImportantMassage = "TheDeputyInverterOverload";
@@ -624,7 +624,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("AbsorptionSystemAbnormal");
                             // The deputy scale flag is reset only if the A418 entry was present in
                             // the dictionary.
-                            SystemClass.RealTimeValue.DeputyRealTimeValue.ScaleAlarm = false;
+                            SystemClass.RealTimeValue.DeputyRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(DeputyScaleAlarmPrefixes);
                         }
                     }
                     // As in every setter, the most recent change is recorded by its property name
