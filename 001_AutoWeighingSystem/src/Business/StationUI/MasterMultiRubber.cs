@@ -492,10 +492,10 @@ namespace AutoWeighingSystem.Business.StationUI
                 bool bolDischargeComplete = true;
                 foreach (ScaleFormulaType scaleFormulaType in CurrentWorkOrder.listScaleFormulas.Where(ft => ft.FormulaTypeSelection == FormulaTypes.AutoDischarge))
                 {
-                    // Only sections whose DischargeIndex equals the stored AutoScaleStep are
-                    // checked here, so the stage completes when that index is done, even if later
+                    // Only sections whose section number equals the stored AutoScaleStep are
+                    // checked here, so the stage completes when that section is done, even if later
                     // sections are still pending.
-                    if (scaleFormulaType.listSectionFormulas.Where(sms => sms.DischargeIndex == AutoScaleStep
+                    if (scaleFormulaType.listSectionFormulas.Where(sms => sms.Section == AutoScaleStep
                         && sms.meteringState != MeteringState.MiddleDischargeComplete).Count() > 0)
                     {
                         bolDischargeComplete = false;

@@ -196,7 +196,7 @@ namespace AutoWeighingSystem.Business.StationUI
                 if (MeteringCompleteDischargeJudge(out Step) == true)
                 {
                     // AutoScaleStep holds the section currently being discharged.
-                    // ScaleDischargeCompleteJudge later compares it with DischargeIndex to decide
+                    // ScaleDischargeCompleteJudge later compares it with Section to decide
                     // when that step is finished.
                     AutoScaleStep = Step;
                     // Discharge starts only once both conditions hold: the metering is complete
@@ -531,8 +531,8 @@ namespace AutoWeighingSystem.Business.StationUI
                 foreach (var itemsft in CurrentWorkOrder.listScaleFormulas.Where(ft => ft.FormulaTypeSelection == FormulaTypes.AutoDischarge))
                 {
                     // The step is complete only when no auto-discharge scale still has a section
-                    // with DischargeIndex equal to AutoScaleStep that is not DischargeComplete.
-                    if (itemsft.listSectionFormulas.Where(sms => sms.DischargeIndex == AutoScaleStep && sms.meteringState != MeteringState.DischargeComplete).Count() > 0)
+                    // with Section equal to AutoScaleStep that is not DischargeComplete.
+                    if (itemsft.listSectionFormulas.Where(sms => sms.Section == AutoScaleStep && sms.meteringState != MeteringState.DischargeComplete).Count() > 0)
                     {
                         isComplete = false;
                         break;
