@@ -1225,7 +1225,7 @@ namespace AutoWeighingSystem.Business.StationUI.ScaleStation
                                 if (wm != null)
                                 {
                                     // The material is closed here, before the record is raised. A
-                                    // failure in a WeighingRecord subscriber is swallowed by the
+                                    // failure in a WeighingRecord subscriber is logged by the
                                     // catch below and does not undo the state change.
                                     wm.materialMeteringState = MaterialMeteringState.MeteringComplete;
                                     wm.ActualValue = (decimal.Parse(Function.GetIns().Convert16To10(pointValue[IO_Address]).ToString()) / 100);
@@ -1253,8 +1253,9 @@ namespace AutoWeighingSystem.Business.StationUI.ScaleStation
                                             ScaleWeighingRecordBarcode(weighingRecordModel);
                                         }
                                     }
-                                    catch (Exception)
+                                    catch (Exception ex)
                                     {
+                                        Log.GetIns().WriteErrorLog(ex, Log.LogType.Exception);
                                     }
                                     if (RealTimeValue.currentRubberNotify.CurrentMatering1)
                                     {
