@@ -765,6 +765,7 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                         }
                         catch (Exception exception)
                         {
+                            this.isPause = true;
                             Log.GetIns().WriteErrorLog(exception, Log.LogType.ERROR);
                         }
                     });
@@ -907,6 +908,7 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                         }
                         catch (Exception exception)
                         {
+                            this.isAuto_Manual = true;
                             Log.GetIns().WriteErrorLog(exception, Log.LogType.ERROR);
                         }
                     });

@@ -203,6 +203,11 @@ namespace OPC.AutoWeighingSystem.Business.CustomScale
                               // write-complete handler moves that same section on to Metering.
                               var sectionFormulaModel = scaleFormulaModel.listSectionFormulas.Where(sms =>
                                   sms.sectionFormulaState == SectionFormulaEnum.DownloadFormula).FirstOrDefault();
+                              if (sectionFormulaModel == null)
+                              {
+                                  IPLCRepuestHandshakeFormula.GetRequestOFF();
+                                  return;
+                              }
 
                               arrLog = new ArrayList();
                               // Slots are numbered from 1 in ascending Sequence order, and each

@@ -11,8 +11,8 @@ namespace OPC.AutoWeighingSystem.Business.CustomScale
 {
     /// <summary>
     /// Drives one light through a write group that holds only the items whose client handle equals
-    /// the light's enum value. Setup runs on a background thread, so writes made before it finishes
-    /// find a null group and only log the resulting exception.
+    /// the light's enum value. Setup runs on a background thread, and writes made before it finishes
+    /// wait for it.
     /// </summary>
     public class LightsSignalEx
     {
@@ -24,6 +24,7 @@ namespace OPC.AutoWeighingSystem.Business.CustomScale
         private Group<Item> OPCGroupLightsSignal = null;
         private SystemEnum.LightsSignalEnum lightEnum;
         private ArrayList arrLog;
+        private System.Threading.ManualResetEvent initDone = new System.Threading.ManualResetEvent(false);
 
         public LightsSignalEx(IOPCServer IOPCServer, Channel<Group<Item>> IDeviceChannel, SystemEnum.LightsSignalEnum lightEnum, bool value)
         {
@@ -31,8 +32,8 @@ namespace OPC.AutoWeighingSystem.Business.CustomScale
             this.IDeviceChannel = IDeviceChannel;
             this.lightEnum = lightEnum;
             this.value = value;
-            // Construction starts the asynchronous setup; the object is not ready for
-            // LightsSignalWrite when the constructor returns.
+            // Construction starts the asynchronous setup; LightsSignalWrite waits for it to
+            // finish.
             this.InitLoadLightsSignal();
         }
         /// <summary>
@@ -110,6 +111,10 @@ namespace OPC.AutoWeighingSystem.Business.CustomScale
                                                                         {
                                                                             global::Common.Log.GetIns().WriteErrorLog(ex);
                                                                         }
+                                                                        finally
+                                                                        {
+                                                                            initDone.Set();
+                                                                        }
                                                                     });
                     InitBg.RunWorkerCompleted += delegate(object send, System.ComponentModel.RunWorkerCompletedEventArgs args)
                                                 {
@@ -137,6 +142,7 @@ namespace OPC.AutoWeighingSystem.Business.CustomScale
                 {
                     try
                     {
+                        initDone.WaitOne();
                         arrLog = new ArrayList();
                         arrLog.Add(string.Format("PC 开始写入灯号值{0},{1}", lightEnum, value));
                         global::Common.Log.GetIns().WriteReadmeLog(arrLog, global::Common.Log.LogType.电子皮带秤, "PCLightsSignal");
