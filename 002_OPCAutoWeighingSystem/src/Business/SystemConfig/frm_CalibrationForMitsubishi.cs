@@ -839,7 +839,7 @@ namespace OPC.AutoWeighingSystem.Business.SystemConfig
             DataRow[] drLang = dt.Select("ControlName='" + ControlName + "'");
             // Only the first row with a matching name is used. Controls without a row keep their
             // text.
-            if (drLang.Length > 0) ctl.Text = drLang[0]["ControlText"].ToString();
+            if (drLang.Length > 0) ctl.Text = drLang[0]["ControlText"].ToString().Replace("\\r\\n", "\r\n");
             #endregion
 
             #region 循环查询下级控件，包括Panel控件、GroupBox控件等里面的下级控件
