@@ -261,6 +261,7 @@ namespace AutoWeighingSystem.Business.StationUI.ScaleStation
         /// 计量旗标
         /// </summary>
         bool isDischargeFlag = true;
+        private readonly object handshakeConfirmLock = new object();
         #endregion
 
         /// <summary>
@@ -977,6 +978,8 @@ namespace AutoWeighingSystem.Business.StationUI.ScaleStation
                 // is logged and isDownload stays false with no retry.
                 AutoWeighingSystem.Business.Common.SystemClass.Group GetGroup = deviceService.listGroups.Where(n => n.Name == deviceParam.Formula_Type).FirstOrDefault();
 
+                lock (listFormula)
+                {
                 listFormula.Clear();
 
                 List<FormulaDetail> listScaleSets;
@@ -1138,6 +1141,7 @@ namespace AutoWeighingSystem.Business.StationUI.ScaleStation
                             break;
                     }
                 }
+                }
 
                 //配方下载写入 判断是否成功
                 using (Task waitTask = new Task(() =>
@@ -1209,6 +1213,9 @@ namespace AutoWeighingSystem.Business.StationUI.ScaleStation
 
                 // The reply is matched to its pending entry by its first key. This relies on the
                 // first key of the reply being the start address that was written.
+                bool allSet;
+                lock (listFormula)
+                {
                 FormulaSetComplete ItemComplete = listFormula.Where(ia => ia.IO_Address == pointValue.Keys.First()).FirstOrDefault();
                 //数据设置成功
                 if (ItemComplete != null)
@@ -1217,7 +1224,9 @@ namespace AutoWeighingSystem.Business.StationUI.ScaleStation
                 }
 
                 //所有数据设置成功
-                if (listFormula.Where(isc => isc.isSetComplete == false).Count() == 0)
+                allSet = listFormula.Where(isc => isc.isSetComplete == false).Count() == 0;
+                }
+                if (allSet)
                 {
                     isDownload = true;
                     try
@@ -1852,7 +1861,7 @@ namespace AutoWeighingSystem.Business.StationUI.ScaleStation
                     {
                         worker.DoWork += (object send, DoWorkEventArgs args) =>
                         {
-                            UpLoadOFF();
+                            if (isUpLoadOFF == false) UpLoadOFF();
                         };
                         worker.RunWorkerCompleted += delegate (object send, RunWorkerCompletedEventArgs args)
                         {
@@ -1882,7 +1891,11 @@ namespace AutoWeighingSystem.Business.StationUI.ScaleStation
         {
             try
             {
-                isUpLoadOFF = true;
+                lock (handshakeConfirmLock)
+                {
+                    if (isUpLoadOFF == true) return;
+                    isUpLoadOFF = true;
+                }
 
                 ScaleFormulaType FormulaType = CurrentWorkOrder.listScaleFormulas.Where(ft => ft.FormulaType == deviceParam.ScaleType).FirstOrDefault();
                 if (FormulaType != null)
@@ -2409,7 +2422,7 @@ namespace AutoWeighingSystem.Business.StationUI.ScaleStation
                     {
                         worker.DoWork += (object send, DoWorkEventArgs args) =>
                         {
-                            MeteringFlag(strValue);
+                            if (isMeteringFlag == false) MeteringFlag(strValue);
                         };
                         worker.RunWorkerCompleted += delegate (object send, RunWorkerCompletedEventArgs args)
                         {
@@ -2441,8 +2454,13 @@ namespace AutoWeighingSystem.Business.StationUI.ScaleStation
             try
             {
                 // When the write completes, the event is raised and then the start-metering action
-                // runs. Writing the flag therefore always leads to MeteringRun.
-                isMeteringFlag = true;
+                // runs. Writing the flag therefore leads to one MeteringRun; a late second
+                // confirmation of the same write is dropped.
+                lock (handshakeConfirmLock)
+                {
+                    if (isMeteringFlag == true) return;
+                    isMeteringFlag = true;
+                }
                 arrLog = new ArrayList();
                 arrLog.Add("Write 计量旗标 1(通知PLC下载新的配方) 写入成功");
                 arrLog.Add("启动开始计量讯号");
@@ -2506,7 +2524,7 @@ namespace AutoWeighingSystem.Business.StationUI.ScaleStation
                     {
                         worker.DoWork += (object send, DoWorkEventArgs args) =>
                         {
-                            DischargeFlag(strValue);
+                            if (isDischargeFlag == false) DischargeFlag(strValue);
                         };
                         worker.RunWorkerCompleted += delegate (object send, RunWorkerCompletedEventArgs args)
                         {
@@ -2537,9 +2555,13 @@ namespace AutoWeighingSystem.Business.StationUI.ScaleStation
         {
             try
             {
-                // Likewise, an acknowledged discharge flag always goes straight into DischargeRun,
+                // Likewise, an acknowledged discharge flag goes once straight into DischargeRun,
                 // which is still subject to the DischargeStart veto.
-                isDischargeFlag = true;
+                lock (handshakeConfirmLock)
+                {
+                    if (isDischargeFlag == true) return;
+                    isDischargeFlag = true;
+                }
                 arrLog = new ArrayList();
                 arrLog.Add("排料旗标通知成功");
                 arrLog.Add("排料交握讯号启动");

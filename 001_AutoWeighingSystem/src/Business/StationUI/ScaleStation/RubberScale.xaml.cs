@@ -112,6 +112,7 @@ namespace AutoWeighingSystem.Business.StationUI.ScaleStation
         private bool isUpLoadResetON = true;
         private bool isUpLoadResetOFF = true;
         private bool isMeteringFlag = true;
+        private readonly object handshakeConfirmLock = new object();
         private bool isMeteringResetFlag = true;
 
         FatekProtocol FpAutoManual;
@@ -708,6 +709,8 @@ namespace AutoWeighingSystem.Business.StationUI.ScaleStation
 
                 // Starts a fresh acknowledgement list. An entry left from an earlier download
                 // would otherwise keep isDownload from being set.
+                lock (listFormula)
+                {
                 listFormula.Clear();
 
 
@@ -817,6 +820,7 @@ namespace AutoWeighingSystem.Business.StationUI.ScaleStation
                             break;
                     }
                 }
+                }
 
                 // Waits up to 10 s for all writes to be acknowledged. On timeout the whole
                 // download is sent again with the same arguments on a background worker.
@@ -886,6 +890,9 @@ namespace AutoWeighingSystem.Business.StationUI.ScaleStation
                 }
                 global::Common.Log.GetIns().WriteReadmeLog(arrLog, global::Common.Log.LogType.E3);
 
+                bool allSet;
+                lock (listFormula)
+                {
                 FormulaSetComplete formulaComplete = listFormula.Where(ia => ia.IO_Address == pointValue.Keys.First()).FirstOrDefault();
 
                 if (formulaComplete != null)
@@ -895,7 +902,9 @@ namespace AutoWeighingSystem.Business.StationUI.ScaleStation
 
                 // The last acknowledgement releases the download wait and starts metering on the
                 // PLC.
-                if (listFormula.Where(isc => isc.isSetComplete == false).Count() == 0)
+                allSet = listFormula.Where(isc => isc.isSetComplete == false).Count() == 0;
+                }
+                if (allSet)
                 {
                     isDownload = true;
 
@@ -1052,6 +1061,9 @@ namespace AutoWeighingSystem.Business.StationUI.ScaleStation
                 }
                 global::Common.Log.GetIns().WriteReadmeLog(arrLog, global::Common.Log.LogType.E3);
 
+                bool allSet;
+                lock (listFormula)
+                {
                 FormulaSetComplete formulaComplete = listFormula.Where(ia => ia.IO_Address == pointValue.Keys.First()).FirstOrDefault();
 
                 if (formulaComplete != null)
@@ -1059,7 +1071,9 @@ namespace AutoWeighingSystem.Business.StationUI.ScaleStation
                     formulaComplete.isSetComplete = true;
                 }
 
-                if (listFormula.Where(isc => isc.isSetComplete == false).Count() == 0)
+                allSet = listFormula.Where(isc => isc.isSetComplete == false).Count() == 0;
+                }
+                if (allSet)
                 {
                     isDownload = true;
 
@@ -1606,7 +1620,7 @@ namespace AutoWeighingSystem.Business.StationUI.ScaleStation
                         BackgroundWorker work = new BackgroundWorker();
                         work.DoWork += (object send, DoWorkEventArgs args) =>
                         {
-                            UpLoadOFF();
+                            if (isUpLoadOFF == false) UpLoadOFF();
                         };
                         work.RunWorkerCompleted += (object send, RunWorkerCompletedEventArgs args) =>
                         {
@@ -1635,7 +1649,11 @@ namespace AutoWeighingSystem.Business.StationUI.ScaleStation
         {
             try
             {
-                isUpLoadOFF = true;
+                lock (handshakeConfirmLock)
+                {
+                    if (isUpLoadOFF == true) return;
+                    isUpLoadOFF = true;
+                }
                 arrLog = new ArrayList();
                 foreach (string key in pointValue.Keys)
                 {
@@ -2000,7 +2018,7 @@ namespace AutoWeighingSystem.Business.StationUI.ScaleStation
                         BackgroundWorker work = new BackgroundWorker();
                         work.DoWork += (object send, DoWorkEventArgs args) =>
                         {
-                            MeteringFlag(strValue);
+                            if (isMeteringFlag == false) MeteringFlag(strValue);
                         };
                         work.RunWorkerCompleted += (object send, RunWorkerCompletedEventArgs args) =>
                         {
@@ -2029,7 +2047,11 @@ namespace AutoWeighingSystem.Business.StationUI.ScaleStation
         {
             try
             {
-                isMeteringFlag = true;
+                lock (handshakeConfirmLock)
+                {
+                    if (isMeteringFlag == true) return;
+                    isMeteringFlag = true;
+                }
 
                 arrLog = new ArrayList();
                 // This entry is built but never written to the log.

@@ -223,6 +223,7 @@ namespace AutoWeighingSystem.Business.StationUI.ScaleStation
         bool isUpLoadOFF = true;
         //计量完成讯号
         bool isMeteringFlag = true;
+        private readonly object handshakeConfirmLock = new object();
         //扫描条码旗标
         bool isScanBarcodeFlag = true;
         //手自动
@@ -531,6 +532,8 @@ namespace AutoWeighingSystem.Business.StationUI.ScaleStation
                 // listFormula tracks which addresses are still waiting for a PLC acknowledgement.
                 // It is rebuilt on every attempt, so a retry only completes when every write of
                 // that attempt has been answered.
+                lock (listFormula)
+                {
                 listFormula.Clear();
                 // When no section or no material is metering, an empty FormulaDetail is used, so
                 // the PLC receives zero set values rather than the method failing on null.
@@ -743,6 +746,7 @@ namespace AutoWeighingSystem.Business.StationUI.ScaleStation
                             break;
                     }
                 }
+                }
 
                 // 协调PLC处理泵送料停滞问题，添加等待模式
                 var tsk = new Task(() =>
@@ -826,6 +830,9 @@ namespace AutoWeighingSystem.Business.StationUI.ScaleStation
                 // Only the first key of the reply is matched. Each write in DownloadFormula
                 // carries a single address, so one reply marks exactly one listFormula entry as
                 // done.
+                bool allSet;
+                lock (listFormula)
+                {
                 var ia = listFormula.Where(l => l.IO_Address == pointValue.Keys.First()).FirstOrDefault();
                 if (ia != null)
                 {
@@ -835,7 +842,9 @@ namespace AutoWeighingSystem.Business.StationUI.ScaleStation
                 // Download counts as complete only when no entry is left unacknowledged. If
                 // listFormula is empty because the group has no matching titles, this check passes
                 // on the first reply it handles.
-                if (listFormula.Where(isc => isc.isSetComplete == false).Count() == 0)//不存在未完成的主料号
+                allSet = listFormula.Where(isc => isc.isSetComplete == false).Count() == 0;
+                }
+                if (allSet)//不存在未完成的主料号
                 {
                     this.isDownload = true;
                     try
@@ -881,6 +890,9 @@ namespace AutoWeighingSystem.Business.StationUI.ScaleStation
                 }
                 Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.PLC);
 
+                bool allSet;
+                lock (listFormula)
+                {
                 var ia = listFormula.Where(l => l.IO_Address == pointValue.Keys.First()).FirstOrDefault();
                 if (ia != null)
                 {
@@ -890,7 +902,9 @@ namespace AutoWeighingSystem.Business.StationUI.ScaleStation
                 // Same completion test as the main download. Here success moves on to the upload
                 // handshake (UpLoadDeviceRun) rather than starting metering, because this path
                 // follows a weight upload in mid-section.
-                if (listFormula.Where(isc => isc.isSetComplete == false).Count() == 0)//不存在未完成的主料号
+                allSet = listFormula.Where(isc => isc.isSetComplete == false).Count() == 0;
+                }
+                if (allSet)//不存在未完成的主料号
                 {
                     this.isDownload = true;
                     try
@@ -1380,7 +1394,7 @@ namespace AutoWeighingSystem.Business.StationUI.ScaleStation
 
                         b.DoWork += (send, args) =>
                         {
-                            UpLoadOFF();
+                            if (!isUpLoadOFF) UpLoadOFF();
                         };
 
                         b.RunWorkerCompleted += (send, args) =>
@@ -1415,7 +1429,11 @@ namespace AutoWeighingSystem.Business.StationUI.ScaleStation
         {
             try
             {
-                this.isUpLoadOFF = true;
+                lock (handshakeConfirmLock)
+                {
+                    if (isUpLoadOFF) return;
+                    isUpLoadOFF = true;
+                }
                 arrLog = new ArrayList();
                 foreach (var point in pointValue.Keys)
                 {
@@ -1537,7 +1555,7 @@ namespace AutoWeighingSystem.Business.StationUI.ScaleStation
 
                         b.DoWork += (send, args) =>
                         {
-                            MeteringFlag(strValue);
+                            if (!isMeteringFlag) MeteringFlag(strValue);
                         };
 
                         b.RunWorkerCompleted += (send, args) =>
@@ -1572,7 +1590,11 @@ namespace AutoWeighingSystem.Business.StationUI.ScaleStation
         {
             try
             {
-                isMeteringFlag = true;
+                lock (handshakeConfirmLock)
+                {
+                    if (isMeteringFlag) return;
+                    isMeteringFlag = true;
+                }
                 // This log entry is built but never written.
                 arrLog = new ArrayList();
                 // The text mentions flag 1, but the value written is whatever was passed in, which
