@@ -14,6 +14,11 @@ namespace AutoWeighingSystem.Business.CustomMachine
 {
     public partial class CustomTemplate : Control
     {
+        // Incremented by ADischargeOFF so that a pending ON retry does not write the output again.
+        private volatile int aDischargeRequest;
+        // Incremented by BDischargeOFF in the same way.
+        private volatile int bDischargeRequest;
+
         #region 界面按钮事件
         /// <summary>
         /// B呼叫
@@ -429,6 +434,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
         {
             try
             {
+                int request = aDischargeRequest;
                 // Reset so that only this write's confirmation ends the wait.
                 isADischargeON = false;
 
@@ -459,13 +465,14 @@ namespace AutoWeighingSystem.Business.CustomMachine
                     task.Wait();
                     task.Dispose();
                 }
-                // Background retry with no attempt limit, the same as for metering.
-                if (!isADischargeON)
+                // Background retry with no attempt limit, the same as for metering, until
+                // ADischargeOFF is called.
+                if (!isADischargeON && request == aDischargeRequest)
                 {
                     System.ComponentModel.RunWorkerCompletedEventHandler completed = null;
                     using (System.ComponentModel.BackgroundWorker worker = new System.ComponentModel.BackgroundWorker())
                     {
-                        worker.DoWork += (send, args) => { ADischargeON(); };
+                        worker.DoWork += (send, args) => { if (request == aDischargeRequest) { ADischargeON(); } };
                         worker.RunWorkerCompleted += completed = (sendd, ar) =>
                         {
                             if (ar.Cancelled)
@@ -506,6 +513,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
         {
             try
             {
+                aDischargeRequest++;
                 // Reset before writing "0" to the DischargeA address.
                 isADischargeOFF = false;
 
@@ -583,6 +591,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
         {
             try
             {
+                int request = bDischargeRequest;
                 // Reset so that only this write's confirmation ends the wait.
                 isBDischargeON = false;
 
@@ -614,13 +623,13 @@ namespace AutoWeighingSystem.Business.CustomMachine
                     task.Dispose();
                 }
                 // Background retry with no attempt limit if the five-second window passes
-                // unconfirmed.
-                if (!isBDischargeON)
+                // unconfirmed, until BDischargeOFF is called.
+                if (!isBDischargeON && request == bDischargeRequest)
                 {
                     System.ComponentModel.RunWorkerCompletedEventHandler completed = null;
                     using (System.ComponentModel.BackgroundWorker worker = new System.ComponentModel.BackgroundWorker())
                     {
-                        worker.DoWork += (send, args) => { BDischargeON(); };
+                        worker.DoWork += (send, args) => { if (request == bDischargeRequest) { BDischargeON(); } };
                         worker.RunWorkerCompleted += completed = (sendd, ar) =>
                         {
                             if (ar.Cancelled)
@@ -658,6 +667,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
         {
             try
             {
+                bDischargeRequest++;
                 // Reset before writing "0" to the DischargeB address.
                 isBDischargeOFF = false;
 
