@@ -25,8 +25,8 @@ namespace AutoWeighingSystem.Business.CustomMachine
         /// </summary>
         private void TestPLCState()
         {
-            // Only creating and starting the task is guarded here; an exception thrown inside the
-            // loop body ends the polling task and is not logged by this catch.
+            // Creating and starting the task is guarded here; an exception in one pass of the loop
+            // is logged inside it, and the next probe follows after 5 s.
             try
             {
                 Task task = new Task(() =>
@@ -35,6 +35,8 @@ namespace AutoWeighingSystem.Business.CustomMachine
                     // loopback probe per cycle.
                     while (true)
                     {
+                        try
+                        {
                         // The first pause uses whatever sleepTime holds on entry; from the second
                         // cycle on it is 5000 ms, so probes go out about every 5 s plus the wait
                         // for a reply.
@@ -65,6 +67,12 @@ namespace AutoWeighingSystem.Business.CustomMachine
                             // silent cycle, and isPLCStateChange ignores repeats once the state is
                             // Error.
                             isPLCStateChange(false);
+                        }
+                        }
+                        catch (Exception ex)
+                        {
+                            Log.GetIns().WriteErrorLog(ex, Log.LogType.System);
+                            sleepTime = 5000;
                         }
                     }
                 });

@@ -1415,6 +1415,8 @@ namespace AutoWeighingSystem.Business.Scales
                 {
                     while (true)
                     {
+                        try
+                        {
                         // The first pass sleeps 0 ms so the link is checked at once. After that
                         // sleepTime stays at 5000, so a probe goes out about every 5 s plus the
                         // reply wait.
@@ -1451,6 +1453,12 @@ namespace AutoWeighingSystem.Business.Scales
                         if (PLCStateComplete != null)
                         {
                             PLCStateComplete(false);
+                        }
+                        }
+                        catch (Exception ex)
+                        {
+                            Log.GetIns().WriteErrorLog(ex, Log.LogType.Hardware);
+                            sleepTime = 5000;
                         }
                     }
                 });

@@ -376,12 +376,14 @@ namespace AutoWeighingSystem.Business.StationUI
         {
             try
             {
-                // The try/catch covers only creating and starting the task. An exception thrown
-                // inside the loop is not logged here.
+                // The try/catch covers creating and starting the task; an exception in one pass of
+                // the loop is logged inside it, and the next check follows after 5 s.
                 Task PLCTask = new Task(() =>
                 {
                     while (true)
                     {
+                        try
+                        {
                         // sleepTime is 0 on the first pass, so the first check runs immediately.
                         // Every later pass waits 5000 ms before sending again.
                         System.Threading.Thread.Sleep(sleepTime);
@@ -417,6 +419,12 @@ namespace AutoWeighingSystem.Business.StationUI
                             // false on every cycle, so this is called roughly every 10 s for as
                             // long as the controller stays silent.
                             isPLCStateChange(false);
+                        }
+                        }
+                        catch (Exception ex)
+                        {
+                            Log.GetIns().WriteErrorLog(ex, Log.LogType.Exception);
+                            sleepTime = 5000;
                         }
 
                     }
