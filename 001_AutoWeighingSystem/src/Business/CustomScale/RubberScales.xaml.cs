@@ -1133,7 +1133,7 @@ namespace AutoWeighingSystem.Business.CustomScale
                                     }
                                     catch (Exception ex)
                                     {
-
+                                        global::Common.Log.GetIns().WriteErrorLog(ex, global::Common.Log.LogType.错误);
                                     }
                                     #endregion 修改配方单的计量数据
                                     // Only the first actual-value slot that is flagged as current
