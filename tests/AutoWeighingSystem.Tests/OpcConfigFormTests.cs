@@ -211,6 +211,20 @@ namespace AutoWeighingSystem.Tests
         }
 
         [Fact]
+        public void ZeroSettingOfTheLiquidScaleWritesTheLiquidScalesCommand()
+        {
+            using (var ui = new Ui())
+            {
+                Plc.Write("CheckScale", 24, 0);
+                var form = ui.Open(new frm_CalibrationForMitsubishi(Machine(), true, new ScaleRealTimeNotify(), new ScaleRealTimeNotify(), new ScaleRealTimeNotify()));
+
+                Control<Button>(form, "btnZeroSetting3").PerformClick();   // LS_ZeroSetting
+
+                Assert.True(ui.WaitFor(() => Plc.Read("CheckScale", 24).ToString() == "1", 3));
+            }
+        }
+
+        [Fact]
         public void CalibrationShowsTheZeroAndTestValuesThePlcReports()
         {
             using (var ui = new Ui())

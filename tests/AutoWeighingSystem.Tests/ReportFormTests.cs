@@ -144,6 +144,14 @@ namespace AutoWeighingSystem.Tests
                 d.Get<ComboBox>("cmbShiftEntry").SelectedIndex = 2;
                 Assert.Equal(new DateTime(2024, 5, 1, 20, 0, 0), from.Value);
                 Assert.Equal(new DateTime(2024, 5, 2, 8, 0, 0), to.Value);
+
+                // a failed query tells why and gives the button back
+                using (new ConnectionStringScope(StartupTests.Unreachable))
+                {
+                    d.Click("btnQuery_Click");
+                    FormDriver.WaitFor(() => query.Enabled);
+                }
+                Assert.Equal(2, d.Messages.Count);
             }
         }
 

@@ -9,7 +9,7 @@ namespace AutoWeighingSystem.Tests
     [Collection("Database")]
     public class StartupTests
     {
-        private const string Unreachable = "Server=127.0.0.1;Port=1;Database=awstest;User ID=root;Connection Timeout=2";
+        internal const string Unreachable = "Server=127.0.0.1;Port=1;Database=awstest;User ID=root;Connection Timeout=2";
 
         [Fact]
         public void DatabaseCheckPassesForTheTestDatabase()

@@ -73,6 +73,39 @@ namespace AutoWeighingSystem.Tests
         }
     }
 
+    [Collection("Database")]
+    public class ScaleAlarmTests
+    {
+        /// <summary>
+        /// A scale's alarm flag stays up while another alarm of that scale is listed, and falls with its last one.
+        /// </summary>
+        [Fact]
+        public void ScaleAlarmFlagFallsWithTheLastAlarmOfItsScale()
+        {
+            var alarm = RealTimeValue.MachineAlarm;
+            using (TestDb.Tables("t_MFG_AlarmRecord"))
+            {
+                try
+                {
+                    alarm.HostMeteringOverproof_NO_1 = alarm.TheMainFanMotorOverload_01 = true;
+                    alarm.LiquidMeteringOverproof_NO_1 = alarm.LiquidMeteringOverproof_NO_11 = true;
+                    alarm.HostMeteringOverproof_NO_1 = alarm.LiquidMeteringOverproof_NO_11 = false;
+                    Assert.True(RealTimeValue.HostRealTimeValue.ScaleAlarm);
+                    Assert.True(RealTimeValue.LiquidRealTimeValue.ScaleAlarm);
+
+                    alarm.TheMainFanMotorOverload_01 = alarm.LiquidMeteringOverproof_NO_1 = false;
+                    Assert.False(RealTimeValue.HostRealTimeValue.ScaleAlarm);
+                    Assert.False(RealTimeValue.LiquidRealTimeValue.ScaleAlarm);
+                }
+                finally
+                {
+                    alarm.HostMeteringOverproof_NO_1 = alarm.TheMainFanMotorOverload_01 = false;
+                    alarm.LiquidMeteringOverproof_NO_1 = alarm.LiquidMeteringOverproof_NO_11 = false;
+                }
+            }
+        }
+    }
+
     public class SettingsProbe : MarshalByRefObject
     {
         public string[] Read()
