@@ -620,6 +620,8 @@ namespace AutoWeighingSystem.Business.Scales
                 // listFormula is rebuilt on every call, including each retry. Acknowledgements
                 // from an earlier attempt that arrive after this Clear find no entry and are
                 // ignored.
+                lock (listFormula)
+                {
                 listFormula.Clear();
                 foreach (DeviceService.Device.Device device in gProcessParameter.listDevices)
                 {
@@ -706,6 +708,7 @@ namespace AutoWeighingSystem.Business.Scales
                             break;
                     }
                 }
+                }
                 Task task = new Task(() =>
                 {
                     // The loop polls every 100 ms while s * 100 < 10000, so 100 checks give a wait
@@ -778,6 +781,8 @@ namespace AutoWeighingSystem.Business.Scales
                 // dictionary only. Each WriteSeriesData call writes one address, so the first key
                 // is taken to be that address. A reply whose address is not in listFormula changes
                 // nothing.
+                lock (listFormula)
+                {
                 FormulaSetComplete formulaSetComplete = listFormula.Where(ia => ia.IO_Address == pointValue.Keys.First()).FirstOrDefault();
                 if (formulaSetComplete != null)
                 {
@@ -809,6 +814,7 @@ namespace AutoWeighingSystem.Business.Scales
                         Log.GetIns().WriteErrorLog(ex, Log.LogType.Hardware);
                     }
 
+                }
                 }
                 #endregion
             }
@@ -1409,6 +1415,8 @@ namespace AutoWeighingSystem.Business.Scales
                 {
                     while (true)
                     {
+                        try
+                        {
                         // The first pass sleeps 0 ms so the link is checked at once. After that
                         // sleepTime stays at 5000, so a probe goes out about every 5 s plus the
                         // reply wait.
@@ -1445,6 +1453,12 @@ namespace AutoWeighingSystem.Business.Scales
                         if (PLCStateComplete != null)
                         {
                             PLCStateComplete(false);
+                        }
+                        }
+                        catch (Exception ex)
+                        {
+                            Log.GetIns().WriteErrorLog(ex, Log.LogType.Hardware);
+                            sleepTime = 5000;
                         }
                     }
                 });
