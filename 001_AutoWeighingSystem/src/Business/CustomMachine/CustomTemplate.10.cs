@@ -174,9 +174,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
             {
                 // RefreshSchedule may have no subscribers, so it is checked for null before it is
                 // raised.
-                if (ahv != null)
+                if (refreshSchedule != null)
                 {
-                    ahv();
+                    refreshSchedule();
                 }
                 work.Dispose();
             };

@@ -42,9 +42,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                 // as a PLC reset.
                 if (ActionEventArgs.ToString() == "1")//PLC启动
                 {
-                    ahu = new ArrayList();
-                    ahu.Add("PLC Running ON,PLC 启动");
-                    Log.GetIns().WriteReadmeLog(ahu);
+                    arrLogLines = new ArrayList();
+                    arrLogLines.Add("PLC Running ON,PLC 启动");
+                    Log.GetIns().WriteReadmeLog(arrLogLines);
                     OnPLCRunning();
                 }
                 else//PLC复归
@@ -52,9 +52,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                     // Set the state to IDLE before SystemReset so the machine does not stay in
                     // Pause or RUNNING from before the reset.
                     MState = AutoWeighingSystem.Business.PropertyUI.RunningState.IDLE;
-                    ahu = new ArrayList();
-                    ahu.Add("PLC Running OFF,PLC 复归");
-                    Log.GetIns().WriteReadmeLog(ahu);
+                    arrLogLines = new ArrayList();
+                    arrLogLines.Add("PLC Running OFF,PLC 复归");
+                    Log.GetIns().WriteReadmeLog(arrLogLines);
                     SystemReset();
                 }
             }
@@ -134,9 +134,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                 // The machine state changes to Pause only once the PLC has confirmed the write,
                 // not when the write is sent.
                 MState = AutoWeighingSystem.Business.PropertyUI.RunningState.Pause;
-                ahu = new ArrayList();
-                ahu.Add("PC 暂停 讯号 ON");
-                Log.GetIns().WriteReadmeLog(ahu);
+                arrLogLines = new ArrayList();
+                arrLogLines.Add("PC 暂停 讯号 ON");
+                Log.GetIns().WriteReadmeLog(arrLogLines);
             }
             catch (Exception ex)
             {
@@ -200,9 +200,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                 isPauseOFF = true;
                 // RUNNING is set only after the PLC confirms that the pause coil was cleared.
                 MState = AutoWeighingSystem.Business.PropertyUI.RunningState.RUNNING;
-                ahu = new ArrayList();
-                ahu.Add("PC 暂停 讯号 OFF");
-                Log.GetIns().WriteReadmeLog(ahu);
+                arrLogLines = new ArrayList();
+                arrLogLines.Add("PC 暂停 讯号 OFF");
+                Log.GetIns().WriteReadmeLog(arrLogLines);
             }
             catch (Exception ex)
             {

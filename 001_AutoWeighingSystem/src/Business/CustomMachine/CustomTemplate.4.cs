@@ -172,9 +172,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                 // argument throws on ToString and is only logged.
                 if (ActionEventArgs.ToString().Equals("1"))
                 {
-                    ahu = new ArrayList();
-                    ahu.Add("自动信号 ON");
-                    Log.GetIns().WriteReadmeLog(ahu, Log.LogType.PLCExceptionLog);
+                    arrLogLines = new ArrayList();
+                    arrLogLines.Add("自动信号 ON");
+                    Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.PLCExceptionLog);
                     // Setting runningState first means MState receives the new mode, which is also
                     // what a later link recovery restores.
                     this.runningState = PropertyUI.RunningState.IDLE;
@@ -200,9 +200,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                 // Only the value "1" selects manual mode; a null argument is caught and logged.
                 if (ActionEventArgs.ToString().Equals("1"))
                 {
-                    ahu = new ArrayList();
-                    ahu.Add("手动信号 ON");
-                    Log.GetIns().WriteReadmeLog(ahu, Log.LogType.PLCExceptionLog);
+                    arrLogLines = new ArrayList();
+                    arrLogLines.Add("手动信号 ON");
+                    Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.PLCExceptionLog);
                     this.runningState = PropertyUI.RunningState.MANUAL;
                     MState = this.runningState;
                     AutoWeighingSystem.Business.Common.SystemClass.RealTimeValue.autoNotify.AutoModel = false;
@@ -290,9 +290,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                 // Any completion, whatever the returned values, counts as the acknowledgement that
                 // stops the retry loop.
                 isAutoManual = true;
-                ahu = new ArrayList();
-                ahu.Add("手自动切换完成");
-                Log.GetIns().WriteReadmeLog(ahu, Log.LogType.PLCExceptionLog);
+                arrLogLines = new ArrayList();
+                arrLogLines.Add("手自动切换完成");
+                Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.PLCExceptionLog);
             }
             catch (Exception ex)
             {

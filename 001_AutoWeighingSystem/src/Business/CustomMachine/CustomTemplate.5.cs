@@ -109,9 +109,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
             // Setting this flag ends the polling wait in ADischargeReadyON; without it every call
             // runs the full five seconds and then retries.
             isDischargeReadyON = true;
-            ahu = new ArrayList();
-            ahu.Add("A备妥中");
-            Log.GetIns().WriteReadmeLog(ahu, Log.LogType.A备妥中);
+            arrLogLines = new ArrayList();
+            arrLogLines.Add("A备妥中");
+            Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.A备妥中);
         }
 
         /// <summary>
@@ -188,9 +188,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
             // Ends the wait in ADischargeReadyOFF. The A lamp is cleared before the flag is set,
             // so the lamp is already updated when the wait ends.
             isDischargeReadyOFF = true;
-            ahu = new ArrayList();
-            ahu.Add("A备妥结束");
-            Log.GetIns().WriteReadmeLog(ahu, Log.LogType.A备妥完成);
+            arrLogLines = new ArrayList();
+            arrLogLines.Add("A备妥结束");
+            Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.A备妥完成);
         }
 
         /// <summary>
@@ -412,9 +412,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                 // The running state becomes Ready only once the device has confirmed the ON write,
                 // not when the write is sent.
                 MState = PropertyUI.RunningState.Ready;
-                ahu = new ArrayList();
-                ahu.Add("PC Ready 讯号 ON 成功");
-                Log.GetIns().WriteReadmeLog(ahu, Log.LogType.开机备妥ON);
+                arrLogLines = new ArrayList();
+                arrLogLines.Add("PC Ready 讯号 ON 成功");
+                Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.开机备妥ON);
                 OnSystemReadyONPre();
             }
             catch (Exception exp)
@@ -492,9 +492,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
             try
             {
                 isReadyOFF = true;
-                ahu = new ArrayList();
-                ahu.Add("PC Ready 讯号 OFF 成功");
-                Log.GetIns().WriteReadmeLog(ahu, Log.LogType.开机备妥OFF);
+                arrLogLines = new ArrayList();
+                arrLogLines.Add("PC Ready 讯号 OFF 成功");
+                Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.开机备妥OFF);
                 // The system reset and the metering stop handshake start only after the device
                 // confirms that the ready bit is OFF, and in that order.
                 OnSystemReset();
@@ -521,9 +521,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                 // With a null handshake, nothing is logged and no action starts.
                 if (H_MeteringStop != null)
                 {
-                    ahu = new ArrayList();
-                    ahu.Add("计量终止交握讯号启动");
-                    Log.GetIns().WriteReadmeLog(ahu, Log.LogType.寻求计量开始交握启动);
+                    arrLogLines = new ArrayList();
+                    arrLogLines.Add("计量终止交握讯号启动");
+                    Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.寻求计量开始交握启动);
                     // Completion is reported through H_MeteringStop_DeviceActionComplete, which
                     // only logs it.
                     H_MeteringStop.DeviceAction();
@@ -539,9 +539,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
         {
             try
             {
-                ahu = new ArrayList();
-                ahu.Add("计量终止交握讯号完成");
-                Log.GetIns().WriteReadmeLog(ahu, Log.LogType.寻求计量开始交握完成);
+                arrLogLines = new ArrayList();
+                arrLogLines.Add("计量终止交握讯号完成");
+                Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.寻求计量开始交握完成);
             }
             catch (Exception exp)
             {
@@ -558,9 +558,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
             // no try/catch here, so an exception goes to the caller.
             if (H_Restart != null)
             {
-                ahu = new ArrayList();
-                ahu.Add("复归交握讯号启动");
-                Log.GetIns().WriteReadmeLog(ahu, Log.LogType.寻求复归交握启动);
+                arrLogLines = new ArrayList();
+                arrLogLines.Add("复归交握讯号启动");
+                Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.寻求复归交握启动);
                 H_Restart.DeviceAction();
             }
         }
@@ -569,9 +569,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
         {
             try
             {
-                ahu = new ArrayList();
-                ahu.Add("复归交握讯号完成");
-                Log.GetIns().WriteReadmeLog(ahu, Log.LogType.寻求复归交握完成);
+                arrLogLines = new ArrayList();
+                arrLogLines.Add("复归交握讯号完成");
+                Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.寻求复归交握完成);
             }
             catch (Exception exp)
             {
@@ -619,9 +619,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                 // OnDischargeComplete is never called.
                 if (H_DischargeComplete != null)
                 {
-                    ahu = new ArrayList();
-                    ahu.Add("本地排料完成交握讯号启动");
-                    Log.GetIns().WriteReadmeLog(ahu, Log.LogType.本地排料完成);
+                    arrLogLines = new ArrayList();
+                    arrLogLines.Add("本地排料完成交握讯号启动");
+                    Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.本地排料完成);
                     H_DischargeComplete.DeviceAction();
                 }
             }
@@ -644,9 +644,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
         {
             try
             {
-                ahu = new ArrayList();
-                ahu.Add("本地排料完成交握讯号完成");
-                Log.GetIns().WriteReadmeLog(ahu, Log.LogType.本地排料完成);
+                arrLogLines = new ArrayList();
+                arrLogLines.Add("本地排料完成交握讯号完成");
+                Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.本地排料完成);
                 // Called after the log entry, so an exception in an override is logged by the
                 // catch below and stops nothing else.
                 OnDischargeComplete();
@@ -667,9 +667,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
             {
                 if (H_RemoteDischargeComplete != null)
                 {
-                    ahu = new ArrayList();
-                    ahu.Add("远端排料完成交握讯号启动");
-                    Log.GetIns().WriteReadmeLog(ahu, Log.LogType.远端排料完成);
+                    arrLogLines = new ArrayList();
+                    arrLogLines.Add("远端排料完成交握讯号启动");
+                    Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.远端排料完成);
                     H_RemoteDischargeComplete.DeviceAction();
                 }
             }
@@ -692,9 +692,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
         {
             try
             {
-                ahu = new ArrayList();
-                ahu.Add("远端排料完成交握讯号完成");
-                Log.GetIns().WriteReadmeLog(ahu, Log.LogType.远端排料完成);
+                arrLogLines = new ArrayList();
+                arrLogLines.Add("远端排料完成交握讯号完成");
+                Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.远端排料完成);
                 // Any exception from an override is caught and logged here.
                 OnBDischargeComplete();
             }
@@ -708,16 +708,16 @@ namespace AutoWeighingSystem.Business.CustomMachine
         /// These virtual flags only pass values to and from their backing fields; subclasses may
         /// override them.
         /// </summary>
-        protected virtual bool RubberUploadStart { get { return ahz; } set { ahz = value; } }
-        protected virtual bool RubberUploadRequest { get { return aia; } set { aia = value; } }
-        protected virtual bool RubberCallStart { get { return aib; } set { aib = value; } }
-        protected virtual bool RubberCallRequest { get { return aic; } set { aic = value; } }
-        protected virtual bool Rubber_AUTO { get { return aid; } set { aid = value; } }
-        protected virtual bool Rubber_MANUAL { get { return aie; } set { aie = value; } }
-        protected virtual bool RubberLaser { get { return aif; } set { aif = value; } }
-        protected virtual bool RubberDeliverLaser { get { return aig; } set { aig = value; } }
-        protected virtual bool MeasuringConveyor { get { return aih; } set { aih = value; } }
-        protected virtual bool FeedingConveyor { get { return aii; } set { aii = value; } }
+        protected virtual bool RubberUploadStart { get { return rubberUploadStart; } set { rubberUploadStart = value; } }
+        protected virtual bool RubberUploadRequest { get { return rubberUploadRequest; } set { rubberUploadRequest = value; } }
+        protected virtual bool RubberCallStart { get { return rubberCallStart; } set { rubberCallStart = value; } }
+        protected virtual bool RubberCallRequest { get { return rubberCallRequest; } set { rubberCallRequest = value; } }
+        protected virtual bool Rubber_AUTO { get { return rubber_AUTO; } set { rubber_AUTO = value; } }
+        protected virtual bool Rubber_MANUAL { get { return rubber_MANUAL; } set { rubber_MANUAL = value; } }
+        protected virtual bool RubberLaser { get { return rubberLaser; } set { rubberLaser = value; } }
+        protected virtual bool RubberDeliverLaser { get { return rubberDeliverLaser; } set { rubberDeliverLaser = value; } }
+        protected virtual bool MeasuringConveyor { get { return measuringConveyor; } set { measuringConveyor = value; } }
+        protected virtual bool FeedingConveyor { get { return feedingConveyor; } set { feedingConveyor = value; } }
 
         #region 秤(主/副/液态)开始事件
 

@@ -48,9 +48,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                         RealTimeValue.HostRealTimeValue.MaterialWeight = "";
                         RealTimeValue.HostRealTimeValue.SetValue = 0;
 
-                        ahu = new ArrayList();
-                        ahu.Add("主磅排料完成，清空显示");
-                        Log.GetIns().WriteReadmeLog(ahu, Log.LogType.LogTypeSYS, strAutoScale: ScaleType);
+                        arrLogLines = new ArrayList();
+                        arrLogLines.Add("主磅排料完成，清空显示");
+                        Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.LogTypeSYS, strAutoScale: ScaleType);
                         break;
                     case JCScaleTypeEnum.副磅秤:
                         RealTimeValue.DeputyRealTimeValue.isDischarge = false;
@@ -63,9 +63,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                         RealTimeValue.DeputyRealTimeValue.MaterialBarcode = "";
                         RealTimeValue.DeputyRealTimeValue.MaterialWeight = "";
                         RealTimeValue.DeputyRealTimeValue.SetValue = 0;
-                        ahu = new ArrayList();
-                        ahu.Add("副磅排料完成，清空显示");
-                        Log.GetIns().WriteReadmeLog(ahu, Log.LogType.LogTypeSYS, strAutoScale: ScaleType);
+                        arrLogLines = new ArrayList();
+                        arrLogLines.Add("副磅排料完成，清空显示");
+                        Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.LogTypeSYS, strAutoScale: ScaleType);
                         break;
                     case JCScaleTypeEnum.液体磅:
                         RealTimeValue.LiquidRealTimeValue.isDischarge = false;
@@ -78,9 +78,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                         RealTimeValue.LiquidRealTimeValue.MaterialBarcode = "";
                         RealTimeValue.LiquidRealTimeValue.MaterialWeight = "";
                         RealTimeValue.LiquidRealTimeValue.SetValue = 0;
-                        ahu = new ArrayList();
-                        ahu.Add("液磅排料完成，清空显示");
-                        Log.GetIns().WriteReadmeLog(ahu, Log.LogType.LogTypeSYS, strAutoScale: ScaleType);
+                        arrLogLines = new ArrayList();
+                        arrLogLines.Add("液磅排料完成，清空显示");
+                        Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.LogTypeSYS, strAutoScale: ScaleType);
                         break;
                 }
                 // The derived handler is called after the display values are cleared, so it sees
@@ -256,11 +256,11 @@ namespace AutoWeighingSystem.Business.CustomMachine
         {
             try
             {
-                this.ahu = new ArrayList();
-                this.ahu.Add("计量开始");
-                this.ahu.Add("磅秤：" + strScale);
-                this.ahu.Add("计量顺序：" + MeasurementIndex);
-                Log.GetIns().WriteReadmeLog(this.ahu, Log.LogType.LogTypeSYS, strScale);
+                this.arrLogLines = new ArrayList();
+                this.arrLogLines.Add("计量开始");
+                this.arrLogLines.Add("磅秤：" + strScale);
+                this.arrLogLines.Add("计量顺序：" + MeasurementIndex);
+                Log.GetIns().WriteReadmeLog(this.arrLogLines, Log.LogType.LogTypeSYS, strScale);
                 
                 using (BackgroundWorker bgOverWeigh = new BackgroundWorker())
                 {
@@ -421,9 +421,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                 if (!RealTimeValue.lightsNotify.AMetering)
                 {
                     AMeteringON();
-                    ahu = new ArrayList();
-                    ahu.Add("A线计量中灯号ON");
-                    Log.GetIns().WriteReadmeLog(ahu, Log.LogType.LogTypeSYS);
+                    arrLogLines = new ArrayList();
+                    arrLogLines.Add("A线计量中灯号ON");
+                    Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.LogTypeSYS);
                 }
             }
             else
@@ -439,9 +439,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                     if (RealTimeValue.lightsNotify.AMetering)
                     {
                         AMeteringOFF();
-                        ahu = new ArrayList();
-                        ahu.Add("A线计量中灯号OFF");
-                        Log.GetIns().WriteReadmeLog(ahu, Log.LogType.LogTypeSYS);
+                        arrLogLines = new ArrayList();
+                        arrLogLines.Add("A线计量中灯号OFF");
+                        Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.LogTypeSYS);
                     }
                 }
             }
@@ -455,9 +455,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                     if (!RealTimeValue.lightsNotify.BMetering)
                     {
                         BMeteringON();
-                        ahu = new ArrayList();
-                        ahu.Add("B线计量中灯号ON");
-                        Log.GetIns().WriteReadmeLog(ahu, Log.LogType.LogTypeSYS);
+                        arrLogLines = new ArrayList();
+                        arrLogLines.Add("B线计量中灯号ON");
+                        Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.LogTypeSYS);
                     }
                 }
                 else
@@ -470,9 +470,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                         if (RealTimeValue.lightsNotify.BMetering)
                         {
                             BMeteringOFF();
-                            ahu = new ArrayList();
-                            ahu.Add("B线计量中灯号OFF");
-                            Log.GetIns().WriteReadmeLog(ahu, Log.LogType.LogTypeSYS);
+                            arrLogLines = new ArrayList();
+                            arrLogLines.Add("B线计量中灯号OFF");
+                            Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.LogTypeSYS);
                         }
                     }
                 }
@@ -502,9 +502,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
         {
             try
             {
-                ahu = new ArrayList();
-                ahu.Add("执行排料启动交握");
-                Log.GetIns().WriteReadmeLog(ahu, Log.LogType.LogTypeSYS, strAutoScale: ScaleType);
+                arrLogLines = new ArrayList();
+                arrLogLines.Add("执行排料启动交握");
+                Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.LogTypeSYS, strAutoScale: ScaleType);
                 // The handshake is logged before the scale's discharge start is triggered, so the
                 // log line exists even when the scale call throws.
                 switch (ScaleType)
@@ -547,9 +547,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                     if (sectionFormula != null)
                     {
                         sectionFormula.meteringState = MeteringStateEnum.MiddleDischargeComplete;
-                        ahu = new ArrayList();
-                        ahu.Add("中间桶排料完成");
-                        Log.GetIns().WriteReadmeLog(ahu, Log.LogType.LogTypeSYS, strAutoScale: ScaleType);
+                        arrLogLines = new ArrayList();
+                        arrLogLines.Add("中间桶排料完成");
+                        Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.LogTypeSYS, strAutoScale: ScaleType);
                     }
                 }
             }
@@ -749,9 +749,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
         /// </summary>
         protected virtual void OnRubberMaterialChange(string MaterialNo, decimal MaterialWeight, int Batch)
         {
-            if (ahx != null)
+            if (rubberMaterialChange != null)
             {
-                ahx(MaterialNo, MaterialWeight, Batch);
+                rubberMaterialChange(MaterialNo, MaterialWeight, Batch);
             }
         }
 
@@ -761,9 +761,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
         protected virtual void OnUpdateWorkBatch()
         {
             // Raised once per finished batch; nothing happens without a subscriber.
-            if (ahw != null)
+            if (updateWorkBatch != null)
             {
-                ahw();
+                updateWorkBatch();
             }
         }
 

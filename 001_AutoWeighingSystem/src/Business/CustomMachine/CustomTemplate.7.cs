@@ -271,11 +271,11 @@ namespace AutoWeighingSystem.Business.CustomMachine
         {
             // The handler is only invoked when one is attached. Having no subscriber is not an
             // error.
-            if (ahv != null)
+            if (refreshSchedule != null)
             {
                 // The handler runs on the caller's thread and synchronously. An exception it
                 // throws reaches the caller.
-                ahv();
+                refreshSchedule();
             }
         }
 

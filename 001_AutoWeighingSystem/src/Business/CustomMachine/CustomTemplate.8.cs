@@ -191,13 +191,13 @@ namespace AutoWeighingSystem.Business.CustomMachine
                 UpdateFormula = true;
 
                
-                if (ahw != null)
+                if (updateWorkBatch != null)
                 {
                     //通知包装秤人机防止包装秤与人机交互阻塞
-                    ahw();
-                    ahu = new ArrayList();
-                    ahu.Add("（启动或换批时）更新要生产批次的配方明细，刷新包装秤人机上的密炼机排程");
-                    Log.GetIns().WriteReadmeLog(ahu, Log.LogType.工作日志);
+                    updateWorkBatch();
+                    arrLogLines = new ArrayList();
+                    arrLogLines.Add("（启动或换批时）更新要生产批次的配方明细，刷新包装秤人机上的密炼机排程");
+                    Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.工作日志);
                 }
 
                 //刷新控制系统上密炼机当前工单信息
@@ -333,9 +333,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                 // The process batch number is advanced only when a first step actually starts, so
                 // repeat calls with nothing pending leave it unchanged.
                 SystemClass.RealTimeValue.processNotify.CurrentBatch += 1;
-                ahu = new ArrayList();
-                ahu.Add(string.Format("当前工艺开始，工艺批次{0}", SystemClass.RealTimeValue.processNotify.CurrentBatch));
-                Log.GetIns().WriteReadmeLog(ahu, Log.LogType.工艺日志, "process");
+                arrLogLines = new ArrayList();
+                arrLogLines.Add(string.Format("当前工艺开始，工艺批次{0}", SystemClass.RealTimeValue.processNotify.CurrentBatch));
+                Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.工艺日志, "process");
 
                 OnMixerProcessRunComplete();
             }
@@ -566,9 +566,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
     {
         try
         {
-            ahu = new ArrayList();
-            ahu.Add("密炼机当前批次所有工艺完成");
-            Log.GetIns().WriteReadmeLog(ahu, Log.LogType.密炼机生产日志, "process");
+            arrLogLines = new ArrayList();
+            arrLogLines.Add("密炼机当前批次所有工艺完成");
+            Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.密炼机生产日志, "process");
         }
         catch (Exception ex)
         {

@@ -190,16 +190,16 @@ namespace AutoWeighingSystem.Business.CustomMachine
         }
         /// <summary>
         /// Confirmation of A metering on: it lights the A metering lamp, releases the wait, and
-        /// logs "A计量中" to the stock detail log. ahu is a shared field and is replaced here, not
+        /// logs "A计量中" to the stock detail log. arrLogLines is a shared field and is replaced here, not
         /// appended to.
         /// </summary>
         private void FpAMeteringON_WriteSeriesDataComplete(object sender, Dictionary<string, string> pointValue)
         {
             SystemClass.RealTimeValue.lightsNotify.AMetering = true;
             isAMeteringON = true;
-            ahu = new ArrayList();
-            ahu.Add("A计量中");
-            Log.GetIns().WriteReadmeLog(ahu, Log.LogType.StockDetailLog);
+            arrLogLines = new ArrayList();
+            arrLogLines.Add("A计量中");
+            Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.StockDetailLog);
         }
 
         private void AMeteringOFF()
@@ -273,9 +273,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
         {
             SystemClass.RealTimeValue.lightsNotify.AMetering = false;
             isAMeteringOFF = true;
-            ahu = new ArrayList();
-            ahu.Add("A计量结束");
-            Log.GetIns().WriteReadmeLog(ahu, Log.LogType.StockDetailLog);
+            arrLogLines = new ArrayList();
+            arrLogLines.Add("A计量结束");
+            Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.StockDetailLog);
         }
 
         /// <summary>
@@ -504,9 +504,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
         {
             SystemClass.RealTimeValue.lightsNotify.ADischarge = true;
             isADischargeON = true;
-            ahu = new ArrayList();
-            ahu.Add("A排料中");
-            Log.GetIns().WriteReadmeLog(ahu, Log.LogType.StockDetailLog);
+            arrLogLines = new ArrayList();
+            arrLogLines.Add("A排料中");
+            Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.StockDetailLog);
         }
 
         private void ADischargeOFF()
@@ -579,9 +579,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
         {
             SystemClass.RealTimeValue.lightsNotify.ADischarge = false;
             isADischargeOFF = true;
-            ahu = new ArrayList();
-            ahu.Add("A排料结束");
-            Log.GetIns().WriteReadmeLog(ahu, Log.LogType.StockDetailLog);
+            arrLogLines = new ArrayList();
+            arrLogLines.Add("A排料结束");
+            Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.StockDetailLog);
         }
 
         /// <summary>

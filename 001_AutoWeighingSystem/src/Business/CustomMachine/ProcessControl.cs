@@ -582,10 +582,10 @@ namespace AutoWeighingSystem.Business.CustomMachine
                         case "1":
                             isMetering = true;
 
-                            ahu = new ArrayList();
-                            ahu.Add("主磅计量旗标 1(通知PLC下载新的配方)");
-                            ahu.Add("开始写入计量旗标");
-                            Log.GetIns().WriteReadmeLog(ahu, Common.Log.LogType.INFO, "1");
+                            arrLogLines = new ArrayList();
+                            arrLogLines.Add("主磅计量旗标 1(通知PLC下载新的配方)");
+                            arrLogLines.Add("开始写入计量旗标");
+                            Log.GetIns().WriteReadmeLog(arrLogLines, Common.Log.LogType.INFO, "1");
                             HostScale.MeteringFlag("1");
 
                             break;
@@ -593,10 +593,10 @@ namespace AutoWeighingSystem.Business.CustomMachine
                         case "2":
                             isMetering = true;
 
-                            ahu = new ArrayList();
-                            ahu.Add("副磅计量旗标 1(通知PLC下载新的配方)");
-                            ahu.Add("开始写入计量旗标");
-                            Log.GetIns().WriteReadmeLog(ahu, Common.Log.LogType.INFO, "2");
+                            arrLogLines = new ArrayList();
+                            arrLogLines.Add("副磅计量旗标 1(通知PLC下载新的配方)");
+                            arrLogLines.Add("开始写入计量旗标");
+                            Log.GetIns().WriteReadmeLog(arrLogLines, Common.Log.LogType.INFO, "2");
                             DeputyScale.MeteringFlag("1");
 
                             break;
@@ -604,10 +604,10 @@ namespace AutoWeighingSystem.Business.CustomMachine
                         case "3":
                             isMetering = true;
 
-                            ahu = new ArrayList();
-                            ahu.Add("液磅计量旗标 1(通知PLC下载新的配方)");
-                            ahu.Add("开始写入计量旗标");
-                            Log.GetIns().WriteReadmeLog(ahu, Common.Log.LogType.INFO, "3");
+                            arrLogLines = new ArrayList();
+                            arrLogLines.Add("液磅计量旗标 1(通知PLC下载新的配方)");
+                            arrLogLines.Add("开始写入计量旗标");
+                            Log.GetIns().WriteReadmeLog(arrLogLines, Common.Log.LogType.INFO, "3");
                             LiquidScale.MeteringFlag("1");
 
                             break;
@@ -644,34 +644,34 @@ namespace AutoWeighingSystem.Business.CustomMachine
                     if (smModel != null)
                     {
                         smModel.meteringState = MeteringStateEnum.MoreSectionDischargeWait;
-                        ahu = new ArrayList();
-                        ahu.Add(ScaleType + "中间桶有料,磅秤等待下料");
-                        Log.GetIns().WriteReadmeLog(ahu, Common.Log.LogType.INFO, ScaleType);
+                        arrLogLines = new ArrayList();
+                        arrLogLines.Add(ScaleType + "中间桶有料,磅秤等待下料");
+                        Log.GetIns().WriteReadmeLog(arrLogLines, Common.Log.LogType.INFO, ScaleType);
                     }
                     else
                     {
                         switch (ScaleType)
                         {
                             case "1":
-                                ahu = new ArrayList();
-                                ahu.Add("多段主磅开始通知PLC排料旗标");
-                                Log.GetIns().WriteReadmeLog(ahu, Common.Log.LogType.INFO, ScaleType);
+                                arrLogLines = new ArrayList();
+                                arrLogLines.Add("多段主磅开始通知PLC排料旗标");
+                                Log.GetIns().WriteReadmeLog(arrLogLines, Common.Log.LogType.INFO, ScaleType);
                                 // Writing "0" to the discharge flag starts the scale's discharge
                                 // to the middle bucket. The DischargeComplete callback follows.
                                 HostScale.DischargeFlag("0");
                                 break;
 
                             case "2":
-                                ahu = new ArrayList();
-                                ahu.Add("多段副磅开始通知PLC排料旗标");
-                                Log.GetIns().WriteReadmeLog(ahu, Common.Log.LogType.INFO, ScaleType);
+                                arrLogLines = new ArrayList();
+                                arrLogLines.Add("多段副磅开始通知PLC排料旗标");
+                                Log.GetIns().WriteReadmeLog(arrLogLines, Common.Log.LogType.INFO, ScaleType);
                                 DeputyScale.DischargeFlag("0");
                                 break;
 
                             case "3":
-                                ahu = new ArrayList();
-                                ahu.Add("多段液磅开始通知PLC排料旗标");
-                                Log.GetIns().WriteReadmeLog(ahu, Common.Log.LogType.INFO, ScaleType);
+                                arrLogLines = new ArrayList();
+                                arrLogLines.Add("多段液磅开始通知PLC排料旗标");
+                                Log.GetIns().WriteReadmeLog(arrLogLines, Common.Log.LogType.INFO, ScaleType);
                                 LiquidScale.DischargeFlag("0");
                                 break;
                         }
@@ -704,23 +704,23 @@ namespace AutoWeighingSystem.Business.CustomMachine
                 switch (ScaleType)
                 {
                     case "1":
-                        ahu = new ArrayList();
-                        ahu.Add("主磅开始校磅，获取中间桶以及中间桶允差值");
-                        Log.GetIns().WriteReadmeLog(ahu, Common.Log.LogType.INFO, ScaleType);
+                        arrLogLines = new ArrayList();
+                        arrLogLines.Add("主磅开始校磅，获取中间桶以及中间桶允差值");
+                        Log.GetIns().WriteReadmeLog(arrLogLines, Common.Log.LogType.INFO, ScaleType);
                         HostScale.CheckWeighing();
                         break;
 
                     case "2":
-                        ahu = new ArrayList();
-                        ahu.Add("副磅开始校磅，获取中间桶以及中间桶允差值");
-                        Log.GetIns().WriteReadmeLog(ahu, Common.Log.LogType.INFO, ScaleType);
+                        arrLogLines = new ArrayList();
+                        arrLogLines.Add("副磅开始校磅，获取中间桶以及中间桶允差值");
+                        Log.GetIns().WriteReadmeLog(arrLogLines, Common.Log.LogType.INFO, ScaleType);
                         DeputyScale.CheckWeighing();
                         break;
 
                     case "3":
-                        ahu = new ArrayList();
-                        ahu.Add("液磅开始校磅，获取中间桶以及中间桶允差值");
-                        Log.GetIns().WriteReadmeLog(ahu, Common.Log.LogType.INFO, ScaleType);
+                        arrLogLines = new ArrayList();
+                        arrLogLines.Add("液磅开始校磅，获取中间桶以及中间桶允差值");
+                        Log.GetIns().WriteReadmeLog(arrLogLines, Common.Log.LogType.INFO, ScaleType);
                         LiquidScale.CheckWeighing();
                         break;
                 }
@@ -744,9 +744,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                     SectionFormulaModel itemSec = itemSf.listSectionFormulas.Where(sms => sms.meteringState == MeteringStateEnum.Discharge).FirstOrDefault();
                     if (itemSec != null)
                     {
-                        ahu = new ArrayList();
-                        ahu.Add("多段中间桶开始较磅");
-                        Log.GetIns().WriteReadmeLog(ahu, Common.Log.LogType.INFO, ScaleType);
+                        arrLogLines = new ArrayList();
+                        arrLogLines.Add("多段中间桶开始较磅");
+                        Log.GetIns().WriteReadmeLog(arrLogLines, Common.Log.LogType.INFO, ScaleType);
 
                         // Moving to MiddleChecking before the records are built means the section
                         // is no longer picked up as being in Discharge.
@@ -776,9 +776,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                                 wrm.LowSpeedTime = item.LowSpeedTime;
 
                                 listWeighingRecordModels.Add(wrm);
-                                ahu = new ArrayList();
-                                ahu.Add(string.Format("准备保存称量记录，料号：{0}开始时间：{1}高速：{2}低速：{3}", item.MaterialNo, item.StartTime, item.HighSpeedTime, item.LowSpeedTime));
-                                Log.GetIns().WriteReadmeLog(ahu, Common.Log.LogType.INFO, ScaleType);
+                                arrLogLines = new ArrayList();
+                                arrLogLines.Add(string.Format("准备保存称量记录，料号：{0}开始时间：{1}高速：{2}低速：{3}", item.MaterialNo, item.StartTime, item.HighSpeedTime, item.LowSpeedTime));
+                                Log.GetIns().WriteReadmeLog(arrLogLines, Common.Log.LogType.INFO, ScaleType);
                             }
                         }
 
@@ -793,9 +793,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                 {
 
                 }
-                ahu = new ArrayList();
-                ahu.Add("排料讯号执行完成");
-                Log.GetIns().WriteReadmeLog(ahu, Common.Log.LogType.INFO, ScaleType);
+                arrLogLines = new ArrayList();
+                arrLogLines.Add("排料讯号执行完成");
+                Log.GetIns().WriteReadmeLog(arrLogLines, Common.Log.LogType.INFO, ScaleType);
             }
             catch (Exception ex)
             {
@@ -858,10 +858,10 @@ namespace AutoWeighingSystem.Business.CustomMachine
 
                     if (FeedingSelectQueue.Count > 0)
                     {
-                        ahu = new ArrayList();
-                        ahu.Add(string.Format("主磅当前批次:{0},工艺当前批次：{1}", CurrentWorkOrder.CurrentBatch, SystemClass.RealTimeValue.processNotify.CurrentBatch));
-                        ahu.Add(string.Format("主磅当前段:{0},工艺当前段：{1}", AutoScaleStep, SystemClass.RealTimeValue.processNotify.CurrentProcess.StepNo));
-                        Log.GetIns().WriteReadmeLog(ahu, Common.Log.LogType.INFO, "process");
+                        arrLogLines = new ArrayList();
+                        arrLogLines.Add(string.Format("主磅当前批次:{0},工艺当前批次：{1}", CurrentWorkOrder.CurrentBatch, SystemClass.RealTimeValue.processNotify.CurrentBatch));
+                        arrLogLines.Add(string.Format("主磅当前段:{0},工艺当前段：{1}", AutoScaleStep, SystemClass.RealTimeValue.processNotify.CurrentProcess.StepNo));
+                        Log.GetIns().WriteReadmeLog(arrLogLines, Common.Log.LogType.INFO, "process");
                         if (SystemClass.RealTimeValue.systemParametersNotify.MainRemote)
                         {
                             // In remote mode, the middle bucket discharges only when the scale
@@ -885,9 +885,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                     }
                     else
                     {
-                        ahu = new ArrayList();
-                        ahu.Add("没有排料讯号");
-                        Log.GetIns().WriteReadmeLog(ahu, Common.Log.LogType.INFO);
+                        arrLogLines = new ArrayList();
+                        arrLogLines.Add("没有排料讯号");
+                        Log.GetIns().WriteReadmeLog(arrLogLines, Common.Log.LogType.INFO);
                         // When no call is queued, the discharge-ready light is raised so the line
                         // can call. The discharge waits for OnCallA or ProcessCallHost.
                         if (!SystemClass.RealTimeValue.lightsNotify.ADischargeReady)
@@ -936,9 +936,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                                             // thread, so the caller is not blocked.
                                             Thread.Sleep(itemSf.Interval * 1000);
 
-                                            ahu = new ArrayList();
-                                            ahu.Add("主磅中间桶排料启动");
-                                            Log.GetIns().WriteReadmeLog(ahu, Common.Log.LogType.INFO, "1");
+                                            arrLogLines = new ArrayList();
+                                            arrLogLines.Add("主磅中间桶排料启动");
+                                            Log.GetIns().WriteReadmeLog(arrLogLines, Common.Log.LogType.INFO, "1");
                                             // The isMiddleDischarge check keeps a bucket already
                                             // discharging from being started twice.
                                             if (!SystemClass.RealTimeValue.HostRealTimeValue.isMiddleDischarge)
@@ -964,9 +964,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                                         {
                                             Thread.Sleep(itemSf.Interval * 1000);
 
-                                            ahu = new ArrayList();
-                                            ahu.Add("副磅中间桶排料启动");
-                                            Log.GetIns().WriteReadmeLog(ahu, Common.Log.LogType.INFO, "2");
+                                            arrLogLines = new ArrayList();
+                                            arrLogLines.Add("副磅中间桶排料启动");
+                                            Log.GetIns().WriteReadmeLog(arrLogLines, Common.Log.LogType.INFO, "2");
                                             if (!SystemClass.RealTimeValue.DeputyRealTimeValue.isMiddleDischarge)
                                             {
                                                 DeputyScale.MiddleDischargeStartRun();
@@ -988,9 +988,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                                         {
                                             Thread.Sleep(itemSf.Interval * 1000);
 
-                                            ahu = new ArrayList();
-                                            ahu.Add("液磅中间桶排料启动");
-                                            Log.GetIns().WriteReadmeLog(ahu, Common.Log.LogType.INFO, "3");
+                                            arrLogLines = new ArrayList();
+                                            arrLogLines.Add("液磅中间桶排料启动");
+                                            Log.GetIns().WriteReadmeLog(arrLogLines, Common.Log.LogType.INFO, "3");
                                             if (!SystemClass.RealTimeValue.LiquidRealTimeValue.isMiddleDischarge)
                                             {
                                                 LiquidScale.MiddleDischargeStartRun();
@@ -1147,10 +1147,10 @@ namespace AutoWeighingSystem.Business.CustomMachine
                         OnADischargeReadyOFF();
                     }
 
-                    ahu = new ArrayList();
-                    ahu.Add("一段排料完成");
-                    ahu.Add("执行排料完成交握讯号");
-                    Log.GetIns().WriteReadmeLog(ahu, Common.Log.LogType.INFO);
+                    arrLogLines = new ArrayList();
+                    arrLogLines.Add("一段排料完成");
+                    arrLogLines.Add("执行排料完成交握讯号");
+                    Log.GetIns().WriteReadmeLog(arrLogLines, Common.Log.LogType.INFO);
 
                     // Clearing the queue makes the next step wait for a new call before it
                     // discharges.
@@ -1178,9 +1178,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
         {
             try
             {
-                ahu = new ArrayList();
-                ahu.Add("本地排料完成");
-                Log.GetIns().WriteReadmeLog(ahu, Common.Log.LogType.INFO);
+                arrLogLines = new ArrayList();
+                arrLogLines.Add("本地排料完成");
+                Log.GetIns().WriteReadmeLog(arrLogLines, Common.Log.LogType.INFO);
 
                 decimal SumWeighing = 0;
                 bool statueComplete = true;
@@ -1239,9 +1239,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                         //Case 主磅
                         if (SystemClass.RealTimeValue.systemParametersNotify.MainLocal)
                         {
-                            ahu = new ArrayList();
-                            ahu.Add("主磅计量结束");
-                            Log.GetIns().WriteReadmeLog(ahu, Common.Log.LogType.INFO);
+                            arrLogLines = new ArrayList();
+                            arrLogLines.Add("主磅计量结束");
+                            Log.GetIns().WriteReadmeLog(arrLogLines, Common.Log.LogType.INFO);
                             LocalWorkOrderEnd(true);
                         }
                     }
@@ -1727,9 +1727,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                     {
                         if (CurrentRubberWorkOrder.listRubberSectionFormulas.Count == 0)
                         {
-                            ahu = new ArrayList();
-                            ahu.Add("主磅计量和胶磅计量同时结束，PC Ready OFF");
-                            Log.GetIns().WriteReadmeLog(ahu, Common.Log.LogType.INFO);
+                            arrLogLines = new ArrayList();
+                            arrLogLines.Add("主磅计量和胶磅计量同时结束，PC Ready OFF");
+                            Log.GetIns().WriteReadmeLog(arrLogLines, Common.Log.LogType.INFO);
 
                             try
                             {
@@ -1766,9 +1766,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
 
                         if (statueComplete)
                         {
-                            ahu = new ArrayList();
-                            ahu.Add("主磅计量和胶磅计量同时结束，PC Ready OFF");
-                            Log.GetIns().WriteReadmeLog(ahu, Common.Log.LogType.INFO);
+                            arrLogLines = new ArrayList();
+                            arrLogLines.Add("主磅计量和胶磅计量同时结束，PC Ready OFF");
+                            Log.GetIns().WriteReadmeLog(arrLogLines, Common.Log.LogType.INFO);
 
                             try
                             {
@@ -1948,15 +1948,15 @@ namespace AutoWeighingSystem.Business.CustomMachine
                         if (itemSf != null)
                         {
 
-                            ahu = new ArrayList();
-                            ahu.Add(string.Format("胶料当前批次:{0},工艺当前批次：{1}", itemSf.CurrentBatch, SystemClass.RealTimeValue.processNotify.CurrentBatch));
-                            ahu.Add(string.Format("胶料当前段:{0},工艺当前段：{1}", itemSf.Section, SystemClass.RealTimeValue.processNotify.CurrentProcess.StepNo));
-                            Log.GetIns().WriteReadmeLog(ahu, Common.Log.LogType.INFO, "process");
+                            arrLogLines = new ArrayList();
+                            arrLogLines.Add(string.Format("胶料当前批次:{0},工艺当前批次：{1}", itemSf.CurrentBatch, SystemClass.RealTimeValue.processNotify.CurrentBatch));
+                            arrLogLines.Add(string.Format("胶料当前段:{0},工艺当前段：{1}", itemSf.Section, SystemClass.RealTimeValue.processNotify.CurrentProcess.StepNo));
+                            Log.GetIns().WriteReadmeLog(arrLogLines, Common.Log.LogType.INFO, "process");
                             if (SystemClass.RealTimeValue.systemParametersNotify.MainRemote)
                             {
-                                ahu = new ArrayList();
-                                ahu.Add("主磅当前为远端叫料");
-                                Log.GetIns().WriteReadmeLog(ahu, Common.Log.LogType.INFO, "0");
+                                arrLogLines = new ArrayList();
+                                arrLogLines.Add("主磅当前为远端叫料");
+                                Log.GetIns().WriteReadmeLog(arrLogLines, Common.Log.LogType.INFO, "0");
 
                                 // The rubber bucket also discharges only when its section's batch
                                 // and step match the mixer recipe's current batch and step. On a
@@ -1966,9 +1966,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                                 {
                                     if (SystemClass.RealTimeValue.processNotify.CurrentProcess.StepNo == itemSf.Section)
                                     {
-                                        ahu = new ArrayList();
-                                        ahu.Add("当前的胶料批次、段数和工艺的批次、段数相同，可以执行排料");
-                                        Log.GetIns().WriteReadmeLog(ahu, Common.Log.LogType.INFO, "0");
+                                        arrLogLines = new ArrayList();
+                                        arrLogLines.Add("当前的胶料批次、段数和工艺的批次、段数相同，可以执行排料");
+                                        Log.GetIns().WriteReadmeLog(arrLogLines, Common.Log.LogType.INFO, "0");
 
                                         OnMixerDischargingStartTime();
                                         rubberScale.MiddleDischargeRun();
@@ -1976,23 +1976,23 @@ namespace AutoWeighingSystem.Business.CustomMachine
                                     }
                                     else
                                     {
-                                        ahu = new ArrayList();
-                                        ahu.Add("当前的胶料批次、段数和工艺的批次、段数不相同，不可以执行排料");
-                                        Log.GetIns().WriteReadmeLog(ahu, Common.Log.LogType.INFO, "0");
+                                        arrLogLines = new ArrayList();
+                                        arrLogLines.Add("当前的胶料批次、段数和工艺的批次、段数不相同，不可以执行排料");
+                                        Log.GetIns().WriteReadmeLog(arrLogLines, Common.Log.LogType.INFO, "0");
                                     }
                                 }
                                 else
                                 {
-                                    ahu = new ArrayList();
-                                    ahu.Add("当前的胶料批次、段数和工艺的批次、段数不相同，不可以执行排料");
-                                    Log.GetIns().WriteReadmeLog(ahu, Common.Log.LogType.INFO, "0");
+                                    arrLogLines = new ArrayList();
+                                    arrLogLines.Add("当前的胶料批次、段数和工艺的批次、段数不相同，不可以执行排料");
+                                    Log.GetIns().WriteReadmeLog(arrLogLines, Common.Log.LogType.INFO, "0");
                                 }
                             }
                             else if (SystemClass.RealTimeValue.systemParametersNotify.MainLocal)
                             {
-                                ahu = new ArrayList();
-                                ahu.Add("主磅当前为本地端叫料");
-                                Log.GetIns().WriteReadmeLog(ahu, Common.Log.LogType.INFO, "0");
+                                arrLogLines = new ArrayList();
+                                arrLogLines.Add("主磅当前为本地端叫料");
+                                Log.GetIns().WriteReadmeLog(arrLogLines, Common.Log.LogType.INFO, "0");
                                 rubberScale.MiddleDischargeRun();
 
                                 SystemClass.RealTimeValue.currentRubberNotify.isMiddleDischarge = true;
@@ -2005,9 +2005,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                     }
                     else
                     {
-                        ahu = new ArrayList();
-                        ahu.Add("胶料中间桶没有可排的胶料");
-                        Log.GetIns().WriteReadmeLog(ahu, Common.Log.LogType.INFO, "0");
+                        arrLogLines = new ArrayList();
+                        arrLogLines.Add("胶料中间桶没有可排的胶料");
+                        Log.GetIns().WriteReadmeLog(arrLogLines, Common.Log.LogType.INFO, "0");
                     }
                 }
             }
@@ -2216,44 +2216,44 @@ namespace AutoWeighingSystem.Business.CustomMachine
 
                     if (SystemClass.RealTimeValue.systemParametersNotify.MainRemote)//远端
                     {
-                        ahu = new ArrayList();
-                        ahu.Add("中间桶排料完成，主磅当前为远端叫料，执行下一工艺步序");
-                        Log.GetIns().WriteReadmeLog(ahu, Common.Log.LogType.INFO, "0");
+                        arrLogLines = new ArrayList();
+                        arrLogLines.Add("中间桶排料完成，主磅当前为远端叫料，执行下一工艺步序");
+                        Log.GetIns().WriteReadmeLog(arrLogLines, Common.Log.LogType.INFO, "0");
                         OnMixerDischargingEndTime();
 
                         UpdateProcessStateAndNextProcess();
                     }
                     else
                     {
-                        ahu = new ArrayList();
-                        ahu.Add("中间桶排料完成，主磅当前为本地端叫料");
-                        Log.GetIns().WriteReadmeLog(ahu, Common.Log.LogType.INFO, "0");
+                        arrLogLines = new ArrayList();
+                        arrLogLines.Add("中间桶排料完成，主磅当前为本地端叫料");
+                        Log.GetIns().WriteReadmeLog(arrLogLines, Common.Log.LogType.INFO, "0");
                         LocalWorkOrderEnd(false);
                     }
                 }
                 if (CurrentRubberWorkOrder.listRubberSectionFormulas.Where(sms => sms.meteringState == MeteringStateEnum.Discharge).Count() > 0)
                 {
-                    ahu = new ArrayList();
+                    arrLogLines = new ArrayList();
                     // This logs the count of sections still in MiddleDischarge, although the
                     // condition above tests for Discharge.
-                    ahu.Add(string.Format("存在下料段数为：{0}", CurrentRubberWorkOrder.listRubberSectionFormulas.Where(sms => sms.meteringState == MeteringStateEnum.MiddleDischarge).Count()));
-                    Log.GetIns().WriteReadmeLog(ahu, Common.Log.LogType.INFO, "0");
+                    arrLogLines.Add(string.Format("存在下料段数为：{0}", CurrentRubberWorkOrder.listRubberSectionFormulas.Where(sms => sms.meteringState == MeteringStateEnum.MiddleDischarge).Count()));
+                    Log.GetIns().WriteReadmeLog(arrLogLines, Common.Log.LogType.INFO, "0");
 
                     // This uses the same cap as rubberScale_MeteringComplete. Emptying the bucket
                     // frees one slot, so a section that was held on the scale can now be
                     // discharged.
                     if (CurrentRubberWorkOrder.listRubberSectionFormulas.Where(sms => sms.meteringState == MeteringStateEnum.MiddleDischarge).Count() < SystemClass.SystemSetting.RubberSNum)
                     {
-                        ahu = new ArrayList();
-                        ahu.Add("中间桶排料完成，计量磅需要排料，执行排料动作");
-                        Log.GetIns().WriteReadmeLog(ahu, Common.Log.LogType.INFO, "0");
+                        arrLogLines = new ArrayList();
+                        arrLogLines.Add("中间桶排料完成，计量磅需要排料，执行排料动作");
+                        Log.GetIns().WriteReadmeLog(arrLogLines, Common.Log.LogType.INFO, "0");
                         rubberScale.DischargeRun();
                     }
                     else
                     {
-                        ahu = new ArrayList();
-                        ahu.Add("中间桶排料完成，计量磅需要排料，中间桶有料");
-                        Log.GetIns().WriteReadmeLog(ahu, Common.Log.LogType.INFO, "0");
+                        arrLogLines = new ArrayList();
+                        arrLogLines.Add("中间桶排料完成，计量磅需要排料，中间桶有料");
+                        Log.GetIns().WriteReadmeLog(arrLogLines, Common.Log.LogType.INFO, "0");
                     }
                 }
             }
@@ -2438,9 +2438,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
         {
             try
             {
-                ahu = new ArrayList();
-                ahu.Add("密炼机初始化完成");
-                Log.GetIns().WriteReadmeLog(ahu, Common.Log.LogType.TIP, "process");
+                arrLogLines = new ArrayList();
+                arrLogLines.Add("密炼机初始化完成");
+                Log.GetIns().WriteReadmeLog(arrLogLines, Common.Log.LogType.TIP, "process");
                 if (UpdateCurrentProcessStep())
                 {
                     if (mixerStation != null)
@@ -2599,9 +2599,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
         {
             try
             {
-                ahu = new ArrayList();
-                ahu.Add(string.Format("{0},{1}:密炼机参数及命令写入完成", SystemClass.RealTimeValue.processNotify.CurrentProcess.Type, SystemClass.RealTimeValue.processNotify.CurrentProcess.ProcessMassage));
-                Log.GetIns().WriteReadmeLog(ahu, Common.Log.LogType.TIP, "process");
+                arrLogLines = new ArrayList();
+                arrLogLines.Add(string.Format("{0},{1}:密炼机参数及命令写入完成", SystemClass.RealTimeValue.processNotify.CurrentProcess.Type, SystemClass.RealTimeValue.processNotify.CurrentProcess.ProcessMassage));
+                Log.GetIns().WriteReadmeLog(arrLogLines, Common.Log.LogType.TIP, "process");
                 // The set values are recorded before the step is started on the PLC.
                 OnMixerProcessStartParameter();
 
@@ -2623,9 +2623,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
         {
             try
             {
-                ahu = new ArrayList();
-                ahu.Add("密炼机工艺继续执行完成");
-                Log.GetIns().WriteReadmeLog(ahu, Common.Log.LogType.TIP, "process");
+                arrLogLines = new ArrayList();
+                arrLogLines.Add("密炼机工艺继续执行完成");
+                Log.GetIns().WriteReadmeLog(arrLogLines, Common.Log.LogType.TIP, "process");
             }
             catch (Exception ex)
             {
@@ -2640,9 +2640,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
         {
             try
             {
-                ahu = new ArrayList();
-                ahu.Add("密炼机工艺取消执行完成");
-                Log.GetIns().WriteReadmeLog(ahu, Common.Log.LogType.TIP, "process");
+                arrLogLines = new ArrayList();
+                arrLogLines.Add("密炼机工艺取消执行完成");
+                Log.GetIns().WriteReadmeLog(arrLogLines, Common.Log.LogType.TIP, "process");
             }
             catch (Exception ex)
             {
@@ -2659,9 +2659,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
             {
                 if (SystemClass.RealTimeValue.mixerStateNotify.MixerControlMode)
                 {
-                    ahu = new ArrayList();
-                    ahu.Add("密炼机工艺继续");
-                    Log.GetIns().WriteReadmeLog(ahu, Common.Log.LogType.TIP, "process");
+                    arrLogLines = new ArrayList();
+                    arrLogLines.Add("密炼机工艺继续");
+                    Log.GetIns().WriteReadmeLog(arrLogLines, Common.Log.LogType.TIP, "process");
                     SystemClass.RealTimeValue.processNotify.CurrentProcess.processExecute = ProcessExecute.ProcessContinue;
 
                     if (mixerStation != null)
@@ -2692,9 +2692,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
             {
                 if (SystemClass.RealTimeValue.mixerStateNotify.MixerControlMode)
                 {
-                    ahu = new ArrayList();
-                    ahu.Add("密炼机工艺取消");
-                    Log.GetIns().WriteReadmeLog(ahu, Common.Log.LogType.TIP, "process");
+                    arrLogLines = new ArrayList();
+                    arrLogLines.Add("密炼机工艺取消");
+                    Log.GetIns().WriteReadmeLog(arrLogLines, Common.Log.LogType.TIP, "process");
                     SystemClass.RealTimeValue.processNotify.CurrentProcess.processExecute = ProcessExecute.ProcessSkip;
 
                     if (mixerStation != null)
@@ -2729,9 +2729,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                     // other reason leaves the recipe open.
                     isMixerPasuse = true;
 
-                    ahu = new ArrayList();
-                    ahu.Add("密炼机工艺取消，密炼机复归");
-                    Log.GetIns().WriteReadmeLog(ahu, Common.Log.LogType.TIP, "process");
+                    arrLogLines = new ArrayList();
+                    arrLogLines.Add("密炼机工艺取消，密炼机复归");
+                    Log.GetIns().WriteReadmeLog(arrLogLines, Common.Log.LogType.TIP, "process");
                     if (mixerStation != null)
                     {
                         // The cancel action is stored only when a mixer station exists. The mixer
@@ -2745,9 +2745,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                 }
                 else
                 {
-                    ahu = new ArrayList();
-                    ahu.Add("取消工艺必须在工控状态下，本空状态下无法取消工艺");
-                    Log.GetIns().WriteReadmeLog(ahu, Common.Log.LogType.TIP, "process");
+                    arrLogLines = new ArrayList();
+                    arrLogLines.Add("取消工艺必须在工控状态下，本空状态下无法取消工艺");
+                    Log.GetIns().WriteReadmeLog(arrLogLines, Common.Log.LogType.TIP, "process");
                     return false;
                 }
             }
@@ -2813,9 +2813,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
         {
             try
             {
-                ahu = new ArrayList();
-                ahu.Add("密炼机复归完成");
-                Log.GetIns().WriteReadmeLog(ahu, Common.Log.LogType.TIP, "process");
+                arrLogLines = new ArrayList();
+                arrLogLines.Add("密炼机复归完成");
+                Log.GetIns().WriteReadmeLog(arrLogLines, Common.Log.LogType.TIP, "process");
                 if (isMixerPasuse)
                 {
                     isMixerPasuse = false;
@@ -2838,9 +2838,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
         {
             try
             {
-                ahu = new ArrayList();
-                ahu.Add("密炼机交握讯号复归完成");
-                Log.GetIns().WriteReadmeLog(ahu, Common.Log.LogType.TIP, "process");
+                arrLogLines = new ArrayList();
+                arrLogLines.Add("密炼机交握讯号复归完成");
+                Log.GetIns().WriteReadmeLog(arrLogLines, Common.Log.LogType.TIP, "process");
 
                 if (mixerStation != null)
                 {
@@ -3049,9 +3049,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
         {
             try
             {
-                ahu = new ArrayList();
-                ahu.Add("密炼机当前批次所有工艺完成");
-                Log.GetIns().WriteReadmeLog(ahu, Common.Log.LogType.TIP, "process");
+                arrLogLines = new ArrayList();
+                arrLogLines.Add("密炼机当前批次所有工艺完成");
+                Log.GetIns().WriteReadmeLog(arrLogLines, Common.Log.LogType.TIP, "process");
 
                 if (listWorkOrders.Count > 0)
                 {
@@ -3130,17 +3130,17 @@ namespace AutoWeighingSystem.Business.CustomMachine
             try
             {
                 OnMixerProcessCompleteParameter(processParameters);
-                ahu = new ArrayList();
-                ahu.Add("工单号：" + processParameters.WorkOrderNo);
-                ahu.Add("批次：" + processParameters.Batch);
-                ahu.Add("歩序：" + processParameters.Type);
-                ahu.Add("时间：" + processParameters.Time);
-                ahu.Add("功率：" + processParameters.Power);
-                ahu.Add("压力：" + processParameters.Pressure);
-                ahu.Add("速度：" + processParameters.Speed);
-                ahu.Add("温度：" + processParameters.Temperature);
-                ahu.Add("电流：" + processParameters.Current);
-                Log.GetIns().WriteReadmeLog(ahu, Common.Log.LogType.TIP, "Parameters");
+                arrLogLines = new ArrayList();
+                arrLogLines.Add("工单号：" + processParameters.WorkOrderNo);
+                arrLogLines.Add("批次：" + processParameters.Batch);
+                arrLogLines.Add("歩序：" + processParameters.Type);
+                arrLogLines.Add("时间：" + processParameters.Time);
+                arrLogLines.Add("功率：" + processParameters.Power);
+                arrLogLines.Add("压力：" + processParameters.Pressure);
+                arrLogLines.Add("速度：" + processParameters.Speed);
+                arrLogLines.Add("温度：" + processParameters.Temperature);
+                arrLogLines.Add("电流：" + processParameters.Current);
+                Log.GetIns().WriteReadmeLog(arrLogLines, Common.Log.LogType.TIP, "Parameters");
 
                 ProcessRunComplete();
             }

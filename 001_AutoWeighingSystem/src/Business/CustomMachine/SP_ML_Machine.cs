@@ -93,9 +93,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                 //如果本系统排斗讯号On
                 if (SystemClass.RealTimeValue.lightsNotify.ADischarge)
                 {
-                    ahu = new ArrayList();
-                    ahu.Add("启动主磅叫料讯号时，主磅正在排料中");
-                    Log.GetIns().WriteReadmeLog(ahu, Log.LogType.DischargeStateNotsync);
+                    arrLogLines = new ArrayList();
+                    arrLogLines.Add("启动主磅叫料讯号时，主磅正在排料中");
+                    Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.DischargeStateNotsync);
                 }
                 else
                 {
@@ -208,9 +208,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                     }
                     else
                     {
-                        ahu = new ArrayList();
-                        ahu.Add("没有排料讯号");
-                        Log.GetIns().WriteReadmeLog(ahu, Log.LogType.DischargeStateNotsync);
+                        arrLogLines = new ArrayList();
+                        arrLogLines.Add("没有排料讯号");
+                        Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.DischargeStateNotsync);
                         //自动配方A排料准备ON
                         if (!SystemClass.RealTimeValue.lightsNotify.ADischargeReady)
                         {
@@ -254,14 +254,14 @@ namespace AutoWeighingSystem.Business.CustomMachine
                                             // delays this scale's discharge flag by 3000 ms, which
                                             // staggers the scales within one step.
                                             Thread.Sleep(itemSf.Interval * 1000);
-                                            ahu = new ArrayList();
+                                            arrLogLines = new ArrayList();
                                             // The discharge flag is written only when this scale's
                                             // intermediate bucket is not already discharging, so a
                                             // second call during a running discharge does not
                                             // write the flag again.
                                             if (!SystemClass.RealTimeValue.HostRealTimeValue.isMiddleDischarge)
                                             {
-                                                ahu.Add("主磅排料启动,开始写入排料旗标");
+                                                arrLogLines.Add("主磅排料启动,开始写入排料旗标");
                                                 HostScale.DischargeFlag("0");
                                             }
                                             // ScaleType is read by position: index 0 is the host
@@ -272,11 +272,11 @@ namespace AutoWeighingSystem.Business.CustomMachine
                                             {
                                                 if (SystemClass.SystemSetting.ScaleType[0].ToString().ToUpper() == "L")
                                                 {
-                                                    ahu.Add("单段排料，液体中间桶启动");
+                                                    arrLogLines.Add("单段排料，液体中间桶启动");
                                                     HostScale.MiddleDischargeStartRun();
                                                 }
                                             }
-                                            Log.GetIns().WriteReadmeLog(ahu, Log.LogType.DischargeStateNotsync, hostFormulaType);
+                                            Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.DischargeStateNotsync, hostFormulaType);
                                             args.Result = 0;
                                         };
                                         b.RunWorkerCompleted += (send, args) =>
@@ -296,21 +296,21 @@ namespace AutoWeighingSystem.Business.CustomMachine
                                         b.DoWork += (send, args) =>
                                         {
                                             Thread.Sleep(itemSf.Interval * 1000);
-                                            ahu = new ArrayList();
+                                            arrLogLines = new ArrayList();
                                             if (!SystemClass.RealTimeValue.DeputyRealTimeValue.isMiddleDischarge)
                                             {
-                                                ahu.Add("副磅排料启动,开始写入排料旗标");
+                                                arrLogLines.Add("副磅排料启动,开始写入排料旗标");
                                                 DeputyScale.DischargeFlag("0");
                                             }
                                             if (SystemClass.SystemSetting.ScaleType.Count() > 1)
                                             {
                                                 if (SystemClass.SystemSetting.ScaleType[1].ToString().ToUpper() == "L")
                                                 {
-                                                    ahu.Add("单段排料，液体中间桶启动");
+                                                    arrLogLines.Add("单段排料，液体中间桶启动");
                                                     DeputyScale.MiddleDischargeStartRun();
                                                 }
                                             }
-                                            Log.GetIns().WriteReadmeLog(ahu, Log.LogType.DischargeStateNotsync, deputyFormulaType);
+                                            Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.DischargeStateNotsync, deputyFormulaType);
                                             args.Result = 0;
                                         };
                                         b.RunWorkerCompleted += (send, args) =>
@@ -326,21 +326,21 @@ namespace AutoWeighingSystem.Business.CustomMachine
                                         b.DoWork += (send, args) =>
                                         {
                                             Thread.Sleep(itemSf.Interval * 1000);
-                                            ahu = new ArrayList();
+                                            arrLogLines = new ArrayList();
                                             if (!SystemClass.RealTimeValue.LiquidRealTimeValue.isMiddleDischarge)
                                             {
-                                                ahu.Add("液磅排料启动,开始写入排料旗标");
+                                                arrLogLines.Add("液磅排料启动,开始写入排料旗标");
                                                 LiquidScale.DischargeFlag("0");
                                             }
                                             if (SystemClass.SystemSetting.ScaleType.Count() > 2)
                                             {
                                                 if (SystemClass.SystemSetting.ScaleType[2].ToString().ToUpper() == "L")
                                                 {
-                                                    ahu.Add("单段排料，液体中间桶启动");
+                                                    arrLogLines.Add("单段排料，液体中间桶启动");
                                                     LiquidScale.MiddleDischargeStartRun();
                                                 }
                                             }
-                                            Log.GetIns().WriteReadmeLog(ahu, Log.LogType.DischargeStateNotsync, liquidFormulaType);
+                                            Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.DischargeStateNotsync, liquidFormulaType);
                                             args.Result = 0;
                                         };
                                         b.RunWorkerCompleted += (send, args) =>
@@ -480,9 +480,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                     var itemSectionFormula = itemScaleFormula.listSectionFormulas.Where(sms => sms.meteringState == MeteringStateEnum.Discharge).FirstOrDefault();
                     if (itemSectionFormula != null)
                     {
-                        ahu = new ArrayList();
-                        ahu.Add("单段排料完成");
-                        Log.GetIns().WriteReadmeLog(ahu, Log.LogType.DischargeStateNotsync, ScaleType);
+                        arrLogLines = new ArrayList();
+                        arrLogLines.Add("单段排料完成");
+                        Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.DischargeStateNotsync, ScaleType);
                         //计量完成
                         itemSectionFormula.meteringState = MeteringStateEnum.DischargeComplete;
 
@@ -513,9 +513,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                         AddWeighingRecord(listWeighingRecords);
                     }
                 }
-                ahu = new ArrayList();
-                ahu.Add("排料讯号执行完成");
-                Log.GetIns().WriteReadmeLog(ahu, Log.LogType.DischargeStateNotsync, ScaleType);
+                arrLogLines = new ArrayList();
+                arrLogLines.Add("排料讯号执行完成");
+                Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.DischargeStateNotsync, ScaleType);
                 //写入记录
                 ScaleDischargeCompleteJudge(ScaleType);
             }
@@ -613,9 +613,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
         {
             try
             {
-                ahu = new ArrayList();
-                ahu.Add("液磅中间桶排料完成");
-                Log.GetIns().WriteReadmeLog(ahu, Log.LogType.DischargeStateNotsync, ScaleType);
+                arrLogLines = new ArrayList();
+                arrLogLines.Add("液磅中间桶排料完成");
+                Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.DischargeStateNotsync, ScaleType);
                 ScaleTypeJudge(true, ScaleType);
             }
             catch (Exception ex)
@@ -651,10 +651,10 @@ namespace AutoWeighingSystem.Business.CustomMachine
                 //排料完成
                 if (falg)
                 {
-                    ahu = new ArrayList();
-                    ahu.Add("一段排料完成");
-                    ahu.Add("执行排料完成交握讯号");
-                    Log.GetIns().WriteReadmeLog(ahu, Log.LogType.DischargeStateNotsync);
+                    arrLogLines = new ArrayList();
+                    arrLogLines.Add("一段排料完成");
+                    arrLogLines.Add("执行排料完成交握讯号");
+                    Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.DischargeStateNotsync);
                     OnDischargeCompleteRun();
                 }
             }
@@ -819,9 +819,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
             try
             {
                 base.OnDischargeComplete();
-                ahu = new ArrayList();
-                ahu.Add("本地排料完成交握讯号完成，执行下一个工艺");
-                Log.GetIns().WriteReadmeLog(ahu, Log.LogType.DischargeStateNotsync);
+                arrLogLines = new ArrayList();
+                arrLogLines.Add("本地排料完成交握讯号完成，执行下一个工艺");
+                Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.DischargeStateNotsync);
                 OnALLScaleDischargeComplete();
             }
             catch (Exception ex)
@@ -876,26 +876,26 @@ namespace AutoWeighingSystem.Business.CustomMachine
                         {
                             case hostFormulaType:
                                 flag = true;
-                                ahu = new ArrayList();
-                                ahu.Add("主磅计量旗标 1(通知PLC下载新的配方)");
-                                ahu.Add("开始写入计量旗标");
-                                Log.GetIns().WriteReadmeLog(ahu, Log.LogType.DischargeStateNotsync, hostFormulaType);
+                                arrLogLines = new ArrayList();
+                                arrLogLines.Add("主磅计量旗标 1(通知PLC下载新的配方)");
+                                arrLogLines.Add("开始写入计量旗标");
+                                Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.DischargeStateNotsync, hostFormulaType);
                                 HostScale.MeteringFlag("1");
                                 break;
                             case deputyFormulaType:
                                 flag = true;
-                                ahu = new ArrayList();
-                                ahu.Add("副磅计量旗标 1(通知PLC下载新的配方)");
-                                ahu.Add("开始写入计量旗标");
-                                Log.GetIns().WriteReadmeLog(ahu, Log.LogType.DischargeStateNotsync, deputyFormulaType);
+                                arrLogLines = new ArrayList();
+                                arrLogLines.Add("副磅计量旗标 1(通知PLC下载新的配方)");
+                                arrLogLines.Add("开始写入计量旗标");
+                                Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.DischargeStateNotsync, deputyFormulaType);
                                 DeputyScale.MeteringFlag("1");
                                 break;
                             case liquidFormulaType:
                                 flag = true;
-                                ahu = new ArrayList();
-                                ahu.Add("液磅计量旗标 1(通知PLC下载新的配方)");
-                                ahu.Add("开始写入计量旗标");
-                                Log.GetIns().WriteReadmeLog(ahu, Log.LogType.DischargeStateNotsync, liquidFormulaType);
+                                arrLogLines = new ArrayList();
+                                arrLogLines.Add("液磅计量旗标 1(通知PLC下载新的配方)");
+                                arrLogLines.Add("开始写入计量旗标");
+                                Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.DischargeStateNotsync, liquidFormulaType);
                                 LiquidScale.MeteringFlag("1");
                                 break;
                         }
@@ -1060,15 +1060,15 @@ namespace AutoWeighingSystem.Business.CustomMachine
                 switch (SystemClass.RealTimeValue.processNotify.CurrentProcess.Type)
                 {
                     case 1:
-                        ahu = new ArrayList();
-                        ahu.Add("胶料工艺执行中，开始执行胶料排料动作,MS");
-                        Log.GetIns().WriteReadmeLog(ahu, Log.LogType.DischargeStateNotsync, "process");
+                        arrLogLines = new ArrayList();
+                        arrLogLines.Add("胶料工艺执行中，开始执行胶料排料动作,MS");
+                        Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.DischargeStateNotsync, "process");
                         break;
                     case 2:
                     case 3:
-                        ahu = new ArrayList();
-                        ahu.Add("主磅工艺执行中，开始执行主磅排料动作");
-                        Log.GetIns().WriteReadmeLog(ahu, Log.LogType.DischargeStateNotsync, "process");
+                        arrLogLines = new ArrayList();
+                        arrLogLines.Add("主磅工艺执行中，开始执行主磅排料动作");
+                        Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.DischargeStateNotsync, "process");
                         //配方终端控制
                         if (SystemClass.RealTimeValue.systemParametersNotify.MainRemote)
                         {
@@ -1139,9 +1139,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                     }
                     #endregion
                     //ML工艺执行完成
-                    ahu = new ArrayList();
-                    ahu.Add("PC Ready 讯号 OFF 启动");
-                    Log.GetIns().WriteReadmeLog(ahu, Log.LogType.DischargeStateNotsync);
+                    arrLogLines = new ArrayList();
+                    arrLogLines.Add("PC Ready 讯号 OFF 启动");
+                    Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.DischargeStateNotsync);
                     SystemClass.RealTimeValue.processNotify.Dispose();
                     OnSystemReadyOFF();
 

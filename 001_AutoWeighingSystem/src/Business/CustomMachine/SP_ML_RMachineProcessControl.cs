@@ -511,10 +511,10 @@ namespace AutoWeighingSystem.Business.CustomMachine
 
                     if (FeedingSelectQueue.Count > 0)
                     {
-                        ahu = new System.Collections.ArrayList();
-                        ahu.Add(string.Format("主磅当前批次:{0},工艺当前批次：{1}", CurrentWorkOrder.CurrentBatch, SystemClass.RealTimeValue.processNotify.CurrentBatch));
-                        ahu.Add(string.Format("主磅当前段:{0},工艺当前段：{1}", AutoScaleStep, SystemClass.RealTimeValue.processNotify.CurrentProcess.StepNo));
-                        Log.GetIns().WriteReadmeLog(ahu, Log.LogType.Metering, "process");
+                        arrLogLines = new System.Collections.ArrayList();
+                        arrLogLines.Add(string.Format("主磅当前批次:{0},工艺当前批次：{1}", CurrentWorkOrder.CurrentBatch, SystemClass.RealTimeValue.processNotify.CurrentBatch));
+                        arrLogLines.Add(string.Format("主磅当前段:{0},工艺当前段：{1}", AutoScaleStep, SystemClass.RealTimeValue.processNotify.CurrentProcess.StepNo));
+                        Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.Metering, "process");
 
                         if (SystemClass.RealTimeValue.systemParametersNotify.MainRemote)
                         {
@@ -538,9 +538,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                     else
                     {
                         //无排料讯号
-                        ahu = new System.Collections.ArrayList();
-                        ahu.Add(string.Format($"没有排料讯号"));
-                        Log.GetIns().WriteReadmeLog(ahu);
+                        arrLogLines = new System.Collections.ArrayList();
+                        arrLogLines.Add(string.Format($"没有排料讯号"));
+                        Log.GetIns().WriteReadmeLog(arrLogLines);
                         // With no call queued, the discharge-ready light is raised once and left
                         // for a later call to act on.
                         if (!SystemClass.RealTimeValue.lightsNotify.ADischargeReady)
@@ -599,9 +599,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
             {
                 OnMixerDischargingEndTime();
 
-                ahu = new System.Collections.ArrayList();
-                ahu.Add("本地排料完成");
-                Log.GetIns().WriteReadmeLog(ahu);
+                arrLogLines = new System.Collections.ArrayList();
+                arrLogLines.Add("本地排料完成");
+                Log.GetIns().WriteReadmeLog(arrLogLines);
 
 
                 decimal SumActual = 0;
@@ -744,9 +744,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                     {
                         if (SystemClass.RealTimeValue.systemParametersNotify.MainLocal)
                         {
-                            ahu = new System.Collections.ArrayList();
-                            ahu.Add("主磅计量结束");
-                            Log.GetIns().WriteReadmeLog(ahu);
+                            arrLogLines = new System.Collections.ArrayList();
+                            arrLogLines.Add("主磅计量结束");
+                            Log.GetIns().WriteReadmeLog(arrLogLines);
                             LocalWorkOrderEnd(true);
                         }
                     }
@@ -1270,18 +1270,18 @@ namespace AutoWeighingSystem.Business.CustomMachine
                         {
                             //增加日志
 
-                            ahu = new System.Collections.ArrayList();
-                            ahu.Add("没有投料输送机，投料完成，主磅当前为远端叫料，执行下一工艺步序");
-                            Log.GetIns().WriteReadmeLog(ahu, Log.LogType.Metering, "0");
+                            arrLogLines = new System.Collections.ArrayList();
+                            arrLogLines.Add("没有投料输送机，投料完成，主磅当前为远端叫料，执行下一工艺步序");
+                            Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.Metering, "0");
                             OnMixerDischargingEndTime();
                             UpdateProcessStateAndNextProcess();
                         }
                         else
                         {
                             //增加日志
-                            ahu = new System.Collections.ArrayList();
-                            ahu.Add("没有投料输送机，投料完成，主磅当前为本地端叫料");
-                            Log.GetIns().WriteReadmeLog(ahu, Log.LogType.Metering, "0");
+                            arrLogLines = new System.Collections.ArrayList();
+                            arrLogLines.Add("没有投料输送机，投料完成，主磅当前为本地端叫料");
+                            Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.Metering, "0");
                             LocalWorkOrderEnd(false);
                         }
                     }
@@ -1353,43 +1353,43 @@ namespace AutoWeighingSystem.Business.CustomMachine
                             SectionFormulaModel sectionFormulaModel = CurrentRubberWorkOrder.listRubberSectionFormulas.Where(meterState => meterState.meteringState == MeteringStateEnum.MiddleDischarge).FirstOrDefault();
                             if (sectionFormulaModel != null)
                             {
-                                ahu = new System.Collections.ArrayList();
-                                ahu.Add(string.Format("胶料当前批次:{0},工艺当前批次：{1}", sectionFormulaModel.CurrentBatch, SystemClass.RealTimeValue.processNotify.CurrentBatch));
-                                ahu.Add(string.Format("胶料当前段:{0},工艺当前段：{1}", sectionFormulaModel.Section, SystemClass.RealTimeValue.processNotify.CurrentProcess.StepNo));
-                                Log.GetIns().WriteReadmeLog(ahu, Log.LogType.Metering, "process");
+                                arrLogLines = new System.Collections.ArrayList();
+                                arrLogLines.Add(string.Format("胶料当前批次:{0},工艺当前批次：{1}", sectionFormulaModel.CurrentBatch, SystemClass.RealTimeValue.processNotify.CurrentBatch));
+                                arrLogLines.Add(string.Format("胶料当前段:{0},工艺当前段：{1}", sectionFormulaModel.Section, SystemClass.RealTimeValue.processNotify.CurrentProcess.StepNo));
+                                Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.Metering, "process");
 
                                 if (SystemClass.RealTimeValue.systemParametersNotify.MainRemote)
                                 {
-                                    ahu = new System.Collections.ArrayList();
-                                    ahu.Add("主磅当前为远端叫料");
+                                    arrLogLines = new System.Collections.ArrayList();
+                                    arrLogLines.Add("主磅当前为远端叫料");
 
-                                    Log.GetIns().WriteReadmeLog(ahu, Log.LogType.Metering, "0");
+                                    Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.Metering, "0");
 
                                     if (SystemClass.RealTimeValue.processNotify.CurrentBatch == sectionFormulaModel.CurrentBatch
                                                                 && SystemClass.RealTimeValue.processNotify.CurrentProcess.StepNo == sectionFormulaModel.Section)
                                     {
-                                        ahu = new System.Collections.ArrayList();
-                                        ahu.Add("当前的胶料批次、段数和工艺的批次、段数相同，可以执行排料");
+                                        arrLogLines = new System.Collections.ArrayList();
+                                        arrLogLines.Add("当前的胶料批次、段数和工艺的批次、段数相同，可以执行排料");
 
-                                        Log.GetIns().WriteReadmeLog(ahu, Log.LogType.Metering, "0");
+                                        Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.Metering, "0");
                                         OnMixerDischargingStartTime();
                                         OnRubberMiddleDischargeRun();
                                     }
                                     else
                                     {
-                                        ahu = new System.Collections.ArrayList();
-                                        ahu.Add("当前的胶料批次、段数和工艺的批次、段数不相同，不可以执行排料");
+                                        arrLogLines = new System.Collections.ArrayList();
+                                        arrLogLines.Add("当前的胶料批次、段数和工艺的批次、段数不相同，不可以执行排料");
 
-                                        Log.GetIns().WriteReadmeLog(ahu, Log.LogType.Metering, "0");
+                                        Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.Metering, "0");
 
                                     }
                                 }
                                 else if (SystemClass.RealTimeValue.systemParametersNotify.MainLocal)
                                 {
-                                    ahu = new System.Collections.ArrayList();
-                                    ahu.Add("主磅当前为本地端叫料");
+                                    arrLogLines = new System.Collections.ArrayList();
+                                    arrLogLines.Add("主磅当前为本地端叫料");
 
-                                    Log.GetIns().WriteReadmeLog(ahu, Log.LogType.Metering, "0");
+                                    Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.Metering, "0");
                                     OnRubberMiddleDischargeRun();
                                     SystemClass.RealTimeValue.currentRubberNotify.isMiddleDischarge = true;
                                 }
@@ -1397,10 +1397,10 @@ namespace AutoWeighingSystem.Business.CustomMachine
                         }
                         else
                         {
-                            ahu = new System.Collections.ArrayList();
-                            ahu.Add("胶料中间桶没有可排的胶料");
+                            arrLogLines = new System.Collections.ArrayList();
+                            arrLogLines.Add("胶料中间桶没有可排的胶料");
 
-                            Log.GetIns().WriteReadmeLog(ahu, Log.LogType.Metering, "0");
+                            Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.Metering, "0");
                         }
                     }
                     else
@@ -1410,43 +1410,43 @@ namespace AutoWeighingSystem.Business.CustomMachine
                             SectionFormulaModel sectionFormulaModel = CurrentRubberWorkOrder.listRubberSectionFormulas.Where(meterState => meterState.meteringState == MeteringStateEnum.Discharge).FirstOrDefault();
                             if (sectionFormulaModel != null)
                             {
-                                ahu = new System.Collections.ArrayList();
-                                ahu.Add(string.Format("胶料当前批次:{0},工艺当前批次：{1}", sectionFormulaModel.CurrentBatch, SystemClass.RealTimeValue.processNotify.CurrentBatch));
-                                ahu.Add(string.Format("胶料当前段:{0},工艺当前段：{1}", sectionFormulaModel.Section, SystemClass.RealTimeValue.processNotify.CurrentProcess.StepNo));
-                                Log.GetIns().WriteReadmeLog(ahu, Log.LogType.Metering, "process");
+                                arrLogLines = new System.Collections.ArrayList();
+                                arrLogLines.Add(string.Format("胶料当前批次:{0},工艺当前批次：{1}", sectionFormulaModel.CurrentBatch, SystemClass.RealTimeValue.processNotify.CurrentBatch));
+                                arrLogLines.Add(string.Format("胶料当前段:{0},工艺当前段：{1}", sectionFormulaModel.Section, SystemClass.RealTimeValue.processNotify.CurrentProcess.StepNo));
+                                Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.Metering, "process");
 
                                 if (SystemClass.RealTimeValue.systemParametersNotify.MainRemote)
                                 {
-                                    ahu = new System.Collections.ArrayList();
-                                    ahu.Add("主磅当前为远端叫料");
+                                    arrLogLines = new System.Collections.ArrayList();
+                                    arrLogLines.Add("主磅当前为远端叫料");
 
-                                    Log.GetIns().WriteReadmeLog(ahu, Log.LogType.Metering, "0");
+                                    Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.Metering, "0");
 
                                     if (SystemClass.RealTimeValue.processNotify.CurrentBatch == sectionFormulaModel.CurrentBatch
                                                                 && SystemClass.RealTimeValue.processNotify.CurrentProcess.StepNo == sectionFormulaModel.Section)
                                     {
-                                        ahu = new System.Collections.ArrayList();
-                                        ahu.Add("当前的胶料批次、段数和工艺的批次、段数相同，可以执行排料");
+                                        arrLogLines = new System.Collections.ArrayList();
+                                        arrLogLines.Add("当前的胶料批次、段数和工艺的批次、段数相同，可以执行排料");
 
-                                        Log.GetIns().WriteReadmeLog(ahu, Log.LogType.Metering, "0");
+                                        Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.Metering, "0");
                                         OnMixerDischargingStartTime();
                                         OnRubberScaleDischargeRun();
                                     }
                                     else
                                     {
-                                        ahu = new System.Collections.ArrayList();
-                                        ahu.Add("当前的胶料批次、段数和工艺的批次、段数不相同，不可以执行排料");
+                                        arrLogLines = new System.Collections.ArrayList();
+                                        arrLogLines.Add("当前的胶料批次、段数和工艺的批次、段数不相同，不可以执行排料");
 
-                                        Log.GetIns().WriteReadmeLog(ahu, Log.LogType.Metering, "0");
+                                        Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.Metering, "0");
 
                                     }
                                 }
                                 else if (SystemClass.RealTimeValue.systemParametersNotify.MainLocal)
                                 {
-                                    ahu = new System.Collections.ArrayList();
-                                    ahu.Add("主磅当前为本地端叫料");
+                                    arrLogLines = new System.Collections.ArrayList();
+                                    arrLogLines.Add("主磅当前为本地端叫料");
 
-                                    Log.GetIns().WriteReadmeLog(ahu, Log.LogType.Metering, "0");
+                                    Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.Metering, "0");
                                     OnRubberScaleDischargeRun();
                                     SystemClass.RealTimeValue.currentRubberNotify.isMiddleDischarge = true;
                                 }
@@ -1454,10 +1454,10 @@ namespace AutoWeighingSystem.Business.CustomMachine
                         }
                         else
                         {
-                            ahu = new System.Collections.ArrayList();
-                            ahu.Add("没有投料输送机,没有可排的胶料");
+                            arrLogLines = new System.Collections.ArrayList();
+                            arrLogLines.Add("没有投料输送机,没有可排的胶料");
 
-                            Log.GetIns().WriteReadmeLog(ahu, Log.LogType.Metering, "0");
+                            Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.Metering, "0");
                         }
                     }
 
@@ -1492,18 +1492,18 @@ namespace AutoWeighingSystem.Business.CustomMachine
                     if (SystemClass.RealTimeValue.systemParametersNotify.MainRemote)
                     {
                         //增加日志
-                        ahu = new System.Collections.ArrayList();
-                        ahu.Add("中间桶排料完成，主磅当前为远端叫料，执行下一工艺步序");
-                        Log.GetIns().WriteReadmeLog(ahu, Log.LogType.Metering, "0");
+                        arrLogLines = new System.Collections.ArrayList();
+                        arrLogLines.Add("中间桶排料完成，主磅当前为远端叫料，执行下一工艺步序");
+                        Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.Metering, "0");
                         OnMixerDischargingEndTime();
                         UpdateProcessStateAndNextProcess();
                     }
                     else
                     {
                         //增加日志
-                        ahu = new System.Collections.ArrayList();
-                        ahu.Add("中间桶排料完成，主磅当前为本地端叫料");
-                        Log.GetIns().WriteReadmeLog(ahu, Log.LogType.Metering, "0");
+                        arrLogLines = new System.Collections.ArrayList();
+                        arrLogLines.Add("中间桶排料完成，主磅当前为本地端叫料");
+                        Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.Metering, "0");
                         LocalWorkOrderEnd(false);
                     }
                 }
@@ -1511,28 +1511,28 @@ namespace AutoWeighingSystem.Business.CustomMachine
 
                 if ((CurrentRubberWorkOrder.listRubberSectionFormulas.Where(sms => sms.meteringState == MeteringStateEnum.Discharge).Count()) > 0)
                 {
-                    ahu = new System.Collections.ArrayList();
-                    ahu.Add(string.Format("存在下料段数为：{0}", (CurrentRubberWorkOrder.listRubberSectionFormulas.Where(sms => sms.meteringState == MeteringStateEnum.MiddleDischarge).Count())));
+                    arrLogLines = new System.Collections.ArrayList();
+                    arrLogLines.Add(string.Format("存在下料段数为：{0}", (CurrentRubberWorkOrder.listRubberSectionFormulas.Where(sms => sms.meteringState == MeteringStateEnum.MiddleDischarge).Count())));
 
-                    Log.GetIns().WriteReadmeLog(ahu, Log.LogType.Metering, "0");
+                    Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.Metering, "0");
 
                     // RubberSNum caps how many sections may wait in the hopper. For example, a cap
                     // of 1 allows a refill only once the hopper is empty.
                     if ((CurrentRubberWorkOrder.listRubberSectionFormulas.Where(sms => sms.meteringState == MeteringStateEnum.MiddleDischarge).Count()) < SystemClass.SystemSetting.RubberSNum)
                     {
-                        ahu = new System.Collections.ArrayList();
-                        ahu.Add("中间桶排料完成，计量磅需要排料，执行排料动作");
+                        arrLogLines = new System.Collections.ArrayList();
+                        arrLogLines.Add("中间桶排料完成，计量磅需要排料，执行排料动作");
 
-                        Log.GetIns().WriteReadmeLog(ahu, Log.LogType.Metering, "0");
+                        Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.Metering, "0");
                         OnRubberScaleDischargeRun();
                     }
                     else
                     {
 
-                        ahu = new System.Collections.ArrayList();
-                        ahu.Add("中间桶排料完成，计量磅需要排料，中间桶有料");
+                        arrLogLines = new System.Collections.ArrayList();
+                        arrLogLines.Add("中间桶排料完成，计量磅需要排料，中间桶有料");
 
-                        Log.GetIns().WriteReadmeLog(ahu, Log.LogType.Metering, "0");
+                        Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.Metering, "0");
                     }
 
                 }
@@ -1698,9 +1698,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
             try
             {
 
-                ahu = new System.Collections.ArrayList();
-                ahu.Add("密炼机初始化完成");
-                Log.GetIns().WriteReadmeLog(ahu, Log.LogType.Process, "process");
+                arrLogLines = new System.Collections.ArrayList();
+                arrLogLines.Add("密炼机初始化完成");
+                Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.Process, "process");
 
                 // UpdateCurrentProcessStep moves the first state-0 step to 10, meaning executing,
                 // and copies it into CurrentProcess. WriteProcess sends that CurrentProcess to the
@@ -1875,10 +1875,10 @@ namespace AutoWeighingSystem.Business.CustomMachine
             //PLC运转
             try
             {
-                ahu = new System.Collections.ArrayList();
-                ahu.Add(string.Format("{0},{1}:密炼机参数及命令写入完成",
+                arrLogLines = new System.Collections.ArrayList();
+                arrLogLines.Add(string.Format("{0},{1}:密炼机参数及命令写入完成",
                     SystemClass.RealTimeValue.processNotify.CurrentProcess.Type, SystemClass.RealTimeValue.processNotify.CurrentProcess.ProcessMassage));
-                Log.GetIns().WriteReadmeLog(ahu, Log.LogType.Process, "process");
+                Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.Process, "process");
                 OnMixerProcessStartParameter();
                 if (mixerStation != null)
                 {
@@ -1901,9 +1901,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
             //什么也不做
             try
             {
-                ahu = new System.Collections.ArrayList();
-                ahu.Add("密炼机工艺继续执行完成");
-                Log.GetIns().WriteReadmeLog(ahu, Log.LogType.Process, "process");
+                arrLogLines = new System.Collections.ArrayList();
+                arrLogLines.Add("密炼机工艺继续执行完成");
+                Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.Process, "process");
             }
 
             catch (Exception ex)
@@ -1917,9 +1917,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
             try
             {
 
-                ahu = new System.Collections.ArrayList();
-                ahu.Add("密炼机工艺取消执行完成");
-                Log.GetIns().WriteReadmeLog(ahu, Log.LogType.Process, "process");
+                arrLogLines = new System.Collections.ArrayList();
+                arrLogLines.Add("密炼机工艺取消执行完成");
+                Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.Process, "process");
             }
             catch (Exception ex)
             {
@@ -1940,10 +1940,10 @@ namespace AutoWeighingSystem.Business.CustomMachine
 
                 if (SystemClass.RealTimeValue.mixerStateNotify.MixerControlMode)
                 {
-                    ahu = new System.Collections.ArrayList();
+                    arrLogLines = new System.Collections.ArrayList();
 
-                    ahu.Add("密炼机工艺继续");
-                    Log.GetIns().WriteReadmeLog(ahu, Log.LogType.Process, "process");
+                    arrLogLines.Add("密炼机工艺继续");
+                    Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.Process, "process");
 
                     SystemClass.RealTimeValue.processNotify.CurrentProcess.processExecute = ProcessExecute.ProcessContinue;
                     if (mixerStation != null)
@@ -1976,10 +1976,10 @@ namespace AutoWeighingSystem.Business.CustomMachine
 
                 if (SystemClass.RealTimeValue.mixerStateNotify.MixerControlMode)
                 {
-                    ahu = new System.Collections.ArrayList();
+                    arrLogLines = new System.Collections.ArrayList();
 
-                    ahu.Add("密炼机工艺取消");
-                    Log.GetIns().WriteReadmeLog(ahu, Log.LogType.Process, "process");
+                    arrLogLines.Add("密炼机工艺取消");
+                    Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.Process, "process");
                     SystemClass.RealTimeValue.processNotify.CurrentProcess.processExecute = ProcessExecute.ProcessSkip;
 
                     if (mixerStation != null)
@@ -2013,9 +2013,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                 {
 
                     isMixerPasuse = true;
-                    ahu = new System.Collections.ArrayList();
-                    ahu.Add("密炼机工艺取消，密炼机复归");
-                    Log.GetIns().WriteReadmeLog(ahu, Log.LogType.Process, "process");
+                    arrLogLines = new System.Collections.ArrayList();
+                    arrLogLines.Add("密炼机工艺取消，密炼机复归");
+                    Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.Process, "process");
 
                     if (mixerStation != null)
                     {
@@ -2030,9 +2030,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                 }
                 else
                 {
-                    ahu = new System.Collections.ArrayList();
-                    ahu.Add("取消工艺必须在工控状态下，本空状态下无法取消工艺");
-                    Log.GetIns().WriteReadmeLog(ahu, Log.LogType.Process, "process");
+                    arrLogLines = new System.Collections.ArrayList();
+                    arrLogLines.Add("取消工艺必须在工控状态下，本空状态下无法取消工艺");
+                    Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.Process, "process");
                     return false;
                 }
             }
@@ -2101,9 +2101,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
             try
             {
 
-                ahu = new System.Collections.ArrayList();
-                ahu.Add("密炼机复归完成");
-                Log.GetIns().WriteReadmeLog(ahu, Log.LogType.Process, "process");
+                arrLogLines = new System.Collections.ArrayList();
+                arrLogLines.Add("密炼机复归完成");
+                Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.Process, "process");
 
 
                 if (isMixerPasuse)
@@ -2133,9 +2133,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
 
             try
             {
-                ahu = new System.Collections.ArrayList();
-                ahu.Add("密炼机交握讯号复归完成");
-                Log.GetIns().WriteReadmeLog(ahu, Log.LogType.Process, "process");
+                arrLogLines = new System.Collections.ArrayList();
+                arrLogLines.Add("密炼机交握讯号复归完成");
+                Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.Process, "process");
                 //复归状态继续执行
                 if (mixerStation != null)
                 {
@@ -2341,9 +2341,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
 
             try
             {
-                ahu = new System.Collections.ArrayList();
-                ahu.Add("密炼机当前批次所有工艺完成");
-                Log.GetIns().WriteReadmeLog(ahu, Log.LogType.Process, "process");
+                arrLogLines = new System.Collections.ArrayList();
+                arrLogLines.Add("密炼机当前批次所有工艺完成");
+                Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.Process, "process");
 
                 // With no work orders loaded, the completion is not recorded, but the batch still
                 // advances or ends below.
@@ -2433,18 +2433,18 @@ namespace AutoWeighingSystem.Business.CustomMachine
             {
                 OnMixerProcessCompleteParameter(processParameters);
 
-                ahu = new System.Collections.ArrayList();
-                ahu.Add("工单号：" + processParameters.WorkOrderNo);
-                ahu.Add("批次：" + processParameters.Batch);
-                ahu.Add("歩序：" + processParameters.Type);
-                ahu.Add("时间：" + processParameters.Time);
-                ahu.Add("功率：" + processParameters.Power);
-                ahu.Add("压力：" + processParameters.Pressure);
-                ahu.Add("速度：" + processParameters.Speed);
-                ahu.Add("温度：" + processParameters.Temperature);
-                ahu.Add("电流：" + processParameters.Current);
+                arrLogLines = new System.Collections.ArrayList();
+                arrLogLines.Add("工单号：" + processParameters.WorkOrderNo);
+                arrLogLines.Add("批次：" + processParameters.Batch);
+                arrLogLines.Add("歩序：" + processParameters.Type);
+                arrLogLines.Add("时间：" + processParameters.Time);
+                arrLogLines.Add("功率：" + processParameters.Power);
+                arrLogLines.Add("压力：" + processParameters.Pressure);
+                arrLogLines.Add("速度：" + processParameters.Speed);
+                arrLogLines.Add("温度：" + processParameters.Temperature);
+                arrLogLines.Add("电流：" + processParameters.Current);
 
-                Log.GetIns().WriteReadmeLog(ahu, Log.LogType.Process, "Parameters");
+                Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.Process, "Parameters");
                 ProcessRunComplete();
             }
             catch (Exception ex)
@@ -2865,9 +2865,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                     {
                         if (CurrentRubberWorkOrder.listRubberSectionFormulas.Count == 0)
                         {
-                            ahu = new System.Collections.ArrayList();
-                            ahu.Add("主磅计量和胶磅计量同时结束，PC Ready OFF");
-                            Log.GetIns().WriteReadmeLog(ahu, Log.LogType.Metering);
+                            arrLogLines = new System.Collections.ArrayList();
+                            arrLogLines.Add("主磅计量和胶磅计量同时结束，PC Ready OFF");
+                            Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.Metering);
                             try
                             {
                                 // The order state follows the same rule as in MixerProcessEnd: 3
@@ -2933,9 +2933,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
 
                         if (isAllComplete)
                         {
-                            ahu = new System.Collections.ArrayList();
-                            ahu.Add("主磅计量和胶磅计量同时结束，PC Ready OFF");
-                            Log.GetIns().WriteReadmeLog(ahu, Log.LogType.Metering);
+                            arrLogLines = new System.Collections.ArrayList();
+                            arrLogLines.Add("主磅计量和胶磅计量同时结束，PC Ready OFF");
+                            Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.Metering);
                             try
                             {
                                 OnUpdateWorkOrderState(new WorkOrderModel()

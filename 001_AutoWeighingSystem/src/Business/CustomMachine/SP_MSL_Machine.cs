@@ -67,32 +67,32 @@ namespace AutoWeighingSystem.Business.CustomMachine
                             if (middleChecking != null)
                             {
                                 // 中间桶有料
-                                ahu = new ArrayList();
-                                ahu.Add(ScaleType + "中间桶有料,磅秤等待下料");
-                                Log.GetIns().WriteReadmeLog(ahu, LogType.ElectricControlLog, ScaleType);
+                                arrLogLines = new ArrayList();
+                                arrLogLines.Add(ScaleType + "中间桶有料,磅秤等待下料");
+                                Log.GetIns().WriteReadmeLog(arrLogLines, LogType.ElectricControlLog, ScaleType);
                             }
                             else
                             {
                                 switch (ScaleType)
                                 {
                                     case "1":
-                                        ahu = new ArrayList();
-                                        ahu.Add("多段主磅开始通知PLC排料旗标");
-                                        Log.GetIns().WriteReadmeLog(ahu, LogType.ElectricControlLog, ScaleType);
+                                        arrLogLines = new ArrayList();
+                                        arrLogLines.Add("多段主磅开始通知PLC排料旗标");
+                                        Log.GetIns().WriteReadmeLog(arrLogLines, LogType.ElectricControlLog, ScaleType);
                                         // 给主磅相关通知PLC可以排料
                                         HostScale.DischargeFlag("0");
                                         break;
                                     case "2":
-                                        ahu = new ArrayList();
-                                        ahu.Add("多段副磅开始通知PLC排料旗标");
-                                        Log.GetIns().WriteReadmeLog(ahu, LogType.ElectricControlLog, ScaleType);
+                                        arrLogLines = new ArrayList();
+                                        arrLogLines.Add("多段副磅开始通知PLC排料旗标");
+                                        Log.GetIns().WriteReadmeLog(arrLogLines, LogType.ElectricControlLog, ScaleType);
                                         // 给副磅相关通知PLC可以排料
                                         DeputyScale.DischargeFlag("0");
                                         break;
                                     case "3":
-                                        ahu = new ArrayList();
-                                        ahu.Add("多段液磅开始通知PLC排料旗标");
-                                        Log.GetIns().WriteReadmeLog(ahu, LogType.ElectricControlLog, ScaleType);
+                                        arrLogLines = new ArrayList();
+                                        arrLogLines.Add("多段液磅开始通知PLC排料旗标");
+                                        Log.GetIns().WriteReadmeLog(arrLogLines, LogType.ElectricControlLog, ScaleType);
                                         // 给液磅相关通知PLC可以排料
                                         LiquidScale.DischargeFlag("0");
                                         break;
@@ -146,7 +146,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
                                             // Interval is in seconds. For example, 3 waits 3000 ms
                                             // before this scale acts.
                                             Thread.Sleep(itemSf.Interval * 1000);
-                                            ahu = new ArrayList();
+                                            arrLogLines = new ArrayList();
                                             if (SystemSetting.ScaleType.Count()>0)
                                             {
                                                 // On an L scale the material is already in the
@@ -156,20 +156,20 @@ namespace AutoWeighingSystem.Business.CustomMachine
                                                 // into a middle bucket.
                                                 if (SystemSetting.ScaleType[0].ToString().ToUpper() == "L")
                                                 {
-                                                    ahu.Add("单段排料，液体中间桶启动");
+                                                    arrLogLines.Add("单段排料，液体中间桶启动");
                                                     HostScale.MiddleDischargeStartRun();
                                                 }
                                                 else
                                                 {
                                                     if (!RealTimeValue.HostRealTimeValue.isMiddleDischarge)
                                                     {
-                                                        ahu.Add("主磅排料启动,开始写入排料旗标");
+                                                        arrLogLines.Add("主磅排料启动,开始写入排料旗标");
                                                         HostScale.DischargeFlag("0");
                                                     }
                                                 }
                                               
                                             }
-                                        Log.GetIns().WriteReadmeLog(ahu, LogType.ElectricControlLog, "1");
+                                        Log.GetIns().WriteReadmeLog(arrLogLines, LogType.ElectricControlLog, "1");
                                         args.Result = 0;
                                         };
                                         b.RunWorkerCompleted += (send, args) =>
@@ -188,24 +188,24 @@ namespace AutoWeighingSystem.Business.CustomMachine
                                         b.DoWork += (send, args) =>
                                         {
                                             Thread.Sleep(itemSf.Interval * 1000); ;
-                                            ahu = new ArrayList();
+                                            arrLogLines = new ArrayList();
                                             if (SystemSetting.ScaleType.Count()>1)
                                             {
                                                 if (SystemSetting.ScaleType[1].ToString().ToUpper() == "L")
                                                 {
-                                                    ahu.Add("单段排料，液体中间桶启动");
+                                                    arrLogLines.Add("单段排料，液体中间桶启动");
                                                     DeputyScale.MiddleDischargeStartRun();
                                                 }
                                                 else
                                                 {
                                                     if (!RealTimeValue.DeputyRealTimeValue.isMiddleDischarge)
                                                     {
-                                                        ahu.Add("副磅排料启动,开始写入排料旗标");
+                                                        arrLogLines.Add("副磅排料启动,开始写入排料旗标");
                                                         DeputyScale.DischargeFlag("0");
                                                     }
                                                 }
                                             }
-                                            Log.GetIns().WriteReadmeLog(ahu, LogType.ElectricControlLog, "2");
+                                            Log.GetIns().WriteReadmeLog(arrLogLines, LogType.ElectricControlLog, "2");
                                             args.Result = 0;
                                         };
                                         b.RunWorkerCompleted += (send, args) =>
@@ -221,24 +221,24 @@ namespace AutoWeighingSystem.Business.CustomMachine
                                         b.DoWork += (send, args) =>
                                         {
                                             Thread.Sleep(itemSf.Interval * 1000);
-                                            ahu = new ArrayList();
+                                            arrLogLines = new ArrayList();
                                             if (SystemSetting.ScaleType.Count()>2)
                                             {
                                                 if (SystemSetting.ScaleType[2].ToString().ToUpper() == "L")
                                                 {
-                                                    ahu.Add("单段排料，液体中间桶启动");
+                                                    arrLogLines.Add("单段排料，液体中间桶启动");
                                                     LiquidScale.MiddleDischargeStartRun();
                                                 }
                                                 else
                                                 {
                                                     if (!RealTimeValue.LiquidRealTimeValue.isMiddleDischarge)
                                                     {
-                                                        ahu.Add("液磅排料启动,开始写入排料旗标");
+                                                        arrLogLines.Add("液磅排料启动,开始写入排料旗标");
                                                         LiquidScale.DischargeFlag("0");
                                                     }
                                                 }
                                             }                                           
-                                            Log.GetIns().WriteReadmeLog(ahu, LogType.ElectricControlLog, "3");
+                                            Log.GetIns().WriteReadmeLog(arrLogLines, LogType.ElectricControlLog, "3");
                                             args.Result = 0;
                                         };
                                         b.RunWorkerCompleted += (send, args) =>
@@ -468,9 +468,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                         if (itemSf != null)
                         {
                             // 对比磅秤排料完成后，将相应的中间桶改变状态
-                            ahu = new ArrayList();
-                            ahu.Add("单段排料完成");
-                            Log.GetIns().WriteReadmeLog(ahu, LogType.ElectricControlLog, ScaleType);
+                            arrLogLines = new ArrayList();
+                            arrLogLines.Add("单段排料完成");
+                            Log.GetIns().WriteReadmeLog(arrLogLines, LogType.ElectricControlLog, ScaleType);
                             // If ScaleType has no entry for this scale, the state is left at
                             // Discharge, yet the weighing records are still written.
                             if (SystemSetting.ScaleType.Count() > number)
@@ -522,9 +522,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                     else
                     {
                     }
-                    ahu = new ArrayList();
-                    ahu.Add("排料讯号执行完成");
-                    Log.GetIns().WriteReadmeLog(ahu, LogType.ElectricControlLog, ScaleType);
+                    arrLogLines = new ArrayList();
+                    arrLogLines.Add("排料讯号执行完成");
+                    Log.GetIns().WriteReadmeLog(arrLogLines, LogType.ElectricControlLog, ScaleType);
                     // 通知控制器排料完成
                     if (SystemSetting.ScaleType.Count() > number)
                     {
@@ -535,21 +535,21 @@ namespace AutoWeighingSystem.Business.CustomMachine
                                 switch (ScaleType)
                                 {
                                     case "1":
-                                        ahu = new ArrayList();
-                                        ahu.Add("主磅开始校磅，获取中间桶以及中间桶允差值");
-                                        Log.GetIns().WriteReadmeLog(ahu, LogType.ElectricControlLog, ScaleType);
+                                        arrLogLines = new ArrayList();
+                                        arrLogLines.Add("主磅开始校磅，获取中间桶以及中间桶允差值");
+                                        Log.GetIns().WriteReadmeLog(arrLogLines, LogType.ElectricControlLog, ScaleType);
                                         HostScale.CheckWeighing();
                                         break;
                                     case "2":
-                                        ahu = new ArrayList();
-                                        ahu.Add("副磅开始校磅，获取中间桶以及中间桶允差值");
-                                        Log.GetIns().WriteReadmeLog(ahu, LogType.ElectricControlLog, ScaleType);
+                                        arrLogLines = new ArrayList();
+                                        arrLogLines.Add("副磅开始校磅，获取中间桶以及中间桶允差值");
+                                        Log.GetIns().WriteReadmeLog(arrLogLines, LogType.ElectricControlLog, ScaleType);
                                         DeputyScale.CheckWeighing();
                                         break;
                                     case "3":
-                                        ahu = new ArrayList();
-                                        ahu.Add("液磅开始校磅，获取中间桶以及中间桶允差值");
-                                        Log.GetIns().WriteReadmeLog(ahu, LogType.ElectricControlLog, ScaleType);
+                                        arrLogLines = new ArrayList();
+                                        arrLogLines.Add("液磅开始校磅，获取中间桶以及中间桶允差值");
+                                        Log.GetIns().WriteReadmeLog(arrLogLines, LogType.ElectricControlLog, ScaleType);
                                         LiquidScale.CheckWeighing();
                                         break;
                                 }
@@ -613,9 +613,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                     {
                         // 标记为排料完成
                         itemSf.meteringState = MeteringStateEnum.MiddleDischargeComplete;
-                        ahu = new ArrayList();
-                        ahu.Add("液磅中间桶排料完成");
-                        Log.GetIns().WriteReadmeLog(ahu, LogType.ElectricControlLog, ScaleType);
+                        arrLogLines = new ArrayList();
+                        arrLogLines.Add("液磅中间桶排料完成");
+                        Log.GetIns().WriteReadmeLog(arrLogLines, LogType.ElectricControlLog, ScaleType);
                     }
                 }
                 ScaleFormulaModel ssf = CurrentWorkOrder.listScaleFormulas.Where(ft => ft.FormulaType == ScaleType).FirstOrDefault();
@@ -627,9 +627,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                     if (itemSfs != null)
                     {
                         // 寻着磅秤状态为可排料的开始循环
-                        ahu = new ArrayList();
-                        ahu.Add("中间桶排料完成,磅秤有料等待下料，启动磅秤向中间桶排料");
-                        Log.GetIns().WriteReadmeLog(ahu, LogType.ElectricControlLog, ScaleType);
+                        arrLogLines = new ArrayList();
+                        arrLogLines.Add("中间桶排料完成,磅秤有料等待下料，启动磅秤向中间桶排料");
+                        Log.GetIns().WriteReadmeLog(arrLogLines, LogType.ElectricControlLog, ScaleType);
                         OnScaleMeteringComplete(ScaleType);
                     }
                 }
@@ -692,10 +692,10 @@ namespace AutoWeighingSystem.Business.CustomMachine
 
                 if (checkOver)
                 {
-                    ahu = new ArrayList();
-                    ahu.Add("一段排料完成");
-                    ahu.Add("执行排料完成交握讯号");
-                    Log.GetIns().WriteReadmeLog(ahu, LogType.ElectricControlLog);
+                    arrLogLines = new ArrayList();
+                    arrLogLines.Add("一段排料完成");
+                    arrLogLines.Add("执行排料完成交握讯号");
+                    Log.GetIns().WriteReadmeLog(arrLogLines, LogType.ElectricControlLog);
                     OnDischargeCompleteRun();
                 }
             }
@@ -712,9 +712,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
         {
             try
             {
-                ahu = new ArrayList();
-                ahu.Add("本地排料完成交握讯号完成，执行下一个工艺");
-                Log.GetIns().WriteReadmeLog(ahu, LogType.ElectricControlLog);
+                arrLogLines = new ArrayList();
+                arrLogLines.Add("本地排料完成交握讯号完成，执行下一个工艺");
+                Log.GetIns().WriteReadmeLog(arrLogLines, LogType.ElectricControlLog);
                  OnALLScaleDischargeComplete();
             }
             catch (Exception ex)

@@ -176,9 +176,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                 // only logged.
                 if (RealTimeValue.lightsNotify.ADischarge)
                 {
-                    ahu = new ArrayList();
-                    ahu.Add("启动主磅叫料讯号时，主磅正在排料中");
-                    Log.GetIns().WriteReadmeLog(ahu, Log.LogType.DischargeMachine);
+                    arrLogLines = new ArrayList();
+                    arrLogLines.Add("启动主磅叫料讯号时，主磅正在排料中");
+                    Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.DischargeMachine);
                     return;
                 }
                 int Step = 0;
@@ -277,9 +277,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                         }
                         else
                         {
-                            ahu = new ArrayList();
-                            ahu.Add("没有排料讯号");
-                            Log.GetIns().WriteReadmeLog(ahu, Log.LogType.DischargeMachine);
+                            arrLogLines = new ArrayList();
+                            arrLogLines.Add("没有排料讯号");
+                            Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.DischargeMachine);
                             if (!RealTimeValue.lightsNotify.ADischargeReady)
                             {
                                 OnADischargeReadyON();//向PLC发送计量配方下载完成讯号(主磅排料就绪讯号)
@@ -326,10 +326,10 @@ namespace AutoWeighingSystem.Business.CustomMachine
                                             // independently on a worker thread, so the delays
                                             // overlap and do not add up.
                                             Thread.Sleep(itemSf.Interval * 1000);
-                                            this.ahu = new ArrayList();
-                                            this.ahu.Add("主磅排料启动,开始写入排料旗标");
+                                            this.arrLogLines = new ArrayList();
+                                            this.arrLogLines.Add("主磅排料启动,开始写入排料旗标");
                                             HostScale.DischargeFlag("0");
-                                            Log.GetIns().WriteReadmeLog(this.ahu, Log.LogType.DischargeMachine, "1");
+                                            Log.GetIns().WriteReadmeLog(this.arrLogLines, Log.LogType.DischargeMachine, "1");
                                             args.Result = 0;
                                         };
                                         b.RunWorkerCompleted += (send, args) =>
@@ -345,10 +345,10 @@ namespace AutoWeighingSystem.Business.CustomMachine
                                         b.DoWork += (send, args) =>
                                         {
                                             Thread.Sleep(itemSf.Interval * 1000);
-                                            this.ahu = new ArrayList();
-                                            this.ahu.Add("副磅排料启动,开始写入排料旗标");
+                                            this.arrLogLines = new ArrayList();
+                                            this.arrLogLines.Add("副磅排料启动,开始写入排料旗标");
                                             DeputyScale.DischargeFlag("0");
-                                            Log.GetIns().WriteReadmeLog(this.ahu, Log.LogType.DischargeMachine, "2");
+                                            Log.GetIns().WriteReadmeLog(this.arrLogLines, Log.LogType.DischargeMachine, "2");
                                             args.Result = 0;
                                         };
                                         b.RunWorkerCompleted += (send, args) =>
@@ -364,10 +364,10 @@ namespace AutoWeighingSystem.Business.CustomMachine
                                         b.DoWork += (send, args) =>
                                         {
                                             Thread.Sleep(itemSf.Interval * 1000);
-                                            this.ahu = new ArrayList();
-                                            this.ahu.Add("液磅排料启动,开始写入排料旗标");
+                                            this.arrLogLines = new ArrayList();
+                                            this.arrLogLines.Add("液磅排料启动,开始写入排料旗标");
                                             LiquidScale.DischargeFlag("0");
-                                            Log.GetIns().WriteReadmeLog(this.ahu, Log.LogType.DischargeMachine, "3");
+                                            Log.GetIns().WriteReadmeLog(this.arrLogLines, Log.LogType.DischargeMachine, "3");
                                             args.Result = 0;
                                         };
                                         b.RunWorkerCompleted += (send, args) =>
@@ -499,9 +499,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                     SectionFormulaModel item = ScaleFormula.listSectionFormulas.Where(sms => sms.meteringState == MeteringStateEnum.Discharge).FirstOrDefault();
                     if (item != null)
                     {
-                        ahu = new ArrayList();
-                        ahu.Add("单段排料完成");
-                        Log.GetIns().WriteReadmeLog(ahu, Log.LogType.DischargeMachine, ScaleType);
+                        arrLogLines = new ArrayList();
+                        arrLogLines.Add("单段排料完成");
+                        Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.DischargeMachine, ScaleType);
                         item.meteringState = MeteringStateEnum.DischargeComplete;//区段状态设置为排料完成
 
                         List<WeighingRecordModel> weightRecords = new List<WeighingRecordModel>();
@@ -531,9 +531,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                         AddWeighingRecord(weightRecords);
                     }
                 }
-                ahu = new ArrayList();
-                ahu.Add("排料讯号执行完成");
-                Log.GetIns().WriteReadmeLog(ahu, Log.LogType.DischargeMachine, ScaleType);
+                arrLogLines = new ArrayList();
+                arrLogLines.Add("排料讯号执行完成");
+                Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.DischargeMachine, ScaleType);
                 ScaleDischargeCompleteJudge(ScaleType);
             }
             catch (Exception ex)
@@ -564,10 +564,10 @@ namespace AutoWeighingSystem.Business.CustomMachine
                 }
                 if (isALLScaleFormulaComplete)
                 {
-                    ahu = new ArrayList();
-                    ahu.Add("一段排料完成");
-                    ahu.Add("执行排料完成交握讯号");
-                    Log.GetIns().WriteReadmeLog(ahu, Log.LogType.DischargeMachine);
+                    arrLogLines = new ArrayList();
+                    arrLogLines.Add("一段排料完成");
+                    arrLogLines.Add("执行排料完成交握讯号");
+                    Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.DischargeMachine);
                     // Clearing the queue means a new call from the line is needed before the next
                     // section can discharge.
                     FeedingSelectQueue.Clear();
@@ -622,9 +622,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
         {
             try
             {
-                ahu = new ArrayList();
-                ahu.Add("本地排料完成");
-                Log.GetIns().WriteReadmeLog(ahu, Log.LogType.DischargeMachine);
+                arrLogLines = new ArrayList();
+                arrLogLines.Add("本地排料完成");
+                Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.DischargeMachine);
 
                 decimal BachWeight = 0;
                 bool isAllScaleDischargeComplete = true;
@@ -813,9 +813,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
             try
             {
                 base.OnDischargeComplete();
-                this.ahu = new ArrayList();
-                this.ahu.Add("本地排料完成交握讯号完成，执行下一个工艺");
-                Log.GetIns().WriteReadmeLog(this.ahu, Log.LogType.DischargeMachine);
+                this.arrLogLines = new ArrayList();
+                this.arrLogLines.Add("本地排料完成交握讯号完成，执行下一个工艺");
+                Log.GetIns().WriteReadmeLog(this.arrLogLines, Log.LogType.DischargeMachine);
                 OnALLScaleDischargeComplete();
             }
             catch (Exception ex)
@@ -908,10 +908,10 @@ namespace AutoWeighingSystem.Business.CustomMachine
                         case "1":
                             {
                                 DoMetering = true;
-                                this.ahu = new ArrayList();
-                                this.ahu.Add("主磅计量旗标 1(通知PLC下载新的配方)");
-                                this.ahu.Add("开始写入计量旗标");
-                                Log.GetIns().WriteReadmeLog(this.ahu, Log.LogType.DischargeMachine, "1");
+                                this.arrLogLines = new ArrayList();
+                                this.arrLogLines.Add("主磅计量旗标 1(通知PLC下载新的配方)");
+                                this.arrLogLines.Add("开始写入计量旗标");
+                                Log.GetIns().WriteReadmeLog(this.arrLogLines, Log.LogType.DischargeMachine, "1");
                                 HostScale.MeteringFlag("1");
                             }
                             break;
@@ -919,20 +919,20 @@ namespace AutoWeighingSystem.Business.CustomMachine
                         case "2":
                             {
                                 DoMetering = true;
-                                this.ahu = new ArrayList();
-                                this.ahu.Add("副磅计量旗标 1(通知PLC下载新的配方)");
-                                this.ahu.Add("开始写入计量旗标");
-                                Log.GetIns().WriteReadmeLog(this.ahu, Log.LogType.DischargeMachine, "2");
+                                this.arrLogLines = new ArrayList();
+                                this.arrLogLines.Add("副磅计量旗标 1(通知PLC下载新的配方)");
+                                this.arrLogLines.Add("开始写入计量旗标");
+                                Log.GetIns().WriteReadmeLog(this.arrLogLines, Log.LogType.DischargeMachine, "2");
                                 DeputyScale.MeteringFlag("1");
                             }
                             break;
                         case "3":
                             {
                                 DoMetering = true;
-                                this.ahu = new ArrayList();
-                                this.ahu.Add("液磅计量旗标 1(通知PLC下载新的配方)");
-                                this.ahu.Add("开始写入计量旗标");
-                                Log.GetIns().WriteReadmeLog(this.ahu, Log.LogType.DischargeMachine, "3");
+                                this.arrLogLines = new ArrayList();
+                                this.arrLogLines.Add("液磅计量旗标 1(通知PLC下载新的配方)");
+                                this.arrLogLines.Add("开始写入计量旗标");
+                                Log.GetIns().WriteReadmeLog(this.arrLogLines, Log.LogType.DischargeMachine, "3");
                                 LiquidScale.MeteringFlag("1");
                             }
                             break;
@@ -969,15 +969,15 @@ namespace AutoWeighingSystem.Business.CustomMachine
                 switch (RealTimeValue.processNotify.CurrentProcess.Type)
                 {
                     case (int)Process.RubberBatching:
-                        ahu = new ArrayList();
-                        ahu.Add("胶料工艺执行中，开始执行胶料排料动作,SS");
-                        Log.GetIns().WriteReadmeLog(ahu, Log.LogType.DischargeMachine, "process");
+                        arrLogLines = new ArrayList();
+                        arrLogLines.Add("胶料工艺执行中，开始执行胶料排料动作,SS");
+                        Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.DischargeMachine, "process");
                         break;
 
                     case (int)Process.MainBatching:
-                        ahu = new ArrayList();
-                        ahu.Add("主磅工艺执行中，开始执行主磅排料动作");
-                        Log.GetIns().WriteReadmeLog(ahu, Log.LogType.DischargeMachine, "process");
+                        arrLogLines = new ArrayList();
+                        arrLogLines.Add("主磅工艺执行中，开始执行主磅排料动作");
+                        Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.DischargeMachine, "process");
                         // Local and remote modes both run the same discharge check here. Any other
                         // mode skips it.
                         if (RealTimeValue.systemParametersNotify.MainRemote)
@@ -990,9 +990,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                         }
                         break;
                     case (int)Process.MainWeigh:
-                        ahu = new ArrayList();
-                        ahu.Add("主磅工艺执行中，开始执行主磅排料动作");
-                        Log.GetIns().WriteReadmeLog(ahu, Log.LogType.DischargeMachine, "process");
+                        arrLogLines = new ArrayList();
+                        arrLogLines.Add("主磅工艺执行中，开始执行主磅排料动作");
+                        Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.DischargeMachine, "process");
                         if (RealTimeValue.systemParametersNotify.MainRemote)
                         {
                             MeteringCompleteDischargeJudge();//判断是否能开始排料
@@ -1051,9 +1051,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                     catch (Exception ex) {
                         Log.GetIns().WriteErrorLog(ex, Log.LogType.MeteringMachine); 
                     }
-                    this.ahu = new ArrayList();
-                    this.ahu.Add("PC Ready 讯号 OFF 启动");
-                    Log.GetIns().WriteReadmeLog(this.ahu, Log.LogType.DischargeMachine);
+                    this.arrLogLines = new ArrayList();
+                    this.arrLogLines.Add("PC Ready 讯号 OFF 启动");
+                    Log.GetIns().WriteReadmeLog(this.arrLogLines, Log.LogType.DischargeMachine);
                     // Process display data is released before the ready signal drops, so the
                     // screen never shows a finished order as still running.
                     RealTimeValue.processNotify.Dispose();

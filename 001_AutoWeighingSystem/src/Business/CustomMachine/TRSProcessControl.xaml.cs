@@ -160,9 +160,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
         {
             try
             {
-                ahu = new ArrayList();
-                ahu.Add("密炼机初始化完成");
-                Log.GetIns().WriteReadmeLog(ahu, Log.LogType.NESSAGE, "process");
+                arrLogLines = new ArrayList();
+                arrLogLines.Add("密炼机初始化完成");
+                Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.NESSAGE, "process");
                 //如果投料信号无效则处理工艺段，并施加参数、启动命令
                 if (UpdateCurrentProcessStep())
                 {
@@ -304,11 +304,11 @@ namespace AutoWeighingSystem.Business.CustomMachine
         {
             try
             {
-                ahu = new ArrayList();
-                ahu.Add(string.Format("{0},{1}:密炼机参数及命令写入完成"
+                arrLogLines = new ArrayList();
+                arrLogLines.Add(string.Format("{0},{1}:密炼机参数及命令写入完成"
                     ,SystemClass.RealTimeValue.processNotify.CurrentProcess.Type
                     ,SystemClass.RealTimeValue.processNotify.CurrentProcess.ProcessMassage)); 
-                Log.GetIns().WriteReadmeLog(ahu, Log.LogType.NESSAGE, "process");
+                Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.NESSAGE, "process");
                 // Parameters are prepared before the run command. Slope control starts only after
                 // ProcessStartRun, so the slope math reads the new step's target temperature and
                 // time.
@@ -334,11 +334,11 @@ namespace AutoWeighingSystem.Business.CustomMachine
             {
                 if (SystemClass.RealTimeValue.processNotify.CurrentProcess.Type==13)
                 {
-                    ahu = new ArrayList();
-                    ahu.Add(string.Format("{0},{1}:温升斜率控制" + (Start ? "开始" : "结束")
+                    arrLogLines = new ArrayList();
+                    arrLogLines.Add(string.Format("{0},{1}:温升斜率控制" + (Start ? "开始" : "结束")
                         , SystemClass.RealTimeValue.processNotify.CurrentProcess.Type
                         , SystemClass.RealTimeValue.processNotify.CurrentProcess.ProcessMassage));
-                    Log.GetIns().WriteReadmeLog(ahu, Log.LogType.NESSAGE, "process");
+                    Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.NESSAGE, "process");
                     if (Start)
                     {
                         // Slope control does not start if any of the ten XML parameters is missing
@@ -710,9 +710,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
             try
             {
 
-                ahu = new ArrayList();
-                ahu.Add("密炼机工艺继续执行完成");
-                Log.GetIns().WriteReadmeLog(ahu, Log.LogType.NESSAGE, "process");
+                arrLogLines = new ArrayList();
+                arrLogLines.Add("密炼机工艺继续执行完成");
+                Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.NESSAGE, "process");
             }
             catch (Exception ex)
             {
@@ -725,9 +725,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
         {
             try
             {
-                ahu = new ArrayList();
-                ahu.Add("密炼机工艺取消执行完成");
-                Log.GetIns().WriteReadmeLog(ahu, Log.LogType.NESSAGE, "process");
+                arrLogLines = new ArrayList();
+                arrLogLines.Add("密炼机工艺取消执行完成");
+                Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.NESSAGE, "process");
             }
             catch (Exception ex)
             {
@@ -740,9 +740,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
             {
                 if (SystemClass.RealTimeValue.mixerStateNotify.MixerControlMode)
                 {
-                    ahu = new ArrayList();
-                    ahu.Add("密炼机工艺继续");
-                    Log.GetIns().WriteReadmeLog(ahu, Log.LogType.NESSAGE, "process");
+                    arrLogLines = new ArrayList();
+                    arrLogLines.Add("密炼机工艺继续");
+                    Log.GetIns().WriteReadmeLog(arrLogLines, Log.LogType.NESSAGE, "process");
                     // Continue is accepted only in mixer control mode. The flag is set before the
                     // PLC command so ProcessRunComplete sees the continue state.
                     SystemClass.RealTimeValue.processNotify.CurrentProcess.processExecute = ProcessExecute.ProcessContinue;//进入继续状态

@@ -283,28 +283,28 @@ namespace AutoWeighingSystem.Business.CustomMachine
         private DeviceService.Device.Group gSystemDoubleParameter;
         protected string[] strLineNo;
         protected ArrayList arrLog;
-        protected ArrayList ahu;
+        protected ArrayList arrLogLines;
         private ArrayList showInfo;
         private ArrayList listString;
         //刷新进度
-        private RefreshScheduleEventArgs ahv;
+        private RefreshScheduleEventArgs refreshSchedule;
         /// <summary>
         /// Raised when the work-order schedule changes, so the windows refresh it.
         /// </summary>
-        public event RefreshScheduleEventArgs RefreshSchedule { add { ahv += value; } remove { ahv -= value; } }
+        public event RefreshScheduleEventArgs RefreshSchedule { add { refreshSchedule += value; } remove { refreshSchedule -= value; } }
         //批次开始虚拟投料
-        private WorkBatchEventArgs ahw;
+        private WorkBatchEventArgs updateWorkBatch;
         /// <summary>
         /// Raised when a batch formula is loaded (virtual feeding).
         /// </summary>
-        public event WorkBatchEventArgs UpdateWorkBatch { add { ahw += value; } remove { ahw -= value; } }
+        public event WorkBatchEventArgs UpdateWorkBatch { add { updateWorkBatch += value; } remove { updateWorkBatch -= value; } }
         #region 修改投料状态
         //Rubber物料投料状态[Meter-B]
-        private MaterialMeterChangeEventArgs ahx;
+        private MaterialMeterChangeEventArgs rubberMaterialChange;
         /// <summary>
         /// Feeding state of rubber material on meter B.
         /// </summary>
-        public event MaterialMeterChangeEventArgs RubberMaterialChange { add { ahx += value; } remove { ahx -= value; } }
+        public event MaterialMeterChangeEventArgs RubberMaterialChange { add { rubberMaterialChange += value; } remove { rubberMaterialChange -= value; } }
         //Host物料投料状态[Meter-A]
         private MaterialMeterChangeEventArgs batching;
         public event MaterialMeterChangeEventArgs HostMaterialChange { add { batching += value; } remove { batching -= value; } }
@@ -439,7 +439,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
         /// <summary>
         /// 料粉投料信号
         /// </summary>
-        private bool ldh;
+        private bool lf_h;
         /// <summary>
         /// 是否过A流道[橡胶]
         /// </summary>
@@ -452,7 +452,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
         /// <summary>
         /// 橡胶秤及输送信号（RubberUploadStart…FeedingConveyor）
         /// </summary>
-        private bool ahz, aia, aib, aic, aid, aie, aif, aig, aih, aii;
+        private bool rubberUploadStart, rubberUploadRequest, rubberCallStart, rubberCallRequest, rubber_AUTO, rubber_MANUAL, rubberLaser, rubberDeliverLaser, measuringConveyor, feedingConveyor;
         #endregion
         #endregion
 
