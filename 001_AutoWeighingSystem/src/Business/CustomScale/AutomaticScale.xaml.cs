@@ -252,13 +252,13 @@ namespace AutoWeighingSystem.Business.CustomScale
                 #region 触发计量完成事件
                 // The metering-complete event is raised only after the PLC confirms the OFF write,
                 // so subscribers see the handshake as finished.
-                if (cgw != null)
+                if (meteringComplete != null)
                 {
                     arrLog = new ArrayList();
                     arrLog.Add("触发计量完成事件");
                     Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.使用说明, scaleGroupParamModel.ScaleType);
 
-                    cgw.Invoke(scaleGroupParamModel.ScaleType);
+                    meteringComplete.Invoke(scaleGroupParamModel.ScaleType);
                 }
                 #endregion
             }
@@ -407,13 +407,13 @@ namespace AutoWeighingSystem.Business.CustomScale
                     #region 触发计量启动事件
                     // The metering-start event is raised right after the handshake begins, not
                     // when it completes.
-                    if (cgv != null)
+                    if (meteringStart != null)
                     {
                         arrLog = new ArrayList();
                         arrLog.Add("触发计量启动事件");
                         Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.使用说明, scaleGroupParamModel.ScaleType);
 
-                        cgv.Invoke(scaleGroupParamModel.ScaleType);
+                        meteringStart.Invoke(scaleGroupParamModel.ScaleType);
                     }
                     #endregion
                 }
@@ -543,13 +543,13 @@ namespace AutoWeighingSystem.Business.CustomScale
 
                 #region 执行排料旗标写入完成
                 // The discharge-flag-written event fires only after the PLC confirms the write.
-                if (cgz != null)
+                if (dischargeFlagWriteComplete != null)
                 {
                     arrLog = new ArrayList();
                     arrLog.Add("执行排料旗标写入完成事件");
                     Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.使用说明, scaleGroupParamModel.ScaleType);
 
-                    cgz.Invoke(scaleGroupParamModel.ScaleType);
+                    dischargeFlagWriteComplete.Invoke(scaleGroupParamModel.ScaleType);
                 } 
                 #endregion
             }
@@ -575,10 +575,10 @@ namespace AutoWeighingSystem.Business.CustomScale
                     if (H_DischargeStart != null)
                     {
                         #region 排料启动交握联动测试OFF
-                        // cgx is called without a null check; a missing handler throws into the
+                        // dischargeStart is called without a null check; a missing handler throws into the
                         // catch and discharge never starts. A false result also skips the
                         // handshake.
-                        isErrStart = cgx.Invoke(scaleGroupParamModel.ScaleType);
+                        isErrStart = dischargeStart.Invoke(scaleGroupParamModel.ScaleType);
 
                         if (isErrStart)
                         {
@@ -609,10 +609,10 @@ namespace AutoWeighingSystem.Business.CustomScale
                 Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.使用说明, scaleGroupParamModel.ScaleType);
 
                 #region 触发排料交握完成事件
-                if (cgy != null)
+                if (dischargeComplete != null)
                 {
 
-                    // The discharging state is cleared only when cgy is set; otherwise it remains
+                    // The discharging state is cleared only when dischargeComplete is set; otherwise it remains
                     // marked as discharging.
                     TheScaleReading(EScaleReading.MeasuringPounds, EMaterialReading.Discharging, false);
 
@@ -620,7 +620,7 @@ namespace AutoWeighingSystem.Business.CustomScale
                     arrLog.Add("触发排料交握完成事件");
                     Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.使用说明, scaleGroupParamModel.ScaleType);
 
-                    cgy.Invoke(scaleGroupParamModel.ScaleType);
+                    dischargeComplete.Invoke(scaleGroupParamModel.ScaleType);
                 } 
                 #endregion
             }
@@ -644,9 +644,9 @@ namespace AutoWeighingSystem.Business.CustomScale
                 #region 触发检重记录事件
                 // The recheck-record event fires before the read starts, so subscribers run before
                 // any recheck value exists.
-                if (cha != null)
+                if (middleCheckStart != null)
                 {
-                    cha.Invoke(scaleGroupParamModel.ScaleType);
+                    middleCheckStart.Invoke(scaleGroupParamModel.ScaleType);
                 } 
                 #endregion
 
@@ -720,11 +720,11 @@ namespace AutoWeighingSystem.Business.CustomScale
                         Log.GetIns().WriteReadmeLog(arrLog,
                                                 Log.LogType.使用说明, scaleGroupParamModel.ScaleType);
 
-                        if (chi != null)
+                        if (middleCheckWeighingRecord != null)
                         {
                             // ScaleType must parse as an integer here, or int.Parse throws and the
                             // completion event below is never raised.
-                            chi.Invoke(scaleGroupParamModel.ScaleType,
+                            middleCheckWeighingRecord.Invoke(scaleGroupParamModel.ScaleType,
                                 new AutoScale.Model.AWS.WeighingRecheckRecordModel()
                                 {
                                     WorkOrderNo = CurrentWorkOrder.WorkOrderNo,
@@ -746,9 +746,9 @@ namespace AutoWeighingSystem.Business.CustomScale
                         Log.GetIns().WriteReadmeLog(arrLog,
                                                 Log.LogType.使用说明, scaleGroupParamModel.ScaleType);
 
-                        if (chb != null)
+                        if (middleCheckComplete != null)
                         {
-                            chb.Invoke(scaleGroupParamModel.ScaleType);
+                            middleCheckComplete.Invoke(scaleGroupParamModel.ScaleType);
                         }
 
                         #endregion
@@ -794,13 +794,13 @@ namespace AutoWeighingSystem.Business.CustomScale
 
                     // The discharge-start event fires only on the first discharge, when
                     // MiddleDischargeTime is 1; later discharges of the same bucket skip it.
-                    if (chc!= null && MiddleDischargeTime == 1)
+                    if (middleDischargeStart!= null && MiddleDischargeTime == 1)
                     {
                         arrLog = new ArrayList();
                         arrLog.Add("触发中间桶排料开始事件");
                         Log.GetIns().WriteReadmeLog(arrLog,
                                                 Log.LogType.使用说明, scaleGroupParamModel.ScaleType);
-                        chc.Invoke(scaleGroupParamModel.ScaleType);
+                        middleDischargeStart.Invoke(scaleGroupParamModel.ScaleType);
                     }
 
                     H_MiddleDischargeStart.DeviceAction();

@@ -28,10 +28,10 @@ namespace AutoWeighingSystem.Business.CustomScale
         // 作業指示
         WorkOrderModel CurrentWorkOrder = new WorkOrderModel();
         // バーコードトリガー計量記録データ
-        private WeighingRecordEventArgs chh;
-        public event WeighingRecordEventArgs BarcodeWeighingRecord { add { chh += value; } remove { chh -= value; } }
-        private MiddleCheckWeighingRecordEventArgs chi;
-        public event MiddleCheckWeighingRecordEventArgs MiddleCheckWeighingRecord { add { chi += value; } remove { chi -= value; } }
+        private WeighingRecordEventArgs barcodeWeighingRecord;
+        public event WeighingRecordEventArgs BarcodeWeighingRecord { add { barcodeWeighingRecord += value; } remove { barcodeWeighingRecord -= value; } }
+        private MiddleCheckWeighingRecordEventArgs middleCheckWeighingRecord;
+        public event MiddleCheckWeighingRecordEventArgs MiddleCheckWeighingRecord { add { middleCheckWeighingRecord += value; } remove { middleCheckWeighingRecord -= value; } }
         // 計量記録キュー
         public Queue<WeighingRecordModel> listWeighingRecordModels = new Queue<WeighingRecordModel>();
         // 空の配方詳細

@@ -77,13 +77,13 @@ namespace AutoWeighingSystem.Business.CustomScale
                     // The counter reset and the completion event both depend on a subscriber. With
                     // no subscriber, MiddleDischargeTime keeps its raised value from earlier
                     // failures.
-                    if (chd != null)
+                    if (middleDischargeComplete != null)
                     {
                         MiddleDischargeTime = 1;
                         arrLog = new ArrayList();
                         arrLog.Add("触发中间桶排料完成事件");
                         Common.Log.GetIns().WriteReadmeLog(arrLog, Common.Log.LogType.DataBase, scaleGroupParamModel.ScaleType);
-                        chd(this.scaleGroupParamModel.ScaleType);
+                        middleDischargeComplete(this.scaleGroupParamModel.ScaleType);
                     }
                 }
 
@@ -298,9 +298,9 @@ namespace AutoWeighingSystem.Business.CustomScale
                         // The first returned point is read as hexadecimal and scaled by 1/100. For
                         // example, a converted value of 12345 gives a weight of 123.45.
                         weighingRecordModel.WeighingValue = decimal.Parse(Common.Function.GetIns().Convert16To10(pointValue[pointValue.Keys.FirstOrDefault()]).ToString()) / 100;
-                        if (chh != null)
+                        if (barcodeWeighingRecord != null)
                         {
-                            chh(scaleGroupParamModel.ScaleType, new List<AutoScale.Model.AWS.WeighingRecordModel>() { weighingRecordModel });
+                            barcodeWeighingRecord(scaleGroupParamModel.ScaleType, new List<AutoScale.Model.AWS.WeighingRecordModel>() { weighingRecordModel });
                         }
                         arrLog = new ArrayList();
                         arrLog.Add("管道获取值:" + decimal.Parse(Common.Function.GetIns().Convert16To10(pointValue[pointValue.Keys.FirstOrDefault()]).ToString()) / 100);
@@ -321,11 +321,11 @@ namespace AutoWeighingSystem.Business.CustomScale
         {
             // The start reading is logged only when the start event has a subscriber, so the log
             // and the event stay paired.
-            if (che != null)
+            if (measurementONComplete != null)
             {
                 //记录读数
                 TheScaleReading(EScaleReading.MeasuringPounds, EMaterialReading.Measuring, true, null, MeasurementIndex);
-                che(scaleGroupParamModel.ScaleType, MeasurementIndex);
+                measurementONComplete(scaleGroupParamModel.ScaleType, MeasurementIndex);
             }
         }
         /// <summary>
@@ -336,10 +336,10 @@ namespace AutoWeighingSystem.Business.CustomScale
         {
             // The end reading follows the same rule as the start reading: nothing is logged
             // without a subscriber.
-            if (chf != null)
+            if (measurementOFFComplete != null)
             {
                 TheScaleReading(EScaleReading.MeasuringPounds, EMaterialReading.Measuring, false, null, MeasurementIndex);
-                chf(scaleGroupParamModel.ScaleType, MeasurementIndex);
+                measurementOFFComplete(scaleGroupParamModel.ScaleType, MeasurementIndex);
             }
 
         }
@@ -467,13 +467,13 @@ namespace AutoWeighingSystem.Business.CustomScale
                 Common.Log.GetIns().WriteReadmeLog(arrLog, Common.Log.LogType.Debug, this.scaleGroupParamModel.ScaleType + "ScaleReading");
                 // Skip ends the discharge the same way as a successful one: the counter is reset
                 // and the completion event fires, without a new bucket check.
-                if (chd != null)
+                if (middleDischargeComplete != null)
                 {
                     MiddleDischargeTime = 1;
                     arrLog = new ArrayList();
                     arrLog.Add("触发中间桶排料完成事件");
                     Common.Log.GetIns().WriteReadmeLog(arrLog, Common.Log.LogType.DataBase, scaleGroupParamModel.ScaleType);
-                    chd(this.scaleGroupParamModel.ScaleType);
+                    middleDischargeComplete(this.scaleGroupParamModel.ScaleType);
                 }
             }
             catch (Exception ex)

@@ -49,70 +49,70 @@ namespace AutoWeighingSystem.Business.CustomScale
         /// <summary>
         /// 启动配料
         /// </summary>
-        private ScaleActionEventArgs cgv;
-        public event ScaleActionEventArgs MeteringStart { add { cgv += value; } remove { cgv -= value; } }
+        private ScaleActionEventArgs meteringStart;
+        public event ScaleActionEventArgs MeteringStart { add { meteringStart += value; } remove { meteringStart -= value; } }
 
         /// <summary>
         /// 完成配料
         /// </summary>
-        private ScaleActionEventArgs cgw;
-        public event ScaleActionEventArgs MeteringComplete { add { cgw += value; } remove { cgw -= value; } }
+        private ScaleActionEventArgs meteringComplete;
+        public event ScaleActionEventArgs MeteringComplete { add { meteringComplete += value; } remove { meteringComplete -= value; } }
 
         /// <summary>
         /// 启动放灰
         /// </summary>
-        private ScaleActionEventArgs cgx;
-        public event ScaleActionEventArgs DischargeStart { add { cgx += value; } remove { cgx -= value; } }
+        private ScaleActionEventArgs dischargeStart;
+        public event ScaleActionEventArgs DischargeStart { add { dischargeStart += value; } remove { dischargeStart -= value; } }
 
         /// <summary>
         /// 完成放灰
         /// </summary>
-        private ScaleActionEventArgs cgy;
-        public event ScaleActionEventArgs DischargeComplete { add { cgy += value; } remove { cgy -= value; } }
+        private ScaleActionEventArgs dischargeComplete;
+        public event ScaleActionEventArgs DischargeComplete { add { dischargeComplete += value; } remove { dischargeComplete -= value; } }
 
         /// <summary>
         /// 复位放灰信号
         /// </summary>
-        private ScaleActionEventArgs cgz;
-        public event ScaleActionEventArgs DischargeFlagWriteComplete { add { cgz += value; } remove { cgz -= value; } }
+        private ScaleActionEventArgs dischargeFlagWriteComplete;
+        public event ScaleActionEventArgs DischargeFlagWriteComplete { add { dischargeFlagWriteComplete += value; } remove { dischargeFlagWriteComplete -= value; } }
 
         /// <summary>
         /// 启动中间抽查
         /// </summary>
-        private ScaleActionEventArgs cha;
-        public event ScaleActionEventArgs MiddleCheckStart { add { cha += value; } remove { cha -= value; } }
+        private ScaleActionEventArgs middleCheckStart;
+        public event ScaleActionEventArgs MiddleCheckStart { add { middleCheckStart += value; } remove { middleCheckStart -= value; } }
 
         /// <summary>
         /// 完成中间抽查
         /// </summary>
-        private ScaleActionEventArgs chb;
-        public event ScaleActionEventArgs MiddleCheckComplete { add { chb += value; } remove { chb -= value; } }
+        private ScaleActionEventArgs middleCheckComplete;
+        public event ScaleActionEventArgs MiddleCheckComplete { add { middleCheckComplete += value; } remove { middleCheckComplete -= value; } }
 
         /// <summary>
         /// 启动中间放灰
         /// </summary>
-        private ScaleActionEventArgs chc;
-        public event ScaleActionEventArgs MiddleDischargeStart { add { chc += value; } remove { chc -= value; } }
+        private ScaleActionEventArgs middleDischargeStart;
+        public event ScaleActionEventArgs MiddleDischargeStart { add { middleDischargeStart += value; } remove { middleDischargeStart -= value; } }
 
         /// <summary>
         /// 完成中间放灰
         /// </summary>
-        private ScaleActionEventArgs chd;
-        public event ScaleActionEventArgs MiddleDischargeComplete { add { chd += value; } remove { chd -= value; } }
+        private ScaleActionEventArgs middleDischargeComplete;
+        public event ScaleActionEventArgs MiddleDischargeComplete { add { middleDischargeComplete += value; } remove { middleDischargeComplete -= value; } }
 
 
 
         /// <summary>
         /// 测量值启动
         /// </summary>
-        private MeasurementActionEventArgs che;
-        public event MeasurementActionEventArgs MeasurementONComplete { add { che += value; } remove { che -= value; } }
+        private MeasurementActionEventArgs measurementONComplete;
+        public event MeasurementActionEventArgs MeasurementONComplete { add { measurementONComplete += value; } remove { measurementONComplete -= value; } }
 
         /// <summary>
         /// 测量值关闭
         /// </summary>
-        private MeasurementActionEventArgs chf;
-        public event MeasurementActionEventArgs MeasurementOFFComplete { add { chf += value; } remove { chf -= value; } }
+        private MeasurementActionEventArgs measurementOFFComplete;
+        public event MeasurementActionEventArgs MeasurementOFFComplete { add { measurementOFFComplete += value; } remove { measurementOFFComplete -= value; } }
 
 
         /// <summary>
