@@ -47,9 +47,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                                     // The listener is optional. The first argument is always "1"
                                     // on raise, and the second is the same resource key used for
                                     // the stored text.
-                                    if (hlz != null)
+                                    if (AddMachineAlarm != null)
                                     {
-                                        hlz("1", "A434");
+                                        AddMachineAlarm("1", "A434");
                                     }
                                 }
         
@@ -107,9 +107,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                                     // unique, or the entries collide.
                                     SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TheMainHelixLowLevel_04", Application.Current.FindResource("A435").ToString());
                                     SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true;
-                                    if (hlz != null)
+                                    if (AddMachineAlarm != null)
                                     {
-                                        hlz("1", "A435");
+                                        AddMachineAlarm("1", "A435");
                                     }
                                 }
 
@@ -159,9 +159,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                                     // resources, or the raise throws before the flag is set.
                                     SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TheMainHelixLowLevel_05", Application.Current.FindResource("A436").ToString());
                                     SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true;
-                                    if (hlz != null)
+                                    if (AddMachineAlarm != null)
                                     {
-                                        hlz("1", "A436");
+                                        AddMachineAlarm("1", "A436");
                                     }
                                 }
 
@@ -208,9 +208,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                                     // described for the first property.
                                     SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TheMainHelixLowLevel_06", Application.Current.FindResource("A437").ToString());
                                     SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true;
-                                    if (hlz != null)
+                                    if (AddMachineAlarm != null)
                                     {
-                                        hlz("1", "A437");
+                                        AddMachineAlarm("1", "A437");
                                     }
                                 }
 
@@ -259,9 +259,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                                     // up by key must use this exact string.
                                     SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TheMainHelixLowLevel_07", Application.Current.FindResource("A438").ToString());
                                     SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true;
-                                    if (hlz != null)
+                                    if (AddMachineAlarm != null)
                                     {
-                                        hlz("1", "A438");
+                                        AddMachineAlarm("1", "A438");
                                     }
                                 }
 
@@ -307,9 +307,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                                     // call below. Change both together.
                                     SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TheMainHelixLowLevel_08", Application.Current.FindResource("A439").ToString());
                                     SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true;
-                                    if (hlz != null)
+                                    if (AddMachineAlarm != null)
                                     {
-                                        hlz("1", "A439");
+                                        AddMachineAlarm("1", "A439");
                                     }
                                 }
 
@@ -354,9 +354,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                                     // notification.
                                     SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TheMainHelixLowLevel_09", Application.Current.FindResource("A440").ToString());
                                     SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true;
-                                    if (hlz != null)
+                                    if (AddMachineAlarm != null)
                                     {
-                                        hlz("1", "A440");
+                                        AddMachineAlarm("1", "A440");
                                     }
                                 }
 
@@ -398,9 +398,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                                     // notification.
                                     SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TheMainHelixLowLevel_10", Application.Current.FindResource("A441").ToString());
                                     SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true;
-                                    if (hlz != null)
+                                    if (AddMachineAlarm != null)
                                     {
-                                        hlz("1", "A441");
+                                        AddMachineAlarm("1", "A441");
                                     }
                                 }
 
@@ -444,9 +444,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                                     // notification.
                                     SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TheMainHelixLowLevel_11", Application.Current.FindResource("A442").ToString());
                                     SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true;
-                                    if (hlz != null)
+                                    if (AddMachineAlarm != null)
                                     {
-                                        hlz("1", "A442");
+                                        AddMachineAlarm("1", "A442");
                                     }
                                 }
 
@@ -489,9 +489,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                                     // A443 in sensor order 3 to 12.
                                     SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TheMainHelixLowLevel_12", Application.Current.FindResource("A443").ToString());
                                     SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true;
-                                    if (hlz != null)
+                                    if (AddMachineAlarm != null)
                                     {
-                                        hlz("1", "A443");
+                                        AddMachineAlarm("1", "A443");
                                     }
                                 }
 
@@ -535,9 +535,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                                     // and rise by one per sensor, up to "A468" for sensor 9.
                                     SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TheDeputyHelixHighLevel_01", Application.Current.FindResource("A460").ToString());
                                     SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true;
-                                    if (hlz != null)
+                                    if (AddMachineAlarm != null)
                                     {
-                                        hlz("1", "A460");
+                                        AddMachineAlarm("1", "A460");
                                     }
                                 }
 
@@ -584,9 +584,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                                     // notification.
                                     SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TheDeputyHelixHighLevel_02", Application.Current.FindResource("A461").ToString());
                                     SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true;
-                                    if (hlz != null)
+                                    if (AddMachineAlarm != null)
                                     {
-                                        hlz("1", "A461");
+                                        AddMachineAlarm("1", "A461");
                                     }
                                 }
 
@@ -631,9 +631,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                                     // notification.
                                     SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TheDeputyHelixHighLevel_03", Application.Current.FindResource("A462").ToString());
                                     SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true;
-                                    if (hlz != null)
+                                    if (AddMachineAlarm != null)
                                     {
-                                        hlz("1", "A462");
+                                        AddMachineAlarm("1", "A462");
                                     }
                                 }
 
@@ -674,9 +674,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                                     // notification.
                                     SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TheDeputyHelixHighLevel_04", Application.Current.FindResource("A463").ToString());
                                     SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true;
-                                    if (hlz != null)
+                                    if (AddMachineAlarm != null)
                                     {
-                                        hlz("1", "A463");
+                                        AddMachineAlarm("1", "A463");
                                     }
                                 }
 
@@ -721,9 +721,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                                     // notification.
                                     SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TheDeputyHelixHighLevel_05", Application.Current.FindResource("A464").ToString());
                                     SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true;
-                                    if (hlz != null)
+                                    if (AddMachineAlarm != null)
                                     {
-                                        hlz("1", "A464");
+                                        AddMachineAlarm("1", "A464");
                                     }
                                 }
 
@@ -767,9 +767,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                                     // notification.
                                     SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TheDeputyHelixHighLevel_06", Application.Current.FindResource("A465").ToString());
                                     SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true;
-                                    if (hlz != null)
+                                    if (AddMachineAlarm != null)
                                     {
-                                        hlz("1", "A465");
+                                        AddMachineAlarm("1", "A465");
                                     }
                                 }
 
@@ -813,9 +813,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                                     // notification.
                                     SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TheDeputyHelixHighLevel_07", Application.Current.FindResource("A466").ToString());
                                     SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true;
-                                    if (hlz != null)
+                                    if (AddMachineAlarm != null)
                                     {
-                                        hlz("1", "A466");
+                                        AddMachineAlarm("1", "A466");
                                     }
                                 }
 
@@ -856,9 +856,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                                     // notification.
                                     SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TheDeputyHelixHighLevel_08", Application.Current.FindResource("A467").ToString());
                                     SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true;
-                                    if (hlz != null)
+                                    if (AddMachineAlarm != null)
                                     {
-                                        hlz("1", "A467");
+                                        AddMachineAlarm("1", "A467");
                                     }
                                 }
 
@@ -900,9 +900,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                                     // notification.
                                     SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TheDeputyHelixHighLevel_09", Application.Current.FindResource("A468").ToString());
                                     SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true;
-                                    if (hlz != null)
+                                    if (AddMachineAlarm != null)
                                     {
-                                        hlz("1", "A468");
+                                        AddMachineAlarm("1", "A468");
                                     }
                                 }
 

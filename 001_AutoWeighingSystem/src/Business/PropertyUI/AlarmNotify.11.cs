@@ -22,7 +22,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
             set
             {
                 // Repeated writes of the same value do nothing, so polling can assign the flag
-                // every cycle without adding duplicate entries or firing hlz again.
+                // every cycle without adding duplicate entries or firing AddMachineAlarm again.
                 if (_TheDeputyHelixHighLevel_10 != value)
                 {
                     if (value)
@@ -37,10 +37,10 @@ namespace AutoWeighingSystem.Business.PropertyUI
                             // if key A469 is not defined, and this happens before the backing
                             // field is updated.
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TheDeputyHelixHighLevel_10", Application.Current.FindResource("A469").ToString());
-                            // ScaleAlarm is set on the host scale here. hlz receives the scale
+                            // ScaleAlarm is set on the host scale here. AddMachineAlarm receives the scale
                             // identifier "1" and the resource key rather than the resolved text.
                             // It is only raised when a new entry was actually added.
-                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true; if (hlz != null) { hlz("1", "A469"); };
+                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true; if (AddMachineAlarm != null) { AddMachineAlarm("1", "A469"); };
                         }
                     }
                     else
@@ -82,7 +82,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (!SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheDeputyHelixHighLevel_11"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TheDeputyHelixHighLevel_11", Application.Current.FindResource("A470").ToString());
-                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true; if (hlz != null) { hlz("1", "A470"); };
+                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true; if (AddMachineAlarm != null) { AddMachineAlarm("1", "A470"); };
                         }
                     }
                     else
@@ -114,7 +114,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (!SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheDeputyHelixHighLevel_12"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TheDeputyHelixHighLevel_12", Application.Current.FindResource("A471").ToString());
-                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true; if (hlz != null) { hlz("1", "A471"); };
+                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true; if (AddMachineAlarm != null) { AddMachineAlarm("1", "A471"); };
                         }
                     }
                     else
@@ -147,9 +147,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (!SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheDeputyHelixLowLevel_01"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TheDeputyHelixLowLevel_01", Application.Current.FindResource("A472").ToString());
-                            // As with the high level alarms, hlz is only raised when the entry is
+                            // As with the high level alarms, AddMachineAlarm is only raised when the entry is
                             // newly added to the dictionary.
-                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true; if (hlz != null) { hlz("1", "A472"); };
+                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true; if (AddMachineAlarm != null) { AddMachineAlarm("1", "A472"); };
                         }
                     }
                     else
@@ -181,7 +181,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (!SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheDeputyHelixLowLevel_02"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TheDeputyHelixLowLevel_02", Application.Current.FindResource("A473").ToString());
-                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true; if (hlz != null) { hlz("1", "A473"); };
+                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true; if (AddMachineAlarm != null) { AddMachineAlarm("1", "A473"); };
                         }
                     }
                     else
@@ -213,7 +213,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (!SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheDeputyHelixLowLevel_03"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TheDeputyHelixLowLevel_03", Application.Current.FindResource("A474").ToString());
-                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true; if (hlz != null) { hlz("1", "A474"); };
+                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true; if (AddMachineAlarm != null) { AddMachineAlarm("1", "A474"); };
                         }
                     }
                     else
@@ -245,7 +245,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (!SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheDeputyHelixLowLevel_04"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TheDeputyHelixLowLevel_04", Application.Current.FindResource("A475").ToString());
-                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true; if (hlz != null) { hlz("1", "A475"); };
+                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true; if (AddMachineAlarm != null) { AddMachineAlarm("1", "A475"); };
                         }
                     }
                     else
@@ -277,7 +277,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (!SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheDeputyHelixLowLevel_05"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TheDeputyHelixLowLevel_05", Application.Current.FindResource("A476").ToString());
-                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true; if (hlz != null) { hlz("1", "A476"); };
+                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true; if (AddMachineAlarm != null) { AddMachineAlarm("1", "A476"); };
                         }
                     }
                     else
@@ -309,7 +309,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (!SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheDeputyHelixLowLevel_06"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TheDeputyHelixLowLevel_06", Application.Current.FindResource("A477").ToString());
-                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true; if (hlz != null) { hlz("1", "A477"); };
+                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true; if (AddMachineAlarm != null) { AddMachineAlarm("1", "A477"); };
                         }
                     }
                     else
@@ -341,7 +341,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (!SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheDeputyHelixLowLevel_07"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TheDeputyHelixLowLevel_07", Application.Current.FindResource("A478").ToString());
-                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true; if (hlz != null) { hlz("1", "A478"); };
+                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true; if (AddMachineAlarm != null) { AddMachineAlarm("1", "A478"); };
                         }
                     }
                     else
@@ -373,7 +373,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (!SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheDeputyHelixLowLevel_08"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TheDeputyHelixLowLevel_08", Application.Current.FindResource("A479").ToString());
-                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true; if (hlz != null) { hlz("1", "A479"); };
+                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true; if (AddMachineAlarm != null) { AddMachineAlarm("1", "A479"); };
                         }
                     }
                     else
@@ -405,7 +405,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (!SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheDeputyHelixLowLevel_09"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TheDeputyHelixLowLevel_09", Application.Current.FindResource("A480").ToString());
-                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true; if (hlz != null) { hlz("1", "A480"); };
+                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true; if (AddMachineAlarm != null) { AddMachineAlarm("1", "A480"); };
                         }
                     }
                     else
@@ -437,7 +437,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (!SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheDeputyHelixLowLevel_10"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TheDeputyHelixLowLevel_10", Application.Current.FindResource("A481").ToString());
-                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true; if (hlz != null) { hlz("1", "A481"); };
+                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true; if (AddMachineAlarm != null) { AddMachineAlarm("1", "A481"); };
                         }
                     }
                     else
@@ -469,7 +469,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (!SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheDeputyHelixLowLevel_11"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TheDeputyHelixLowLevel_11", Application.Current.FindResource("A482").ToString());
-                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true; if (hlz != null) { hlz("1", "A482"); };
+                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true; if (AddMachineAlarm != null) { AddMachineAlarm("1", "A482"); };
                         }
                     }
                     else
@@ -503,7 +503,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (!SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheDeputyHelixLowLevel_12"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TheDeputyHelixLowLevel_12", Application.Current.FindResource("A483").ToString());
-                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true; if (hlz != null) { hlz("1", "A483"); };
+                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true; if (AddMachineAlarm != null) { AddMachineAlarm("1", "A483"); };
                         }
                     }
                     else
@@ -536,7 +536,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (!SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheMainInverterOverload"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TheMainInverterOverload", Application.Current.FindResource("A416").ToString());
-                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true; if (hlz != null) { hlz("1", "A416"); };
+                            SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true; if (AddMachineAlarm != null) { AddMachineAlarm("1", "A416"); };
                         }
                     }
                     else
@@ -572,11 +572,11 @@ namespace AutoWeighingSystem.Business.PropertyUI
                             // Only the deputy scale flag is touched here. The host scale flag is
                             // left as it is.
                             SystemClass.RealTimeValue.DeputyRealTimeValue.ScaleAlarm = true;
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
                                 // Listeners are told the alarm belongs to scale "2" with resource
                                 // key A417.
-                                hlz("2", "A417");
+                                AddMachineAlarm("2", "A417");
                             }
                         }
                     }
@@ -598,7 +598,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
 
         /// <summary>
         /// Dust extraction (absorption) system fault, resource key A418. It sets the deputy scale
-        /// flag but reports identifier "0" to hlz, so listeners receive a different scale
+        /// flag but reports identifier "0" to AddMachineAlarm, so listeners receive a different scale
         /// identifier from the flag that is changed.
         /// </summary>
         public bool AbsorptionSystemAbnormal
@@ -613,8 +613,8 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (!SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("AbsorptionSystemAbnormal"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("AbsorptionSystemAbnormal", Application.Current.FindResource("A418").ToString());
-                            // hlz gets "0" here, unlike the "1" or "2" used by the other alarms.
-                            SystemClass.RealTimeValue.DeputyRealTimeValue.ScaleAlarm = true; if (hlz != null) { hlz("0", "A418"); };
+                            // AddMachineAlarm gets "0" here, unlike the "1" or "2" used by the other alarms.
+                            SystemClass.RealTimeValue.DeputyRealTimeValue.ScaleAlarm = true; if (AddMachineAlarm != null) { AddMachineAlarm("0", "A418"); };
                         }
                     }
                     else

@@ -39,12 +39,12 @@ namespace AutoWeighingSystem.Business.PropertyUI
                             // throw happens before the backing field is updated, so the property
                             // keeps its old value and the next set of true tries again.
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("LiquidSaidReadValueOverRange", System.Windows.Application.Current.FindResource("A156").ToString());
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
                                 // "3" tells the listener the alarm came from the loss scale. This
                                 // group of alarms sets no ScaleAlarm flag, so this call and the
                                 // dictionary entry are its only signals.
-                                hlz("3", "A156");
+                                AddMachineAlarm("3", "A156");
                             }
                         }
 
@@ -83,9 +83,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (!SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("LiquidCommunicationAnomaly"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("LiquidCommunicationAnomaly", System.Windows.Application.Current.FindResource("A157").ToString());
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("3", "A157");
+                                AddMachineAlarm("3", "A157");
                             }
                         }
 
@@ -119,11 +119,11 @@ namespace AutoWeighingSystem.Business.PropertyUI
                             // The key is the property name, and the text is the localized resource
                             // A158. The same pair is used on removal, so both must stay in step.
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("LiquidEmergencyStop", System.Windows.Application.Current.FindResource("A158").ToString());
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
                                 // Unlike the other loss-scale alarms, which pass "3", the
                                 // emergency stop passes "0" as the scale argument.
-                                hlz("0", "A158");
+                                AddMachineAlarm("0", "A158");
                             }
                         }
 
@@ -156,11 +156,11 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (!SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("LiquidScrap"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("LiquidScrap", System.Windows.Application.Current.FindResource("A159").ToString());
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
                                 // The listener is called only on the transition into the alarm
                                 // state, never when it clears.
-                                hlz("3", "A159");
+                                AddMachineAlarm("3", "A159");
                             }
                         }
                     }
@@ -194,9 +194,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                             // Same pattern as the other loss-scale alarms: the dictionary entry is
                             // added once, and the listener is told the scale "3".
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("LiquidmiddleBucketScrap", System.Windows.Application.Current.FindResource("A160").ToString());
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("3", "A160");
+                                AddMachineAlarm("3", "A160");
                             }
                         }
 
@@ -243,10 +243,10 @@ namespace AutoWeighingSystem.Business.PropertyUI
                             // the listener already sees ScaleAlarm true. The other main scale
                             // alarms below raise the flag after the call.
                             SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true;
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
                                 // "1" identifies the main scale to the listener.
-                                hlz("1", "A095");
+                                AddMachineAlarm("1", "A095");
                             }
                         }
 
@@ -284,9 +284,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (!SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("HostMeteringOverproof_NO_2"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("HostMeteringOverproof_NO_2", System.Windows.Application.Current.FindResource("A096").ToString());
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("1", "A096");
+                                AddMachineAlarm("1", "A096");
                             }
                             // The flag is raised after the listener returns, so during the
                             // callback ScaleAlarm still holds its earlier value.
@@ -323,9 +323,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (!SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("HostMeteringOverproof_NO_3"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("HostMeteringOverproof_NO_3", System.Windows.Application.Current.FindResource("A097").ToString());
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("1", "A097");
+                                AddMachineAlarm("1", "A097");
                             }
                             // It is raised only when the key is newly added. If the entry already
                             // existed, the flag is not touched.
@@ -360,9 +360,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (!SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("HostMeteringOverproof_NO_4"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("HostMeteringOverproof_NO_4", System.Windows.Application.Current.FindResource("A098").ToString());
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("1", "A098");
+                                AddMachineAlarm("1", "A098");
                             }
                             // The order is the same as for A096: dictionary entry, then listener,
                             // then flag.
@@ -397,9 +397,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (!SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("HostMeteringOverproof_NO_5"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("HostMeteringOverproof_NO_5", System.Windows.Application.Current.FindResource("A099").ToString());
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("1", "A099");
+                                AddMachineAlarm("1", "A099");
                             }
                             // The manual emergency stop on the main scale passes "1", unlike the
                             // loss-scale emergency stop, which passes "0".
@@ -435,9 +435,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (!SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("HostMeteringOverproof_NO_6"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("HostMeteringOverproof_NO_6", System.Windows.Application.Current.FindResource("A100").ToString());
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("1", "A100");
+                                AddMachineAlarm("1", "A100");
                             }
                             // The flag is raised only together with a fresh dictionary entry.
                             SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true;
@@ -471,9 +471,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (!SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("HostMeteringOverproof_NO_7"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("HostMeteringOverproof_NO_7", System.Windows.Application.Current.FindResource("A101").ToString());
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("1", "A101");
+                                AddMachineAlarm("1", "A101");
                             }
                             // The entry's text is fixed when the alarm is raised. A later change
                             // of UI language does not update entries already in the dictionary.
@@ -508,9 +508,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (!SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("HostMeteringOverproof_NO_8"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("HostMeteringOverproof_NO_8", System.Windows.Application.Current.FindResource("A102").ToString());
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("1", "A102");
+                                AddMachineAlarm("1", "A102");
                             }
                             // Same flag handling as the other main scale alarms.
                             SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true;
@@ -544,9 +544,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (!SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("HostMeteringOverproof_NO_9"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("HostMeteringOverproof_NO_9", System.Windows.Application.Current.FindResource("A103").ToString());
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("1", "A103");
+                                AddMachineAlarm("1", "A103");
                             }
                             // The flag is raised after the listener call, as for A096 to A102.
                             SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true;
@@ -580,9 +580,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (!SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("HostMeteringOverproof_NO_10"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("HostMeteringOverproof_NO_10", System.Windows.Application.Current.FindResource("A104").ToString());
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("1", "A104");
+                                AddMachineAlarm("1", "A104");
                             }
                             // Same flag handling as the other main scale alarms.
                             SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true;
@@ -616,9 +616,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (!SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("HostMeteringOverproof_NO_11"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("HostMeteringOverproof_NO_11", System.Windows.Application.Current.FindResource("A105").ToString());
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("1", "A105");
+                                AddMachineAlarm("1", "A105");
                             }
                             // Same flag handling as the other main scale alarms.
                             SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true;
@@ -652,9 +652,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (!SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("HostMeteringOverproof_NO_12"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("HostMeteringOverproof_NO_12", System.Windows.Application.Current.FindResource("A106").ToString());
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("1", "A106");
+                                AddMachineAlarm("1", "A106");
                             }
                             // A106 follows the same main scale pattern. Its message text comes
                             // only from the resource.
@@ -691,10 +691,10 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (!SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("DeputyMeteringOverproof_NO_1"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("DeputyMeteringOverproof_NO_1", System.Windows.Application.Current.FindResource("A129").ToString());
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
                                 // "2" identifies the secondary scale to the listener.
-                                hlz("2", "A129");
+                                AddMachineAlarm("2", "A129");
                             }
                             // DeputyRealTimeValue.ScaleAlarm is a separate flag from the main
                             // scale one and is shared by all secondary scale alarms.
@@ -731,9 +731,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (!SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("DeputyMeteringOverproof_NO_2"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("DeputyMeteringOverproof_NO_2", System.Windows.Application.Current.FindResource("A130").ToString());
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("2", "A130");
+                                AddMachineAlarm("2", "A130");
                             }
                             // The flag is raised after the listener call, as for the main scale
                             // alarms other than A095.
@@ -768,9 +768,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (!SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("DeputyMeteringOverproof_NO_3"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("DeputyMeteringOverproof_NO_3", System.Windows.Application.Current.FindResource("A131").ToString());
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("2", "A131");
+                                AddMachineAlarm("2", "A131");
                             }
                             // A shortage alarm raises the same secondary scale flag as the weight
                             // limit alarms.

@@ -15,7 +15,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
         #region 误差分媒体
         /// <summary>
         /// Deputy stations NO_4 to NO_12 follow one pattern: a rising edge adds the entry keyed by
-        /// the property name with the text of resources A132 to A140 in order, raises hlz with
+        /// the property name with the text of resources A132 to A140 in order, raises AddMachineAlarm with
         /// group "2" and sets the deputy ScaleAlarm. A falling edge removes the entry and clears
         /// ScaleAlarm unless another deputy station is still listed. Keep key, resource and group
         /// in step when adding a station.
@@ -35,7 +35,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                     if (value == true)
                     {
                         // Add is reached only when the key is absent. A second rising edge for a
-                        // key already present therefore neither adds a duplicate nor raises hlz
+                        // key already present therefore neither adds a duplicate nor raises AddMachineAlarm
                         // again.
                         if (!RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("DeputyMeteringOverproof_NO_4"))
                         {
@@ -46,9 +46,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                             // The handler is read and called only when at least one listener is
                             // attached. With none, the alarm is still listed but no event goes
                             // out.
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("2", "A132");
+                                AddMachineAlarm("2", "A132");
                             }
                             // ScaleAlarm is one flag shared by all deputy stations. It stays set
                             // while any deputy station is still listed.
@@ -97,9 +97,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (!RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("DeputyMeteringOverproof_NO_5"))
                         {
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("DeputyMeteringOverproof_NO_5", Application.Current.FindResource("A133").ToString());
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("2", "A133");
+                                AddMachineAlarm("2", "A133");
                             }
                             RealTimeValue.DeputyRealTimeValue.ScaleAlarm = true;
                         }
@@ -135,9 +135,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (!RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("DeputyMeteringOverproof_NO_6"))
                         {
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("DeputyMeteringOverproof_NO_6", Application.Current.FindResource("A134").ToString());
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("2", "A134");
+                                AddMachineAlarm("2", "A134");
                             }
                             RealTimeValue.DeputyRealTimeValue.ScaleAlarm = true;
                         }
@@ -176,9 +176,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (!RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("DeputyMeteringOverproof_NO_7"))
                         {
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("DeputyMeteringOverproof_NO_7", Application.Current.FindResource("A135").ToString());
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("2", "A135");
+                                AddMachineAlarm("2", "A135");
                             }
                              RealTimeValue.DeputyRealTimeValue.ScaleAlarm = true;
                         }
@@ -215,9 +215,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (!RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("DeputyMeteringOverproof_NO_8"))
                         {
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("DeputyMeteringOverproof_NO_8", Application.Current.FindResource("A136").ToString());
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("2", "A136");
+                                AddMachineAlarm("2", "A136");
                             }
                             RealTimeValue.DeputyRealTimeValue.ScaleAlarm = true;
                         }
@@ -254,9 +254,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (!RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("DeputyMeteringOverproof_NO_9"))
                         {
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("DeputyMeteringOverproof_NO_9", Application.Current.FindResource("A137").ToString());
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("2", "A137");
+                                AddMachineAlarm("2", "A137");
                             }
                             RealTimeValue.DeputyRealTimeValue.ScaleAlarm = true;
                         }
@@ -293,9 +293,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (!RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("DeputyMeteringOverproof_NO_10"))
                         {
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("DeputyMeteringOverproof_NO_10", Application.Current.FindResource("A138").ToString());
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("2", "A138");
+                                AddMachineAlarm("2", "A138");
                             }
                             RealTimeValue.DeputyRealTimeValue.ScaleAlarm = true;
                         }
@@ -333,9 +333,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (!RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("DeputyMeteringOverproof_NO_11"))
                         {
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("DeputyMeteringOverproof_NO_11", Application.Current.FindResource("A139").ToString());
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("2", "A139");
+                                AddMachineAlarm("2", "A139");
                             }
                             RealTimeValue.DeputyRealTimeValue.ScaleAlarm = true;
                         }
@@ -371,9 +371,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (!RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("DeputyMeteringOverproof_NO_12"))
                         {
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("DeputyMeteringOverproof_NO_12", Application.Current.FindResource("A140").ToString());
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("2", "A140");
+                                AddMachineAlarm("2", "A140");
                             }
                             RealTimeValue.DeputyRealTimeValue.ScaleAlarm = true;
                         }
@@ -397,7 +397,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
 
         #region  液体称重误差
         /// <summary>
-        /// Liquid stations NO_1 to NO_10 use resources A162 to A171 in order and raise hlz with
+        /// Liquid stations NO_1 to NO_10 use resources A162 to A171 in order and raise AddMachineAlarm with
         /// group "3". Unlike the deputy stations, they write the liquid ScaleAlarm on every
         /// transition, whether or not the list changed.
         /// </summary>
@@ -415,11 +415,11 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (!RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("LiquidMeteringOverproof_NO_1"))
                         {
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("LiquidMeteringOverproof_NO_1", Application.Current.FindResource("A162").ToString());
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
                                 // Group "3" marks liquid alarms, as "2" marks deputy alarms. The
                                 // second argument is the resource key, not the resolved text.
-                                hlz("3", "A162");
+                                AddMachineAlarm("3", "A162");
                             }
                         }
                     }
@@ -463,9 +463,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (!RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("LiquidMeteringOverproof_NO_2"))
                         {
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("LiquidMeteringOverproof_NO_2", Application.Current.FindResource("A163").ToString());
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("3", "A163");
+                                AddMachineAlarm("3", "A163");
                             }
                         }
 
@@ -503,9 +503,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (!RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("LiquidMeteringOverproof_NO_3"))
                         {
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("LiquidMeteringOverproof_NO_3", Application.Current.FindResource("A164").ToString());
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("3", "A164");
+                                AddMachineAlarm("3", "A164");
                             }
                         }
                     }
@@ -541,9 +541,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (!RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("LiquidMeteringOverproof_NO_4"))
                         {
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("LiquidMeteringOverproof_NO_4", Application.Current.FindResource("A165").ToString());
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("3", "A165");
+                                AddMachineAlarm("3", "A165");
                             }
                         }
                     }
@@ -580,9 +580,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (!RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("LiquidMeteringOverproof_NO_5"))
                         {
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("LiquidMeteringOverproof_NO_5", Application.Current.FindResource("A166").ToString());
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("3", "A166");
+                                AddMachineAlarm("3", "A166");
                             }
                         }
                     }
@@ -619,9 +619,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (!RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("LiquidMeteringOverproof_NO_6"))
                         {
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("LiquidMeteringOverproof_NO_6", Application.Current.FindResource("A167").ToString());
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("3", "A167");
+                                AddMachineAlarm("3", "A167");
                             }
                         }
                     }
@@ -658,9 +658,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (!RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("LiquidMeteringOverproof_NO_7"))
                         {
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("LiquidMeteringOverproof_NO_7", Application.Current.FindResource("A168").ToString());
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("3", "A168");
+                                AddMachineAlarm("3", "A168");
                             }
                         }
                     }
@@ -697,9 +697,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (!RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("LiquidMeteringOverproof_NO_8"))
                         {
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("LiquidMeteringOverproof_NO_8", Application.Current.FindResource("A169").ToString());
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("3", "A169");
+                                AddMachineAlarm("3", "A169");
                             }
                         }
                     }
@@ -736,9 +736,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (!RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("LiquidMeteringOverproof_NO_9"))
                         {
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("LiquidMeteringOverproof_NO_9", Application.Current.FindResource("A170").ToString());
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("3", "A170");
+                                AddMachineAlarm("3", "A170");
                             }
                         }
                     }
@@ -776,9 +776,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (!RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("LiquidMeteringOverproof_NO_10"))
                         {
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("LiquidMeteringOverproof_NO_10", Application.Current.FindResource("A171").ToString());
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("3", "A171");
+                                AddMachineAlarm("3", "A171");
                             }
                         }
                     }

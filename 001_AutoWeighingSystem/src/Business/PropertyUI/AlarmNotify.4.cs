@@ -39,12 +39,12 @@ namespace AutoWeighingSystem.Business.PropertyUI
                             // entry. A repeated raise while the entry exists never pops the screen
                             // a second time. When no handler is attached, the alarm is still
                             // recorded.
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
                                 // The liquid metering overruns pass "3" as the first argument, and
-                                // the low-level switches below pass "0". Whatever consumes hlz can
+                                // the low-level switches below pass "0". Whatever consumes AddMachineAlarm can
                                 // tell the two groups apart by this value.
-                                hlz("3", "A172");
+                                AddMachineAlarm("3", "A172");
                             }
                         }
                     }
@@ -96,11 +96,11 @@ namespace AutoWeighingSystem.Business.PropertyUI
                             // FindResource throws before the field is updated.
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("LiquidMeteringOverproof_NO_12", System.Windows.Application.Current.FindResource("A173").ToString());
                             //弹出通知界面
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
                                 // Sends the same "3" group value as NO_11, and only when this
                                 // write newly added the alarm.
-                                hlz("3", "A173");
+                                AddMachineAlarm("3", "A173");
                             }
                         }
                     }
@@ -148,11 +148,11 @@ namespace AutoWeighingSystem.Business.PropertyUI
                             // A missing resource throws here and the field keeps its old value.
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("OneAreaLowDataLevel_NO_1", System.Windows.Application.Current.FindResource("A107").ToString());
                             //弹出通知界面
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
                                 // The low-level group passes "0", unlike the "3" used by the
                                 // metering overruns. This runs only on a new entry.
-                                hlz("0", "A107");
+                                AddMachineAlarm("0", "A107");
                             }
                         }
                     }
@@ -194,9 +194,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("OneAreaLowDataLevel_NO_2", System.Windows.Application.Current.FindResource("A108").ToString());
                             //弹出通知界面
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("0", "A108");
+                                AddMachineAlarm("0", "A108");
                             }
                         }
                     }
@@ -235,9 +235,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("OneAreaLowDataLevel_NO_3", System.Windows.Application.Current.FindResource("A109").ToString());
                             //弹出通知界面
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("0", "A109");
+                                AddMachineAlarm("0", "A109");
                             }
                         }
                     }
@@ -277,9 +277,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("OneAreaLowDataLevel_NO_4", System.Windows.Application.Current.FindResource("A110").ToString());
                             //弹出通知界面
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("0", "A110");
+                                AddMachineAlarm("0", "A110");
                             }
                         }
                     }
@@ -317,9 +317,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("OneAreaLowDataLevel_NO_5", System.Windows.Application.Current.FindResource("A111").ToString());
                             //弹出通知界面
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("0", "A111");
+                                AddMachineAlarm("0", "A111");
                             }
                         }
                     }
@@ -356,9 +356,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("OneAreaLowDataLevel_NO_6", System.Windows.Application.Current.FindResource("A112").ToString());
                             //弹出通知界面
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("0", "A112");
+                                AddMachineAlarm("0", "A112");
                             }
                         }
                     }
@@ -396,9 +396,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("OneAreaLowDataLevel_NO_7", System.Windows.Application.Current.FindResource("A113").ToString());
                             //弹出通知界面
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("0", "A113");
+                                AddMachineAlarm("0", "A113");
                             }
                         }
                     }
@@ -437,9 +437,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("OneAreaLowDataLevel_NO_8", System.Windows.Application.Current.FindResource("A114").ToString());
                             //弹出通知界面
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("0", "A114");
+                                AddMachineAlarm("0", "A114");
                             }
                         }
                     }
@@ -478,9 +478,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("OneAreaLowDataLevel_NO_9", System.Windows.Application.Current.FindResource("A115").ToString());
                             //弹出通知界面
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("0", "A115");
+                                AddMachineAlarm("0", "A115");
                             }
                         }
                     }
@@ -517,9 +517,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("OneAreaLowDataLevel_NO_10", System.Windows.Application.Current.FindResource("A116").ToString());
                             //弹出通知界面
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("0", "A116");
+                                AddMachineAlarm("0", "A116");
                             }
                         }
                     }
@@ -557,9 +557,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("OneAreaLowDataLevel_NO_11", System.Windows.Application.Current.FindResource("A117").ToString());
                             //弹出通知界面
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("0", "A117");
+                                AddMachineAlarm("0", "A117");
                             }
                         }
                     }
@@ -596,9 +596,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("OneAreaLowDataLevel_NO_12", System.Windows.Application.Current.FindResource("A118").ToString());
                             //弹出通知界面
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("0", "A118");
+                                AddMachineAlarm("0", "A118");
                             }
                         }
                     }
@@ -639,9 +639,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                             // alarm is neither listed nor notified, and the field stays false.
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("OneAreaLiquidLowDataLevel_NO_1", System.Windows.Application.Current.FindResource("A174").ToString());
                             //弹出通知界面
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("0", "A174");
+                                AddMachineAlarm("0", "A174");
                             }
                         }
                     }
@@ -682,9 +682,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("OneAreaLiquidLowDataLevel_NO_2", System.Windows.Application.Current.FindResource("A175").ToString());
                             //弹出通知界面
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("0", "A175");
+                                AddMachineAlarm("0", "A175");
                             }
                         }
                     }
@@ -722,9 +722,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("OneAreaLiquidLowDataLevel_NO_3", System.Windows.Application.Current.FindResource("A176").ToString());
                             //弹出通知界面
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("0", "A176");
+                                AddMachineAlarm("0", "A176");
                             }
                         }
                     }
@@ -762,9 +762,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("OneAreaLiquidLowDataLevel_NO_4", System.Windows.Application.Current.FindResource("A177").ToString());
                             //弹出通知界面
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("0", "A177");
+                                AddMachineAlarm("0", "A177");
                             }
                         }
                     }
@@ -802,9 +802,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("OneAreaLiquidLowDataLevel_NO_5", System.Windows.Application.Current.FindResource("A178").ToString());
                             //弹出通知界面
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("0", "A178");
+                                AddMachineAlarm("0", "A178");
                             }
                         }
                     }
@@ -842,9 +842,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("OneAreaLiquidLowDataLevel_NO_6", System.Windows.Application.Current.FindResource("A179").ToString());
                             //弹出通知界面
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("0", "A179");
+                                AddMachineAlarm("0", "A179");
                             }
                         }
                     }
@@ -882,9 +882,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("OneAreaLiquidLowDataLevel_NO_7", System.Windows.Application.Current.FindResource("A180").ToString());
                             //弹出通知界面
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("0", "A180");
+                                AddMachineAlarm("0", "A180");
                             }
                         }
                     }

@@ -22,17 +22,17 @@ namespace AutoWeighingSystem.Business.PropertyUI
             {
                 // The whole setter runs only when the flag actually changes. Writing the same
                 // value again, as a repeated poll of the same level would, leaves the alarm list,
-                // the hlz call and ImportantMassage untouched.
+                // the AddMachineAlarm call and ImportantMassage untouched.
                 if (_OneAreaLiquidLowDataLevel_NO_8 != value)
                 {
                     // A rising edge adds the alarm and notifies. A falling edge only removes the
-                    // entry and raises no hlz call.
+                    // entry and raises no AddMachineAlarm call.
                     if (value == true)
                     {
                         // The dictionary key is the property name itself. Removal below has to use
                         // exactly the same text, or a cleared alarm stays in the list. Checking
                         // first also means an entry that other code already added is not added
-                        // again, and hlz is not fired a second time for it.
+                        // again, and AddMachineAlarm is not fired a second time for it.
                         if (!RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("OneAreaLiquidLowDataLevel_NO_8"))
                         {
                             // The display text is read from the application resources when the
@@ -41,13 +41,13 @@ namespace AutoWeighingSystem.Business.PropertyUI
                             // defined in a merged dictionary, and Application.Current must already
                             // exist.
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("OneAreaLiquidLowDataLevel_NO_8", Application.Current.FindResource("A181").ToString());
-                            // hlz is optional. With no handler attached, the alarm is still
+                            // AddMachineAlarm is optional. With no handler attached, the alarm is still
                             // listed, and only the notification is skipped.
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
                                 // The second argument is the same resource key used for the text
                                 // above. Keep the two in step when adding a new alarm.
-                                hlz("0", "A181");
+                                AddMachineAlarm("0", "A181");
                             }
                         }
                     }
@@ -95,9 +95,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                             // The resource keys for this group run in step with the index. NO_1
                             // uses A141, and so on up to NO_12, which uses A152.
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("TwoAreaLowDataLevel_NO_1", Application.Current.FindResource("A141").ToString());
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("0", "A141");
+                                AddMachineAlarm("0", "A141");
                             }
                         }
 
@@ -139,9 +139,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             // NO_2 uses A142, which is the 141 + index rule of this group.
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("TwoAreaLowDataLevel_NO_2", Application.Current.FindResource("A142").ToString());
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("0", "A142");
+                                AddMachineAlarm("0", "A142");
                             }
                         }
                     }
@@ -175,9 +175,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             // NO_3 uses A143.
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("TwoAreaLowDataLevel_NO_3", Application.Current.FindResource("A143").ToString());
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("0", "A143");
+                                AddMachineAlarm("0", "A143");
                             }
                         }
                     }
@@ -211,9 +211,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             // NO_4 uses A144.
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("TwoAreaLowDataLevel_NO_4", Application.Current.FindResource("A144").ToString());
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("0", "A144");
+                                AddMachineAlarm("0", "A144");
                             }
                         }
                     }
@@ -247,9 +247,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             // NO_5 uses A145.
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("TwoAreaLowDataLevel_NO_5", Application.Current.FindResource("A145").ToString());
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("0", "A145");
+                                AddMachineAlarm("0", "A145");
                             }
                         }
                     }
@@ -283,9 +283,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             // NO_6 uses A146.
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("TwoAreaLowDataLevel_NO_6", Application.Current.FindResource("A146").ToString());
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("0", "A146");
+                                AddMachineAlarm("0", "A146");
                             }
                         }
                     }
@@ -319,9 +319,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             // NO_7 uses A147.
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("TwoAreaLowDataLevel_NO_7", Application.Current.FindResource("A147").ToString());
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("0", "A147");
+                                AddMachineAlarm("0", "A147");
                             }
                         }
                     }
@@ -355,9 +355,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             // NO_8 uses A148.
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("TwoAreaLowDataLevel_NO_8", Application.Current.FindResource("A148").ToString());
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("0", "A148");
+                                AddMachineAlarm("0", "A148");
                             }
                         }
                     }
@@ -391,9 +391,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             // NO_9 uses A149.
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("TwoAreaLowDataLevel_NO_9", Application.Current.FindResource("A149").ToString());
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("0", "A149");
+                                AddMachineAlarm("0", "A149");
                             }
                         }
                     }
@@ -429,9 +429,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                             // as "TwoAreaLowDataLevel_NO_10" must be typed in full here and in
                             // Remove.
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("TwoAreaLowDataLevel_NO_10", Application.Current.FindResource("A150").ToString());
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("0", "A150");
+                                AddMachineAlarm("0", "A150");
                             }
                         }
                     }
@@ -465,9 +465,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             // NO_11 uses A151.
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("TwoAreaLowDataLevel_NO_11", Application.Current.FindResource("A151").ToString());
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("0", "A151");
+                                AddMachineAlarm("0", "A151");
                             }
                         }
                     }
@@ -501,9 +501,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             // NO_12 uses A152, the last key of this group.
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("TwoAreaLowDataLevel_NO_12", Application.Current.FindResource("A152").ToString());
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("0", "A152");
+                                AddMachineAlarm("0", "A152");
                             }
                         }
                     }
@@ -543,11 +543,11 @@ namespace AutoWeighingSystem.Business.PropertyUI
                             // The resource keys for this group run from A207 for NO_1 to A214 for
                             // NO_8, which is 206 + index.
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("TwoAreaLiquidLowDataLevel_NO_1", Application.Current.FindResource("A207").ToString());
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                // As in every setter, hlz is given "0" and the same resource key
+                                // As in every setter, AddMachineAlarm is given "0" and the same resource key
                                 // that was used to look up the text.
-                                hlz("0", "A207");
+                                AddMachineAlarm("0", "A207");
                             }
                         }
                     }
@@ -583,9 +583,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             // NO_2 uses A208.
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("TwoAreaLiquidLowDataLevel_NO_2", Application.Current.FindResource("A208").ToString());
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("0", "A208");
+                                AddMachineAlarm("0", "A208");
                             }
                         }
                     }
@@ -619,9 +619,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             // NO_3 uses A209.
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("TwoAreaLiquidLowDataLevel_NO_3", Application.Current.FindResource("A209").ToString());
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("0", "A209");
+                                AddMachineAlarm("0", "A209");
                             }
                         }
                     }
@@ -655,9 +655,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             // NO_4 uses A210.
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("TwoAreaLiquidLowDataLevel_NO_4", Application.Current.FindResource("A210").ToString());
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("0", "A210");
+                                AddMachineAlarm("0", "A210");
                             }
                         }
                     }
@@ -691,9 +691,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             // NO_5 uses A211.
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("TwoAreaLiquidLowDataLevel_NO_5", Application.Current.FindResource("A211").ToString());
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("0", "A211");
+                                AddMachineAlarm("0", "A211");
                             }
                         }
                     }
@@ -727,9 +727,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             // NO_6 uses A212.
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("TwoAreaLiquidLowDataLevel_NO_6", Application.Current.FindResource("A212").ToString());
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("0", "A212");
+                                AddMachineAlarm("0", "A212");
                             }
                         }
                     }
@@ -763,9 +763,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             // NO_7 uses A213.
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("TwoAreaLiquidLowDataLevel_NO_7", Application.Current.FindResource("A213").ToString());
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("0", "A213");
+                                AddMachineAlarm("0", "A213");
                             }
                         }
                     }
@@ -799,9 +799,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             // NO_8 uses A214, the last key of this group.
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("TwoAreaLiquidLowDataLevel_NO_8", Application.Current.FindResource("A214").ToString());
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("0", "A214");
+                                AddMachineAlarm("0", "A214");
                             }
                         }
                     }

@@ -43,12 +43,12 @@ namespace AutoWeighingSystem.Business.PropertyUI
                             // Application.Current must exist when this runs.
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("OneAreaControlBoxError", Application.Current.FindResource("A182").ToString());
                             // Add添加报警事件
-                            if (null != hlz)
+                            if (null != AddMachineAlarm)
                             {
                                 // This is reported only when the alarm was newly added here, so a
                                 // fault already in the table is never reported twice. The resource
                                 // key is passed, not the localized text.
-                                hlz("0", "A182");
+                                AddMachineAlarm("0", "A182");
                             }
                         }
                     }
@@ -89,9 +89,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("OneAreaVibrationMotorOverload", Application.Current.FindResource("A183").ToString());
                             // Add添加报警事件
-                            if (null != hlz)
+                            if (null != AddMachineAlarm)
                             {
-                                hlz("0", "A183");
+                                AddMachineAlarm("0", "A183");
                             }
                         }
                     }
@@ -124,9 +124,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("OneAreaStirMotorOverload", Application.Current.FindResource("A184").ToString());
                             // Add添加报警事件
-                            if (null != hlz)
+                            if (null != AddMachineAlarm)
                             {
-                                hlz("0", "A184");
+                                AddMachineAlarm("0", "A184");
                             }
                         }
                     }
@@ -159,9 +159,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("OneAreaOilingMotorOverload", Application.Current.FindResource("A185").ToString());
                             // Add添加报警事件
-                            if (null != hlz)
+                            if (null != AddMachineAlarm)
                             {
-                                hlz("0", "A185");
+                                AddMachineAlarm("0", "A185");
                             }
                         }
                     }
@@ -195,9 +195,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("DustCollectorMotorOfZoneOneOverload", Application.Current.FindResource("A226").ToString());
                             // Add添加报警事件
-                            if (null != hlz)
+                            if (null != AddMachineAlarm)
                             {
-                                hlz("0", "A226");
+                                AddMachineAlarm("0", "A226");
                             }
                         }
                     }
@@ -230,9 +230,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("DustCollectorMotorOfZoneTwoOverload", Application.Current.FindResource("A227").ToString());
                             // Add添加报警事件
-                            if (null != hlz)
+                            if (null != AddMachineAlarm)
                             {
-                                hlz("0", "A227");
+                                AddMachineAlarm("0", "A227");
                             }
                         }
                     }
@@ -266,9 +266,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TwoAreaControlBoxError", Application.Current.FindResource("A215").ToString());
                             // Add添加报警事件
-                            if (null != hlz)
+                            if (null != AddMachineAlarm)
                             {
-                                hlz("0", "A215");
+                                AddMachineAlarm("0", "A215");
                             }
                         }
                     }
@@ -300,9 +300,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TwoAreaVibrationMotorOverload", Application.Current.FindResource("A216").ToString());
                             // Add添加报警事件
-                            if (null != hlz)
+                            if (null != AddMachineAlarm)
                             {
-                                hlz("0", "A216");
+                                AddMachineAlarm("0", "A216");
                             }
                         }
                     }
@@ -335,9 +335,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TwoAreaStirMotorOverload", Application.Current.FindResource("A217").ToString());
                             // Add添加报警事件
-                            if (null != hlz)
+                            if (null != AddMachineAlarm)
                             {
-                                hlz("0", "A217");
+                                AddMachineAlarm("0", "A217");
                             }
                         }
                     }
@@ -370,9 +370,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TwoAreaOilingMotorOverload", Application.Current.FindResource("A218").ToString());
                             // Add添加报警事件
-                            if (null != hlz)
+                            if (null != AddMachineAlarm)
                             {
-                                hlz("0", "A218");
+                                AddMachineAlarm("0", "A218");
                             }
                         }
                     }
@@ -405,9 +405,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("OneAreaPrecipitronFull", Application.Current.FindResource("A186").ToString());
                             // Add添加报警事件
-                            if (null != hlz)
+                            if (null != AddMachineAlarm)
                             {
-                                hlz("0", "A186");
+                                AddMachineAlarm("0", "A186");
                             }
                         }
                     }
@@ -440,9 +440,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TwoAreaPrecipitronFull", Application.Current.FindResource("A187").ToString());
                             // Add添加报警事件
-                            if (null != hlz)
+                            if (null != AddMachineAlarm)
                             {
-                                hlz("0", "A187");
+                                AddMachineAlarm("0", "A187");
                             }
                         }
                     }
@@ -479,9 +479,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("A_LineFeedOverload", Application.Current.FindResource("A188").ToString());
                             // Add添加报警事件
-                            if (null != hlz)
+                            if (null != AddMachineAlarm)
                             {
-                                hlz("0", "A188");
+                                AddMachineAlarm("0", "A188");
                             }
                         }                        
                     }
@@ -514,9 +514,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("B_LineFeedOverload", Application.Current.FindResource("A189").ToString());
                             // Add添加报警事件
-                            if (null != hlz)
+                            if (null != AddMachineAlarm)
                             {
-                                hlz("0", "A189");
+                                AddMachineAlarm("0", "A189");
                             }
                         }                        
                     }
@@ -550,9 +550,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("A_LinePowderPartialError", Application.Current.FindResource("A190").ToString());
                             // Add添加报警事件
-                            if (null != hlz)
+                            if (null != AddMachineAlarm)
                             {
-                                hlz("0", "A190");
+                                AddMachineAlarm("0", "A190");
                             }
                         }
                     }
@@ -584,9 +584,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("B_LinePowderPartialError", Application.Current.FindResource("A192").ToString());
                             // Add添加报警事件
-                            if (null != hlz)
+                            if (null != AddMachineAlarm)
                             {
-                                hlz("0", "A192");
+                                AddMachineAlarm("0", "A192");
                             }
                         }                        
                     }
@@ -618,9 +618,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("A_LineLiquidPartialError", Application.Current.FindResource("A191").ToString());
                             // Add添加报警事件
-                            if (null != hlz)
+                            if (null != AddMachineAlarm)
                             {
-                                hlz("0", "A191");
+                                AddMachineAlarm("0", "A191");
                             }
                         }    
                     }
@@ -653,9 +653,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
 
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("B_LineLiquidPartialError", Application.Current.FindResource("A193").ToString());
                             // Add添加报警事件
-                            if (null != hlz)
+                            if (null != AddMachineAlarm)
                             {
-                                hlz("0", "A193");
+                                AddMachineAlarm("0", "A193");
                             }
                         }
                     }
@@ -690,9 +690,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         { 
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("HostFanOverload", Application.Current.FindResource("A194").ToString());
                             // Add添加报警事件
-                            if (null != hlz)
+                            if (null != AddMachineAlarm)
                             {
-                                hlz("0", "A194");
+                                AddMachineAlarm("0", "A194");
                             }
                         }
                     }
@@ -725,9 +725,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("DeputyFanOverload", Application.Current.FindResource("A195").ToString());
                             // Add添加报警事件
-                            if (null != hlz)
+                            if (null != AddMachineAlarm)
                             {
-                                hlz("0", "A195");
+                                AddMachineAlarm("0", "A195");
                             }
                         }                    
                     }
@@ -760,9 +760,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("HostDischargeError", Application.Current.FindResource("A196").ToString());
                             // Add添加报警事件
-                            if (null != hlz)
+                            if (null != AddMachineAlarm)
                             {
-                                hlz("0", "A196");
+                                AddMachineAlarm("0", "A196");
                             }
                         }
                     }
@@ -795,9 +795,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("HostMiddleBucketDischargeError", Application.Current.FindResource("A197").ToString());
                             // Add添加报警事件
-                            if (null != hlz)
+                            if (null != AddMachineAlarm)
                             {
-                                hlz("0", "A197");
+                                AddMachineAlarm("0", "A197");
                             }
                         }
                     }
@@ -830,9 +830,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("DeputyDischargeError", Application.Current.FindResource("A198").ToString());
                             // Add添加报警事件
-                            if (null != hlz)
+                            if (null != AddMachineAlarm)
                             {
-                                hlz("0", "A198");
+                                AddMachineAlarm("0", "A198");
                             }
                         }
                     }
@@ -866,9 +866,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("DeputyMiddleBucketDischargeError", Application.Current.FindResource("A199").ToString());
                             // Add添加报警事件
-                            if (null != hlz)
+                            if (null != AddMachineAlarm)
                             {
-                                hlz("0", "A199");
+                                AddMachineAlarm("0", "A199");
                             }
                         }
                     }

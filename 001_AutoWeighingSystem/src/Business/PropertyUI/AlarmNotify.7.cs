@@ -40,13 +40,13 @@ namespace AutoWeighingSystem.Business.PropertyUI
 
                             // The listener is told only when the entry is newly added, so a raise
                             // that finds the key already present stays silent; clearing an alarm
-                            // never calls hlz.
-                            if (hlz != null)
+                            // never calls AddMachineAlarm.
+                            if (AddMachineAlarm != null)
                             {
                                 // The first argument "0" is the group code used by the line and
                                 // communication alarms in this file; the mixer alarms pass "10"
                                 // instead.
-                                hlz("0", "A200");
+                                AddMachineAlarm("0", "A200");
                             }
                         }
                     }
@@ -94,9 +94,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("LiquidMiddleBucketDischargeError", Application.Current.FindResource("A201").ToString());
                             // The listener hears only about a fresh insertion, with group "0" and
                             // code A201.
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("0", "A201");
+                                AddMachineAlarm("0", "A201");
                             }
                         }
                     }
@@ -133,9 +133,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("OneAreaMaterialBoxCommunicationError", Application.Current.FindResource("A202").ToString());
                             // Notifies with group "0" and code A202, only when the entry is newly
                             // added.
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("0", "A202");
+                                AddMachineAlarm("0", "A202");
                             }
                         }
 
@@ -175,9 +175,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("TwoAreaMaterialBoxCommunicationError", Application.Current.FindResource("A204").ToString());
                             // Notifies with group "0" and code A204, only on a fresh insertion.
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("0", "A204");
+                                AddMachineAlarm("0", "A204");
                             }
                         }
                     }
@@ -213,9 +213,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("OneAreaValveBoxCommunicationError", Application.Current.FindResource("A203").ToString());
                             // Notifies with group "0" and code A203, only on a fresh insertion.
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("0", "A203");
+                                AddMachineAlarm("0", "A203");
                             }
                         }
                     }
@@ -251,9 +251,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("TwoAreaValveBoxCommunicationError", Application.Current.FindResource("A205").ToString());
                             // Notifies with group "0" and code A205, only on a fresh insertion.
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("0", "A205");
+                                AddMachineAlarm("0", "A205");
                             }
                         }
 
@@ -279,7 +279,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
         /// </summary>
         public bool HostCallLocal
         {
-            // Shows message A228 in the active list but never calls hlz, so this state is
+            // Shows message A228 in the active list but never calls AddMachineAlarm, so this state is
             // displayed without being passed to the listener.
             get { return _HostCallLocal; }
             set
@@ -327,9 +327,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("RubberEmergencyStop", Application.Current.FindResource("A219").ToString());
 
                             // Notifies with group "0" and code A219, only on a fresh insertion.
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("0", "A219");
+                                AddMachineAlarm("0", "A219");
                             }
                         }
                     }
@@ -366,9 +366,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("RubberMotorOverload1", Application.Current.FindResource("A220").ToString());
 
                             // Notifies with group "0" and code A220, only on a fresh insertion.
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("0", "A220");
+                                AddMachineAlarm("0", "A220");
                             }
                         }
                     }
@@ -404,9 +404,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("RubberMotorOverload2", Application.Current.FindResource("A221").ToString());
 
                             // Notifies with group "0" and code A221.
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("0", "A221");
+                                AddMachineAlarm("0", "A221");
                             }
                         }
                     }
@@ -442,9 +442,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("RubberMotorOverload3", Application.Current.FindResource("A222").ToString());
 
                             // Notifies with group "0" and code A222.
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("0", "A222");
+                                AddMachineAlarm("0", "A222");
                             }
                         }
                     }
@@ -480,9 +480,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("RubberScrap", Application.Current.FindResource("A223").ToString());
 
                             // Notifies with group "0" and code A223.
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("0", "A223");
+                                AddMachineAlarm("0", "A223");
                             }
                         }
                     }
@@ -518,9 +518,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("RubberDeliveryScrap", Application.Current.FindResource("A224").ToString());
 
                             // Notifies with group "0" and code A224.
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("0", "A224");
+                                AddMachineAlarm("0", "A224");
                             }
                         }
                     }
@@ -556,9 +556,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("RubberMeasurementTimeout", Application.Current.FindResource("A225").ToString());
 
                             // Notifies with group "0" and code A225.
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("0", "A225");
+                                AddMachineAlarm("0", "A225");
                             }
                         }
                     }
@@ -594,9 +594,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("RubberCommunicationError", Application.Current.FindResource("A206").ToString());
                             // Notifies with group "0" and code A206.
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("0", "A206");
+                                AddMachineAlarm("0", "A206");
                             }
                         }
                     }
@@ -619,7 +619,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
         /// </summary>
         public bool DataBaseError
         {
-            // Uses resource DB001 and never calls hlz, so a database fault is shown in the list
+            // Uses resource DB001 and never calls AddMachineAlarm, so a database fault is shown in the list
             // but not passed to the listener.
             get { return _DataBaseError; }
             set
@@ -712,9 +712,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("MixerRubberFeedingGateAbnormal", Application.Current.FindResource("A300").ToString());
                             // Notifies with group "10" and code A300, only on a fresh insertion.
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("10", "A300");
+                                AddMachineAlarm("10", "A300");
                             }
                         }
                     }
@@ -750,9 +750,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("MixerTopRamAbnormal", Application.Current.FindResource("A301").ToString());
                             // Notifies with group "10" and code A301.
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("10", "A301");
+                                AddMachineAlarm("10", "A301");
                             }
                         }
                     }
@@ -788,9 +788,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("MixerDischargeGateAbnormal", Application.Current.FindResource("A302").ToString());
                             // Notifies with group "10" and code A302.
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("10", "A302");
+                                AddMachineAlarm("10", "A302");
                             }
                         }
                     }
@@ -826,9 +826,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("MixerDischargeGateBoltAbnormal", Application.Current.FindResource("A303").ToString());
                             // Notifies with group "10" and code A303.
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("10", "A303");
+                                AddMachineAlarm("10", "A303");
                             }
                         }
                     }
@@ -864,9 +864,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("MixerTemperatureTooHigh", Application.Current.FindResource("A304").ToString());
                             // Notifies with group "10" and code A304.
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("10", "A304");
+                                AddMachineAlarm("10", "A304");
                             }
                         }
                     }
@@ -902,9 +902,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("MixerCurrentTooHigh", Application.Current.FindResource("A305").ToString());
                             // Notifies with group "10" and code A305.
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("10", "A305");
+                                AddMachineAlarm("10", "A305");
                             }
                         }
                     }
@@ -940,9 +940,9 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             RealTimeValue.MachineAlarm.ImportantAlarm.Add("MixerCommunicationAbnormal", Application.Current.FindResource("A306").ToString());
                             // Notifies with group "10" and code A306.
-                            if (hlz != null)
+                            if (AddMachineAlarm != null)
                             {
-                                hlz("10", "A306");
+                                AddMachineAlarm("10", "A306");
                             }
                         }
                     }

@@ -38,10 +38,10 @@ namespace AutoWeighingSystem.Business.PropertyUI
 							// The listener is told only when an entry is actually added. The first
 							// argument is "10" for every mixer fault here, and the second is the
 							// same resource key used for the message.
-							if (hlz != null)
+							if (AddMachineAlarm != null)
                             {
                                 //触发有故障的事件
-                                hlz("10", "A307");
+                                AddMachineAlarm("10", "A307");
                             }
                         }
                     }
@@ -82,10 +82,10 @@ namespace AutoWeighingSystem.Business.PropertyUI
 							// Message resource "A308". The listener fires only when this entry is
 							// newly added.
 							SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("ConditionsNotSatisfied", System.Windows.Application.Current.FindResource("A308").ToString());
-							if (hlz != null)
+							if (AddMachineAlarm != null)
                             {
                                 //触发有故障的事件
-                                hlz("10", "A308");
+                                AddMachineAlarm("10", "A308");
                             }
                         }
                     }
@@ -119,10 +119,10 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
 							// Message resource "A309", reported with group "10".
 							SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("MixerHighCommunicationAbnormal", System.Windows.Application.Current.FindResource("A309").ToString());
-							if (hlz != null)
+							if (AddMachineAlarm != null)
                             {
                                 //触发有故障的事件
-                                hlz("10", "A309");
+                                AddMachineAlarm("10", "A309");
                             }
                         }
                     }
@@ -156,10 +156,10 @@ namespace AutoWeighingSystem.Business.PropertyUI
 							// This flag uses "A316" while MixerHostMotorStop below uses "A315".
 							// The resource keys do not follow property order.
 							SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("MixerHostMotorShutdownAbnormally", System.Windows.Application.Current.FindResource("A316").ToString());
-							if (hlz != null)
+							if (AddMachineAlarm != null)
                             {
                                 //触发有故障的事件
-                                hlz("10", "A316");
+                                AddMachineAlarm("10", "A316");
                             }
                         }
                     }
@@ -192,10 +192,10 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
 							// Message resource "A315", reported with group "10".
 							SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("MixerHostMotorStop", System.Windows.Application.Current.FindResource("A315").ToString());
-							if (hlz != null)
+							if (AddMachineAlarm != null)
                             {
                                 //触发有故障的事件
-                                hlz("10", "A315");
+                                AddMachineAlarm("10", "A315");
                             }
                         }
                     }
@@ -229,10 +229,10 @@ namespace AutoWeighingSystem.Business.PropertyUI
 							// Message resource "A312". Resource keys in this region are not in
 							// property order.
 							SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("MixerTopRamUpNoEnough", System.Windows.Application.Current.FindResource("A312").ToString());
-							if (hlz != null)
+							if (AddMachineAlarm != null)
                             {
                                 //触发有故障的事件
-                                hlz("10", "A312");
+                                AddMachineAlarm("10", "A312");
                             }
                         }
                     }
@@ -265,10 +265,10 @@ namespace AutoWeighingSystem.Business.PropertyUI
 						{
 							// Message resource "A311", reported with group "10".
 							SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("MixerFeedingDoorNoOpenEnough", System.Windows.Application.Current.FindResource("A311").ToString());
-							if (hlz != null)
+							if (AddMachineAlarm != null)
 							{
 								//触发有故障的事件
-								hlz("10", "A311");
+								AddMachineAlarm("10", "A311");
 							}
 						}
 					}
@@ -302,10 +302,10 @@ namespace AutoWeighingSystem.Business.PropertyUI
 						{
 							// Message resource "A313", reported with group "10".
 							SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("MixerDischargeDoorNoOPenEnough", System.Windows.Application.Current.FindResource("A313").ToString());
-							if (hlz != null)
+							if (AddMachineAlarm != null)
 							{
 								//触发有故障的事件
-								hlz("10", "A313");
+								AddMachineAlarm("10", "A313");
 							}
 						}
 					}
@@ -414,10 +414,10 @@ namespace AutoWeighingSystem.Business.PropertyUI
 							SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true;
 							// Reported with group "1" for the main side; mixer faults use "10" and
 							// deputy faults use "2".
-							if (hlz != null)
+							if (AddMachineAlarm != null)
 							{
 								//触发有故障的事件
-								hlz("1", "A400");
+								AddMachineAlarm("1", "A400");
 							}
 						}
 					}
@@ -460,10 +460,10 @@ namespace AutoWeighingSystem.Business.PropertyUI
 							// Shared main-scale alarm, the same field as the other main-side
 							// flags.
 							SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true;
-							if (hlz != null)
+							if (AddMachineAlarm != null)
 							{
 								//触发有故障的事件
-								hlz("1", "A401");
+								AddMachineAlarm("1", "A401");
 							}
 						}
 					}
@@ -499,10 +499,10 @@ namespace AutoWeighingSystem.Business.PropertyUI
 							// Message resource "A402", reported with group "1".
 							SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TheMainFanMotorOverload_03", System.Windows.Application.Current.FindResource("A402").ToString());
 							SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true;
-							if (hlz != null)
+							if (AddMachineAlarm != null)
 							{
 								//触发有故障的事件
-								hlz("1", "A402");
+								AddMachineAlarm("1", "A402");
 							}
 						}
 					}
@@ -544,10 +544,10 @@ namespace AutoWeighingSystem.Business.PropertyUI
 							// flags and the deputy pressure flags.
 							SystemClass.RealTimeValue.DeputyRealTimeValue.ScaleAlarm = true;
 							// Group "2" marks the deputy side for the listener.
-							if (hlz != null)
+							if (AddMachineAlarm != null)
 							{
 								//触发有故障的事件
-								hlz("2", "A403");
+								AddMachineAlarm("2", "A403");
 							}
 						}
 					}
@@ -585,10 +585,10 @@ namespace AutoWeighingSystem.Business.PropertyUI
 							// Message resource "A404", reported with group "2".
 							SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TheDeputyFanMotorOverload_02", System.Windows.Application.Current.FindResource("A404").ToString());
 							SystemClass.RealTimeValue.DeputyRealTimeValue.ScaleAlarm = true;
-							if (hlz != null)
+							if (AddMachineAlarm != null)
 							{
 								//触发有故障的事件
-								hlz("2", "A404");
+								AddMachineAlarm("2", "A404");
 							}
 						}
 					}
@@ -623,10 +623,10 @@ namespace AutoWeighingSystem.Business.PropertyUI
 							// Message resource "A405", reported with group "2".
 							SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TheDeputyFanMotorOverload_03", System.Windows.Application.Current.FindResource("A405").ToString());
 							SystemClass.RealTimeValue.DeputyRealTimeValue.ScaleAlarm = true;
-							if (hlz != null)
+							if (AddMachineAlarm != null)
 							{
 								//触发有故障的事件
-								hlz("2", "A405");
+								AddMachineAlarm("2", "A405");
 							}
 						}
 					}
@@ -668,10 +668,10 @@ namespace AutoWeighingSystem.Business.PropertyUI
 							// Same shared main-scale alarm as the main fan flags, so a pressure
 							// raise and a fan clear act on one field.
 							SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true;
-							if (hlz != null)
+							if (AddMachineAlarm != null)
 							{
 								//触发有故障的事件
-								hlz("1", "A406");
+								AddMachineAlarm("1", "A406");
 							}
 						}
 					}
@@ -707,10 +707,10 @@ namespace AutoWeighingSystem.Business.PropertyUI
 							// Message resource "A407", reported with group "1".
 							SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TheMainFanPressureOverload_02", System.Windows.Application.Current.FindResource("A407").ToString());
 							SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true;
-							if (hlz != null)
+							if (AddMachineAlarm != null)
 							{
 								//触发有故障的事件
-								hlz("1", "A407");
+								AddMachineAlarm("1", "A407");
 							}
 						}
 					}
@@ -745,10 +745,10 @@ namespace AutoWeighingSystem.Business.PropertyUI
 							// Message resource "A408", reported with group "1".
 							SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TheMainFanPressureOverload_03", System.Windows.Application.Current.FindResource("A408").ToString());
 							SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true;
-							if (hlz != null)
+							if (AddMachineAlarm != null)
 							{
 								//触发有故障的事件
-								hlz("1", "A408");
+								AddMachineAlarm("1", "A408");
 							}
 						}
 					}
@@ -786,10 +786,10 @@ namespace AutoWeighingSystem.Business.PropertyUI
 							SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TheDeputyFanPressureOverload_01", System.Windows.Application.Current.FindResource("A409").ToString());
 							// Same shared deputy-scale alarm as the deputy fan flags.
 							SystemClass.RealTimeValue.DeputyRealTimeValue.ScaleAlarm = true;
-							if (hlz != null)
+							if (AddMachineAlarm != null)
 							{
 								//触发有故障的事件
-								hlz("2", "A409");
+								AddMachineAlarm("2", "A409");
 							}
 						}
 					}
@@ -825,10 +825,10 @@ namespace AutoWeighingSystem.Business.PropertyUI
 							// Message resource "A410", reported with group "2".
 							SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TheDeputyFanPressureOverload_02", System.Windows.Application.Current.FindResource("A410").ToString());
 							SystemClass.RealTimeValue.DeputyRealTimeValue.ScaleAlarm = true;
-							if (hlz != null)
+							if (AddMachineAlarm != null)
 							{
 								//触发有故障的事件
-								hlz("2", "A410");
+								AddMachineAlarm("2", "A410");
 							}
 						}
 					}

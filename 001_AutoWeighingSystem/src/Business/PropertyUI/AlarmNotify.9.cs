@@ -12,7 +12,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
         /// <summary>
         /// Each property in this region follows the same pattern. A rising edge adds a keyed
         /// message to the shared ImportantAlarm dictionary, raises the owning scale's alarm flag
-        /// and calls hlz. A falling edge removes the entry and lowers the flag once no alarm that
+        /// and calls AddMachineAlarm. A falling edge removes the entry and lowers the flag once no alarm that
         /// raises it is listed. The dictionary key is always the property's own name.
         /// </summary>
         public bool TheDeputyFanPressureOverload_03
@@ -21,13 +21,13 @@ namespace AutoWeighingSystem.Business.PropertyUI
             set
             {
                 // Only a real change of state does any work, so a polling loop can assign the same
-                // bit again and again without touching the alarm list or calling hlz repeatedly.
+                // bit again and again without touching the alarm list or calling AddMachineAlarm repeatedly.
                 if (this._TheDeputyFanPressureOverload_03 != value)
                 {
                     if (value)
                     {
                         // The key may already be present if another path added it. In that case
-                        // this branch does nothing at all: no flag is set and hlz is not called,
+                        // this branch does nothing at all: no flag is set and AddMachineAlarm is not called,
                         // so each key is announced once.
                         if (!SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheDeputyFanPressureOverload_03"))
                         {
@@ -42,8 +42,8 @@ namespace AutoWeighingSystem.Business.PropertyUI
                             // The first argument pairs with the flagged scale. "2" goes with
                             // DeputyRealTimeValue and "1" with HostRealTimeValue, and the second
                             // argument repeats the resource key used for the message.
-                            if (hlz != null)
-                                hlz("2", "A411");
+                            if (AddMachineAlarm != null)
+                                AddMachineAlarm("2", "A411");
                         }
                     }
                     else
@@ -53,7 +53,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         if (SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.ContainsKey("TheDeputyFanPressureOverload_03"))
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Remove("TheDeputyFanPressureOverload_03");
-                            // On clearing, hlz is not called; only the dictionary entry and the
+                            // On clearing, AddMachineAlarm is not called; only the dictionary entry and the
                             // scale flag change.
                             SystemClass.RealTimeValue.DeputyRealTimeValue.ScaleAlarm = HasAlarmWithPrefix(DeputyScaleAlarmPrefixes);
                         }
@@ -71,7 +71,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
 
         /// <summary>
         /// Main scale spiral motor overload, using resource A412. It flags HostRealTimeValue and
-        /// passes "1" to hlz.
+        /// passes "1" to AddMachineAlarm.
         /// </summary>
         public bool TheMainSpiralMotorOverload
         {
@@ -90,8 +90,8 @@ namespace AutoWeighingSystem.Business.PropertyUI
                             // Main scale faults write HostRealTimeValue.ScaleAlarm; the deputy
                             // scale's flag is not touched here.
                             SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true;
-                            if (hlz != null)
-                                hlz("1", "A412");
+                            if (AddMachineAlarm != null)
+                                AddMachineAlarm("1", "A412");
                         }
                     }
                     else
@@ -112,7 +112,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
         }
 
         /// <summary>
-        /// Main scale stir motor overload, using resource A413 and hlz code "1".
+        /// Main scale stir motor overload, using resource A413 and AddMachineAlarm code "1".
         /// </summary>
         public bool TheMainStirMotorOverload
         {
@@ -129,8 +129,8 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TheMainStirMotorOverload", Application.Current.FindResource("A413").ToString());
                             SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true;
-                            if (hlz != null)
-                                hlz("1", "A413");
+                            if (AddMachineAlarm != null)
+                                AddMachineAlarm("1", "A413");
                         }
                     }
                     else
@@ -152,7 +152,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
 
         /// <summary>
         /// Deputy scale spiral motor overload, using resource A414. It flags DeputyRealTimeValue
-        /// and passes "2" to hlz.
+        /// and passes "2" to AddMachineAlarm.
         /// </summary>
         public bool TheDeputySpiralMotorOverload
         {
@@ -169,8 +169,8 @@ namespace AutoWeighingSystem.Business.PropertyUI
                             // and in ImportantMassage. All three places use the property name.
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TheDeputySpiralMotorOverload", Application.Current.FindResource("A414").ToString());
                             SystemClass.RealTimeValue.DeputyRealTimeValue.ScaleAlarm = true;
-                            if (hlz != null)
-                                hlz("2", "A414");
+                            if (AddMachineAlarm != null)
+                                AddMachineAlarm("2", "A414");
                         }
                     }
                     else
@@ -190,7 +190,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
         }
 
         /// <summary>
-        /// Deputy scale stir motor overload, using resource A415 and hlz code "2".
+        /// Deputy scale stir motor overload, using resource A415 and AddMachineAlarm code "2".
         /// </summary>
         public bool TheDeputyStirMotorOverload
         {
@@ -208,8 +208,8 @@ namespace AutoWeighingSystem.Business.PropertyUI
                             // dictionary.
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TheDeputyStirMotorOverload", Application.Current.FindResource("A415").ToString());
                             SystemClass.RealTimeValue.DeputyRealTimeValue.ScaleAlarm = true;
-                            if (hlz != null)
-                                hlz("2", "A415");
+                            if (AddMachineAlarm != null)
+                                AddMachineAlarm("2", "A415");
                         }
                     }
                     else
@@ -251,8 +251,8 @@ namespace AutoWeighingSystem.Business.PropertyUI
                             SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true;
                             // All helix level alarms shown belong to the main scale, so they pass
                             // "1".
-                            if (hlz != null)
-                                hlz("1", "A420");
+                            if (AddMachineAlarm != null)
+                                AddMachineAlarm("1", "A420");
                         }
                     }
                     else
@@ -286,8 +286,8 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TheMainHelixHighLevel_02", Application.Current.FindResource("A421").ToString());
                             SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true;
-                            if (hlz != null)
-                                hlz("1", "A421");
+                            if (AddMachineAlarm != null)
+                                AddMachineAlarm("1", "A421");
                         }
                     }
                     else
@@ -321,8 +321,8 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TheMainHelixHighLevel_03", Application.Current.FindResource("A422").ToString());
                             SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true;
-                            if (hlz != null)
-                                hlz("1", "A422");
+                            if (AddMachineAlarm != null)
+                                AddMachineAlarm("1", "A422");
                         }
                     }
                     else
@@ -356,8 +356,8 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TheMainHelixHighLevel_04", Application.Current.FindResource("A423").ToString());
                             SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true;
-                            if (hlz != null)
-                                hlz("1", "A423");
+                            if (AddMachineAlarm != null)
+                                AddMachineAlarm("1", "A423");
                         }
                     }
                     else
@@ -391,8 +391,8 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TheMainHelixHighLevel_05", Application.Current.FindResource("A424").ToString());
                             SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true;
-                            if (hlz != null)
-                                hlz("1", "A424");
+                            if (AddMachineAlarm != null)
+                                AddMachineAlarm("1", "A424");
                         }
                     }
                     else
@@ -426,8 +426,8 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TheMainHelixHighLevel_06", Application.Current.FindResource("A425").ToString());
                             SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true;
-                            if (hlz != null)
-                                hlz("1", "A425");
+                            if (AddMachineAlarm != null)
+                                AddMachineAlarm("1", "A425");
                         }
                     }
                     else
@@ -461,8 +461,8 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TheMainHelixHighLevel_07", Application.Current.FindResource("A426").ToString());
                             SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true;
-                            if (hlz != null)
-                                hlz("1", "A426");
+                            if (AddMachineAlarm != null)
+                                AddMachineAlarm("1", "A426");
                         }
                     }
                     else
@@ -496,8 +496,8 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TheMainHelixHighLevel_08", Application.Current.FindResource("A427").ToString());
                             SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true;
-                            if (hlz != null)
-                                hlz("1", "A427");
+                            if (AddMachineAlarm != null)
+                                AddMachineAlarm("1", "A427");
                         }
                     }
                     else
@@ -531,8 +531,8 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TheMainHelixHighLevel_09", Application.Current.FindResource("A428").ToString());
                             SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true;
-                            if (hlz != null)
-                                hlz("1", "A428");
+                            if (AddMachineAlarm != null)
+                                AddMachineAlarm("1", "A428");
                         }
                     }
                     else
@@ -566,8 +566,8 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TheMainHelixHighLevel_10", Application.Current.FindResource("A429").ToString());
                             SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true;
-                            if (hlz != null)
-                                hlz("1", "A429");
+                            if (AddMachineAlarm != null)
+                                AddMachineAlarm("1", "A429");
                         }
                     }
                     else
@@ -601,8 +601,8 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TheMainHelixHighLevel_11", Application.Current.FindResource("A430").ToString());
                             SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true;
-                            if (hlz != null)
-                                hlz("1", "A430");
+                            if (AddMachineAlarm != null)
+                                AddMachineAlarm("1", "A430");
                         }
                     }
                     else
@@ -637,8 +637,8 @@ namespace AutoWeighingSystem.Business.PropertyUI
                         {
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TheMainHelixHighLevel_12", Application.Current.FindResource("A431").ToString());
                             SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true;
-                            if (hlz != null)
-                                hlz("1", "A431");
+                            if (AddMachineAlarm != null)
+                                AddMachineAlarm("1", "A431");
                         }
                     }
                     else
@@ -677,8 +677,8 @@ namespace AutoWeighingSystem.Business.PropertyUI
                             // together.
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TheMainHelixLowLevel_01", Application.Current.FindResource("A432").ToString());
                             SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true;
-                            if (hlz != null)
-                                hlz("1", "A432");
+                            if (AddMachineAlarm != null)
+                                AddMachineAlarm("1", "A432");
                         }
                     }
                     else
@@ -716,8 +716,8 @@ namespace AutoWeighingSystem.Business.PropertyUI
                             // occupies A432 and A433.
                             SystemClass.RealTimeValue.MachineAlarm.ImportantAlarm.Add("TheMainHelixLowLevel_02", Application.Current.FindResource("A433").ToString());
                             SystemClass.RealTimeValue.HostRealTimeValue.ScaleAlarm = true;
-                            if (hlz != null)
-                                hlz("1", "A433");
+                            if (AddMachineAlarm != null)
+                                AddMachineAlarm("1", "A433");
                         }
                     }
                     else

@@ -20,7 +20,6 @@ namespace AutoWeighingSystem.Business.PropertyUI
         /// 报警号
         /// </summary>
         public event AddMachineAlarmEventArgs AddMachineAlarm;
-        private AddMachineAlarmEventArgs hlz { get { return AddMachineAlarm; } }
 
         /// <summary>
         /// 屬性綁定通知事件
