@@ -7,12 +7,12 @@ namespace AutoWeighingSystem.Model
         /// <summary>
         /// Backing field for WorkOrderNo; no other member reads or writes it.
         /// </summary>
-        private string gdj;
+        private string workOrderNo;
 
         public string WorkOrderNo
         {
-            get { return gdj; }
-            set { gdj = value; }
+            get { return workOrderNo; }
+            set { workOrderNo = value; }
         }
 	}
 }
