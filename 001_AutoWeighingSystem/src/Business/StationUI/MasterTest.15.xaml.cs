@@ -16,16 +16,16 @@ namespace AutoWeighingSystem.Business.StationUI
 
 		public delegate void RefreshScheduleEventArgs();
 
-		private sealed partial class uf
+		private sealed partial class OldMaterialQtyWorkerState
 		{
-			public void jaq(object send, DoWorkEventArgs args)
+			public void DoGetOldMaterialQty(object send, DoWorkEventArgs args)
 			{
 				try
 				{
 					// Runs on a BackgroundWorker thread; any exception is only logged, so a failed
 					// query leaves the scale's previous remaining quantity in place instead of
 					// clearing it.
-					System.Data.DataSet materialQty = this.jap.b_MaterialAndTanks.GetMaterialQty(this.bucketsModel);
+					System.Data.DataSet materialQty = this.owner.b_MaterialAndTanks.GetMaterialQty(this.bucketsModel);
 					if (materialQty != null && materialQty.Tables.Count > 0)
 					{
 						// Only scale numbers "1", "2" and "3" are handled; any other value or null
@@ -107,51 +107,51 @@ namespace AutoWeighingSystem.Business.StationUI
 		/// Pairs a worker with its completion handler so the worker is disposed once its job has
 		/// finished.
 		/// </summary>
-		private sealed class ug
+		private sealed class OldMaterialQtyWorkerCompletion
 		{
-			public uf jar;
+			public OldMaterialQtyWorkerState workerState;
 
 			public BackgroundWorker b;
 
-			public void jas(object send, RunWorkerCompletedEventArgs args)
+			public void DisposeWorker(object send, RunWorkerCompletedEventArgs args)
 			{
 				this.b.Dispose();
 			}
 		}
 
-		private sealed class uh
+		private sealed class CurrentBatchFormulaLineFilter
 		{
 			public string LineNo;
 
-			public bool jat(WorkOrder ln)
+			public bool MatchesLineNo(WorkOrder ln)
 			{
 				return ln.LineNo == this.LineNo;
 			}
 		}
 
-		private sealed class ui
+		private sealed class RubberFormulaOrderFilter
 		{
 			public string WorkOrderNo;
 
-			public bool jau(WorkOrder ln)
+			public bool MatchesWorkOrderNo(WorkOrder ln)
 			{
 				return ln.WorkOrderNo == this.WorkOrderNo;
 			}
 		}
 
-		private sealed class uj
+		private sealed class WorkerProcessOrderFilter
 		{
 			public string WorkderOrderNo;
 
-			public bool jav(WorkOrder ln)
+			public bool MatchesWorkOrderNo(WorkOrder ln)
 			{
 				return ln.WorkOrderNo == this.WorkderOrderNo;
 			}
 		}
 
-		private sealed class uk
+		private sealed class WorkerProcessEndStepFilter
 		{
-			public uj jaw;
+			public WorkerProcessOrderFilter orderFilter;
 
 			public WorkOrderProcess endProcess;
 
@@ -159,25 +159,25 @@ namespace AutoWeighingSystem.Business.StationUI
 			/// Matches every process step from the end step onward, inclusive by SN. For example,
 			/// with endProcess.SN = 3, steps 3, 4 and 5 match.
 			/// </summary>
-			public bool jax(WorkOrderProcess sn)
+			public bool IsFromEndProcess1(WorkOrderProcess sn)
 			{
 				return sn.SN >= this.endProcess.SN;
 			}
 
-			public bool jay(WorkOrderProcess sn)
+			public bool IsFromEndProcess2(WorkOrderProcess sn)
 			{
 				return sn.SN >= this.endProcess.SN;
 			}
 
-			public bool jaz(WorkOrderProcess sn)
+			public bool IsFromEndProcess3(WorkOrderProcess sn)
 			{
 				return sn.SN >= this.endProcess.SN;
 			}
 		}
 
-		private sealed class ul
+		private sealed class WorkOrderCompletionWorkerState
 		{
-			public MasterTest jba;
+			public MasterTest owner;
 
 			public WorkOrderCompletionModel workOrderCompletionModel;
 
@@ -185,11 +185,11 @@ namespace AutoWeighingSystem.Business.StationUI
 			/// Saves the work-order completion off the UI thread. A failure is only logged, so the
 			/// caller gets no signal that the save did not happen.
 			/// </summary>
-			public void jbb(object send, DoWorkEventArgs args)
+			public void DoAddWorkOrderCompletion(object send, DoWorkEventArgs args)
 			{
 				try
 				{
-					this.jba.b_WeighingRecord.AddWorkOrderCompletion(this.workOrderCompletionModel);
+					this.owner.b_WeighingRecord.AddWorkOrderCompletion(this.workOrderCompletionModel);
 				}
 				catch (Exception ex)
 				{
@@ -198,49 +198,49 @@ namespace AutoWeighingSystem.Business.StationUI
 			}
 		}
 
-		private sealed class um
+		private sealed class WorkOrderCompletionWorkerCompletion
 		{
-			public ul jbc;
+			public WorkOrderCompletionWorkerState workerState;
 
 			public BackgroundWorker b;
 
-			public void jbd(object send, RunWorkerCompletedEventArgs args)
+			public void DisposeWorker(object send, RunWorkerCompletedEventArgs args)
 			{
 				this.b.Dispose();
 			}
 		}
 
-		private sealed class un
+		private sealed class FormulaDetailOrderFilter
 		{
 			public string strWorkOrderNO;
 
-			public bool jbe(WorkOrder wo)
+			public bool MatchesWorkOrderNo(WorkOrder wo)
 			{
 				return wo.WorkOrderNo == this.strWorkOrderNO;
 			}
 		}
 
-		private sealed class uo
+		private sealed class WorkOrderBatchOrderFilter
 		{
 			public string strWorkOrderNO;
 
-			public bool jbf(WorkOrder wo)
+			public bool MatchesWorkOrderNo(WorkOrder wo)
 			{
 				return wo.WorkOrderNo == this.strWorkOrderNO;
 			}
 		}
 
-		private sealed class up
+		private sealed class WeighingRecordWorkerState
 		{
-			public MasterTest jbg;
+			public MasterTest owner;
 
 			public List<WeighingRecordModel> listWeighingRecordModels;
 
-			public void jbh(object send, DoWorkEventArgs args)
+			public void DoAddWeighingRecord(object send, DoWorkEventArgs args)
 			{
 				try
 				{
-					this.jbg.b_WeighingRecord.AddWeighingRecord(this.listWeighingRecordModels);
+					this.owner.b_WeighingRecord.AddWeighingRecord(this.listWeighingRecordModels);
 				}
 				catch (Exception ex)
 				{
@@ -249,29 +249,29 @@ namespace AutoWeighingSystem.Business.StationUI
 			}
 		}
 
-		private sealed class uq
+		private sealed class WeighingRecordWorkerCompletion
 		{
-			public up jbi;
+			public WeighingRecordWorkerState workerState;
 
 			public BackgroundWorker b;
 
-			public void jbj(object send, RunWorkerCompletedEventArgs args)
+			public void DisposeWorker(object send, RunWorkerCompletedEventArgs args)
 			{
 				this.b.Dispose();
 			}
 		}
 
-		private sealed class ur
+		private sealed class RealTimeWeighingRecordWorkerState
 		{
-			public MasterTest jbk;
+			public MasterTest owner;
 
 			public WeighingRecordModel weighingRecordModel;
 
-			public void jbl(object send, DoWorkEventArgs args)
+			public void DoAddRealTimeWeighingRecord(object send, DoWorkEventArgs args)
 			{
 				try
 				{
-					this.jbk.b_WeighingRecord.AddRealTimeWeighingRecord(this.weighingRecordModel);
+					this.owner.b_WeighingRecord.AddRealTimeWeighingRecord(this.weighingRecordModel);
 				}
 				catch (Exception ex)
 				{
@@ -280,39 +280,39 @@ namespace AutoWeighingSystem.Business.StationUI
 			}
 		}
 
-		private sealed class us
+		private sealed class RealTimeWeighingRecordWorkerCompletion
 		{
-			public ur jbm;
+			public RealTimeWeighingRecordWorkerState workerState;
 
 			public BackgroundWorker b;
 
-			public void jbn(object send, RunWorkerCompletedEventArgs args)
+			public void FinishRealTimeWeighingRecord(object send, RunWorkerCompletedEventArgs args)
 			{
 				// Runs after the real-time record save, even if that save threw and was logged.
 				// The measurement is switched off only when it was not the last meter, and stock
 				// is refreshed in either case.
-				if (!this.jbm.weighingRecordModel.isLastMeter)
+				if (!this.workerState.weighingRecordModel.isLastMeter)
 				{
-					this.jbm.jbk.oldMeasurementOFF(this.jbm.weighingRecordModel.ScaleNo, this.jbm.weighingRecordModel.MeasurementIndex);
+					this.workerState.owner.oldMeasurementOFF(this.workerState.weighingRecordModel.ScaleNo, this.workerState.weighingRecordModel.MeasurementIndex);
 				}
 				// Stock is reread after each real-time record, so the displayed stock follows the
 				// record that was just written.
-				this.jbm.jbk.GetMaterialStock();
+				this.workerState.owner.GetMaterialStock();
 				this.b.Dispose();
 			}
 		}
 
-		private sealed class ut
+		private sealed class RubberBarcodeWorkerState
 		{
-			public MasterTest jbo;
+			public MasterTest owner;
 
 			public WeighingRecordModel weighingRecordModel;
 
-			public void jbp(object send, DoWorkEventArgs args)
+			public void DoAddRubberBarcode(object send, DoWorkEventArgs args)
 			{
 				try
 				{
-					this.jbo.b_WeighingRecord.AddRubberBarcode(this.weighingRecordModel);
+					this.owner.b_WeighingRecord.AddRubberBarcode(this.weighingRecordModel);
 				}
 				catch (Exception ex)
 				{
@@ -321,29 +321,29 @@ namespace AutoWeighingSystem.Business.StationUI
 			}
 		}
 
-		private sealed class uu
+		private sealed class RubberBarcodeWorkerCompletion
 		{
-			public ut jbq;
+			public RubberBarcodeWorkerState workerState;
 
 			public BackgroundWorker b;
 
-			public void jbr(object send, RunWorkerCompletedEventArgs args)
+			public void DisposeWorker(object send, RunWorkerCompletedEventArgs args)
 			{
 				this.b.Dispose();
 			}
 		}
 
-		private sealed class uv
+		private sealed class WeighingRecheckRecordWorkerState
 		{
-			public MasterTest jbs;
+			public MasterTest owner;
 
 			public List<WeighingRecheckRecordModel> listWeighingRecheckRecordModels;
 
-			public void jbt(object send, DoWorkEventArgs args)
+			public void DoAddWeighingRecheckRecord(object send, DoWorkEventArgs args)
 			{
 				try
 				{
-					this.jbs.b_WeighingRecord.AddWeighingRecheckRecord(this.listWeighingRecheckRecordModels);
+					this.owner.b_WeighingRecord.AddWeighingRecheckRecord(this.listWeighingRecheckRecordModels);
 				}
 				catch (Exception ex)
 				{
@@ -352,32 +352,32 @@ namespace AutoWeighingSystem.Business.StationUI
 			}
 		}
 
-		private sealed class uw
+		private sealed class WeighingRecheckRecordWorkerCompletion
 		{
-			public uv jbu;
+			public WeighingRecheckRecordWorkerState workerState;
 
 			public BackgroundWorker b;
 
-			public void jbv(object send, RunWorkerCompletedEventArgs args)
+			public void DisposeWorker(object send, RunWorkerCompletedEventArgs args)
 			{
 				this.b.Dispose();
 			}
 		}
 
-		private sealed class ux
+		private sealed class DataCollectionWorkerState
 		{
-			public MasterTest jbw;
+			public MasterTest owner;
 
 			public List<DataCollectionModel> listDataCollectionModels;
 
-			public void jbx(object send, DoWorkEventArgs args)
+			public void DoAddDataCollection(object send, DoWorkEventArgs args)
 			{
 				try
 				{
 					// The real-time collection step runs before the records are stored. If it
 					// throws, AddDataCollection is skipped for the whole list.
-					this.jbw.RealTimeDataCollection(this.listDataCollectionModels);
-					this.jbw.b_WeighingRecord.AddDataCollection(this.listDataCollectionModels);
+					this.owner.RealTimeDataCollection(this.listDataCollectionModels);
+					this.owner.b_WeighingRecord.AddDataCollection(this.listDataCollectionModels);
 				}
 				catch (Exception ex)
 				{
@@ -386,29 +386,29 @@ namespace AutoWeighingSystem.Business.StationUI
 			}
 		}
 
-		private sealed class uy
+		private sealed class DataCollectionWorkerCompletion
 		{
-			public ux jby;
+			public DataCollectionWorkerState workerState;
 
 			public BackgroundWorker b;
 
-			public void jbz(object send, RunWorkerCompletedEventArgs args)
+			public void DisposeWorker(object send, RunWorkerCompletedEventArgs args)
 			{
 				this.b.Dispose();
 			}
 		}
 
-		private sealed class uz
+		private sealed class DataCollectionUpdateWorkerState
 		{
-			public MasterTest jca;
+			public MasterTest owner;
 
 			public List<DataCollectionModel> listDataCollectionModels;
 
-			public void jcb(object send, DoWorkEventArgs args)
+			public void DoUpdateDataCollection(object send, DoWorkEventArgs args)
 			{
 				try
 				{
-					this.jca.b_WeighingRecord.UpdateDataCollection(this.listDataCollectionModels);
+					this.owner.b_WeighingRecord.UpdateDataCollection(this.listDataCollectionModels);
 				}
 				catch (Exception ex)
 				{
@@ -417,25 +417,25 @@ namespace AutoWeighingSystem.Business.StationUI
 			}
 		}
 
-		private sealed class va
+		private sealed class DataCollectionUpdateWorkerCompletion
 		{
-			public uz jcc;
+			public DataCollectionUpdateWorkerState workerState;
 
 			public BackgroundWorker b;
 
-			public void jcd(object send, RunWorkerCompletedEventArgs args)
+			public void DisposeWorker(object send, RunWorkerCompletedEventArgs args)
 			{
 				this.b.Dispose();
 			}
 		}
 
-		private sealed class vb
+		private sealed class MachineStateWorkerState
 		{
-			public MasterTest jce;
+			public MasterTest owner;
 
 			public DataCollectionModel dataCollectionModel;
 
-			public void jcf(object send, DoWorkEventArgs args)
+			public void DoUpdateMachineState(object send, DoWorkEventArgs args)
 			{
 				try
 				{
@@ -443,12 +443,12 @@ namespace AutoWeighingSystem.Business.StationUI
 					// settings; otherwise the worker does nothing.
 					if (AutoWeighingSystem.Business.Common.SystemClass.SystemSetting.DataCollection)
 					{
-						this.jce.b_WeighingRecord.UpdateMachineState(this.dataCollectionModel);
+						this.owner.b_WeighingRecord.UpdateMachineState(this.dataCollectionModel);
 						// The same model is written twice: first with its incoming MachineType,
 						// then with MachineType forced to 3. This changes the caller's object, so
 						// the caller sees 3 afterwards.
 						this.dataCollectionModel.MachineType = 3;
-						this.jce.b_WeighingRecord.UpdateMachineState(this.dataCollectionModel);
+						this.owner.b_WeighingRecord.UpdateMachineState(this.dataCollectionModel);
 					}
 				}
 				catch (Exception ex)
@@ -458,19 +458,19 @@ namespace AutoWeighingSystem.Business.StationUI
 			}
 		}
 
-		private sealed class vc
+		private sealed class MachineStateWorkerCompletion
 		{
-			public vb jcg;
+			public MachineStateWorkerState workerState;
 
 			public BackgroundWorker b;
 
-			public void jch(object send, RunWorkerCompletedEventArgs args)
+			public void DisposeWorker(object send, RunWorkerCompletedEventArgs args)
 			{
 				this.b.Dispose();
 			}
 		}
 
-		private sealed class vd
+		private sealed class WorkerOnlyCompletion
 		{
 			/// <summary>
 			/// Holds only the worker, so the completion handler can dispose it; its work handler is
@@ -478,17 +478,17 @@ namespace AutoWeighingSystem.Business.StationUI
 			/// </summary>
 			public BackgroundWorker b;
 
-			public void jci(object send, RunWorkerCompletedEventArgs args)
+			public void DisposeWorker(object send, RunWorkerCompletedEventArgs args)
 			{
 				this.b.Dispose();
 			}
 		}
 
-		private sealed class ve
+		private sealed class WorkerOnlyCompletion2
 		{
 			public BackgroundWorker b;
 
-			public void jcj(object send, RunWorkerCompletedEventArgs args)
+			public void DisposeWorker(object send, RunWorkerCompletedEventArgs args)
 			{
 				this.b.Dispose();
 			}
