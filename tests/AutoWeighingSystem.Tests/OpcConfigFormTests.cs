@@ -128,7 +128,7 @@ namespace AutoWeighingSystem.Tests
         public void DischargeConfigTellsWhenTheWordBankCannotBeRead()
         {
             using (var ui = new Ui())
-            using (new ConnectionStringScope("Server=127.0.0.1;Port=1;Database=none;User ID=root;Connect Timeout=2"))
+            using (new ConnectionStringScope(StartupTests.Unreachable))
             {
                 var form = ui.Open(new frm_SystemConfig2(Machine()));
 
