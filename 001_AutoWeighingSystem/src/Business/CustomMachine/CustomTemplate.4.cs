@@ -254,16 +254,12 @@ namespace AutoWeighingSystem.Business.CustomMachine
                 {
                     try
                     {
-                        // cop is null, and adding a null handler to RunWorkerCompleted has no
-                        // effect, so nothing runs when a retry finishes.
-                        RunWorkerCompletedEventHandler cop = null;
                         using (BackgroundWorker mWorker = new BackgroundWorker())
                         {
                             mWorker.DoWork += (send, args) =>
                             {
                                 AutoManualWrite(strValue);
                             };
-                            mWorker.RunWorkerCompleted += cop;
                             mWorker.RunWorkerAsync();
                         }
                     }
@@ -350,14 +346,12 @@ namespace AutoWeighingSystem.Business.CustomMachine
                 t.Dispose();
                 if (!isCall_AON)
                 {
-                    RunWorkerCompletedEventHandler cop = null;
                     using (BackgroundWorker mWorker = new BackgroundWorker())
                     {
                         mWorker.DoWork += (send, args) =>
                         {
                             Call_AON();
                         };
-                        mWorker.RunWorkerCompleted += cop;
                         mWorker.RunWorkerAsync();
                     }
                 }
@@ -424,14 +418,12 @@ namespace AutoWeighingSystem.Business.CustomMachine
                 t.Dispose();
                 if (!isCall_AOFF)
                 {
-                    RunWorkerCompletedEventHandler cop = null;
                     using (BackgroundWorker mWorker = new BackgroundWorker())
                     {
                         mWorker.DoWork += (send, args) =>
                         {
                             Call_AOFF();
                         };
-                        mWorker.RunWorkerCompleted += cop;
                         mWorker.RunWorkerAsync();
                     }
                 }
@@ -485,14 +477,12 @@ namespace AutoWeighingSystem.Business.CustomMachine
                 t.Dispose();
                 if (!isCall_BON)
                 {
-                    RunWorkerCompletedEventHandler cop = null;
                     using (BackgroundWorker mWorker = new BackgroundWorker())
                     {
                         mWorker.DoWork += (send, args) =>
                         {
                             Call_BON();
                         };
-                        mWorker.RunWorkerCompleted += cop;
                         mWorker.RunWorkerAsync();
                     }
                 }
@@ -555,14 +545,12 @@ namespace AutoWeighingSystem.Business.CustomMachine
                 t.Dispose();
                 if (!isCall_BOFF)
                 {
-                    RunWorkerCompletedEventHandler cop = null;
                     using (BackgroundWorker mWorker = new BackgroundWorker())
                     {
                         mWorker.DoWork += (send, args) =>
                         {
                             Call_BOFF();
                         };
-                        mWorker.RunWorkerCompleted += cop;
                         mWorker.RunWorkerAsync();
                     }
                 }
@@ -611,14 +599,12 @@ namespace AutoWeighingSystem.Business.CustomMachine
                 t.Dispose();
                 if (!isACallON)
                 {
-                    RunWorkerCompletedEventHandler cop = null;
                     using (BackgroundWorker mWorker = new BackgroundWorker())
                     {
                         mWorker.DoWork += (send, args) =>
                         {
                             ACallON();
                         };
-                        mWorker.RunWorkerCompleted += cop;
                         mWorker.RunWorkerAsync();
                     }
                 }
@@ -666,14 +652,12 @@ namespace AutoWeighingSystem.Business.CustomMachine
                 t.Dispose();
                 if (!isACallOFF)
                 {
-                    RunWorkerCompletedEventHandler cop = null;
                     using (BackgroundWorker mWorker = new BackgroundWorker())
                     {
                         mWorker.DoWork += (send, args) =>
                         {
                             ACallOFF();
                         };
-                        mWorker.RunWorkerCompleted += cop;
                         mWorker.RunWorkerAsync();
                     }
                 }
@@ -721,14 +705,12 @@ namespace AutoWeighingSystem.Business.CustomMachine
                 t.Dispose();
                 if (!isBCallON)
                 {
-                    RunWorkerCompletedEventHandler cop = null;
                     using (BackgroundWorker mWorker = new BackgroundWorker())
                     {
                         mWorker.DoWork += (send, args) =>
                         {
                             BCallON();
                         };
-                        mWorker.RunWorkerCompleted += cop;
                         mWorker.RunWorkerAsync();
                     }
                 }
