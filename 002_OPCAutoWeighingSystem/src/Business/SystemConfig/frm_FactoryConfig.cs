@@ -322,14 +322,12 @@ namespace OPC.AutoWeighingSystem.Business.SystemConfig
 
                         foreach (DeviceService.Device.Item item in groups.ListItems)
                         {
-                            DeviceService.Device.Item gy = item;
-
                             OPC.AutoWeighingSystem.Business.SystemConfig.SystemConfig config = new OPC.AutoWeighingSystem.Business.SystemConfig.SystemConfig();
-                            config.ItemName = gy.Name;
-                            config.ClientHandle = gy.ClientHandle;
-                            config.ServerHandle = gy.ServerHandle;
-                            config.ShowMassage = gy.Name;
-                            config.DecimalDigit = gy.DecimalDigit;
+                            config.ItemName = item.Name;
+                            config.ClientHandle = item.ClientHandle;
+                            config.ServerHandle = item.ServerHandle;
+                            config.ShowMassage = item.Name;
+                            config.DecimalDigit = item.DecimalDigit;
                             // Every row starts as false until the first successful read replaces
                             // it.
                             config.Value = false;
@@ -344,14 +342,12 @@ namespace OPC.AutoWeighingSystem.Business.SystemConfig
 
                         foreach (DeviceService.Device.Item item in groups.ListItems)
                         {
-                            DeviceService.Device.Item gy = item;
-
                             OPC.AutoWeighingSystem.Business.SystemConfig.SystemConfig config = new OPC.AutoWeighingSystem.Business.SystemConfig.SystemConfig();
-                            config.ItemName = gy.Name;
-                            config.ClientHandle = gy.ClientHandle;
-                            config.ServerHandle = gy.ServerHandle;
-                            config.ShowMassage = gy.Name;
-                            config.DecimalDigit = gy.DecimalDigit;
+                            config.ItemName = item.Name;
+                            config.ClientHandle = item.ClientHandle;
+                            config.ServerHandle = item.ServerHandle;
+                            config.ShowMassage = item.Name;
+                            config.DecimalDigit = item.DecimalDigit;
                             config.Value = false;
                             listIOConfigBanburyFactory.Add(config);
                         }
@@ -434,16 +430,15 @@ namespace OPC.AutoWeighingSystem.Business.SystemConfig
                         {
                             foreach (DeviceService.Device.Item item in IOPCGroupIOConfigFactory.DeviceGroup.ListItems)
                             {
-                                DeviceService.Device.Item iot = item;
                                 // The hidden ClientHandle column is the only link from a grid row
                                 // to its device item. The cell must hold a boxed int, or the cast
                                 // throws and the whole save is abandoned in the catch.
-                                if ((int)row.Cells["ClientHandle"].Value == iot.ClientHandle)
+                                if ((int)row.Cells["ClientHandle"].Value == item.ClientHandle)
                                 {
                                     // The grid's bool is written as the strings "1" and "0". An
                                     // unset cell becomes "0", and a cell holding true has ToString
                                     // "True", which gives "1".
-                                    iot.Value = row.Cells["IOValue"].Value == null ? "0" : (bool.Parse(row.Cells["IOValue"].Value.ToString()) ? "1" : "0");
+                                    item.Value = row.Cells["IOValue"].Value == null ? "0" : (bool.Parse(row.Cells["IOValue"].Value.ToString()) ? "1" : "0");
                                     break;
                                 }
                             }
@@ -463,10 +458,9 @@ namespace OPC.AutoWeighingSystem.Business.SystemConfig
                         {
                             foreach (DeviceService.Device.Item item in IOPCGroupIOConfigBanburyFactory.DeviceGroup.ListItems)
                             {
-                                DeviceService.Device.Item iot = item;
-                                if ((int)row.Cells["ClientHandleB"].Value == iot.ClientHandle)
+                                if ((int)row.Cells["ClientHandleB"].Value == item.ClientHandle)
                                 {
-                                    iot.Value = row.Cells["IOValueB"].Value == null ? "0" : (bool.Parse(row.Cells["IOValueB"].Value.ToString()) ? "1" : "0");
+                                    item.Value = row.Cells["IOValueB"].Value == null ? "0" : (bool.Parse(row.Cells["IOValueB"].Value.ToString()) ? "1" : "0");
                                     break;
                                 }
                             }
