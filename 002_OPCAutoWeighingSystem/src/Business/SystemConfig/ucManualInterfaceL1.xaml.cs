@@ -305,18 +305,18 @@ namespace OPC.AutoWeighingSystem.Business.SystemConfig
                           {
                               try
                               {
-                                  int[] git;
+                                  int[] serverHandles;
                                   switch (ListName)
                                   {
                                       case "listManualP":
                                           // Every item's server handle is read in one batch so all
                                           // states arrive in a single completion.
-                                          git = new int[(OPCGroupManualP.DeviceItem).Count()];
+                                          serverHandles = new int[(OPCGroupManualP.DeviceItem).Count()];
                                           for (int i = 0; i < (OPCGroupManualP.DeviceItem).Count(); i++)
                                           {
-                                              git[i] = OPCGroupManualP.DeviceItem[i].ServerHandle;
+                                              serverHandles[i] = OPCGroupManualP.DeviceItem[i].ServerHandle;
                                           }
-                                          OPCGroupManualP.AsyncRead(git, DeviceServiceManualP.TransactionID);
+                                          OPCGroupManualP.AsyncRead(serverHandles, DeviceServiceManualP.TransactionID);
                                           break;
                                   }
                               }

@@ -151,21 +151,21 @@ namespace AutoWeighingSystem.Business.Common.Device
                                 // is detected again on each poll until a handler is attached.
                                 if (DeviceChange != null)
                                 {
-                                    ArrayList rrr = new ArrayList();
-                                    rrr.Add(string.Join(",", Updates.Keys) + ":" + string.Join(",", Updates.Values) + "信号有改变");
-                                    Log.GetIns().WriteReadmeLog(rrr, Log.LogType.Readme_info);
+                                    ArrayList arrLog = new ArrayList();
+                                    arrLog.Add(string.Join(",", Updates.Keys) + ":" + string.Join(",", Updates.Values) + "信号有改变");
+                                    Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.Readme_info);
                                     // The handler runs on the polling thread while both locks are
                                     // held. A slow handler delays polling, and a handler that
                                     // takes lockres on another thread can deadlock. If it throws,
                                     // the save is skipped and the change fires again next poll.
                                     DeviceChange(Updates);
-                                    rrr = new ArrayList();
-                                    rrr.Add("信号有改变,事件已触发");
-                                    Log.GetIns().WriteReadmeLog(rrr, Log.LogType.Readme_info);
+                                    arrLog = new ArrayList();
+                                    arrLog.Add("信号有改变,事件已触发");
+                                    Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.Readme_info);
                                     document.Save(AppDomain.CurrentDomain.BaseDirectory + "Device.xml");
-                                    rrr = new ArrayList();
-                                    rrr.Add("信号有改变,XML已保存");
-                                    Log.GetIns().WriteReadmeLog(rrr, Log.LogType.Readme_info);
+                                    arrLog = new ArrayList();
+                                    arrLog.Add("信号有改变,XML已保存");
+                                    Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.Readme_info);
                                 }
                             }
 
