@@ -1,303 +1,411 @@
+using AutoScale.Model.AWS;
+using AutoWeighingSystem.Business.Common;
+using AutoWeighingSystem.Business.Common.GroupDevice;
 using AutoWeighingSystem.Business.CustomModel;
+using AutoWeighingSystem.Business.PropertyUI;
+using AutoWeighingSystem.Business.WindowsForm;
 using Common;
-using DeviceService.Device;
 using DeviceService;
+using DeviceService.Device;
+using DeviceService.Handshake;
+using DeviceService.NetWork.ReceiveEvent;
 using System;
 using System.Collections;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.ComponentModel;
-using System.Dynamic;
+using System.Data;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Documents;
+using SystemClass = AutoWeighingSystem.Business.Common.SystemClass;
+
 namespace AutoWeighingSystem.Business.CustomScale
 {
-    using Common = global::Common;
-    public partial class AutomaticScales: UserControl,IDisposable
+    public partial class AutomaticScales : UserControl, IDisposable 
     {
+        #region 変数定義
+        // 作業指示
+        WorkOrderModel CurrentWorkOrder = new WorkOrderModel();
+        // バーコードトリガー計量記録データ
+        private WeighingRecordEventArgs barcodeWeighingRecord;
+        public event WeighingRecordEventArgs BarcodeWeighingRecord { add { barcodeWeighingRecord += value; } remove { barcodeWeighingRecord -= value; } }
+        private MiddleCheckWeighingRecordEventArgs middleCheckWeighingRecord;
+        public event MiddleCheckWeighingRecordEventArgs MiddleCheckWeighingRecord { add { middleCheckWeighingRecord += value; } remove { middleCheckWeighingRecord -= value; } }
+        // 計量記録キュー
+        public Queue<WeighingRecordModel> listWeighingRecordModels = new Queue<WeighingRecordModel>();
+        // 空の配方詳細
+        private List<FormulaDetailModel> listEmptyFormulaDetails = new List<FormulaDetailModel>();
+        // 巻取機械材料番号によって
+        private string[] strConduitNo = new string[12];
+
+        // ２１                            No1
+        private bool _Measurement_NO_1 = false;
+
+        // ２２                            No2
+        private bool _Measurement_NO_2 = false;
+
+        // ２３                            No3
+        private bool _Measurement_NO_3 = false;
+
+        // ２４                            No4
+        private bool _Measurement_NO_4 = false;
+
+        // ２５                            No5
+        private bool _Measurement_NO_5 = false;
+
+        // ２６                            No6
+        private bool _Measurement_NO_6 = false;
+
+        // ２７                            No7
+        private bool _Measurement_NO_7 = false;
+
+        // ２８                            No8
+        private bool _Measurement_NO_8 = false;
+
+        // ２９                            No9
+        private bool _Measurement_NO_9 = false;
+
+        // ２A                            No10
+        private bool _Measurement_NO_10 = false;
+
+        // ２B                            No11
+        private bool _Measurement_NO_11 = false;
+
+        // ２C                            No12
+        private bool _Measurement_NO_12 = false;
+        // 中間チェック値
+        private List<MoreDeviceValue> listCheckValue = new List<MoreDeviceValue>();
         /// <summary>
-        /// 下载配方
+        /// The handshake flags start as true, meaning no exchange is waiting. Each step sets its
+        /// flag to false before it writes, and the write-complete callback sets it back to true.
         /// </summary>
-        private void DownloadFormula()
+        private bool isDownloadON = true;
+        private bool isDownload = true;
+        private bool isDownloadOFF = true;
+        private bool isUpLoadON = true;
+        private List<WeighingModel> listUpload = new List<WeighingModel>();
+        private bool isWeighingComplete = true;
+        private bool isUpLoadOFF = true;
+        private bool isMeteringFlag = true;
+        private bool isDischargeFlag = true;
+        /// <summary>
+        /// Starts at 1 and is not tied to any live reading.
+        /// </summary>
+        private int MiddleDischargeTime = 1;
+        private bool isConduitWeighing = true;
+        #endregion
+        /// <summary>
+        /// Builds every handshake and protocol object and subscribes its completion handler once,
+        /// here. Creating them again elsewhere would add duplicate handlers.
+        /// </summary>
+        public AutomaticScales(ScaleGroupParamModel scaleGroupParamModel, DeviceService.Device.DeviceService deviceService, WorkOrderModel CurrentWorkOrder, SystemParameterModel systemParameterModel)
         {
-            // Writes this scale's recipe to the PLC points of its configured group, then waits up
-            // to 10 s for isDownload to turn true. On timeout it starts the whole download again
-            // on a background worker and shows a timeout message when that run ends. Every
-            // exception, including a missing group or a failed parse, ends up only in the error
-            // log.
+            InitializeComponent();
+            this.scaleGroupParamModel = scaleGroupParamModel;
+            this.deviceService = deviceService;
+            this.CurrentWorkOrder = CurrentWorkOrder;
+            #region 作成の配方のダウンロードテープ機械材料要求
+            // 配方のダウンロードテープ機械材料要求
+            H_DownLoadFormula = new PLCRepuestHandshake(scaleGroupParamModel.ScaleType);
+            // StartName and RequestName carry the scale type as a prefix, so several scale
+            // controls sharing one device service keep distinct handshake names.
+            H_DownLoadFormula.StartName = $"{scaleGroupParamModel.ScaleType}-{"DownLoadFormula"}";
+            H_DownLoadFormula.RequestName = $"{scaleGroupParamModel.ScaleType}-{"DownLoadFormula"}";
+            H_DownLoadFormula.DeviceActionComplete += DownLoadFormula_DeviceActionComplete;
+            H_DownLoadFormula.RequestActionComplete += DownLoadFormula_RequestActionComplete;
+
+            //ダウンロード配方交信信号 ON
+            FpDownloadON = new FatekProtocol();
+            FpDownloadON.WriteSeriesDataComplete += FpDownloadON_WriteSeriesDataComplete;
+            //ダウンロード配方交信信号 OFF
+            FpDownloadOFF = new FatekProtocol();
+            FpDownloadOFF.WriteSeriesDataComplete += FpDownloadOFF_WriteSeriesDataComplete;
+            //FpDownloadConduitNo
+            FpDownloadConduitNo = new FatekProtocol();
+            // All recipe field writes share FpDownload_WriteSeriesDataComplete. Only the ON and
+            // OFF signals have handlers of their own.
+            FpDownloadConduitNo.WriteSeriesDataComplete += FpDownload_WriteSeriesDataComplete;
+            //目標バレル重量
+            FpDownloadSetValue = new FatekProtocol();
+            FpDownloadSetValue.WriteSeriesDataComplete += FpDownload_WriteSeriesDataComplete;
+
+            //速度
+            FpDownloadSpeed1 = new FatekProtocol();
+            FpDownloadSpeed1.WriteSeriesDataComplete += FpDownload_WriteSeriesDataComplete;
+            
+            //落差
+            FpDownloadDrop = new FatekProtocol();
+            FpDownloadDrop.WriteSeriesDataComplete += FpDownload_WriteSeriesDataComplete;
+
+            //停止バレル重量
+            FpDownloadStopValue = new FatekProtocol();
+            FpDownloadStopValue.WriteSeriesDataComplete += FpDownload_WriteSeriesDataComplete;
+
+            //上限オーバーフロー重量 
+            FpDownloadOverproofUp = new FatekProtocol();
+            FpDownloadOverproofUp.WriteSeriesDataComplete += FpDownload_WriteSeriesDataComplete;
+
+            //下限オーバーフロー重量 
+            FpDownloadOverproofDown = new FatekProtocol();
+            FpDownloadOverproofDown.WriteSeriesDataComplete += FpDownload_WriteSeriesDataComplete;
+
+            //エリア番号
+            FpDownloadAreaNo = new FatekProtocol();
+            FpDownloadAreaNo.WriteSeriesDataComplete += FpDownload_WriteSeriesDataComplete;
+
+            //バレル番号
+            FpDownloadBarrelNo = new FatekProtocol();
+            FpDownloadBarrelNo.WriteSeriesDataComplete += FpDownload_WriteSeriesDataComplete;
+
+            //寸法
+            FpDownloadInch = new FatekProtocol();
+            FpDownloadInch.WriteSeriesDataComplete += FpDownload_WriteSeriesDataComplete;
+            // ダウンロード用の配方辞書
+            listFormula = new List<FormulaSetCompleteModel>();
+            #endregion
+
+            #region 計量値アップロードの作成
+            // 計量値アップロードのテープ機械材料要求
+            H_UploadWeighing = new PLCRepuestHandshake(scaleGroupParamModel.ScaleType);
+            H_UploadWeighing.StartName = $"{scaleGroupParamModel.ScaleType}-{"UploadWeighing"}";
+            H_UploadWeighing.RequestName = $"{scaleGroupParamModel.ScaleType}-{"UploadWeighing"}";
+            H_UploadWeighing.DeviceActionComplete += UploadWeighing_DeviceActionComplete;
+            H_UploadWeighing.RequestActionComplete += UploadWeighing_RequestActionComplete;
+
+            //ON 計量値アップロード
+            FpUpLoadON = new FatekProtocol();
+            FpUpLoadON.WriteSeriesDataComplete += FpUpLoadON_WriteSeriesDataComplete;
+            //アップロードする計量値交信信号 
+            FpUpLoadSpeed = new FatekProtocol();
+            // The speed read and the barrel count read report through the same
+            // FpUpLoad_ReadSeriesDataComplete.
+            FpUpLoadSpeed.ReadSeriesDataComplete += FpUpLoad_ReadSeriesDataComplete;
+            //バレル数量
+            FpUpLoad = new FatekProtocol();
+            FpUpLoad.ReadSeriesDataComplete += FpUpLoad_ReadSeriesDataComplete;
+            //計量値アップロード交信信号 OFF
+            FpUpLoadOFF = new FatekProtocol();
+            FpUpLoadOFF.WriteSeriesDataComplete += FpUpLoadOFF_WriteSeriesDataComplete;
+            #endregion
+
+            #region 開始計量の通信信号の変化を作成
+            //開始計量の通信信号の変化
+            FpMeteringFlag = new FatekProtocol();
+            FpMeteringFlag.WriteSeriesDataComplete += FpMeteringFlag_WriteSeriesDataComplete;
+            //開始計量信号のグループを取得して
+            MeteringStartGroup = deviceService.listGroups.Where(g => g.Name == this.scaleGroupParamModel.MeteringStart).FirstOrDefault();
+            //開始計量のハンドシェイク信号を新規作成する
+            H_MeteringStart = new PCRequestHandshake(MeteringStartGroup, this.scaleGroupParamModel.ScaleType, deviceService.IP, deviceService.Port, deviceService.StationNo);
+            H_MeteringStart.DeviceActionComplete += H_MeteringStart_DeviceActionComplete;
+            #endregion
+            #region  放出開始の通信信号の変化を作成
+            //放出開始の通信信号の変化
+            FpDischargeFlag = new FatekProtocol();
+            FpDischargeFlag.WriteSeriesDataComplete += FpDischargeFlag_WriteSeriesDataComplete;
+            //放出開始信号のグループを取得して
+            DischargeStartGroup = deviceService.listGroups.Where(g => g.Name == this.scaleGroupParamModel.DischargeStart).FirstOrDefault();
+            //放出開始のハンドシェイク信号を新規作成する
+            H_DischargeStart = new PCRequestHandshake(DischargeStartGroup, this.scaleGroupParamModel.ScaleType, deviceService.IP, deviceService.Port, deviceService.StationNo);
+            H_DischargeStart.DeviceActionComplete += H_DischargeStart_DeviceActionComplete;
+
+            //中間チェック信号のグループを取得して
+            foreach (DeviceService.Device.Device item in deviceService.listGroups.Where(g => g.Name == this.scaleGroupParamModel.MiddleCheck).FirstOrDefault().listDevices)
+            {
+                // Each entry copies the device's address and format and starts with IsComplete set
+                // to false, so MoreDeviceRead can track which of the values have been read.
+                listCheckValue.Add(new MoreDeviceValue()
+                {
+                    DataType = item.DataType,//タイプ
+                    DecimalDigit = item.DecimalDigit,//小数点
+                    IO_Address = item.IO_Address,//ＩＯのアドレス
+                    IsComplete = false,//実行完了
+                    Length = item.Length,//長さ
+                    Step = item.Step,//ステップ
+                    Title = item.Title,//タイトル
+                });
+            }
+            MdrCheck = new MoreDeviceRead(listCheckValue, deviceService.IP, deviceService.Port, deviceService.StationNo);
+            MdrCheck.DeviceActionComplete += MdrCheck_DeviceActionComplete;
+            #endregion
+            #region 中間放出開始の通信信号の変化を作成
+            //中間放出開始信号のグループを取得して
+            MiddleDischargeStartGroup = deviceService.listGroups.Where(g => g.Name == this.scaleGroupParamModel.MiddleDischargeStart).FirstOrDefault();
+            //中間放出開始のハンドシェイク信号を新規作成する
+            H_MiddleDischargeStart = new PCRequestHandshake(MiddleDischargeStartGroup, this.scaleGroupParamModel.ScaleType, deviceService.IP, deviceService.Port, deviceService.StationNo);
+            H_MiddleDischargeStart.DeviceActionComplete += H_MiddleDischargeStart_DeviceActionComplete;
+            #endregion
+            #region  中間検査結果が正確
+            //中間検査結果が正確
+            FpMeasurement = new FatekProtocol();
+            FpMeasurement.ReadSeriesDataComplete += FpMeasurement_ReadSeriesDataComplete;
+            #endregion
+            #region 中間集中計量値
+            //中間集中計量値
+            FpConduitWeighingValue = new FatekProtocol();
+            FpConduitWeighingValue.ReadSeriesDataComplete += FpConduitWeighingValue_ReadSeriesDataComplete;
+            #endregion
+            this.systemParameterModel = systemParameterModel;
+            //出口確定インターフェース
+            dischargeAffirm = new DischargeAffirm(scaleGroupParamModel);
+            dischargeAffirm.DischargeContinue += dischargeAffirm_DischargeContinue;
+            dischargeAffirm.DischargeSkip += dischargeAffirm_DischargeSkip;
+            dischargeAffirm.DischargeCancel += dischargeAffirm_DischargeCancel;
+            // Application.Current must exist and have a main window when the control is built, so
+            // the confirmation dialog stays owned by it.
+            dischargeAffirm.Owner = Application.Current.MainWindow;
+            // "1", "2" and "3" select the main, secondary and liquid scale live values. Any other
+            // ScaleType leaves RealTimeValue unassigned.
+            switch (scaleGroupParamModel.ScaleType)
+            {
+                case "1":
+                    RealTimeValue = SystemClass.RealTimeValue.HostRealTimeValue;
+                    break;
+                case "2":
+                    RealTimeValue = SystemClass.RealTimeValue.DeputyRealTimeValue;
+                    break;
+                case "3":
+                    RealTimeValue = SystemClass.RealTimeValue.LiquidRealTimeValue;
+                    break;
+            }
+        }
+        #region 開始配方ダウンロード
+        /// <summary>
+        /// 配方ダウンロード PC応答 交握信号完了
+        /// </summary>
+        /// <param name="ActionEventArgs"></param>
+        void DownLoadFormula_DeviceActionComplete(object ActionEventArgs)
+        {
             try
             {
-                // Cleared before any write so that only a confirmation arriving after this
-                // download can end the wait below.
-                isDownload = false;
-                /*--如果配方设定完成----*/
-                //1.根基磅秤配置参数获得分组，根据分组读取这个分组下的所有设备
-                DeviceService.Device.Group group = deviceService.listGroups.Where(n => n.Name == scaleGroupParamModel.Fromula).FirstOrDefault();
+                // A new ArrayList is used for each log call, so every entry carries only its own
+                // lines.
+                arrLog = new ArrayList();
+                arrLog.Add("PC接收到 PLC 配方下载请求");
+                Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.AutomaticScale, (scaleGroupParamModel.ScaleType));
 
-                //2.然后读取当前工单下的磅秤配方，写入到相应的点位中。
-                lock (listFormula)
+                arrLog = new ArrayList();
+                arrLog.Add("配方下载 PC 交握信号 ON");
+                Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.AutomaticScale, (scaleGroupParamModel.ScaleType));
+                // Runs on the thread of the handshake callback, and DownloadON can block that
+                // thread for up to 10 seconds per attempt.
+                DownloadON();
+            }
+            catch (Exception err)
+            {
+                Log.GetIns().WriteErrorLog(err, Log.LogType.Error);
+            }
+        }
+        /// <summary>
+        /// ダウンロード配方交信信号 ON
+        /// </summary>
+        void DownloadON()
+        {
+            try
+            {
+                // Cleared before the write so that only the completion callback of this write can
+                // set it again; the wait loop below depends on this order.
+                isDownloadON = false;
+                // Throws if the DownLoadFormula group or its "Receive" device is missing from
+                // deviceService.listGroups; the exception is caught below and logged, and no ON
+                // write is sent.
+                Device onFlag = deviceService.listGroups.Where(g => g.Name == this.scaleGroupParamModel.DownLoadFormula).ToList().FirstOrDefault().listDevices.Where(t => t.Title == "Receive").FirstOrDefault();
+                FpDownloadON.WriteSeriesData(deviceService.IP, deviceService.Port, deviceService.StationNo, CommandCode.Force_Write_Enable, onFlag.IO_Address, new string[] { "1", "1" });
+                Task task = new Task(() =>
                 {
-                listFormula.Clear();
-                //当前磅秤的工单配方
-                var scaleFormula = CurrentWorkOrder.listScaleFormulas.Where(ft => ft.FormulaType == scaleGroupParamModel.ScaleType).FirstOrDefault();
-                //判断如果该磅秤的工单配方存在，并当前加料配方的状态为下载配方中，则查找到状态为"发送配方"的处方，把该处方集合输出
-                //如果不存在,则输出空处方
-                List<FormulaDetailModel> listFormulaDetails;
-                // No recipe for this scale type, or no section in the DownloadFormula state, means
-                // the empty detail list is sent instead, so the PLC points are overwritten rather
-                // than left holding the previous recipe.
-                if (scaleFormula != null)
-                {
-                    // Only the first section in the DownloadFormula state is sent; any later
-                    // section in that state is ignored in this pass.
-                    var sectionFormula = scaleFormula.listSectionFormulas.Where(sms => sms.meteringState == MeteringStateEnum.DownloadFormula).FirstOrDefault();
-                    if (sectionFormula != null)
+                    // Polls every 100 ms for at most 100 rounds, so the wait lasts about 10
+                    // seconds before the ON write is treated as unanswered.
+                    for (int i = 0; i * 100 < 100 * 100; i++)
                     {
-                        // Sorted by Sequence so that element n of every array written below
-                        // belongs to the same recipe row; all points must use this one ordering.
-                        listFormulaDetails = sectionFormula.listFormulaDetails.OrderBy(Seq => Seq.Sequence).ToList();
+                        if (isDownloadON)
+                            break;
+                        Thread.Sleep(100);
                     }
-                    else
-                    {
-                        listFormulaDetails = listEmptyFormulaDetails.OrderBy(Seq => Seq.Sequence).ToList();
-                    }
-                }
-                else
+                });
+                task.Start();
+                // Blocks the calling thread for the whole wait. When this runs from a device
+                // callback, that thread is held until the reply arrives or the 10 seconds pass.
+                task.Wait();
+                task.Dispose();
+                // Still false means FpDownloadON_WriteSeriesDataComplete did not fire in time, so
+                // the same ON write is sent again on a background worker. There is no limit on the
+                // retries; they go on until a reply comes.
+                if (!isDownloadON)
                 {
-                    listFormulaDetails = listEmptyFormulaDetails.OrderBy(Seq => Seq.Sequence).ToList();
-                }
-                // If no group has the configured name, group is null and the loop throws; the
-                // catch logs it and no retry is started. Each point's array starts at
-                // device.IO_Address and holds one value per recipe row.
-                foreach (DeviceService.Device.Device device in group.listDevices)
-                {
-                    // Titles not listed here are skipped and get no completion entry in
-                    // listFormula.
-                    switch (device.Title)
+                    System.ComponentModel.RunWorkerCompletedEventHandler RWCEventHandle = null;
+                    using (System.ComponentModel.BackgroundWorker bw = new System.ComponentModel.BackgroundWorker())
                     {
-                        #region 落料口编号
-
-                        case "ConduitNo":
-                            // Outlet numbers are sent as integers in 4 hex digits, with no
-                            // scaling.
-                            string[] ConduitNo = listFormulaDetails.Select(scaleSet => (scaleSet.ConduitNoSort).ToString()).ToArray();
-                            FpDownloadConduitNo.WriteSeriesData(deviceService.IP, deviceService.Port, deviceService.StationNo, CommandCode.WriteDWords, device.IO_Address, ConduitNo.Select(v => Common.Function.GetIns().Convert10To16(int.Parse(v), 4)).ToArray());
-                            arrLog = new System.Collections.ArrayList();
-                            arrLog.Add(string.Format("磅秤:{0},配方属性:{1},点位:{2}，长度:{3},值:{4}，工单:{5},批次:{6} send", scaleGroupParamModel.ScaleType, device.Title, device.IO_Address, device.Length, string.Join(",", ConduitNo), CurrentWorkOrder.WorkOrderNo, CurrentWorkOrder.CurrentBatch));
-                            Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.configparam, scaleGroupParamModel.ScaleType);
-                            // Each written point is registered as not yet confirmed; listFormula
-                            // is rebuilt on every call.
-                            listFormula.Add(new FormulaSetCompleteModel() { IO_Address = device.IO_Address, isSetComplete = false });
-                            break;
-
-                        #endregion 落料口编号
-
-                        #region 设定值
-
-                        case "SetValue":
-                            // Weights go to the PLC as integers in hundredths, truncated toward
-                            // negative infinity. For example, 12.345 becomes 1234, which is
-                            // written as 8 hex digits (a double word). A value above int.MaxValue
-                            // / 100 makes int.Parse throw.
-                            string[] SetValue = listFormulaDetails.Select(scaleSet => Math.Floor(scaleSet.SetValue * 100).ToString()).ToArray();
-                            FpDownloadSetValue.WriteSeriesData(deviceService.IP, deviceService.Port, deviceService.StationNo, CommandCode.WriteDWords, device.IO_Address, SetValue.Select(v => Common.Function.GetIns().Convert10To16(int.Parse(v), 8)).ToArray());
-                            arrLog = new System.Collections.ArrayList();
-                            arrLog.Add(string.Format("磅秤:{0},配方属性:{1},点位:{2}，长度:{3},值:{4}，工单:{5},批次:{6} send", scaleGroupParamModel.ScaleType, device.Title, device.IO_Address, device.Length, string.Join(",", SetValue), CurrentWorkOrder.WorkOrderNo, CurrentWorkOrder.CurrentBatch));
-                            Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.configparam, scaleGroupParamModel.ScaleType);
-                            listFormula.Add(new FormulaSetCompleteModel() { IO_Address = device.IO_Address, isSetComplete = false });
-                            break;
-
-                        #endregion 设定值
-
-                        #region 高速
-
-                        case "Speed1":
-                            // Same hundredths scaling and 8-digit width as the set value.
-                            string[] Speed1 = listFormulaDetails.Select(scaleSet => Math.Floor(scaleSet.Speed * 100).ToString()).ToArray();
-                            FpDownloadSpeed1.WriteSeriesData(deviceService.IP, deviceService.Port, deviceService.StationNo, CommandCode.WriteDWords, device.IO_Address, Speed1.Select(v => Common.Function.GetIns().Convert10To16(int.Parse(v), 8)).ToArray());
-                            arrLog = new System.Collections.ArrayList();
-                            arrLog.Add(string.Format("磅秤:{0},配方属性:{1},点位:{2}，长度:{3},值:{4}，工单:{5},批次:{6} send", scaleGroupParamModel.ScaleType, device.Title, device.IO_Address, device.Length, string.Join(",", Speed1), CurrentWorkOrder.WorkOrderNo, CurrentWorkOrder.CurrentBatch));
-                            Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.configparam, scaleGroupParamModel.ScaleType);
-                            listFormula.Add(new FormulaSetCompleteModel() { IO_Address = device.IO_Address, isSetComplete = false });
-                            break;
-
-                        #endregion 高速
-
-                        #region 提前量
-
-                        case "Drop":
-                            // Same hundredths scaling and 8-digit width as the set value.
-                            string[] Drop = listFormulaDetails.Select(scaleSet => Math.Floor(scaleSet.Drop * 100).ToString()).ToArray();
-                            FpDownloadDrop.WriteSeriesData(deviceService.IP, deviceService.Port, deviceService.StationNo, CommandCode.WriteDWords, device.IO_Address, Drop.Select(v => Common.Function.GetIns().Convert10To16(int.Parse(v), 8)).ToArray());
-                            arrLog = new System.Collections.ArrayList();
-                            arrLog.Add(string.Format("磅秤:{0},配方属性:{1},点位:{2}，长度:{3},值:{4}，工单:{5},批次:{6} send", scaleGroupParamModel.ScaleType, device.Title, device.IO_Address, device.Length, string.Join(",", Drop), CurrentWorkOrder.WorkOrderNo, CurrentWorkOrder.CurrentBatch));
-                            Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.configparam, scaleGroupParamModel.ScaleType);
-                            listFormula.Add(new FormulaSetCompleteModel() { IO_Address = device.IO_Address, isSetComplete = false });
-
-                            break;
-
-                        #endregion 提前量
-
-                        #region 停止阈值
-
-                        case "StopValue":
-                            // Same hundredths scaling and 8-digit width as the set value.
-                            string[] StopValue = listFormulaDetails.Select(scaleSet => Math.Floor(scaleSet.StopValue * 100).ToString()).ToArray();
-                            FpDownloadStopValue.WriteSeriesData(deviceService.IP, deviceService.Port, deviceService.StationNo, CommandCode.WriteDWords, device.IO_Address, StopValue.Select(v => Common.Function.GetIns().Convert10To16(int.Parse(v), 8)).ToArray());
-                            arrLog = new System.Collections.ArrayList();
-                            arrLog.Add(string.Format("磅秤:{0},配方属性:{1},点位:{2}，长度:{3},值:{4}，工单:{5},批次:{6} send", scaleGroupParamModel.ScaleType, device.Title, device.IO_Address, device.Length, string.Join(",", StopValue), CurrentWorkOrder.WorkOrderNo, CurrentWorkOrder.CurrentBatch));
-                            Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.configparam, scaleGroupParamModel.ScaleType);
-                            listFormula.Add(new FormulaSetCompleteModel() { IO_Address = device.IO_Address, isSetComplete = false });
-                            break;
-
-                        #endregion 停止阈值
-
-                        #region 过检上限
-
-                        case "OverproofUp":
-                            // Same hundredths scaling and 8-digit width as the set value.
-                            string[] OverproofUp = listFormulaDetails.Select(scaleSet => Math.Floor(scaleSet.OverproofUp * 100).ToString()).ToArray();
-                            FpDownloadOverproofUp.WriteSeriesData(deviceService.IP, deviceService.Port, deviceService.StationNo, CommandCode.WriteDWords, device.IO_Address, OverproofUp.Select(v => Common.Function.GetIns().Convert10To16(int.Parse(v), 8)).ToArray());
-                            arrLog = new System.Collections.ArrayList();
-                            arrLog.Add(string.Format("磅秤:{0},配方属性:{1},点位:{2}，长度:{3},值:{4}，工单:{5},批次:{6} send", scaleGroupParamModel.ScaleType, device.Title, device.IO_Address, device.Length, string.Join(",", OverproofUp), CurrentWorkOrder.WorkOrderNo, CurrentWorkOrder.CurrentBatch));
-                            Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.configparam, scaleGroupParamModel.ScaleType);
-                            listFormula.Add(new FormulaSetCompleteModel() { IO_Address = device.IO_Address, isSetComplete = false });
-                            break;
-
-
-                            #endregion 过检上限
-
-                        #region 过检下限
-
-                        case "OverproofDown":
-                            // Same hundredths scaling and 8-digit width as the set value.
-                            string[] OverproofDown = listFormulaDetails.Select(scaleSet => Math.Floor(scaleSet.OverproofDown * 100).ToString()).ToArray();
-                            FpDownloadOverproofDown.WriteSeriesData(deviceService.IP, deviceService.Port, deviceService.StationNo, CommandCode.WriteDWords, device.IO_Address, OverproofDown.Select(v => Common.Function.GetIns().Convert10To16(int.Parse(v), 8)).ToArray());
-                            arrLog = new System.Collections.ArrayList();
-                            arrLog.Add(string.Format("磅秤:{0},配方属性:{1},点位:{2}，长度:{3},值:{4}，工单:{5},批次:{6} send", scaleGroupParamModel.ScaleType, device.Title, device.IO_Address, device.Length, string.Join(",", OverproofDown), CurrentWorkOrder.WorkOrderNo, CurrentWorkOrder.CurrentBatch));
-                            Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.configparam, scaleGroupParamModel.ScaleType);
-                            listFormula.Add(new FormulaSetCompleteModel() { IO_Address = device.IO_Address, isSetComplete = false });
-                            break;
-
-
-                            #endregion 过检下限
-
-                        #region 区域编号
-
-                        // Only non-helix scales use AreaNo. For a helix scale nothing is written
-                        // and no completion entry is added.
-                        case "AreaNo":
-                            //如果不是螺旋秤则下发否则不下发，很巧妙的方法
-                            if (!scaleGroupParamModel.IsHelix)
-                            {
-                                // Area numbers are sent unscaled in 4 hex digits.
-                                string[] AreaNo = listFormulaDetails.Select(scaleSet => scaleSet.AreaNo.ToString()).ToArray();
-                                FpDownloadAreaNo.WriteSeriesData(deviceService.IP, deviceService.Port, deviceService.StationNo, CommandCode.WriteDWords, device.IO_Address, AreaNo.Select(v => Common.Function.GetIns().Convert10To16(int.Parse(v), 4)).ToArray());
-                                arrLog = new System.Collections.ArrayList();
-                                arrLog.Add(string.Format("磅秤:{0},配方属性:{1},点位:{2}，长度:{3},值:{4}，工单:{5},批次:{6} send", scaleGroupParamModel.ScaleType, device.Title, device.IO_Address, device.Length, string.Join(",", AreaNo), CurrentWorkOrder.WorkOrderNo, CurrentWorkOrder.CurrentBatch));
-                                Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.configparam, scaleGroupParamModel.ScaleType);
-                                listFormula.Add(new FormulaSetCompleteModel() { IO_Address = device.IO_Address, isSetComplete = false });
-                            }
-                            break;
-
-
-                            #endregion 区域编号
-
-                        #region 斗编号
-
-                        // Only non-helix scales use BarrelNo. For a helix scale this point is
-                        // neither written nor tracked.
-                        case "BarrelNo":
-                            //如果不是螺旋秤则下发否则不下发，很巧妙的方法
-                            if (!scaleGroupParamModel.IsHelix)
-                            {
-                                string[] BarrelNo = listFormulaDetails.Select(scaleSet => scaleSet.BarrelNo.ToString()).ToArray();
-                                FpDownloadBarrelNo.WriteSeriesData(deviceService.IP, deviceService.Port, deviceService.StationNo, CommandCode.WriteDWords, device.IO_Address, BarrelNo.Select(v => Common.Function.GetIns().Convert10To16(int.Parse(v), 4)).ToArray());
-                                arrLog = new System.Collections.ArrayList();
-                                arrLog.Add(string.Format("磅秤:{0},配方属性:{1},点位:{2}，长度:{3},值:{4}，工单:{5},批次:{6} send", scaleGroupParamModel.ScaleType, device.Title, device.IO_Address, device.Length, string.Join(",", BarrelNo), CurrentWorkOrder.WorkOrderNo, CurrentWorkOrder.CurrentBatch));
-                                Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.configparam, scaleGroupParamModel.ScaleType);
-                                listFormula.Add(new FormulaSetCompleteModel() { IO_Address = device.IO_Address, isSetComplete = false });
-                            }
-                            break;
-
-                        #endregion 斗编号
-
-                        #region 螺距搅拌转速
-
-                        // Inch is the reverse case: it is written only for helix scales.
-                        case "Inch":
-                            //只有螺旋秤才下发
-                            if (scaleGroupParamModel.IsHelix)
-                            {
-                                // Scaled by 100 like the weights but packed into 4 hex digits, not
-                                // 8. For example, 1.5 becomes 150.
-                                string[] Inch = listFormulaDetails.Select(scaleSet => Math.Floor(scaleSet.Inch * 100).ToString()).ToArray();
-                                FpDownloadInch.WriteSeriesData(deviceService.IP, deviceService.Port, deviceService.StationNo, CommandCode.WriteDWords, device.IO_Address, Inch.Select(v => Common.Function.GetIns().Convert10To16(int.Parse(v), 4)).ToArray());
-                                arrLog = new System.Collections.ArrayList();
-                                arrLog.Add(string.Format("磅秤:{0},配方属性:{1},点位:{2}，长度:{3},值:{4}，工单:{5},批次:{6} send", scaleGroupParamModel.ScaleType, device.Title, device.IO_Address, device.Length, string.Join(",", Inch), CurrentWorkOrder.WorkOrderNo, CurrentWorkOrder.CurrentBatch));
-                                Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.configparam, scaleGroupParamModel.ScaleType);
-                                listFormula.Add(new FormulaSetCompleteModel() { IO_Address = device.IO_Address, isSetComplete = false });
-                            }
-                            break;
-
-                            #endregion 螺距搅拌转速
-                    }
-                }
-                }
-                //检测状态，如果PLC写入没有完成动作没有中断则报错
-                Task t = new Task(
-                      () =>
-                      {
-                          // This is 100 polls of 100 ms, roughly 10 s in all. isDownload is
-                          // expected to be set elsewhere once the PLC confirms.
-                          for (int i = 0; i < 10000 / 100; i++)
-                          {
-                              if (isDownload)
-                              {
-                                  break;
-                              }
-                              else
-                              {
-                                  Thread.Sleep(100);
-                              }
-                          }
-                      }
-                        );
-                t.Start();
-                // Blocks the calling thread for the whole wait. Starting a task and then waiting
-                // on it adds no concurrency here.
-                t.Wait();
-                t.Dispose();
-                // The retry calls DownloadFormula again, which resets isDownload and writes every
-                // point again. Retries repeat for as long as confirmation keeps failing.
-                if (!isDownload)
-                {
-                    // Disposing the worker at the end of the using block does not stop the work
-                    // already started, so the retry and the message still run.
-                    using (BackgroundWorker bw = new BackgroundWorker())
-                    {
-                        bw.DoWork += (object send, DoWorkEventArgs args) =>
+                        bw.DoWork += (send, args) =>
                         {
-                            DownloadFormula();
+                            // Each retry calls DownloadON again, which clears isDownloadON and
+                            // waits another 10 seconds. Retries therefore follow one another on
+                            // worker threads and never stack on the caller.
+                            DownloadON();
                         };
-                        bw.RunWorkerCompleted += (object send, RunWorkerCompletedEventArgs args) =>
+                        bw.RunWorkerCompleted += RWCEventHandle = (send, args) =>
                         {
-                            // Shown after the retried download returns, whether it timed out again
-                            // or succeeded.
-                            MessageBox.Show("下载配方操作超时!");
+                            return;
                         };
                         bw.RunWorkerAsync();
                     }
                 }
+                else
+                {
+                    return;
+                }
             }
-            catch (Exception ex)
+            catch (Exception err)
             {
-                Log.GetIns().WriteErrorLog(ex, Log.LogType.error);
+                Log.GetIns().WriteErrorLog(err, Log.LogType.Error);
             }
         }
+        /// <summary>
+        /// ダウンロード配方交信信号 ON完了
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="pointValue"></param>
+        void FpDownloadON_WriteSeriesDataComplete(object sender, Dictionary<string, string> pointValue)
+        {
+            try
+            {
+                // Releases the wait loop in DownloadON. If this flag is not set, the ON write is
+                // resent every 10 seconds.
+                isDownloadON = true;
+
+                arrLog = new ArrayList();
+                foreach (var key in pointValue.Keys)
+                {
+                    // Each returned point value is logged in decimal, converted from its
+                    // hexadecimal form.
+                    arrLog.Add($"{scaleGroupParamModel.ScaleType}  {key}  ON 返回值   {Function.GetIns().Convert16To10(pointValue[key])}");
+                }
+                Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.AutomaticScale, (scaleGroupParamModel.ScaleType));
+                arrLog = new ArrayList();
+                arrLog.Add("配方下载 PC 交握信号 ON");
+                Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.AutomaticScale, (scaleGroupParamModel.ScaleType));
+                // In manual mode the recipe values are not written. Only the download request is
+                // answered, through DownLoadFormulaRequest.
+                if (!(SystemClass.RealTimeValue.runningState == RunningState.MANUAL))
+                {
+                    arrLog = new ArrayList();
+                    arrLog.Add("PC 开始写入配方详细资料");
+                    Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.AutomaticScale, (scaleGroupParamModel.ScaleType));
+                    DownloadFormula();
+                }
+                else
+                {
+                    // arrLog already holds the "配方下载 PC 交握信号 ON" line written just above, so this
+                    // log entry writes it a second time followed by the manual-state note.
+                    arrLog.Add("当前状态为手动");
+                    Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.AutomaticScale, (scaleGroupParamModel.ScaleType));
+                    DownLoadFormulaRequest();
+                }
+            }
+            catch (Exception err)
+            {
+                Log.GetIns().WriteErrorLog(err, Log.LogType.Error);
+            }
+        }
+        #endregion
     }
 }

@@ -11,7 +11,7 @@ using System.Windows.Controls;
 namespace AutoWeighingSystem.Business.CustomScale
 {
     /// <summary>
-    /// AutomaticScale.xaml 的交互逻辑
+    /// AutomaticScales.xaml 的交互逻辑
     /// </summary>
     public partial class AutomaticScales : UserControl, IDisposable
     {

@@ -18,7 +18,7 @@ using System.ComponentModel;
 namespace AutoWeighingSystem.Business.CustomScale
 {
     /// <summary>
-    /// AutomaticScale.xaml 的交互逻辑
+    /// AutomaticScales.xaml 的交互逻辑
     /// </summary>
     public partial class AutomaticScales : UserControl, IDisposable
     {
