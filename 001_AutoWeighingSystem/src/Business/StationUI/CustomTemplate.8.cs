@@ -26,22 +26,22 @@ namespace AutoWeighingSystem.Business.StationUI
         {
             get
             {
-                return dfo;
+                return rubberUploadStart;
             }
             set
             {
-                dfo = value;
+                rubberUploadStart = value;
             }
         }
         protected virtual bool RubberUploadRequest
         {
             get
             {
-                return dfp;
+                return rubberUploadRequest;
             }
             set
             {
-                dfp = value;
+                rubberUploadRequest = value;
             }
         }
 
@@ -49,66 +49,66 @@ namespace AutoWeighingSystem.Business.StationUI
         {
             get
             {
-                return dfq;
+                return rubberCallStart;
             }
             set
             {
-                dfq = value;
+                rubberCallStart = value;
             }
         }
         protected virtual bool RubberCallRequest
         {
             get
             {
-                return dfr;
+                return rubberCallRequest;
             }
             set
             {
-                dfr = value;
+                rubberCallRequest = value;
             }
         }
         protected virtual bool Rubber_AUTO
         {
             get
             {
-                return dfs;
+                return rubber_AUTO;
             }
             set
             {
-                dfs = value;
+                rubber_AUTO = value;
             }
         }
         protected virtual bool Rubber_MANUAL
         {
             get
             {
-                return dft;
+                return rubber_MANUAL;
             }
             set
             {
-                dft = value;
+                rubber_MANUAL = value;
             }
         }
         protected virtual bool RubberLaser
         {
             get
             {
-                return dfu;
+                return rubberLaser;
             }
             set
             {
-                dfu = value;
+                rubberLaser = value;
             }
         }
         protected virtual bool RubberDeliverLaser
         {
             get
             {
-                return dfv;
+                return rubberDeliverLaser;
             }
             set
             {
-                dfv = value;
+                rubberDeliverLaser = value;
             }
         }
 
@@ -473,9 +473,9 @@ namespace AutoWeighingSystem.Business.StationUI
 
         protected virtual void ON_UpdateWorkBatch()
         {
-            if (dfl != null)
+            if (updateWorkBatch != null)
             {
-                dfl();//触发切换工单批次事件
+                updateWorkBatch();//触发切换工单批次事件
             }
         }
 
@@ -789,11 +789,11 @@ namespace AutoWeighingSystem.Business.StationUI
                     //转换配方
                     List<FormulaDetail> listFormulaDetails = chFormulaModel.ConvertToList(ds.Tables[0]);
                     //将复合工单按工单和批次分类
-                    var abc = from formula in listFormulaDetails
+                    var workOrderGroups = from formula in listFormulaDetails
                               group formula by new { formula.LineNo, formula.WorkOrderNo, formula.Batch, formula.CurrentBatch, formula.StartBatch, formula.FormulaNo } into groupworkorder
                               select groupworkorder;
                     //复合工单循环
-                    foreach (var workorder in abc)
+                    foreach (var workorder in workOrderGroups)
                     {
                         WorkOrder workOrder = new WorkOrder();
                         workOrder.listScaleFormulas = new List<ScaleFormulaType>();
@@ -811,20 +811,20 @@ namespace AutoWeighingSystem.Business.StationUI
                         // The shared rubber batch display is overwritten for each group, so it
                         // ends up with the current batch of the last group read.
                         RealTimeValue.currentRubberNotify.CurrentRubberBatch = workorder.Key.CurrentBatch;
-                        var def = from formulaType in workorder.ToList()
+                        var formulaTypeGroups = from formulaType in workorder.ToList()
                                   group formulaType by new { formulaType.FormulaType } into s
                                   select s;
                         //中秤/大中小胶循环
-                        foreach (var scaleFormula in def)
+                        foreach (var scaleFormula in formulaTypeGroups)
                         {
                             ScaleFormulaType scaleFormulaType = new ScaleFormulaType();                            
                             scaleFormulaType.FormulaType = scaleFormula.Key.FormulaType;
                             scaleFormulaType.listSectionFormulas = new List<SectionFormula>();
-                            var ghi = from formulaSection in scaleFormula.ToList()
+                            var sectionGroups = from formulaSection in scaleFormula.ToList()
                                       group formulaSection by new { SectionA = formulaSection.Section, SectionB = formulaSection.Interval } into m
                                       select m;
                             //段次循环
-                            foreach (var formulaSection in ghi)
+                            foreach (var formulaSection in sectionGroups)
                             {
                                 SectionFormula sectionFormula = new SectionFormula();
                                 sectionFormula.Section = formulaSection.Key.SectionA;

@@ -193,9 +193,9 @@ namespace AutoWeighingSystem.Business.StationUI
                     }
 
                     //调用事物接口
-                    if (dfl != null)
+                    if (updateWorkBatch != null)
                     {
-                        dfl();
+                        updateWorkBatch();
                     }
 
                     // True means an order was found and its formulas were rebuilt. False covers

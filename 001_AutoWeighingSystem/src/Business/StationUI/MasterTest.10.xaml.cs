@@ -576,11 +576,11 @@ namespace AutoWeighingSystem.Business.StationUI
                             {
                                 Log.GetIns().WriteErrorLog(ex, Log.LogType.WebApi);
                             }
-                            // eiz runs only if something has subscribed to it. It follows the
+                            // refreshSchedule runs only if something has subscribed to it. It follows the
                             // order state update.
-                            if (eiz != null)
+                            if (refreshSchedule != null)
                             {
-                                this.eiz();
+                                this.refreshSchedule();
                             }
                             #endregion
                             #region 更新PC Ready IO讯号状态
@@ -691,9 +691,9 @@ namespace AutoWeighingSystem.Business.StationUI
                                 catch (Exception)
                                 {
                                 }
-                                if (eiz != null)
+                                if (refreshSchedule != null)
                                 {
-                                    this.eiz();
+                                    this.refreshSchedule();
                                 }
                                 #endregion
                                 #region 更新PC Ready IO讯号状态
@@ -780,7 +780,7 @@ namespace AutoWeighingSystem.Business.StationUI
                             Log.GetIns().WriteErrorLog(ex, Log.LogType.WebApi);
                         }
                         // When the current batch has reached FinishBatch, the local order is done,
-                        // so its state is written and eiz is raised.
+                        // so its state is written and refreshSchedule is raised.
                         if (!(CurrentWorkOrder.FinishBatch > CurrentWorkOrder.CurrentBatch))//本地单料跑完
                         {
                             try
@@ -790,9 +790,9 @@ namespace AutoWeighingSystem.Business.StationUI
                             catch (Exception)
                             {
                             }
-                            if (eiz != null)
+                            if (refreshSchedule != null)
                             {
-                                this.eiz();
+                                this.refreshSchedule();
                             }
                         }
                     }

@@ -223,10 +223,10 @@ namespace AutoWeighingSystem.Business.StationUI
 
                     // Runs only after the recipe and step list are fully rebuilt, so the flow view
                     // reads the new order rather than a half-filled one.
-                    if (eja != null)
+                    if (updateWorkBatch != null)
                     {
                         //工单发生变化，通知流程视图刷新
-                        eja();
+                        updateWorkBatch();
                     }
 
                     return true;

@@ -28,11 +28,11 @@ namespace AutoWeighingSystem.Business.StationUI
         #region 相关事件
         private void Rubber_Station_RubberMaterialChange(string MaterialNo, decimal MaterialWeight, int Batch)
         {
-            if (null != ejb)
+            if (null != rubberMaterialChange)
             {
                 // The event is raised only when a handler is attached; with none attached the
                 // change is dropped.
-                ejb(MaterialNo, MaterialWeight, Batch);
+                rubberMaterialChange(MaterialNo, MaterialWeight, Batch);
             }
         }
         private void TestPLCState()

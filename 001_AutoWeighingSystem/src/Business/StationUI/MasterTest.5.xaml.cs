@@ -547,7 +547,7 @@ namespace AutoWeighingSystem.Business.StationUI
                 // uploads follows an empty current order.
                 CurrentWorkOrder.WorkOrderClear();
                 #region~//复归程式执行回传，更改系统状态
-                eiz();
+                refreshSchedule();
                 #endregion
                 // RestartRun runs after all queues, orders and live values are cleared, so the
                 // reset handshake starts from an emptied state.

@@ -224,9 +224,9 @@ namespace AutoWeighingSystem.Business.StationUI
                                             OrderState = 2,
                                             WorkOrderNo = CurrentWorkOrder.WorkOrderNo
                                         });
-                                        if (eiz != null)
+                                        if (refreshSchedule != null)
                                         {
-                                            eiz();
+                                            refreshSchedule();
                                         }
                                     }
                                 }
@@ -458,7 +458,7 @@ namespace AutoWeighingSystem.Business.StationUI
                 // and no retry is scheduled.
                 Common.SystemClass.Device srv = deviceService.listGroups.Where(g => g.Name == "Interaction").ToList().FirstOrDefault().listDevices.Where(t => t.Title == "CallingA").FirstOrDefault();
                 ((FatekProtocolYH)FpACallON).WriteSeriesData(deviceService.IP, Int32.Parse(deviceService.Port), deviceService.StationNo, CommandCode.WriteSingleCoil, srv.IO_Address, new string[] { "1" });
-                Task fps = new Task(() =>
+                Task waitTask = new Task(() =>
                 {
                     // Polls every 100 ms while i * 100 < 5000, which gives at most 50 checks,
                     // about 5 seconds, for FpACallON_WriteSeriesDataComplete to set isACallON.
@@ -472,17 +472,16 @@ namespace AutoWeighingSystem.Business.StationUI
                             Thread.Sleep(100);
                     }
                 });
-                fps.Start();
+                waitTask.Start();
                 // Waiting here blocks the calling thread for up to the full 5 seconds. A caller on
                 // the UI thread stalls for that long.
-                fps.Wait();
-                fps.Dispose();
+                waitTask.Wait();
+                waitTask.Dispose();
 
                 // With no acknowledgement, the same write is sent again on a background worker.
                 // This repeats every timeout until the PLC answers, with no retry limit.
                 if (isACallON == false)
                 {
-                    RunWorkerCompletedEventHandler drd = null;
                     // Disposing the worker when the using block ends does not stop DoWork, which
                     // has already been queued by RunWorkerAsync.
                     using (BackgroundWorker bgWorker = new BackgroundWorker())
@@ -491,8 +490,6 @@ namespace AutoWeighingSystem.Business.StationUI
                         {
                             ACallON();
                         };
-                        // drd is null, so subscribing it adds no completion handler.
-                        bgWorker.RunWorkerCompleted += drd;
                         bgWorker.RunWorkerAsync();
                     }
                 }
@@ -532,7 +529,7 @@ namespace AutoWeighingSystem.Business.StationUI
                 isACallOFF = false;
                 Common.SystemClass.Device srv = deviceService.listGroups.Where(g => g.Name == "Interaction").ToList().FirstOrDefault().listDevices.Where(t => t.Title == "CallingA").FirstOrDefault();
                 ((FatekProtocolYH)FpACallOFF).WriteSeriesData(deviceService.IP, Int32.Parse(deviceService.Port), deviceService.StationNo, CommandCode.WriteSingleCoil, srv.IO_Address, new string[] { "0" });
-                Task fps = new Task(() =>
+                Task waitTask = new Task(() =>
                 {
                     for (int i = 0; i * 100 < 5000; i++)
                     {
@@ -544,20 +541,18 @@ namespace AutoWeighingSystem.Business.StationUI
                             Thread.Sleep(100);
                     }
                 });
-                fps.Start();
-                fps.Wait();
-                fps.Dispose();
+                waitTask.Start();
+                waitTask.Wait();
+                waitTask.Dispose();
 
                 if (isACallOFF == false)
                 {
-                    RunWorkerCompletedEventHandler drd = null;
                     using (BackgroundWorker bgWorker = new BackgroundWorker())
                     {
                         bgWorker.DoWork += (object send, DoWorkEventArgs args) =>
                         {
                             ACallOFF();
                         };
-                        bgWorker.RunWorkerCompleted += drd;
                         bgWorker.RunWorkerAsync();
                     }
                 }
@@ -595,7 +590,7 @@ namespace AutoWeighingSystem.Business.StationUI
                 // same 5 s wait and unbounded retry.
                 Common.SystemClass.Device srv = deviceService.listGroups.Where(g => g.Name == "Interaction").ToList().FirstOrDefault().listDevices.Where(t => t.Title == "CallingB").FirstOrDefault();
                 ((FatekProtocolYH)FpBCallON).WriteSeriesData(deviceService.IP, Int32.Parse(deviceService.Port), deviceService.StationNo, CommandCode.WriteSingleCoil, srv.IO_Address, new string[] { "1" });
-                Task fps = new Task(() =>
+                Task waitTask = new Task(() =>
                 {
                     for (int i = 0; i * 100 < 5000; i++)
                     {
@@ -607,20 +602,18 @@ namespace AutoWeighingSystem.Business.StationUI
                             Thread.Sleep(100);
                     }
                 });
-                fps.Start();
-                fps.Wait();
-                fps.Dispose();
+                waitTask.Start();
+                waitTask.Wait();
+                waitTask.Dispose();
 
                 if (isBCallON == false)
                 {
-                    RunWorkerCompletedEventHandler drd = null;
                     using (BackgroundWorker bgWorker = new BackgroundWorker())
                     {
                         bgWorker.DoWork += (object send, DoWorkEventArgs args) =>
                         {
                             BCallON();
                         };
-                        bgWorker.RunWorkerCompleted += drd;
                         bgWorker.RunWorkerAsync();
                     }
                 }
@@ -658,7 +651,7 @@ namespace AutoWeighingSystem.Business.StationUI
                 isBCallOFF = false;
                 Common.SystemClass.Device srv = deviceService.listGroups.Where(g => g.Name == "Interaction").ToList().FirstOrDefault().listDevices.Where(t => t.Title == "CallingB").FirstOrDefault();
                 ((FatekProtocolYH)FpBCallOFF).WriteSeriesData(deviceService.IP, Int32.Parse(deviceService.Port), deviceService.StationNo, CommandCode.WriteSingleCoil, srv.IO_Address, new string[] { "0" });
-                Task fps = new Task(() =>
+                Task waitTask = new Task(() =>
                 {
                     for (int i = 0; i * 100 < 5000; i++)
                     {
@@ -670,19 +663,17 @@ namespace AutoWeighingSystem.Business.StationUI
                             Thread.Sleep(100);
                     }
                 });
-                fps.Start();
-                fps.Wait();
-                fps.Dispose();
+                waitTask.Start();
+                waitTask.Wait();
+                waitTask.Dispose();
                 if (isBCallOFF == false)
                 {
-                    RunWorkerCompletedEventHandler drd = null;
                     using (BackgroundWorker bgWorker = new BackgroundWorker())
                     {
                         bgWorker.DoWork += (object send, DoWorkEventArgs args) =>
                         {
                             BCallOFF();
                         };
-                        bgWorker.RunWorkerCompleted += drd;
                         bgWorker.RunWorkerAsync();
                     }
                 }
@@ -719,7 +710,7 @@ namespace AutoWeighingSystem.Business.StationUI
                 // FpAMeteringON_WriteSeriesDataComplete sets isAMeteringON.
                 Common.SystemClass.Device srv = deviceService.listGroups.Where(g => g.Name == "Interaction").ToList().FirstOrDefault().listDevices.Where(t => t.Title == "MeteringA").FirstOrDefault();
                 ((FatekProtocolYH)FpAMeteringON).WriteSeriesData(deviceService.IP, Int32.Parse(deviceService.Port), deviceService.StationNo, CommandCode.WriteSingleCoil, srv.IO_Address, new string[] { "1" });
-                Task fps = new Task(() =>
+                Task waitTask = new Task(() =>
                 {
                     for (int i = 0; i * 100 < 5000; i++)
                     {
@@ -731,19 +722,17 @@ namespace AutoWeighingSystem.Business.StationUI
                             Thread.Sleep(100);
                     }
                 });
-                fps.Start();
-                fps.Wait();
-                fps.Dispose();
+                waitTask.Start();
+                waitTask.Wait();
+                waitTask.Dispose();
                 if (isAMeteringON == false)
                 {
-                    RunWorkerCompletedEventHandler drd = null;
                     using (BackgroundWorker bgWorker = new BackgroundWorker())
                     {
                         bgWorker.DoWork += (object send, DoWorkEventArgs args) =>
                         {
                             AMeteringON();
                         };
-                        bgWorker.RunWorkerCompleted += drd;
                         bgWorker.RunWorkerAsync();
                     }
                 }

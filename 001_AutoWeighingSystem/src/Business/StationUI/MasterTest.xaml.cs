@@ -428,41 +428,41 @@ namespace AutoWeighingSystem.Business.StationUI
         {
             add
             {
-                RefreshScheduleEventArgs ag1 = this.eiz;
-                RefreshScheduleEventArgs ag2;
+                RefreshScheduleEventArgs handles = this.refreshSchedule;
+                RefreshScheduleEventArgs oldHandles;
                 do
                 {
                     // Snapshot the current list. The loop exits only when the exchange saw this
                     // same reference.
-                    ag2 = ag1;
+                    oldHandles = handles;
                     // Delegate.Combine appends, so handlers run in subscription order. If no
                     // handler is attached yet, the field is null and the result is just the added
                     // handler.
-                    RefreshScheduleEventArgs value2 = (RefreshScheduleEventArgs)System.Delegate.Combine(ag2, value);
+                    RefreshScheduleEventArgs newHandles = (RefreshScheduleEventArgs)System.Delegate.Combine(oldHandles, value);
                     // Swap in the new list only if the field still holds the list read at the top
                     // of this pass. If another thread subscribed or unsubscribed in between,
                     // CompareExchange returns that newer list and the loop retries with it, so no
                     // concurrent change is lost. No lock is taken.
-                    ag1 = System.Threading.Interlocked.CompareExchange<RefreshScheduleEventArgs>(ref this.eiz, value2, ag2);
+                    handles = System.Threading.Interlocked.CompareExchange<RefreshScheduleEventArgs>(ref this.refreshSchedule, newHandles, oldHandles);
                 }
-                while ((object)ag1 != (object)ag2);
+                while ((object)handles != (object)oldHandles);
             }
             remove
             {
-                RefreshScheduleEventArgs ag1 = this.eiz;
-                RefreshScheduleEventArgs ag2;
+                RefreshScheduleEventArgs handles = this.refreshSchedule;
+                RefreshScheduleEventArgs oldHandles;
                 do
                 {
-                    ag2 = ag1;
+                    oldHandles = handles;
                     // Delegate.Remove takes off the last matching entry only. A handler that is
                     // not in the list leaves it unchanged. Removing the final handler makes the
                     // field null, so raisers must check for null.
-                    RefreshScheduleEventArgs value2 = (RefreshScheduleEventArgs)System.Delegate.Remove(ag2, value);
+                    RefreshScheduleEventArgs newHandles = (RefreshScheduleEventArgs)System.Delegate.Remove(oldHandles, value);
                     // Same compare-and-swap retry as in add, so removal stays consistent under
                     // concurrent subscription.
-                    ag1 = System.Threading.Interlocked.CompareExchange<RefreshScheduleEventArgs>(ref this.eiz, value2, ag2);
+                    handles = System.Threading.Interlocked.CompareExchange<RefreshScheduleEventArgs>(ref this.refreshSchedule, newHandles, oldHandles);
                 }
-                while ((object)ag1 != (object)ag2);
+                while ((object)handles != (object)oldHandles);
             }
         }
         #endregion
@@ -474,29 +474,29 @@ namespace AutoWeighingSystem.Business.StationUI
         {
             add
             {
-                WorkBatchEventArgs ag1 = this.eja;
-                WorkBatchEventArgs ag2;
+                WorkBatchEventArgs handles = this.updateWorkBatch;
+                WorkBatchEventArgs oldHandles;
                 do
                 {
-                    ag2 = ag1;
+                    oldHandles = handles;
                     // Same lock-free add pattern as RefreshSchedule, here on the work-order field.
-                    WorkBatchEventArgs value2 = (WorkBatchEventArgs)System.Delegate.Combine(ag2, value);
-                    ag1 = System.Threading.Interlocked.CompareExchange<WorkBatchEventArgs>(ref this.eja, value2, ag2);
+                    WorkBatchEventArgs newHandles = (WorkBatchEventArgs)System.Delegate.Combine(oldHandles, value);
+                    handles = System.Threading.Interlocked.CompareExchange<WorkBatchEventArgs>(ref this.updateWorkBatch, newHandles, oldHandles);
                 }
-                while ((object)ag1 != (object)ag2);
+                while ((object)handles != (object)oldHandles);
             }
             remove
             {
-                WorkBatchEventArgs ag1 = this.eja;
-                WorkBatchEventArgs ag2;
+                WorkBatchEventArgs handles = this.updateWorkBatch;
+                WorkBatchEventArgs oldHandles;
                 do
                 {
-                    ag2 = ag1;
+                    oldHandles = handles;
                     // Same lock-free remove pattern. Removing an unknown handler is a no-op.
-                    WorkBatchEventArgs value2 = (WorkBatchEventArgs)System.Delegate.Remove(ag2, value);
-                    ag1 = System.Threading.Interlocked.CompareExchange<WorkBatchEventArgs>(ref this.eja, value2, ag2);
+                    WorkBatchEventArgs newHandles = (WorkBatchEventArgs)System.Delegate.Remove(oldHandles, value);
+                    handles = System.Threading.Interlocked.CompareExchange<WorkBatchEventArgs>(ref this.updateWorkBatch, newHandles, oldHandles);
                 }
-                while ((object)ag1 != (object)ag2);
+                while ((object)handles != (object)oldHandles);
             }
         }
         #endregion
@@ -509,29 +509,29 @@ namespace AutoWeighingSystem.Business.StationUI
         {
             add
             {
-                MaterialMeterChangeEventArgs ag1 = this.ejb;
-                MaterialMeterChangeEventArgs ag2;
+                MaterialMeterChangeEventArgs handles = this.rubberMaterialChange;
+                MaterialMeterChangeEventArgs oldHandles;
                 do
                 {
-                    ag2 = ag1;
+                    oldHandles = handles;
                     // Same lock-free add pattern, on the field behind RubberMaterialChange.
-                    MaterialMeterChangeEventArgs value2 = (MaterialMeterChangeEventArgs)System.Delegate.Combine(ag2, value);
-                    ag1 = System.Threading.Interlocked.CompareExchange<MaterialMeterChangeEventArgs>(ref this.ejb, value2, ag2);
+                    MaterialMeterChangeEventArgs newHandles = (MaterialMeterChangeEventArgs)System.Delegate.Combine(oldHandles, value);
+                    handles = System.Threading.Interlocked.CompareExchange<MaterialMeterChangeEventArgs>(ref this.rubberMaterialChange, newHandles, oldHandles);
                 }
-                while ((object)ag1 != (object)ag2);
+                while ((object)handles != (object)oldHandles);
             }
             remove
             {
-                MaterialMeterChangeEventArgs ag1 = this.ejb;
-                MaterialMeterChangeEventArgs ag2;
+                MaterialMeterChangeEventArgs handles = this.rubberMaterialChange;
+                MaterialMeterChangeEventArgs oldHandles;
                 do
                 {
-                    ag2 = ag1;
+                    oldHandles = handles;
                     // Same lock-free remove pattern for RubberMaterialChange.
-                    MaterialMeterChangeEventArgs value2 = (MaterialMeterChangeEventArgs)System.Delegate.Remove(ag2, value);
-                    ag1 = System.Threading.Interlocked.CompareExchange<MaterialMeterChangeEventArgs>(ref this.ejb, value2, ag2);
+                    MaterialMeterChangeEventArgs newHandles = (MaterialMeterChangeEventArgs)System.Delegate.Remove(oldHandles, value);
+                    handles = System.Threading.Interlocked.CompareExchange<MaterialMeterChangeEventArgs>(ref this.rubberMaterialChange, newHandles, oldHandles);
                 }
-                while ((object)ag1 != (object)ag2);
+                while ((object)handles != (object)oldHandles);
             }
         }
 
@@ -542,30 +542,30 @@ namespace AutoWeighingSystem.Business.StationUI
         {
             add
             {
-                MaterialMeterChangeEventArgs ag1 = this.ejc;
-                MaterialMeterChangeEventArgs ag2;
+                MaterialMeterChangeEventArgs handles = this.hostMaterialChange;
+                MaterialMeterChangeEventArgs oldHandles;
                 do
                 {
-                    ag2 = ag1;
+                    oldHandles = handles;
                     // HostMaterialChange keeps its own handler list, separate from
                     // RubberMaterialChange, even though both use the same delegate type.
-                    MaterialMeterChangeEventArgs value2 = (MaterialMeterChangeEventArgs)System.Delegate.Combine(ag2, value);
-                    ag1 = System.Threading.Interlocked.CompareExchange<MaterialMeterChangeEventArgs>(ref this.ejc, value2, ag2);
+                    MaterialMeterChangeEventArgs newHandles = (MaterialMeterChangeEventArgs)System.Delegate.Combine(oldHandles, value);
+                    handles = System.Threading.Interlocked.CompareExchange<MaterialMeterChangeEventArgs>(ref this.hostMaterialChange, newHandles, oldHandles);
                 }
-                while ((object)ag1 != (object)ag2);
+                while ((object)handles != (object)oldHandles);
             }
             remove
             {
-                MaterialMeterChangeEventArgs ag1 = this.ejc;
-                MaterialMeterChangeEventArgs ag2;
+                MaterialMeterChangeEventArgs handles = this.hostMaterialChange;
+                MaterialMeterChangeEventArgs oldHandles;
                 do
                 {
-                    ag2 = ag1;
+                    oldHandles = handles;
                     // Same lock-free remove pattern for HostMaterialChange.
-                    MaterialMeterChangeEventArgs value2 = (MaterialMeterChangeEventArgs)System.Delegate.Remove(ag2, value);
-                    ag1 = System.Threading.Interlocked.CompareExchange<MaterialMeterChangeEventArgs>(ref this.ejc, value2, ag2);
+                    MaterialMeterChangeEventArgs newHandles = (MaterialMeterChangeEventArgs)System.Delegate.Remove(oldHandles, value);
+                    handles = System.Threading.Interlocked.CompareExchange<MaterialMeterChangeEventArgs>(ref this.hostMaterialChange, newHandles, oldHandles);
                 }
-                while ((object)ag1 != (object)ag2);
+                while ((object)handles != (object)oldHandles);
             }
         }
 

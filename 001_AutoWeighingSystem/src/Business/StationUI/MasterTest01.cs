@@ -24,7 +24,7 @@ using Common;
 namespace AutoWeighingSystem.Business.StationUI
 {
     /// <summary>
-    /// MasterTest01.xaml 的交互逻辑
+    /// MasterTest.xaml 的交互逻辑
     /// </summary>
     public partial class MasterTest : UserControl
     {
@@ -331,9 +331,9 @@ namespace AutoWeighingSystem.Business.StationUI
                                     {
                                         Log.GetIns().WriteErrorLog(ex, Log.LogType.DATABASEERROR);
                                     }
-                                    if (eiz != null)
+                                    if (refreshSchedule != null)
                                     {
-                                        eiz();
+                                        refreshSchedule();
                                     }
                                     // Only formulas marked AutoDischarge get a metering flag; type
                                     // "1" is the main scale, "2" the secondary, "3" the liquid
@@ -376,9 +376,9 @@ namespace AutoWeighingSystem.Business.StationUI
                                     {
                                         Log.GetIns().WriteErrorLog(ex, Log.LogType.DATABASEERROR);
                                     }
-                                    if (eiz != null)
+                                    if (refreshSchedule != null)
                                     {
-                                        eiz();
+                                        refreshSchedule();
                                     }
                                     foreach (ScaleFormulaType formulaType in CurrentWorkOrder.listScaleFormulas.Where(ft => ft.FormulaTypeSelection == FormulaTypes.AutoDischarge))
                                     {
