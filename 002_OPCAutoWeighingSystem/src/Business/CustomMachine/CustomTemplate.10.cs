@@ -537,11 +537,11 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                     }
                     args.Result = 0;
 
-                    // The xh callback is raised only when a detail was found, after the display
+                    // The hostMaterialChange callback is raised only when a detail was found, after the display
                     // values are set, and runs on the worker thread rather than the UI thread.
-                    if (xh != null && mFormulaDetailModel != null)
+                    if (hostMaterialChange != null && mFormulaDetailModel != null)
                     {
-                        xh(mFormulaDetailModel.MaterialNo, (double)mFormulaDetailModel.SetValue, this.CurrentWorkOrder.CurrentBatch);
+                        hostMaterialChange(mFormulaDetailModel.MaterialNo, (double)mFormulaDetailModel.SetValue, this.CurrentWorkOrder.CurrentBatch);
                     }
                 }
                 catch (Exception ex)

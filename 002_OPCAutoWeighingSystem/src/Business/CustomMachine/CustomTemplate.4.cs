@@ -22,61 +22,61 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
         /// <summary>
         /// 塑料门已上锁到位
         /// </summary>
-        protected virtual bool PlasticDoorLockedInPlace { set { xy = value; } get { return xy; } }
+        protected virtual bool PlasticDoorLockedInPlace { set { plasticDoorLockedInPlace = value; } get { return plasticDoorLockedInPlace; } }
         /// <summary>
         /// 塑料门锁上到位
         /// </summary>
-        protected virtual bool PlasticDoorLockInPlace { set { xz = value; } get { return xz; } }
+        protected virtual bool PlasticDoorLockInPlace { set { plasticDoorLockInPlace = value; } get { return plasticDoorLockInPlace; } }
         /// <summary>
         /// 塑料门解锁到位
         /// </summary>
-        protected virtual bool PlasticDoorUnLockInPlace { set { ya = value; } get { return ya; } }
+        protected virtual bool PlasticDoorUnLockInPlace { set { plasticDoorUnLockInPlace = value; } get { return plasticDoorUnLockInPlace; } }
 
         /// <summary>
         /// 马达停止
         /// </summary>
-        protected virtual bool TheMotorStop { set { yb = value; } get { return yb; } }
+        protected virtual bool TheMotorStop { set { theMotorStop = value; } get { return theMotorStop; } }
         /// <summary>
         /// 马达运转
         /// </summary>
-        protected virtual bool TheMotorRunning { set { yc = value; } get { return yc; } }
+        protected virtual bool TheMotorRunning { set { theMotorRunning = value; } get { return theMotorRunning; } }
         /// <summary>
         /// 搅拌器已暂停
         /// </summary>
-        protected virtual bool MixerToSuspend { set { yd = value; } get { return yd; } }
+        protected virtual bool MixerToSuspend { set { mixerToSuspend = value; } get { return mixerToSuspend; } }
         /// <summary>
         /// 进胶开门开到位
         /// </summary>
-        protected virtual bool IntoTheRubberDoorOpen { set { ye = value; } get { return ye; } }
+        protected virtual bool IntoTheRubberDoorOpen { set { intoTheRubberDoorOpen = value; } get { return intoTheRubberDoorOpen; } }
         /// <summary>
         /// 进胶开门关到位
         /// </summary>
-        protected virtual bool IntoTheRubberDoorClose { set { yf = value; } get { return yf; } }
+        protected virtual bool IntoTheRubberDoorClose { set { intoTheRubberDoorClose = value; } get { return intoTheRubberDoorClose; } }
         /// <summary>
         /// 重锤上升
         /// </summary>
-        protected virtual bool HeavyHammerRise { set { yg = value; } get { return yg; } }
+        protected virtual bool HeavyHammerRise { set { heavyHammerRise = value; } get { return heavyHammerRise; } }
         /// <summary>
         /// 重锤下降
         /// </summary>
-        protected virtual bool HeavyHammerDown { set { yh = value; } get { return yh; } }
+        protected virtual bool HeavyHammerDown { set { heavyHammerDown = value; } get { return heavyHammerDown; } }
         /// <summary>
         /// 排料塑料门打开到位
         /// </summary>
-        protected virtual bool ThePlasticDoorOpens { set { yi = value; } get { return yi; } }
+        protected virtual bool ThePlasticDoorOpens { set { thePlasticDoorOpens = value; } get { return thePlasticDoorOpens; } }
         /// <summary>
         /// 排料塑料门关闭到位
         /// </summary>
-        protected virtual bool ThePlasticDoorClose { set { yj = value; } get { return yj; } }
+        protected virtual bool ThePlasticDoorClose { set { thePlasticDoorClose = value; } get { return thePlasticDoorClose; } }
 
         /// <summary>
         /// 排料门播料挡板锁到位
         /// </summary>
-        protected virtual bool RowOfPlasticDoorLock { set { yk = value; } get { return yk; } }
+        protected virtual bool RowOfPlasticDoorLock { set { rowOfPlasticDoorLock = value; } get { return rowOfPlasticDoorLock; } }
         /// <summary>
         /// 排料门播料挡板解锁到位
         /// </summary>
-        protected virtual bool RowOfPlasticDoorUnLock { set { yl = value; } get { return yl; } }
+        protected virtual bool RowOfPlasticDoorUnLock { set { rowOfPlasticDoorUnLock = value; } get { return rowOfPlasticDoorUnLock; } }
         #region Method 称相关
         /// <summary>
         /// 称计量标志

@@ -107,9 +107,9 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
         {
             // Invokes the batch callback only when a subscriber has been attached; otherwise the
             // batch change does nothing.
-            if (xf != null)
+            if (workBatchChange != null)
             {
-                xf();
+                workBatchChange();
             }
         }
         #endregion
@@ -458,9 +458,9 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
         {
             // Raises the work-order change callback only if one has been attached; with no
             // subscriber, the change is silently dropped.
-            if (xe != null)
+            if (workOrderChange != null)
             {
-                xe(strWorkOrderNo, OrderState);
+                workOrderChange(strWorkOrderNo, OrderState);
             }
         }
         #endregion

@@ -877,8 +877,8 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
 
         protected virtual bool RubberUploadStart
         {
-            get { return rm; }
-            set { rm = value; }
+            get { return rubberUploadStart; }
+            set { rubberUploadStart = value; }
         }
 
     }

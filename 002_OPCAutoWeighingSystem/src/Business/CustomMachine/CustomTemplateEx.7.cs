@@ -40,9 +40,9 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
         {
             // The handler is checked for null so that raising the change with no subscriber does
             // nothing.
-            if (this.rh != null)
+            if (this.workOrderChange != null)
             {
-                rh(strWorkOrderNo, OrderState);
+                workOrderChange(strWorkOrderNo, OrderState);
             }
         }
 
@@ -134,9 +134,9 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
         protected void OnWorkBatchChange()
         {
             // Raises the batch change only when a handler is attached.
-            if (this.ri != null)
+            if (this.workBatchChange != null)
             {
-                this.ri();
+                this.workBatchChange();
             }
         }
 
