@@ -481,7 +481,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
                                     PlcBucketNo = seq.BarrelNo,
                                     BucketGroup = seq.BucketGroupNo
                                 };
-                                GetOldMaterialQty(strScale, buckets);
+                                oldGetMaterialStock(strScale, buckets);
                             }
                         }
                     }

@@ -18,6 +18,12 @@ namespace AutoWeighingSystem.Business.StationUI
 
 		private sealed partial class OldMaterialQtyWorkerState
 		{
+			public MasterTest owner;
+
+			public string strScale;
+
+			public BucketsModel bucketsModel;
+
 			public void DoGetOldMaterialQty(object send, DoWorkEventArgs args)
 			{
 				try

@@ -718,9 +718,7 @@ private void GetOldMaterialQty(string strScale, BucketsModel bucketsModel) {
         RunWorkerCompletedEventHandler opration_compleated = null;
         using (BackgroundWorker bw = new BackgroundWorker()) {
 
-            bw.DoWork += (send, args) => {
-
-            };
+            bw.DoWork += new OldMaterialQtyWorkerState { owner = this, strScale = strScale, bucketsModel = bucketsModel }.DoGetOldMaterialQty;
             bw.RunWorkerCompleted += opration_compleated = (send, args) => {
 
             };
