@@ -34,10 +34,9 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
             {
                 /*配方生成工艺流程*/
                 WordCodeGroupModel ProcessConfgCodeModel = SystemClass.LoadDeviceXml.listWordCodeGroupModels.Where(gName => gName.GroupName == "ProcessConfigTable").FirstOrDefault();
-                // Step texts are translated in place, and each match compares the stored message
-                // with the text for LanguageCode, so the stored text has to be in that language
-                // for the lookup to hit. When nothing matches, the message becomes an empty
-                // string.
+                // Step texts are translated in place: each step's WordCode lists the control names
+                // of its words, and their texts in LanguageCode are joined. When nothing matches,
+                // the message becomes an empty string.
                 foreach (var processConfigModel in CurrentProcessWorkOrder.listProcessConfigModels)
                 {
                     // If ProcessConfigTable is not configured, messages in the current order are
@@ -45,7 +44,7 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                     if (ProcessConfgCodeModel != null)
                         processConfigModel.ProcessMassage = String.Join("/", ProcessConfgCodeModel.ListWordCodeModels.Where(code =>
                         {
-                            return code.LanguageValue.ToStringValue(LanguageCode) == processConfigModel.ProcessMassage;
+                            return (processConfigModel.WordCode ?? "").Split(',').Contains(code.ControlName) && code.LanguageCode == LanguageCode;
                         }).Select(code => code.LanguageText));
                 }
                 // The same step texts are also kept on the matching entry in listWorkOrders; both
@@ -58,7 +57,7 @@ namespace OPC.AutoWeighingSystem.Business.CustomMachine
                     {
                         itemProcessConfigModel.ProcessMassage = String.Join("/", ProcessConfgCodeModel.ListWordCodeModels.Where(code =>
                         {
-                            return code.LanguageValue.ToStringValue(LanguageCode) == itemProcessConfigModel.ProcessMassage;
+                            return (itemProcessConfigModel.WordCode ?? "").Split(',').Contains(code.ControlName) && code.LanguageCode == LanguageCode;
                         }).Select(code => code.LanguageText));
                     }
                 }
