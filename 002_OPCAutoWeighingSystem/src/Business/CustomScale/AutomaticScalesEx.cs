@@ -753,6 +753,7 @@ namespace OPC.AutoWeighingSystem.Business.CustomScale
                     {
                         isMeasurementFlag = true;
                         Log.GetIns().WriteErrorLog(e, Log.LogType.ErrorLog);
+                        DountdownMeasurementFlag.Stop();
                     }
 
                 });
